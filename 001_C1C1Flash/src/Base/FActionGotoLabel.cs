@@ -1,0 +1,31 @@
+namespace C1.C1Flash.Base
+{
+	/// <summary>
+	/// FActionGotoLabel encapsulates the SWF ActionGotoLabel action.
+	/// </summary>
+	public class FActionGotoLabel : FActionRecord
+	{
+		private StringRecord label_;
+
+		/// <summary>
+		/// Initializes a new FActionGotoLabel object.
+		/// </summary>
+		/// <param name="label">string that is the name of the frame.</param>
+		public FActionGotoLabel(string label)
+		{
+			// The string record is built once here and reused on every write.
+			label_ = new StringRecord(label, true);
+		}
+
+		/// <summary>
+		/// Stores content of an FActionGotoLabel object to the specified SWF stream.
+		/// </summary>
+		/// <param name="stream">SWF stream to write to.</param>
+		public override void WriteToSWFStream(FSWFStream stream)
+		{
+			// The label string record is written directly after the action code.
+			stream.WriteByte(0x8c);
+			label_.WriteToSWFStream(stream);
+		}
+	}
+}

@@ -1,0 +1,27 @@
+#pragma warning disable 1591
+
+namespace App.Data
+{
+	public delegate void RowUpdateEventHandler(object sender, RowUpdateEventArgs e);
+
+	/// <summary>
+	/// Tells handlers whether field values changed or the current row moved.
+	/// </summary>
+	public enum RowChangedTypeEnum
+	{
+		FieldsChanged,
+		CurrentRowChanged
+	}
+
+	/// <summary>
+	/// Returned by row update handlers to steer processing of the current row and the rows after
+	/// it.
+	/// </summary>
+	public enum RowEventStatusEnum
+	{
+		Continue,
+		ErrorsOccured,
+		SkipAllRemainingRows,
+		SkipCurrentRow
+	}
+}

@@ -1,0 +1,10 @@
+using System.ComponentModel;
+using System.ComponentModel.Design;
+
+namespace C1.Data.Designer.Design
+{
+	internal enum DesignMarkerEnum
+	{
+		Primary, Secondary
+	}
+}

@@ -1,0 +1,657 @@
+using C1.Data.Design;
+using C1.Data.SchemaObjects;
+using C1.Util.Xml.Serialization;
+using System;
+using System.Collections;
+using System.ComponentModel;
+using System.Data;
+using System.Globalization;
+using System.IO;
+using System.Xml;
+using System.Xml.Serialization;
+
+namespace C1.Data.Express.InternalImpl
+{
+  public sealed class C1ExpressServices
+  {
+    [EditorBrowsable(EditorBrowsableState.Advanced)]
+    public static DbTableField RefreshSimpleTable(Schema schema, string tableName, string fieldName)
+    {
+      // A null or empty table or field name gives null and changes nothing.
+      if (tableName == null || tableName.Length == 0 || (fieldName == null || fieldName.Length == 0))
+        return (DbTableField) null;
+      DbTable obj1 = schema.Tables[tableName] as DbTable;
+      if (obj1 == null)
+      {
+        obj1 = new DbTable(schema);
+        ((BaseTable) obj1).Name = tableName;
+        obj1.DbTableName = tableName;
+      }
+      DbTableField obj2 = ((Table) obj1).Fields[fieldName] as DbTableField;
+      if (obj2 == null)
+      {
+        obj2 = new DbTableField((Table) obj1);
+        ((Field) obj2).Name = fieldName;
+        obj2.DbFieldName = fieldName;
+        ((Field) obj2).Type = typeof (string);
+      }
+      return obj2;
+    }
+
+    [EditorBrowsable(EditorBrowsableState.Advanced)]
+    public static DbTableField RefreshSimpleTable(Schema schema, SchemaImporter importer, string tableName, string fieldName)
+    {
+      DbTableField simpleTable = C1ExpressServices.RefreshSimpleTable(schema, tableName, fieldName);
+      // Field properties are copied only when the importer holds a table of that exact name.
+      if (importer.InternalDataSet.Tables.IndexOf(tableName) > -1)
+        SchemaImporter.AssignFieldProperties(simpleTable, importer.InternalDataSet.Tables[tableName].Columns[fieldName]);
+      return simpleTable;
+    }
+
+    [EditorBrowsableAttribute(EditorBrowsableState.Advanced)]
+    public static DbTableField RefreshSimpleTable(Schema schema, SchemaImporter importer, DataColumn col)
+    {
+      DataTable table = col.Table;
+      DbTable table1 = (object) schema.Tables[table.TableName] as DbTable;
+      DbTableField dbTableField = (object) ((Table) table1).Fields[col.ColumnName] as DbTableField;
+      if (dbTableField == null)
+        dbTableField = new DbTableField((Table) table1);
+      SchemaImporter.AssignFieldProperties(dbTableField, col);
+      return dbTableField;
+    }
+
+    [EditorBrowsableAttribute(EditorBrowsableState.Advanced)]
+    public static DbTable RefreshSimpleTable(Schema schema, SchemaImporter importer, string tableName, TableView fields)
+    {
+      DataTable dataTable1 = importer.InternalDataSet.Tables[tableName];
+      if (dataTable1 == null)
+      {
+        // When the name is not found directly, the imported tables are searched by their
+        // "DbTableName" extended property, compared without case and with the invariant culture;
+        // the first match wins.
+        for (int index = 0; index < importer.Tables.Count; ++index)
+        {
+          DataTable dataTable2 = importer.InternalDataSet.Tables[index];
+          if (dataTable2.ExtendedProperties.Contains((object) "DbTableName") && string.Compare((string) dataTable2.ExtendedProperties[(object) "DbTableName"], tableName, true, CultureInfo.InvariantCulture) == 0)
+          {
+            dataTable1 = dataTable2;
+            break;
+          }
+        }
+      }
+      if (dataTable1 == null)
+        return (DbTable) null;
+      DbTable obj1 = (DbTable) schema.Tables[tableName];
+      if (obj1 == null)
+      {
+        obj1 = new DbTable(schema);
+        ((BaseTable) obj1).Name = tableName;
+        obj1.DbTableName = tableName;
+      }
+      // The table always uses the schema's first connection.
+      obj1.Connection = schema.Connections[0];
+      // Walks the view's fields rather than the imported columns, so only columns the view already
+      // uses are refreshed or added here.
+      for (int index1 = 0; index1 < fields.Fields.Count; ++index1)
+      {
+        // Stays empty when the field is neither a DbTableField nor a CompositeTableField; that
+        // name finds no column and the view field is then detached.
+        string str = "";
+        TableField tableField = fields.Fields[index1].TableField;
+        if (tableField is DbTableField)
+          str = ((DbTableField) tableField).DbFieldName;
+        else if (tableField is CompositeTableField)
+          str = (((CompositeTableField) tableField).TableViewField.TableField as DbTableField).DbFieldName;
+        DataColumn column = dataTable1.Columns[str];
+        if (column != null)
+        {
+          DbTableField obj2 = (DbTableField) ((Table) obj1).Fields[column.ColumnName];
+          if (obj2 == null)
+            obj2 = new DbTableField((Table) obj1);
+          SchemaImporter.AssignFieldProperties(obj2, column);
+        }
+        else
+          fields.Fields[index1].TableField = (TableField) null;
+      }
+      // Removes schema fields with no matching imported column, compared by exact, case-sensitive
+      // name; the index only moves forward when nothing was removed, so no field is skipped.
+      int index2 = 0;
+      while (index2 < ((Table) obj1).Fields.Count)
+      {
+        bool flag = false;
+        string name = ((Field) ((Table) obj1).Fields[index2]).Name;
+        for (int index3 = 0; index3 < dataTable1.Columns.Count; ++index3)
+        {
+          if (dataTable1.Columns[index3].ColumnName == name)
+          {
+            flag = true;
+            break;
+          }
+        }
+        if (!flag)
+          ((Table) obj1).Fields.RemoveAt(index2);
+        else
+          ++index2;
+      }
+      return obj1;
+    }
+
+    [EditorBrowsableAttribute(EditorBrowsableState.Advanced)]
+    public static DbTable RefreshSimpleTable(Schema schema, SchemaImporter importer, string tableName)
+    {
+      return C1ExpressServices.RefreshSimpleTable(schema, importer, tableName, false);
+    }
+
+    [EditorBrowsableAttribute(EditorBrowsableState.Advanced)]
+    public static DbTable RefreshSimpleTable(Schema schema, SchemaImporter importer, string tableName, bool primaryKeyFieldsOnly)
+    {
+      DataTable dataTable1 = importer.InternalDataSet.Tables[tableName];
+      if (dataTable1 == null)
+      {
+        for (int index = 0; index < importer.Tables.Count; ++index)
+        {
+          DataTable dataTable2 = importer.InternalDataSet.Tables[index];
+          if (dataTable2.ExtendedProperties.Contains((object) "DbTableName") && string.Compare((string) dataTable2.ExtendedProperties[(object) "DbTableName"], tableName, true, CultureInfo.InvariantCulture) == 0)
+          {
+            dataTable1 = dataTable2;
+            break;
+          }
+        }
+      }
+      if (dataTable1 == null)
+        return (DbTable) null;
+      DbTable obj1 = (DbTable) schema.Tables[tableName];
+      if (obj1 == null)
+      {
+        obj1 = new DbTable(schema);
+        ((BaseTable) obj1).Name = tableName;
+        obj1.DbTableName = tableName;
+      }
+      obj1.Connection = schema.Connections[0];
+      if (primaryKeyFieldsOnly)
+      {
+        // Only the primary key columns are refreshed here; the cleanup loop below still drops any
+        // existing field without a matching column.
+        for (int index = 0; index < dataTable1.PrimaryKey.Length; ++index)
+          C1ExpressServices.RefreshSimpleTable(schema, importer, dataTable1.PrimaryKey[index]);
+      }
+      else
+      {
+        for (int index = 0; index < dataTable1.Columns.Count; ++index)
+        {
+          DataColumn column = dataTable1.Columns[index];
+          DbTableField dbTableField = (object) ((Table) obj1).Fields[column.ColumnName] as DbTableField;
+          if (dbTableField == null)
+            dbTableField = new DbTableField((Table) obj1);
+          SchemaImporter.AssignFieldProperties(dbTableField, dataTable1.Columns[index]);
+        }
+      }
+      int index1 = 0;
+      while (index1 < ((Table) obj1).Fields.Count)
+      {
+        bool flag = false;
+        string name = ((Field) ((Table) obj1).Fields[index1]).Name;
+        for (int index2 = 0; index2 < dataTable1.Columns.Count; ++index2)
+        {
+          if (dataTable1.Columns[index2].ColumnName == name)
+          {
+            flag = true;
+            break;
+          }
+        }
+        if (!flag)
+          ((Table) obj1).Fields.RemoveAt(index1);
+        else
+          ++index1;
+      }
+      return obj1;
+    }
+
+    [EditorBrowsableAttribute(EditorBrowsableState.Advanced)]
+    public static DbTable RefreshSqlTable(C1ExpressTable t, string sql, bool retrieveFields)
+    {
+      TableView tableView = t.TableView;
+      DbTable dbTable1 = (DbTable) null;
+      if (tableView != null)
+        dbTable1 = tableView.Table as DbTable;
+      // Builds a new table when there is none or the current one is not in SQLStatement mode, so a
+      // custom SQL statement is never put on a table that is read directly by name.
+      if (dbTable1 != null && dbTable1.DataMode != DataModeEnum.SQLStatement || dbTable1 == null)
+      {
+        string baseName = "CustomSQLTable";
+        dbTable1 = new DbTable(t.OwnerSchema);
+        ((BaseTable) dbTable1).Name = Schema.GetUniqueName((CollectionBase) t.OwnerSchema.Tables, baseName + "_", baseName, (object) dbTable1);
+        dbTable1.DataMode = DataModeEnum.SQLStatement;
+        dbTable1.Connection = t.OwnerSchema.Connections[0];
+      }
+      // The express table is pointed at the schema table by name, so whether the table was reused
+      // or newly built, the name has to be set before anything reads it.
+      t.SchemaTableName = ((BaseTable) dbTable1).Name;
+      dbTable1.SelectCommandType = t.SelectCommandType;
+      if (retrieveFields)
+        SchemaImporter.RetrieveSqlFields(dbTable1, sql, t.SelectCommandType);
+      return dbTable1;
+    }
+
+    [EditorBrowsableAttribute(EditorBrowsableState.Advanced)]
+    public static void RemoveUnusedRelations(C1ExpressConnection conn)
+    {
+      if (conn == null)
+        return;
+      Schema schema = conn.Schema;
+      int index1 = 0;
+      // Drops connection relations whose schema relation has lost its parent or child table.
+      while (index1 < conn.Relations.Count)
+      {
+        C1ExpressRelation relation = conn.Relations[index1];
+        Relation r = relation.GetSchemaRelation();
+        if (r.Parent == null || r.Child == null)
+          conn.Relations.RemoveAt(index1);
+        else
+          ++index1;
+      }
+      int index2 = 0;
+      // Keeps a schema relation if a composite table's diagram uses it or a connection relation
+      // refers to it, either by name or by the same object; all other schema relations are
+      // removed.
+      while (index2 < schema.Relations.Count)
+      {
+        bool flag = false;
+        Relation relation1 = schema.Relations[index2];
+        for (int index3 = 0; index3 < schema.Tables.Count; ++index3)
+        {
+          // Every table that is not a DbTable is treated as a CompositeTable here.
+          if (!(schema.Tables[index3] is DbTable))
+          {
+            CompositeTable table = (CompositeTable) schema.Tables[index3];
+            for (int index4 = 0; index4 < ((Diagram) table.CompositeTableDef).ViewRelations.Count; ++index4)
+            {
+              if (((Diagram) table.CompositeTableDef).ViewRelations[index4].Relation == relation1)
+              {
+                flag = true;
+                break;
+              }
+            }
+            if (flag)
+              break;
+          }
+        }
+        for (int index3 = 0; index3 < conn.Relations.Count; ++index3)
+        {
+          if (conn.Relations[index3].SchemaRelationName == relation1.Name)
+          {
+            flag = true;
+            break;
+          }
+          if (conn.Relations[index3].GetSchemaRelation() == relation1)
+          {
+            flag = true;
+            break;
+          }
+        }
+        if (!flag)
+          schema.Relations.RemoveAt(index2);
+        else
+          ++index2;
+      }
+    }
+
+    [EditorBrowsableAttribute(EditorBrowsableState.Advanced)]
+    public static void RemoveUnusedSchemaElements(C1ExpressConnection conn)
+    {
+      int index1 = 0;
+      while (index1 < conn.Schema.Tables.Count)
+      {
+        // A composite table stays only while some express table names it as its schema table.
+        if (conn.Schema.Tables[index1] is CompositeTable)
+        {
+          bool flag = false;
+          for (int index2 = 0; index2 < conn.ExpressTablesArray.Count; ++index2)
+          {
+            C1ExpressTable express = conn.ExpressTablesArray[index2] as C1ExpressTable;
+            if (express.SchemaTableName == conn.Schema.Tables[index1].Name)
+            {
+              flag = true;
+              break;
+            }
+          }
+          if (!flag)
+            conn.Schema.Tables.RemoveAt(index1);
+          else
+            ++index1;
+        }
+        else
+        {
+          DbTable dbTable = conn.Schema.Tables[index1] as DbTable;
+          bool flag = false;
+          for (int index2 = 0; index2 < conn.ExpressTablesArray.Count; ++index2)
+          {
+            C1ExpressTable express = conn.ExpressTablesArray[index2] as C1ExpressTable;
+            // A DbTable stays if a plain express table maps to the same database table name, if a
+            // custom SQL express table uses this very object, or if a composite express table has
+            // a view over a table with that database name.
+            if (!express.IsComposite && express.DbTableName == dbTable.DbTableName)
+            {
+              flag = true;
+              break;
+            }
+            if (express.IsCustomSql)
+            {
+              if ((object) express.TableView.Table != (object) dbTable)
+                continue;
+              flag = true;
+              break;
+            }
+            if (express.IsComposite)
+            {
+              CompositeTable compositeTable = conn.Schema.Tables[express.SchemaTableName] as CompositeTable;
+              for (int index3 = 0; index3 < ((Diagram) compositeTable.CompositeTableDef).TableViews.Count; ++index3)
+              {
+                DbTable table = ((Diagram) compositeTable.CompositeTableDef).TableViews[index3].Table as DbTable;
+                if (table.DbTableName == dbTable.DbTableName)
+                {
+                  flag = true;
+                  break;
+                }
+              }
+              if (flag)
+                break;
+            }
+          }
+          if (!flag)
+            conn.Schema.Tables.RemoveAt(index1);
+          else
+            ++index1;
+        }
+      }
+      // Relations are pruned after the tables, so relations whose tables were just removed are
+      // caught in the same pass.
+      C1ExpressServices.RemoveUnusedRelations(conn);
+      int index4 = 0;
+      // Only the first data set definition is cleaned; its views that no express table uses are
+      // removed.
+      if (conn.Schema.DataSetDefs.Count > 0)
+      {
+        while (index4 < ((Diagram) conn.Schema.DataSetDefs[0]).TableViews.Count)
+        {
+          if (C1ExpressServices.GetExpressTableByTableView(conn, ((Diagram) conn.Schema.DataSetDefs[0]).TableViews[index4]) == null)
+            ((Diagram) conn.Schema.DataSetDefs[0]).TableViews.RemoveAt(index4);
+          else
+            ++index4;
+        }
+      }
+    }
+
+    [EditorBrowsableAttribute(EditorBrowsableState.Advanced)]
+    public static Table CopyTable(Table t)
+    {
+      return C1ExpressServices.CopyTable(t, t.Schema);
+    }
+
+    [EditorBrowsableAttribute(EditorBrowsableState.Advanced)]
+    public static Table CopyTable(Table t, Schema destSchema)
+    {
+      if (t is CompositeTable)
+      {
+        CompositeTable compositeTable1 = (CompositeTable) t;
+        CompositeTable compositeTable2 = new CompositeTable(destSchema);
+        ((BaseTable) compositeTable2).Name = Schema.GetUniqueName((CollectionBase) destSchema.Tables, "CompositeTable_", "CompositeTable");
+        for (int index = 0; index < ((Diagram) compositeTable1.CompositeTableDef).TableViews.Count; ++index)
+        {
+          TableView tableView1 = ((Diagram) compositeTable1.CompositeTableDef).TableViews[index];
+          TableView tableView2 = (TableView) new CompositeDefView((Diagram) compositeTable2.CompositeTableDef, (Table) null);
+          ((BaseTable) tableView2).Name = ((BaseTable) tableView1).Name;
+          // A referenced table is copied only if the destination schema has no table of that name
+          // yet, so an existing table of that name is reused.
+          Table refTable = destSchema.Tables[((BaseTable) tableView1.Table).Name];
+          if (refTable == null)
+            refTable = C1ExpressServices.CopyTable(tableView1.Table, destSchema);
+          C1ExpressServices.CopyTableView(tableView1, tableView2, refTable);
+        }
+        for (int index = 0; index < ((Diagram) compositeTable1.CompositeTableDef).ViewRelations.Count; ++index)
+        {
+          ViewRelation viewRelation = ((Diagram) compositeTable1.CompositeTableDef).ViewRelations[index];
+          // Views are copied first so the new relation can find its parent and child views by name
+          // in the copy.
+          ViewRelation relation = (ViewRelation) new CompositeDefRelation((Diagram) compositeTable2.CompositeTableDef, (Relation) null);
+          if (viewRelation.Parent != null)
+            relation.Parent = ((Diagram) compositeTable2.CompositeTableDef).TableViews[((BaseTable) viewRelation.Parent).Name];
+          if (viewRelation.Child != null)
+            relation.Child = ((Diagram) compositeTable2.CompositeTableDef).TableViews[((BaseTable) viewRelation.Child).Name];
+          relation.Relation = C1ExpressServices.CopyRelation(viewRelation.Relation, destSchema);
+          relation.Name = ((Diagram) compositeTable1.CompositeTableDef).ViewRelations[index].Name;
+        }
+        ((Table) compositeTable2).Fields.Clear();
+        for (int index = 0; index < ((Table) compositeTable1).Fields.Count; ++index)
+        {
+          CompositeTableField compositeTableField = new CompositeTableField(compositeTable2);
+          CompositeTableField field = (CompositeTableField) ((Table) compositeTable1).Fields[index];
+          ((Field) compositeTableField).Name = ((Field) field).Name;
+          string name1 = ((BaseTable) field.TableViewField.TableView).Name;
+          string name2 = ((Field) field.TableViewField).Name;
+          compositeTableField.TableViewField = ((Diagram) compositeTable2.CompositeTableDef).TableViews[name1].Fields[name2];
+        }
+        return (Table) compositeTable2;
+      }
+      if (!(t is DbTable))
+        return (Table) null;
+      DbTable dbTable1 = (DbTable) t;
+      DbTable dbTable2 = new DbTable(destSchema);
+      dbTable2.DbTableName = dbTable1.DbTableName;
+      ((BaseTable) dbTable2).Name = Schema.GetUniqueName((CollectionBase) destSchema.Tables, dbTable2.DbTableName + "_", dbTable2.DbTableName);
+      dbTable2.DataMode = dbTable1.DataMode;
+      dbTable2.SelectCommandText = dbTable1.SelectCommandText;
+      dbTable2.SelectCommandType = dbTable1.SelectCommandType;
+      // A schema with no connections leaves the copy without a connection.
+      if (destSchema.Connections.Count > 0)
+        dbTable2.Connection = destSchema.Connections[0];
+      for (int index = 0; index < ((Table) dbTable1).Fields.Count; ++index)
+        DesignTimeHelper.CopyTableFieldTo(((Table) dbTable1).Fields[index], (Table) dbTable2);
+      return (Table) dbTable2;
+    }
+
+    [EditorBrowsableAttribute(EditorBrowsableState.Advanced)]
+    public static Relation CopyRelation(Relation r, Schema destSchema)
+    {
+      if (r == null)
+        return (Relation) null;
+      if (r is SimpleRelation)
+      {
+        SimpleRelation simpleRelation1 = new SimpleRelation(destSchema);
+        SimpleRelation simpleRelation2 = r as SimpleRelation;
+        // Ends are matched by table name in the destination, so the tables should be copied before
+        // their relations.
+        if (simpleRelation2.Parent != null)
+          simpleRelation1.Parent = destSchema.Tables[((BaseTable) simpleRelation2.Parent).Name];
+        if (simpleRelation2.Child != null)
+          simpleRelation1.Child = destSchema.Tables[((BaseTable) simpleRelation2.Child).Name];
+        simpleRelation1.Cardinality = simpleRelation2.Cardinality;
+        simpleRelation1.EnforceConstraints = simpleRelation2.EnforceConstraints;
+        simpleRelation1.UpdateCascadeRule = simpleRelation2.UpdateCascadeRule;
+        simpleRelation1.DeleteCascadeRule = simpleRelation2.DeleteCascadeRule;
+        simpleRelation1.UpdateCascadeServer = simpleRelation2.UpdateCascadeServer;
+        simpleRelation1.Overridable = simpleRelation2.Overridable;
+        simpleRelation1.Name = Schema.GetUniqueName((CollectionBase) destSchema.Relations, "Relation_", "Relation");
+        for (int index = 0; index < simpleRelation2.Joins.Count; ++index)
+        {
+          // A join is copied only when both ends and both of its fields exist in the destination;
+          // others are skipped without notice.
+          if (simpleRelation1.Parent != null && simpleRelation1.Child != null && (simpleRelation2.Joins[index].ParentField != null && simpleRelation2.Joins[index].ChildField != null))
+          {
+            TableField field1 = simpleRelation1.Parent.Fields[((Field) simpleRelation2.Joins[index].ParentField).Name];
+            TableField field2 = simpleRelation1.Child.Fields[((Field) simpleRelation2.Joins[index].ChildField).Name];
+            if (field1 != null && field2 != null)
+            {
+              JoinCondition joinCondition = new JoinCondition(simpleRelation1.Joins);
+              joinCondition.ParentField = field1;
+              joinCondition.ChildField = field2;
+            }
+          }
+        }
+        return (Relation) simpleRelation1;
+      }
+      if (!(r is CompositeRelation))
+        return (Relation) null;
+      CompositeRelation compositeRelation1 = r as CompositeRelation;
+      CompositeRelation compositeRelation2 = new CompositeRelation(destSchema);
+      // Parent and child table references are kept as they are, not looked up in the destination
+      // schema.
+      compositeRelation2.Parent = compositeRelation1.Parent;
+      compositeRelation2.Child = compositeRelation1.Child;
+      if (compositeRelation2.Parent is CompositeTable)
+        compositeRelation2.ParentTableView = compositeRelation1.ParentTableView;
+      if (compositeRelation2.Child is CompositeTable)
+        compositeRelation2.ChildTableView = compositeRelation1.ChildTableView;
+      compositeRelation2.Name = Schema.GetUniqueName((CollectionBase) destSchema.Relations, "Relation_", "Relation");
+      // The inner simple relation is deep-copied, so it gets its own unique name in the
+      // destination schema.
+      if (compositeRelation1.SimpleRelation != null)
+        compositeRelation2.SimpleRelation = C1ExpressServices.CopyRelation(compositeRelation1.SimpleRelation, destSchema) as SimpleRelation;
+      return (Relation) compositeRelation2;
+    }
+
+    [EditorBrowsableAttribute(EditorBrowsableState.Advanced)]
+    public static void CopyTableView(TableView tvSrc, TableView tvDest, Table refTable)
+    {
+      tvDest.Table = refTable;
+      ((BaseTable) tvDest).ReadOnly = ((BaseTable) tvSrc).ReadOnly;
+      tvDest.Fields.Clear();
+      for (int index = 0; index < tvSrc.Fields.Count; ++index)
+        C1ExpressServices.CopyTableViewField(tvSrc.Fields[index], tvDest, refTable);
+    }
+
+    [EditorBrowsableAttribute(EditorBrowsableState.Advanced)]
+    public static void CopyTableView(TableView tvSrc, TableView tvDest)
+    {
+      C1ExpressServices.CopyTableView(tvSrc, tvDest, tvSrc.Table);
+    }
+
+    [EditorBrowsableAttribute(EditorBrowsableState.Advanced)]
+    public static TableViewField CopyTableViewField(TableViewField src, TableView newParent, Table refTable)
+    {
+      // Clones the field by writing it to XML and reading it back into the same runtime type, then
+      // gives it its new view and table field.
+      MemoryStream memoryStream = new MemoryStream();
+      XmlTextWriter textWriter = (XmlTextWriter) null;
+      Serializer serializer = new Serializer();
+      serializer.Serialize((Stream) memoryStream, (object) src, (XmlSerializerNamespaces) null, out textWriter);
+      Type type = src.GetType();
+      memoryStream.Position = 0L;
+      object obj = serializer.Deserialize((Stream) memoryStream, type);
+      textWriter.Close();
+      TableViewField tableViewField = obj as TableViewField;
+      DesignTimeHelper.SetTableView((Field) tableViewField, newParent);
+      // The table field is found by name in refTable; if there is no such name the copy has no
+      // table field.
+      if (src.TableField != null)
+        tableViewField.TableField = refTable.Fields[((Field) src.TableField).Name];
+      return tableViewField;
+    }
+
+    [EditorBrowsableAttribute(EditorBrowsableState.Advanced)]
+    public static C1ExpressTable GetExpressTableByTableView(C1ExpressConnection conn, TableView tv)
+    {
+      for (int index = 0; index < conn.ExpressTables.Count; ++index)
+      {
+        C1ExpressTable c1ExpressTable = (C1ExpressTable) conn.ExpressTables[index];
+        if (c1ExpressTable != null && c1ExpressTable.TableView == tv)
+          return c1ExpressTable;
+      }
+      return (C1ExpressTable) null;
+    }
+
+    [EditorBrowsableAttribute(EditorBrowsableState.Advanced)]
+    public static bool IsTheOnlyPrimary(C1ExpressField field)
+    {
+      if (field == null)
+        return false;
+      // True only for a key field whose table field is used by exactly one field of the express
+      // table.
+      if (field.PrimaryKey)
+      {
+        TableField tableField = field.TableViewField.TableField;
+        int num = 0;
+        for (int index = 0; index < field.Table.Fields.Count; ++index)
+        {
+          if (field.Table.Fields[index].TableViewField.TableField == tableField)
+            ++num;
+        }
+        if (num == 1)
+          return true;
+      }
+      return false;
+    }
+
+    [EditorBrowsableAttribute(EditorBrowsableState.Advanced)]
+    public static void RemoveRelation(Relation r)
+    {
+      int index = -1;
+      Relation relation = (Relation) null;
+      // The inner simple relation is read before removal so it can be removed as well.
+      if (r is CompositeRelation)
+        relation = ((CompositeRelation) r).SimpleRelation;
+      if (r != null)
+      {
+        index = r.Schema.Relations.IndexOf(r);
+        if (index > -1)
+          r.Schema.Relations.RemoveAt(index);
+      }
+      if (relation == null)
+        return;
+      // Relies on r not being null here, which holds because only a composite relation sets the
+      // inner relation.
+      index = r.Schema.Relations.IndexOf(relation);
+      if (index <= -1)
+        return;
+      r.Schema.Relations.RemoveAt(index);
+    }
+
+    [EditorBrowsableAttribute(EditorBrowsableState.Advanced)]
+    public static void RefreshTableView(C1ExpressTable t, Table table)
+    {
+      TableView tableView = t.TableView;
+      if (tableView == null)
+      {
+        // A new view goes into the first data set definition and gets a unique name based on
+        // TableViewName.
+        tableView = new TableView((Diagram) t.OwnerSchema.DataSetDefs[0], (Table) null);
+        ((BaseTable) tableView).Name = Schema.GetUniqueName((CollectionBase) ((Diagram) t.OwnerSchema.DataSetDefs[0]).TableViews, t.TableViewName + "_", t.TableViewName);
+      }
+      // With no table the view is only created, not attached.
+      if (table == null)
+        return;
+      DesignTimeHelper.AttachTableViewToTable(tableView, table);
+    }
+
+    [EditorBrowsableAttribute(EditorBrowsableState.Advanced)]
+    public static void RetrieveFields(C1ExpressTable t)
+    {
+      // Makes sure a view exists before its fields are cleared and read again.
+      if (t.TableView == null)
+        C1ExpressServices.RefreshTableView(t, (Table) null);
+      t.TableView.Fields.Clear();
+      t.TableView.RetrieveFields();
+    }
+
+    [EditorBrowsableAttribute(EditorBrowsableState.Advanced)]
+    public static void RemoveField(TableViewField field)
+    {
+      TableView tableView = field.TableView;
+      TableField tableField = field.TableField;
+      int index = tableView.Fields.IndexOf(field);
+      if (index > -1)
+        tableView.Fields.RemoveAt(index);
+      // The table field is removed only when no other view field still uses it.
+      if (tableField != null && !C1DataSchemaManager.IsFieldInUse(tableField))
+        tableField.Table.Fields.Remove(tableField);
+      // For a composite field, the table field under it is checked as well and removed once it is
+      // no longer in use.
+      if (!(tableField is CompositeTableField))
+        return;
+      TableField tableField1 = ((CompositeTableField) tableField).TableViewField.TableField;
+      if (C1DataSchemaManager.IsFieldInUse(tableField1))
+        return;
+      tableField1.Table.Fields.Remove(tableField1);
+    }
+  }
+}
