@@ -12,6 +12,21 @@ namespace StandardERP
 {
     public partial class Loginfm : System.Windows.Forms.Form
     {
+        private void Loginfm_Load(object sender, EventArgs e)
+        {
+            setLoadDetails();
+            setLoadDetailsCOMPANY();
+        }
+
+        private void Button1_Click(object sender, EventArgs e)
+        {
+            CheckLiscensedValidity();
+        }
+
+        private void btnSave_Click(object sender, EventArgs e)
+        {
+            setservername();
+        }
 
         private void setLoadDetails()
         {
@@ -121,7 +136,7 @@ namespace StandardERP
                     XXVAL = "";
                     try
                     {
-                        var F2 = new StreamReader(Application.StartupPath + @"\cm.TXT");
+                        var F2 = new StreamReader(Application.StartupPath + @"\cm.txt");
                         XXVAL = F2.ReadLine();
                         F2.Close();
                     }
@@ -198,6 +213,23 @@ namespace StandardERP
 
             return DS;
         }
+        bool TestConnection()
+        {
+            var conn = new System.Data.SqlClient.SqlConnection(serverpath);
+            try
+            {
+                conn.Open();
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+            finally
+            {
+                conn.Close();
+            }
+        }
         void GETSERVERNAME()
         {
             APPLPATH = Application.StartupPath.Trim();
@@ -241,7 +273,7 @@ namespace StandardERP
         }
         void setservername()
         {
-            var file = new System.IO.StreamWriter(Application.StartupPath + @"\sname.txt");
+            var file = new System.IO.StreamWriter(Application.StartupPath + @"\SNAME.TXT");
             file.WriteLine(serverTxt.Text.Trim());
             file.WriteLine(dbtxt.Text.Trim());
             if (System.IO.File.Exists(Application.StartupPath + @"\ZABEEL.txt"))

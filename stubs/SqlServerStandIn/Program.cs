@@ -1,0 +1,535 @@
+// Stand-in for Microsoft SQL Server, for the ERP's login form (009_StandardERP, loginfm.cs), which reaches it
+// through Mono's System.Data.SqlClient (the managed TDS client). It speaks the part of TDS 7.4 that client uses:
+// PRELOGIN (answered "encryption not supported"), LOGIN7, SQL batches, ATTENTION and the reset-connection flag
+// that connection pooling sets. Every batch is run by SQLite, one database file per catalog. The only rewrite
+// is isnull( -> ifnull(, which SQLite cannot read; SQLite already takes [bracket] names and case-insensitive
+// table names. An empty list "in ()", which SQLite would take, is refused as SQL Server does. User name and
+// password are not checked.
+//
+// Usage: SqlServerStandIn <port> <folder> [--seed <dir>] [--log <file>]
+//   Listens on 127.0.0.1:<port> only (0 picks a free port) and prints "listening 127.0.0.1:<port>" when ready.
+//   Catalog X lives in <folder>/X.db (names taken case-insensitively, the file in upper case). When that file
+//   does not exist yet and <dir>/X.sql does, a new file is made and the script run on it. A login to any other
+//   missing catalog fails like SQL Server's (errors 4060 and 18456); "master" (the catalog of a login that
+//   names none) is made empty.
+//   --log appends every batch received, as one line "<CATALOG><tab><sql>".
+
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+using Microsoft.Data.Sqlite;
+
+namespace SqlServerStandIn
+{
+	static class Program
+	{
+		internal static string Folder, SeedDir, LogFile;
+		internal static readonly object FileLock = new object();
+
+		static int Main(string[] args)
+		{
+			if (args.Length < 2 || args.Length % 2 != 0)
+			{
+				Console.Error.WriteLine("usage: SqlServerStandIn <port> <folder> [--seed <dir>] [--log <file>]");
+				return 2;
+			}
+			Folder = Path.GetFullPath(args[1]);
+			Directory.CreateDirectory(Folder);
+			for (int i = 2; i < args.Length; i += 2)
+			{
+				if (args[i] == "--seed")
+					SeedDir = Path.GetFullPath(args[i + 1]);
+				else if (args[i] == "--log")
+					LogFile = Path.GetFullPath(args[i + 1]);
+				else
+				{
+					Console.Error.WriteLine("unknown option " + args[i]);
+					return 2;
+				}
+			}
+
+			var listener = new TcpListener(IPAddress.Loopback, int.Parse(args[0], CultureInfo.InvariantCulture));
+			listener.Start();
+			Console.WriteLine("listening 127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port);
+			Console.Out.Flush();
+			while (true)
+			{
+				TcpClient client = listener.AcceptTcpClient();
+				new Thread(() => new Session(client).Run()) { IsBackground = true }.Start();
+			}
+		}
+	}
+
+	// One client connection: reads TDS messages, answers them, keeps the SQLite connection of its catalog.
+	class Session
+	{
+		const byte PreLogin = 0x12, Login7 = 0x10, SqlBatch = 0x01, Attention = 0x06, Reply = 0x04;
+		const ushort DoneMore = 0x01, DoneError = 0x02, DoneCount = 0x10, DoneAttn = 0x20;
+		// SQL_Latin1_General_CP1_CI_AS, sent for the connection and for every NVARCHAR column
+		static readonly byte[] Collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 };
+
+		readonly TcpClient client;
+		readonly NetworkStream net;
+		int packetSize = 4096;
+		string catalog;
+		SqliteConnection db;
+
+		public Session(TcpClient client)
+		{
+			this.client = client;
+			net = client.GetStream();
+		}
+
+		public void Run()
+		{
+			try
+			{
+				byte type, status;
+				byte[] msg;
+				while ((msg = ReadMessage(out type, out status)) != null)
+				{
+					if ((status & 0x02) != 0)
+						continue;    // the client dropped this message part-way ("ignore" bit)
+					if (type == PreLogin)
+						Send(PreLoginAnswer());
+					else if (type == Login7)
+					{
+						if (!Login(msg))
+							break;
+					}
+					else if (type == SqlBatch)
+					{
+						// Pooling reuses a connection with a reset flag (0x08, or 0x10 keeping the transaction). A batch
+						// can change no session state here (no USE, no SET), so the reset only needs its acknowledgement.
+						byte[] answer = Batch(msg);
+						if ((status & 0x18) != 0)
+							answer = Concat(Tokens(w => Token(w, 0xE3, b => { b.Write((byte)18); b.Write((byte)0); b.Write((byte)0); })), answer);
+						Send(answer);
+					}
+					else if (type == Attention)
+						Send(Tokens(w => Done(w, DoneAttn, 0, 0)));
+					else
+						Send(Tokens(w => { Error(w, 50000, 16, "The stand-in does not take TDS message type " + type + "."); Done(w, DoneError, 0, 0); }));
+				}
+			}
+			catch (IOException) { }
+			catch (SocketException) { }
+			catch (Exception e)
+			{
+				Console.Error.WriteLine("session ended: " + e);
+			}
+			finally
+			{
+				if (db != null)
+					db.Dispose();
+				client.Close();
+			}
+		}
+
+		#region Messages
+
+		bool Login(byte[] m)
+		{
+			int size = BitConverter.ToInt32(m, 8);
+			if (size >= 512 && size <= 32767)
+				packetSize = size;
+			// offset/length pairs of the variable part: 68 = database (the catalog); SqlClient sends it trimmed,
+			// so "initial catalog= STANDARDERPCM" arrives as "STANDARDERPCM" (trimmed here as well)
+			string name = Encoding.Unicode.GetString(m, BitConverter.ToUInt16(m, 68), 2 * BitConverter.ToUInt16(m, 70)).Trim();
+			string user = Encoding.Unicode.GetString(m, BitConverter.ToUInt16(m, 40), 2 * BitConverter.ToUInt16(m, 42));
+			if (name.Length == 0)
+				name = "master";
+			if (!Use(name))
+			{
+				Send(Tokens(w =>
+				{
+					Error(w, 4060, 11, "Cannot open database \"" + name + "\" requested by the login. The login failed.");
+					Error(w, 18456, 14, "Login failed for user '" + user + "'.");
+					Done(w, DoneError, 0, 0);
+				}));
+				return false;
+			}
+			Send(Tokens(w =>
+			{
+				EnvChange(w, 1, name, "master");
+				Token(w, 0xE3, b => { b.Write((byte)7); b.Write((byte)5); b.Write(Collation); b.Write((byte)0); });
+				EnvChange(w, 4, packetSize.ToString(CultureInfo.InvariantCulture), "4096");
+				Token(w, 0xAD, b =>
+				{
+					b.Write((byte)1);                                   // SQL interface
+					b.Write(new byte[] { 0x74, 0x00, 0x00, 0x04 });    // TDS 7.4
+					BVarChar(b, "SqlServerStandIn");
+					b.Write(new byte[] { 16, 0, 0x03, 0xE8 });         // server version 16.0.1000
+				});
+				Done(w, 0, 0, 0);
+			}));
+			return true;
+		}
+
+		byte[] Batch(byte[] m)
+		{
+			int headers = BitConverter.ToInt32(m, 0);    // ALL_HEADERS (transaction descriptor), skipped
+			string sql = Encoding.Unicode.GetString(m, headers, m.Length - headers);
+			Log(sql);
+			sql = Regex.Replace(sql, @"\bisnull\s*\(", "ifnull(", RegexOptions.IgnoreCase);
+			try
+			{
+				// SQLite reads an empty list "in ()" as false; SQL Server refuses it, and so does the stand-in
+				if (Regex.IsMatch(sql, @"\bin\s*\(\s*\)", RegexOptions.IgnoreCase))
+					throw new InvalidOperationException("Incorrect syntax near ')'.");
+				using (SqliteCommand cmd = db.CreateCommand())
+				{
+					cmd.CommandText = sql;
+					using (SqliteDataReader r = cmd.ExecuteReader())
+					{
+						var ms = new MemoryStream();
+						var w = new BinaryWriter(ms);
+						long lastDone = -1;
+						do
+						{
+							if (r.FieldCount > 0)
+								lastDone = Result(w, r);
+						} while (r.NextResult());
+						w.Flush();
+						if (r.RecordsAffected >= 0)
+							Done(w, DoneCount, 0, r.RecordsAffected);
+						else if (lastDone >= 0)
+							ms.GetBuffer()[lastDone + 1] &= unchecked((byte)~DoneMore);    // the last result ends the batch
+						else
+							Done(w, 0, 0, 0);
+						return ms.ToArray();
+					}
+				}
+			}
+			catch (Exception e)
+			{
+				int number = e.Message.Contains("no such table") ? 208 : e.Message.Contains("no such column") ? 207
+					: e.Message.Contains("syntax") ? 102 : 50000;
+				return Tokens(w => { Error(w, number, 16, e.Message); Done(w, DoneError, 0, 0); });
+			}
+		}
+
+		// Writes one result set (COLMETADATA, ROWs, DONE) and returns where its DONE token starts.
+		// SQLite types each value rather than each column, so a column's TDS type follows its values:
+		// i = int, l = bigint, f = float, s = nvarchar, b = varbinary; all nullable, so NULL reads back as DBNull.
+		static long Result(BinaryWriter w, SqliteDataReader r)
+		{
+			int n = r.FieldCount;
+			var declared = new string[n];
+			for (int c = 0; c < n; c++)
+			{
+				try { declared[c] = r.GetDataTypeName(c).ToUpperInvariant(); }
+				catch (InvalidOperationException) { declared[c] = ""; }
+			}
+			var rows = new List<object[]>();
+			while (r.Read())
+			{
+				var v = new object[n];
+				r.GetValues(v);
+				rows.Add(v);
+			}
+
+			var kinds = new char[n];
+			var sizes = new int[n];
+			for (int c = 0; c < n; c++)
+			{
+				char k = '\0';
+				foreach (object[] row in rows)
+				{
+					object v = row[c];
+					char vk = v is DBNull ? '\0' : v is long ? ((long)v == (int)(long)v ? 'i' : 'l') : v is double ? 'f' : v is byte[] ? 'b' : 's';
+					if (vk == '\0' || vk == k)
+						continue;
+					else if (k == '\0')
+						k = vk;
+					else if ("ilf".IndexOf(k) >= 0 && "ilf".IndexOf(vk) >= 0)
+						k = "ilf"[Math.Max("ilf".IndexOf(k), "ilf".IndexOf(vk))];
+					else
+						k = 's';
+				}
+				string d = declared[c];
+				if (k == 'i' && d.Contains("BIGINT"))
+					k = 'l';
+				else if (k == '\0')
+					k = d.Contains("INT") ? (d.Contains("BIGINT") ? 'l' : 'i')
+						: d.Contains("REAL") || d.Contains("FLOA") || d.Contains("DOUB") || d.Contains("DEC") || d.Contains("NUM") ? 'f'
+						: d.Contains("BINARY") || d == "IMAGE" ? 'b' : 's';    // ("BLOB" is also what a value-less expression gives)
+				kinds[c] = k;
+				foreach (object[] row in rows)
+					if (!(row[c] is DBNull))
+						sizes[c] = Math.Max(sizes[c], k == 'b' ? ((byte[])row[c]).Length : k == 's' ? 2 * Text(row[c]).Length : 0);
+			}
+
+			Token(w, 0x81, n, b =>
+			{
+				for (int c = 0; c < n; c++)
+				{
+					b.Write(0);                  // user type
+					b.Write((ushort)1);          // flags: nullable
+					switch (kinds[c])
+					{
+						case 'i': b.Write((byte)0x26); b.Write((byte)4); break;     // INTN(4)
+						case 'l': b.Write((byte)0x26); b.Write((byte)8); break;     // INTN(8)
+						case 'f': b.Write((byte)0x6D); b.Write((byte)8); break;     // FLTN(8)
+						case 'b': b.Write((byte)0xA5); b.Write((ushort)(sizes[c] <= 8000 ? 8000 : 0xFFFF)); break;
+						default: b.Write((byte)0xE7); b.Write((ushort)(sizes[c] <= 8000 ? 8000 : 0xFFFF)); b.Write(Collation); break;
+					}
+					string name = r.GetName(c);
+					BVarChar(b, name.Length > 128 ? name.Substring(0, 128) : name);
+				}
+			});
+			foreach (object[] row in rows)
+			{
+				w.Write((byte)0xD1);
+				for (int c = 0; c < n; c++)
+				{
+					object v = row[c];
+					bool isNull = v is DBNull;
+					switch (kinds[c])
+					{
+						case 'i': w.Write((byte)(isNull ? 0 : 4)); if (!isNull) w.Write(Convert.ToInt32(v)); break;
+						case 'l': w.Write((byte)(isNull ? 0 : 8)); if (!isNull) w.Write(Convert.ToInt64(v)); break;
+						case 'f': w.Write((byte)(isNull ? 0 : 8)); if (!isNull) w.Write(Convert.ToDouble(v, CultureInfo.InvariantCulture)); break;
+						default:
+							byte[] bytes = isNull ? null : kinds[c] == 'b' ? (byte[])v : Encoding.Unicode.GetBytes(Text(v));
+							if (sizes[c] <= 8000)
+							{
+								w.Write((ushort)(isNull ? 0xFFFF : bytes.Length));
+								if (!isNull)
+									w.Write(bytes);
+							}
+							else if (isNull)
+								w.Write(ulong.MaxValue);
+							else
+							{
+								// (MAX) types go as PLP: total length, one chunk (length, bytes), then an empty chunk
+								w.Write((ulong)bytes.Length);
+								if (bytes.Length > 0)
+								{
+									w.Write(bytes.Length);
+									w.Write(bytes);
+								}
+								w.Write(0);
+							}
+							break;
+					}
+				}
+			}
+			w.Flush();
+			long at = w.BaseStream.Position;
+			Done(w, DoneMore | DoneCount, 0xC1, rows.Count);    // 0xC1 = SELECT
+			return at;
+		}
+
+		static byte[] PreLoginAnswer()
+		{
+			// options (token, offset, length), 0xFF, then the data: VERSION, ENCRYPTION = 2 (not supported),
+			// INSTOPT = 0 (the instance is fine), MARS = 0
+			var a = new List<byte>();
+			byte[][] data = { new byte[] { 16, 0, 0x03, 0xE8, 0, 0 }, new byte[] { 2 }, new byte[] { 0 }, new byte[] { 0 } };
+			byte[] ids = { 0, 1, 2, 4 };
+			int offset = 5 * ids.Length + 1;
+			for (int i = 0; i < ids.Length; i++)
+			{
+				a.AddRange(new[] { ids[i], (byte)(offset >> 8), (byte)offset, (byte)0, (byte)data[i].Length });
+				offset += data[i].Length;
+			}
+			a.Add(0xFF);
+			foreach (byte[] d in data)
+				a.AddRange(d);
+			return a.ToArray();
+		}
+
+		#endregion
+
+		#region Catalogs
+
+		// Opens the catalog's SQLite file, making it from its seed script (or empty for master) the first time.
+		bool Use(string name)
+		{
+			if (name.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0 || name.StartsWith(".", StringComparison.Ordinal))
+				return false;
+			string file = Path.Combine(Program.Folder, name.ToUpperInvariant() + ".db");
+			lock (Program.FileLock)
+			{
+				if (!File.Exists(file))
+				{
+					string seed = null;
+					if (Program.SeedDir != null && Directory.Exists(Program.SeedDir))
+						foreach (string f in Directory.GetFiles(Program.SeedDir, "*.sql"))
+							if (string.Equals(Path.GetFileNameWithoutExtension(f), name, StringComparison.OrdinalIgnoreCase))
+								seed = f;
+					if (seed == null && !string.Equals(name, "master", StringComparison.OrdinalIgnoreCase))
+						return false;
+					// build under a temporary name, so a failed script leaves no half-made catalog
+					string temp = file + ".new";
+					File.Delete(temp);
+					using (var c = new SqliteConnection("Data Source=" + temp + ";Pooling=False"))
+					{
+						c.Open();
+						if (seed != null)
+							using (SqliteCommand cmd = c.CreateCommand())
+							{
+								cmd.CommandText = File.ReadAllText(seed);
+								cmd.ExecuteNonQuery();
+							}
+					}
+					File.Move(temp, file);
+				}
+			}
+			if (db != null)
+				db.Dispose();
+			db = new SqliteConnection("Data Source=" + file);
+			db.Open();
+			catalog = name;
+			return true;
+		}
+
+		void Log(string sql)
+		{
+			if (Program.LogFile == null)
+				return;
+			lock (Program.FileLock)
+				File.AppendAllText(Program.LogFile, catalog.ToUpperInvariant() + "\t" + Regex.Replace(sql.Trim(), @"\s*[\r\n]+\s*", " ") + "\n");
+		}
+
+		#endregion
+
+		#region TDS framing and tokens
+
+		// Reads one message (one or more packets up to the end-of-message bit) with the status of its first
+		// packet; null when the client has gone.
+		byte[] ReadMessage(out byte type, out byte status)
+		{
+			var body = new MemoryStream();
+			type = status = 0;
+			for (bool first = true; ; first = false)
+			{
+				byte[] header = ReadExact(8, first);
+				if (header == null)
+					return null;
+				if (first)
+				{
+					type = header[0];
+					status = header[1];
+				}
+				status |= (byte)(header[1] & 0x02);    // "ignore" may come on the last packet
+				byte[] payload = ReadExact((header[2] << 8 | header[3]) - 8, false);
+				body.Write(payload, 0, payload.Length);
+				if ((header[1] & 1) != 0)
+					return body.ToArray();
+			}
+		}
+
+		byte[] ReadExact(int count, bool endAllowed)
+		{
+			var buffer = new byte[count];
+			for (int got = 0, n; got < count; got += n)
+				if ((n = net.Read(buffer, got, count - got)) == 0)
+				{
+					if (got == 0 && endAllowed)
+						return null;
+					throw new IOException("connection closed inside a packet");
+				}
+			return buffer;
+		}
+
+		// Sends a reply message, cut into packets of the size agreed at login.
+		void Send(byte[] data)
+		{
+			int max = packetSize - 8, pos = 0;
+			byte id = 1;
+			do
+			{
+				int n = Math.Min(max, data.Length - pos);
+				var p = new byte[n + 8];
+				p[0] = Reply;
+				p[1] = (byte)(pos + n == data.Length ? 1 : 0);
+				p[2] = (byte)((n + 8) >> 8);
+				p[3] = (byte)(n + 8);
+				p[5] = 0x33;    // server process id
+				p[6] = id++;
+				Buffer.BlockCopy(data, pos, p, 8, n);
+				net.Write(p, 0, p.Length);
+				pos += n;
+			} while (pos < data.Length);
+		}
+
+		static byte[] Tokens(Action<BinaryWriter> write)
+		{
+			var ms = new MemoryStream();
+			using (var w = new BinaryWriter(ms))
+				write(w);
+			return ms.ToArray();
+		}
+
+		// A token with a 2-byte length before its body (or, for COLMETADATA, a 2-byte column count).
+		static void Token(BinaryWriter w, byte token, Action<BinaryWriter> body)
+		{
+			byte[] b = Tokens(body);
+			Token(w, token, b.Length, x => x.Write(b));
+		}
+
+		static void Token(BinaryWriter w, byte token, int lengthOrCount, Action<BinaryWriter> body)
+		{
+			w.Write(token);
+			w.Write((ushort)lengthOrCount);
+			body(w);
+		}
+
+		static void EnvChange(BinaryWriter w, byte type, string newValue, string oldValue)
+		{
+			Token(w, 0xE3, b => { b.Write(type); BVarChar(b, newValue); BVarChar(b, oldValue); });
+		}
+
+		static void Error(BinaryWriter w, int number, byte severity, string message)
+		{
+			Token(w, 0xAA, b =>
+			{
+				b.Write(number);
+				b.Write((byte)1);                     // state
+				b.Write(severity);                    // class 11 and up makes SqlClient throw SqlException
+				b.Write((ushort)message.Length);
+				b.Write(Encoding.Unicode.GetBytes(message));
+				BVarChar(b, "SqlServerStandIn");     // server
+				BVarChar(b, "");                     // procedure
+				b.Write(1);                          // line
+			});
+		}
+
+		static void Done(BinaryWriter w, int status, int command, long rows)
+		{
+			w.Write((byte)0xFD);
+			w.Write((ushort)status);
+			w.Write((ushort)command);
+			w.Write(rows);
+		}
+
+		static byte[] Concat(byte[] a, byte[] b)
+		{
+			var both = new byte[a.Length + b.Length];
+			a.CopyTo(both, 0);
+			b.CopyTo(both, a.Length);
+			return both;
+		}
+
+		static void BVarChar(BinaryWriter w, string s)
+		{
+			w.Write((byte)s.Length);
+			w.Write(Encoding.Unicode.GetBytes(s));
+		}
+
+		static string Text(object v)
+		{
+			return Convert.ToString(v, CultureInfo.InvariantCulture);
+		}
+
+		#endregion
+	}
+}
