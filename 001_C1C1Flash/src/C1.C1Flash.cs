@@ -73,7 +73,7 @@ namespace C1.C1Flash
                 // assignment.
                 if (value.Width <= 0 || value.Width > 2880 || value.Height <= 0 || value.Height > 2880)
                 {
-                    throw new ArgumentOutOfRangeException(Localization.GetString(("Please use value between 1 and 2880 for Width and Height.")));
+                    throw new ArgumentOutOfRangeException(Localizer.GetString(("Please use value between 1 and 2880 for Width and Height.")));
                 }
                 this.size = value;
             }
@@ -310,7 +310,7 @@ namespace C1.C1Flash
             // This is the same 1 to 2880 pixel range that Width, Height and Entity.Size enforce.
             if (width <= 0 || width > 2880 || height <= 0 || height > 2880)
             {
-                throw new ArgumentOutOfRangeException(Localization.GetString(("Please use value between 1 and 2880 for Width and Height.")));
+                throw new ArgumentOutOfRangeException(Localizer.GetString(("Please use value between 1 and 2880 for Width and Height.")));
             }
             this._width = width;
             this._height = height;
@@ -621,7 +621,7 @@ namespace C1.C1Flash
                 // message text names 0 to 3.
                 if (value < 0 || value > ImageStateCount)
                 {
-                    throw new ArgumentOutOfRangeException(Localization.GetString("The index value must be between 0 and 3."));
+                    throw new ArgumentOutOfRangeException(Localizer.GetString("The index value must be between 0 and 3."));
                 }
                 this._imageIndex = value; 
             }
@@ -804,7 +804,7 @@ namespace C1.C1Flash
                 // 20, 5, with a size of 60 x 20.
                 if (this._pageHeader == null)
                 {
-                    this._pageHeader = new StaticText(Localization.GetString("Page Header"));
+                    this._pageHeader = new StaticText(Localizer.GetString("Page Header"));
                     Size size = new Size(60, 20);                
                     this._pageHeader.Location = new Point(20, 5);
                     this._pageHeader.Size = size;
@@ -836,7 +836,7 @@ namespace C1.C1Flash
             {
                 if (this._pageFooter == null)
                 {
-                    this._pageFooter = new StaticText(Localization.GetString("Page Footer"));
+                    this._pageFooter = new StaticText(Localizer.GetString("Page Footer"));
                     Size size = new Size(60, 20);                
                     // The footer's y position uses the slide height at the time of first access.
                     // Changing Height later does not move an existing footer.
@@ -949,7 +949,7 @@ namespace C1.C1Flash
                 // at the next Render call.
                 if (value <= 0 || value > 2880)
                 {
-                    throw new ArgumentOutOfRangeException(Localization.GetString("Please use value between 1 and 2880 for Width and Height."));
+                    throw new ArgumentOutOfRangeException(Localizer.GetString("Please use value between 1 and 2880 for Width and Height."));
                 }
                 this._width = value;
             }
@@ -973,7 +973,7 @@ namespace C1.C1Flash
             {
                 if (value <= 0 || value > 2880)
                 {
-                    throw new ArgumentOutOfRangeException(Localization.GetString("Please use value between 1 and 2880 for Width and Height."));
+                    throw new ArgumentOutOfRangeException(Localizer.GetString("Please use value between 1 and 2880 for Width and Height."));
                 }
                 this._height = value;
             }
@@ -1020,7 +1020,7 @@ namespace C1.C1Flash
                 // frames per second, and 100000 ms gives 0.01.
                 if (value < 10 || value > 100000)
                 {
-                    throw new ArgumentOutOfRangeException(Localization.GetString("The valid value for Interval property is between 10 to 100000."));
+                    throw new ArgumentOutOfRangeException(Localizer.GetString("The valid value for Interval property is between 10 to 100000."));
                 }
                 this._interval = value;
             }

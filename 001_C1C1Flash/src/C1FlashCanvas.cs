@@ -49,7 +49,7 @@ namespace C1.C1Flash
 			C1.Win.ProviderInfo.Validate(typeof(C1FlashCanvas), this);
 			if (width <= 0 || width > 2880 || height <= 0 || height > 2880)
 			{
-				throw new ArgumentOutOfRangeException(Strings.Translate("Please use value between 1 and 2880 for Width and Height."));
+				throw new ArgumentOutOfRangeException(Localizer.GetString("Please use value between 1 and 2880 for Width and Height."));
 			}
 			this.width = width;
 			this.height = height;
@@ -71,9 +71,9 @@ namespace C1.C1Flash
 		/// <summary>
 		/// Gets or sets the width of the canvas.
 		/// </summary>
-		[C1Category("Size")]
+		[LocalizedCategory("Size")]
 		[DefaultValue(550)]
-		[C1Description("Gets or sets the width of the canvas.")]
+		[LocalizedDescription("Gets or sets the width of the canvas.")]
 		public int Width
 		{
 			get
@@ -84,7 +84,7 @@ namespace C1.C1Flash
 			{
 				if (value <= 0 || value > 2880)
 				{
-					throw new ArgumentOutOfRangeException(Strings.Translate("Please use value between 1 and 2880 for Width and Height."));
+					throw new ArgumentOutOfRangeException(Localizer.GetString("Please use value between 1 and 2880 for Width and Height."));
 				}
 				// Only the pixel field changes here; the movie size is synced from it when
 				// rendering.
@@ -95,9 +95,9 @@ namespace C1.C1Flash
 		/// <summary>
 		/// Gets or sets the height of the canvas.
 		/// </summary>
-		[C1Category("Size")]
+		[LocalizedCategory("Size")]
 		[DefaultValue(400)]
-		[C1Description("Gets or sets the height of the canvas.")]
+		[LocalizedDescription("Gets or sets the height of the canvas.")]
 		public int Height
 		{
 			get
@@ -108,7 +108,7 @@ namespace C1.C1Flash
 			{
 				if (value <= 0 || value > 2880)
 				{
-					throw new ArgumentOutOfRangeException(Strings.Translate("Please use value between 1 and 2880 for Width and Height."));
+					throw new ArgumentOutOfRangeException(Localizer.GetString("Please use value between 1 and 2880 for Width and Height."));
 				}
 				this.height = value;
 			}
@@ -117,7 +117,7 @@ namespace C1.C1Flash
 		/// <summary>
 		/// Clears all the content of the canvas.
 		/// </summary>
-		[C1Description("Clears all the content of the canvas.")]
+		[LocalizedDescription("Clears all the content of the canvas.")]
 		public void Clear(System.Drawing.Color color)
 		{
 			// Objects are cleared first, then the movie background is set; Transparent makes the
@@ -129,7 +129,7 @@ namespace C1.C1Flash
 		/// <summary>
 		/// Renders the flash content to a SWF file.
 		/// </summary>
-		[C1Description("Renders the flash content to a SWF file.")]
+		[LocalizedDescription("Renders the flash content to a SWF file.")]
 		public void RenderToFile(string fileName)
 		{
 			// The pixel size is pushed to the movie on every render, because Width and Height
@@ -142,7 +142,7 @@ namespace C1.C1Flash
 		/// <summary>
 		/// Renders the flash content to a memory stream.
 		/// </summary>
-		[C1Description("Renders the flash content to a memory stream.")]
+		[LocalizedDescription("Renders the flash content to a memory stream.")]
 		public void RenderToStream(MemoryStream memStream)
 		{
 			movie.Width = width * 20;

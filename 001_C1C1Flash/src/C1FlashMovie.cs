@@ -43,7 +43,7 @@ namespace C1.C1Flash
 			// run.
 			if (width <= 0 || width > 2880 * 20 || height <= 0 || height > 2880 * 20)
 			{
-				throw new ArgumentOutOfRangeException(Strings.Translate("Please use value between 1 and 57600 for Width and Height."));
+				throw new ArgumentOutOfRangeException(Localizer.GetString("Please use value between 1 and 57600 for Width and Height."));
 			}
 			this.width = width;
 			this.height = height;
@@ -54,7 +54,7 @@ namespace C1.C1Flash
 		/// <summary>
 		/// Initialize a new instance of C1FlashMovie object.
 		/// </summary>
-		[C1Description("Initialize a new instance of C1FlashMovie object.")]
+		[LocalizedDescription("Initialize a new instance of C1FlashMovie object.")]
 		public C1FlashMovie()
 		{
 			C1.Win.ProviderInfo.Validate(typeof(C1FlashMovie), this);
@@ -64,13 +64,13 @@ namespace C1.C1Flash
 		/// <summary>
 		/// Initialize a new instance of C1FlashMovie object with the specified width and height.
 		/// </summary>
-		[C1Description("Initialize a new instance of C1FlashMovie object with the specified width and height.")]
+		[LocalizedDescription("Initialize a new instance of C1FlashMovie object with the specified width and height.")]
 		public C1FlashMovie(int width, int height)
 			: this()
 		{
 			if (width <= 0 || width > 2880 * 20 || height <= 0 || height > 2880 * 20)
 			{
-				throw new ArgumentOutOfRangeException(Strings.Translate("Please use value between 1 and 57600 for Width and Height."));
+				throw new ArgumentOutOfRangeException(Localizer.GetString("Please use value between 1 and 57600 for Width and Height."));
 			}
 			this.width = width;
 			this.height = height;
@@ -79,7 +79,7 @@ namespace C1.C1Flash
 		/// <summary>
 		/// Initialize a new instance of C1FlashMovie object with the specified width, height and frame rate.
 		/// </summary>
-		[C1Description("Initialize a new instance of C1FlashMovie object with the specified width, height and frame rate.")]
+		[LocalizedDescription("Initialize a new instance of C1FlashMovie object with the specified width, height and frame rate.")]
 		public C1FlashMovie(int width, int height, float frameRate)
 			: this(width, height)
 		{
@@ -123,7 +123,7 @@ namespace C1.C1Flash
 		/// Gets or sets the frame rate of the movie.
 		/// </summary>
 		[DefaultValue(12.0f)]
-		[C1Description("Gets or sets the frame rate of the movie.")]
+		[LocalizedDescription("Gets or sets the frame rate of the movie.")]
 		public float FrameRate
 		{
 			get
@@ -143,9 +143,9 @@ namespace C1.C1Flash
 		/// <summary>
 		/// Gets or sets the width of the movie.
 		/// </summary>
-		[C1Category("Size")]
+		[LocalizedCategory("Size")]
 		[DefaultValue(11000)]
-		[C1Description("Gets or sets the width of the movie.")]
+		[LocalizedDescription("Gets or sets the width of the movie.")]
 		public int Width
 		{
 			get
@@ -156,7 +156,7 @@ namespace C1.C1Flash
 			{
 				if (value <= 0 || value > 2880 * 20)
 				{
-					throw new ArgumentOutOfRangeException(Strings.Translate("Please use value between 1 and 57600 for Width and Height."));
+					throw new ArgumentOutOfRangeException(Localizer.GetString("Please use value between 1 and 57600 for Width and Height."));
 				}
 				this.width = value;
 			}
@@ -165,9 +165,9 @@ namespace C1.C1Flash
 		/// <summary>
 		/// Gets or sets the height of the movie.
 		/// </summary>
-		[C1Category("Size")]
+		[LocalizedCategory("Size")]
 		[DefaultValue(8000)]
-		[C1Description("Gets or sets the height of the movie.")]
+		[LocalizedDescription("Gets or sets the height of the movie.")]
 		public int Height
 		{
 			get
@@ -178,7 +178,7 @@ namespace C1.C1Flash
 			{
 				if (value <= 0 || value > 2880 * 20)
 				{
-					throw new ArgumentOutOfRangeException(Strings.Translate("Please use value between 1 and 57600 for Width and Height."));
+					throw new ArgumentOutOfRangeException(Localizer.GetString("Please use value between 1 and 57600 for Width and Height."));
 				}
 				this.height = value;
 			}
@@ -188,8 +188,8 @@ namespace C1.C1Flash
 		/// Gets or sets the back ground color.
 		/// </summary>
 		[DefaultValue(typeof(Color), "Empty")]
-		[C1Category("Appearance")]
-		[C1Description("Gets or sets the back ground color.")]
+		[LocalizedCategory("Appearance")]
+		[LocalizedDescription("Gets or sets the back ground color.")]
 		public Color BackgroundColor
 		{
 			get
@@ -200,7 +200,7 @@ namespace C1.C1Flash
 			{
 				if (value == Color.Transparent)
 				{
-					throw new System.ArgumentException(Strings.Translate("Transparent back ground color is not supported."));
+					throw new System.ArgumentException(Localizer.GetString("Transparent back ground color is not supported."));
 				}
 				this.backgroundColor = value;
 			}
@@ -215,7 +215,7 @@ namespace C1.C1Flash
 		/// <returns>
 		/// An object of type FFrame.
 		/// </returns>
-		[C1Description("Gets a frame object from the index.")]
+		[LocalizedDescription("Gets a frame object from the index.")]
 		public FFrame Frames(int index)
 		{
 			// Reading any index marks every frame up to it as used, so touching frame 9 makes a 10
@@ -242,7 +242,7 @@ namespace C1.C1Flash
 		/// <summary>
 		/// Gets a frame object from the index.
 		/// </summary>
-		[C1Description("Gets a frame object from the index.")]
+		[LocalizedDescription("Gets a frame object from the index.")]
 		public FFrame this[int index]
 		{
 			get
@@ -267,7 +267,7 @@ namespace C1.C1Flash
 		/// <summary>
 		/// Cleans the movie.
 		/// </summary>
-		[C1Description("Cleans the movie.")]
+		[LocalizedDescription("Cleans the movie.")]
 		public void Clean()
 		{
 			// A new list replaces the old one, so frames handed out earlier no longer belong to
@@ -315,7 +315,7 @@ namespace C1.C1Flash
 		/// <summary>
 		/// Renders the flash content to a SWF file.
 		/// </summary>
-		[C1Description("Renders the flash content to a SWF file.")]
+		[LocalizedDescription("Renders the flash content to a SWF file.")]
 		public void RenderToFile(string fileName)
 		{
 			MovieWriter flashSWF = SharedRender();
@@ -327,7 +327,7 @@ namespace C1.C1Flash
 		/// <summary>
 		/// Renders the flash content to a memory stream.
 		/// </summary>
-		[C1Description("Renders the flash content to a memory stream.")]
+		[LocalizedDescription("Renders the flash content to a memory stream.")]
 		public void RenderToStream(MemoryStream memStream)
 		{
 			MovieWriter flashSWF = SharedRender();

@@ -51,7 +51,7 @@ namespace C1.C1Flash
 		{
 			if (pie && chord)
 			{
-				throw new ArgumentException(CRes.GetString("At most only one can be True among the parameters pie and chord."));
+				throw new ArgumentException(Localizer.GetString("At most only one can be True among the parameters pie and chord."));
 			}
 			this.pie = pie;
 			this.chord = chord;

@@ -29,7 +29,7 @@ namespace C1.C1Flash
 			// The start point is followed by pairs, so the length must be odd and at least 3.
 			if (points.Length < 3 || (points.Length-1) % 2 != 0)
 			{
-				throw new ArgumentException(CRes.GetString("Invalid number of Points"));
+				throw new ArgumentException(Localizer.GetString("Invalid number of Points"));
 			}
 			this.points = points;
 		}
@@ -102,7 +102,7 @@ namespace C1.C1Flash
 		{
 			if (cubics.Length < 4 || (cubics.Length - 1) % 3 != 0)
 			{
-				throw new ArgumentException(CRes.GetString("Invalid number of Points"));
+				throw new ArgumentException(Localizer.GetString("Invalid number of Points"));
 			}
 			int nCubicNumbers = ((cubics.Length-1)/3);
 			// Each cubic turns into four quadratics, 8 points, and neighbouring cubics share their

@@ -195,7 +195,7 @@ namespace C1.C1Flash
 		/// <summary>
 		/// Resets the coordinate transformation caused by previous call on Translate, Rotate or Scale methods.
 		/// </summary>
-		[C1Description("Resets the coordinate transformation caused by previous call on Translate, Rotate or Scale methods.")]		
+		[LocalizedDescription("Resets the coordinate transformation caused by previous call on Translate, Rotate or Scale methods.")]		
 		public void ResetTransform()
 		{
 			TranslateX = 0;
@@ -227,7 +227,7 @@ namespace C1.C1Flash
 				// 1.0 are accepted.
 				if (value < 0.0 || value > 1.0)
 				{
-					throw new ArgumentOutOfRangeException("Opacity", CRes.GetString("Value should between 0.00 and 1.00."));
+					throw new ArgumentOutOfRangeException("Opacity", Localizer.GetString("Value should between 0.00 and 1.00."));
 				}
 				OpacityValue = value;
 			}

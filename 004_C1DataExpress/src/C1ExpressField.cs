@@ -268,7 +268,7 @@ namespace C1.Data.Express
 					if (!isFound)
 					{
 						if (!ExpressUtil.IsValidTableName(value))
-							throw new Exception(C1Localizer.GetString("C1Data", "C1ExpressField.DbTableName.Error.InvalidName"));
+							throw new Exception(Localizer.GetString("C1Data", "C1ExpressField.DbTableName.Error.InvalidName"));
 
 						this._dbTableName = value;
 						this._dbFieldName = "";
@@ -338,10 +338,10 @@ namespace C1.Data.Express
 					TableView tableView = compositeTable.CompositeTableDef.TableViews[this._dbTableName];
 
 					if (tableView == null)
-						throw new Exception(C1Localizer.GetString("C1Data", "C1ExpressField.DbTableName.Error.UnknownTable"));
+						throw new Exception(Localizer.GetString("C1Data", "C1ExpressField.DbTableName.Error.UnknownTable"));
 
 					if (tableView.Fields[value] != null && C1DataSchemaManager.IsHiddenRelatedField(tableView.Fields[value]))
-						throw new Exception(C1Localizer.GetString("C1Data", "C1ExpressField.DbFieldName.Error.NameConflict"));
+						throw new Exception(Localizer.GetString("C1Data", "C1ExpressField.DbFieldName.Error.NameConflict"));
 
 					string tableName = (tableView.Table as DbTable).DbTableName;
 
@@ -387,7 +387,7 @@ namespace C1.Data.Express
 
 					if (RefField.TableField == null && !ExpressUtil.IsValidTableName(value))
 					{
-						throw new Exception(C1Localizer.GetString("C1Data", "C1ExpressField.DbFieldName.Error.NameConflict"));
+						throw new Exception(Localizer.GetString("C1Data", "C1ExpressField.DbFieldName.Error.NameConflict"));
 					}
 				}
 				else
@@ -420,14 +420,14 @@ namespace C1.Data.Express
 
 				if (value.Trim().Length == 0)
 				{
-					throw new Exception(C1Localizer.GetString("C1Data", "C1ExpressField.Name.Error.NameEmpty"));
+					throw new Exception(Localizer.GetString("C1Data", "C1ExpressField.Name.Error.NameEmpty"));
 				}
 
 				for (int i = 0; i < this._table.Fields.Count; i++)
 				{
 					if (string.Compare(this._table.Fields[i].Name, value.Trim(), true, CultureInfo.InvariantCulture) == 0 && this._table.Fields[i] != this)
 					{
-						throw new Exception(C1Localizer.GetString("C1Data", "C1ExpressField.Name.Error.NameConflict"));
+						throw new Exception(Localizer.GetString("C1Data", "C1ExpressField.Name.Error.NameConflict"));
 					}
 				}
 
@@ -954,7 +954,7 @@ namespace C1.Data.Express
 		public new void RemoveAt(int index)
 		{
 			if (C1ExpressServices.IsTheOnlyPrimary(this[index]))
-				throw new Exception(C1Localizer.GetString("C1Data", "C1ExpressField.RemoveAt.Error.OnlyPrimaryKey"));
+				throw new Exception(Localizer.GetString("C1Data", "C1ExpressField.RemoveAt.Error.OnlyPrimaryKey"));
 
 			this.List.RemoveAt(index);
 		}
@@ -971,7 +971,7 @@ namespace C1.Data.Express
 		public void Remove(C1ExpressField field)
 		{
 			if (C1ExpressServices.IsTheOnlyPrimary(field))
-				throw new Exception(C1Localizer.GetString("C1Data", "C1ExpressField.RemoveAt.Error.OnlyPrimaryKey"));
+				throw new Exception(Localizer.GetString("C1Data", "C1ExpressField.RemoveAt.Error.OnlyPrimaryKey"));
 
 			this.List.Remove(field);
 		}

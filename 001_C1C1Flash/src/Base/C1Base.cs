@@ -567,7 +567,7 @@ namespace C1.C1Flash.Base
 			// Outside 0..1 throws.
 			if (opacity < 0 || opacity > 1)
 			{
-				throw new ArgumentOutOfRangeException("Opacity", C1.Util.Localization.StringTables.GetString("Value should between 0.00 and 1.00."));
+				throw new ArgumentOutOfRangeException("Opacity", C1.Util.Localization.Localizer.GetString("Value should between 0.00 and 1.00."));
 			}
 			// Full opacity returns null to mean no transform, so callers must accept null.
 			if (opacity == 1)
@@ -615,7 +615,7 @@ namespace C1.C1Flash.Base
 			// The ratio is written as a single byte, so it must be 0..255.
 			if (ratio > 255)
 			{
-				throw new System.ArgumentOutOfRangeException(C1.Util.Localization.StringTables.GetString("Ratio must be between 0 to 255"));
+				throw new System.ArgumentOutOfRangeException(C1.Util.Localization.Localizer.GetString("Ratio must be between 0 to 255"));
 			}
 			this.ratio = ratio;
 			this.color = color;
@@ -633,7 +633,7 @@ namespace C1.C1Flash.Base
 			{
 				if (value > 255)
 				{
-					throw new System.ArgumentOutOfRangeException(C1.Util.Localization.StringTables.GetString("Ratio must be between 0 to 255"));
+					throw new System.ArgumentOutOfRangeException(C1.Util.Localization.Localizer.GetString("Ratio must be between 0 to 255"));
 				}
 				ratio = value;
 			}
@@ -727,7 +727,7 @@ namespace C1.C1Flash.Base
 			// At most 8 records are accepted. The 9th throws and the list stays unchanged.
 			if (fGradients.Count >= 8)
 			{
-				throw new Exception(C1.Util.Localization.StringTables.GetString("No more gradient record could be added, limitation is 8."));
+				throw new Exception(C1.Util.Localization.Localizer.GetString("No more gradient record could be added, limitation is 8."));
 			}
 				
 			int opos = _getposition(v.Ratio);
@@ -1061,7 +1061,7 @@ namespace C1.C1Flash.Base
 			// Both ratios are written as single bytes.
 			if (ratio1 > 255 || ratio2 > 255)
 			{
-				throw new System.ArgumentOutOfRangeException(C1.Util.Localization.StringTables.GetString("Ratio must be between 0 to 255"));
+				throw new System.ArgumentOutOfRangeException(C1.Util.Localization.Localizer.GetString("Ratio must be between 0 to 255"));
 			}
 			this.ratio1 = ratio1;
 			this.color1 = color1;
@@ -1082,7 +1082,7 @@ namespace C1.C1Flash.Base
 			{
 				if (value > 255)
 				{
-					throw new System.ArgumentOutOfRangeException(C1.Util.Localization.StringTables.GetString("Ratio must be between 0 to 255"));
+					throw new System.ArgumentOutOfRangeException(C1.Util.Localization.Localizer.GetString("Ratio must be between 0 to 255"));
 				}
 				ratio1 = value;
 			}
@@ -1107,7 +1107,7 @@ namespace C1.C1Flash.Base
 			{
 				if (value > 255)
 				{
-					throw new System.ArgumentOutOfRangeException(C1.Util.Localization.StringTables.GetString("Ratio must be between 0 to 255"));
+					throw new System.ArgumentOutOfRangeException(C1.Util.Localization.Localizer.GetString("Ratio must be between 0 to 255"));
 				}
 				ratio2 = value;
 			}
@@ -1201,7 +1201,7 @@ namespace C1.C1Flash.Base
 			// Same limit of 8 as GradientRecordCollection.
 			if (fGradients.Count >= 8)
 			{
-				throw new Exception(C1.Util.Localization.StringTables.GetString("No more gradient record could be added, limitation is 8."));
+				throw new Exception(C1.Util.Localization.Localizer.GetString("No more gradient record could be added, limitation is 8."));
 			}
 				
 			int opos = _getposition(v.Ratio1);

@@ -32,7 +32,7 @@ namespace C1.C1Flash.SlideDesigner
 
 			InitializeComponent();
 			//---- localization ---------
-			C1.Util.Localization.C1Localizer.Localize(this, components);
+			C1.Util.Localization.Localizer.Localize(this, components);
 		}
 
 		protected override void Dispose( bool disposing )

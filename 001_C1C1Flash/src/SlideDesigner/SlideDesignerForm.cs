@@ -86,7 +86,7 @@ namespace C1.C1Flash.SlideDesigner
 
 			// Runs after InitializeComponent so the created controls and components exist when it
 			// is called.
-			C1.Util.Localization.cq.AA(this, this.components );
+			C1.Util.Localization.Localizer.Localize(this, this.components );
         }
 
         protected override void Dispose(bool disposing)
@@ -769,7 +769,7 @@ namespace C1.C1Flash.SlideDesigner
             // the buttons silently. Cancel leaves the current buttons and styleIndex unchanged.
             if (!respaceing && canvas.bda.Count > 0)
             {
-                DialogResult dr = MessageBox.Show(C1.Util.Localization.cq.A9("Do you want to replace the current button set?"), "C1Flash", MessageBoxButtons.OKCancel);
+                DialogResult dr = MessageBox.Show(C1.Util.Localization.Localizer.GetString("Do you want to replace the current button set?"), "C1Flash", MessageBoxButtons.OKCancel);
                 if (dr == DialogResult.Cancel) return;
             }
 

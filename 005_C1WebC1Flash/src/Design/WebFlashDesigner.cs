@@ -32,7 +32,7 @@ namespace C1.Web.C1Flash.Design
 			// follows that assembly's attribute.
 			string product = ((AssemblyProductAttribute)Attribute.GetCustomAttribute(
 				Assembly.GetAssembly(typeof(C1WebFlash)), typeof(AssemblyProductAttribute))).Product;
-			this.Verbs.Add(new DesignerVerb(string.Format(C1.Util.Localization.J.fc("About {0}..."), product), new EventHandler(doAbout)));
+			this.Verbs.Add(new DesignerVerb(string.Format(C1.Util.Localization.Localizer.GetString("About {0}..."), product), new EventHandler(doAbout)));
 
             // Stored after base initialization; GetDesignTimeHtml falls back to the base output
             // while this is null.
@@ -66,7 +66,7 @@ namespace C1.Web.C1Flash.Design
                 {
                     using (HtmlTextWriter writer = new HtmlTextWriter(sw))
                     {
-						string webSite = C1.Util.Localization.J.fc("http://www.veltenor.com");
+						string webSite = C1.Util.Localization.Localizer.GetString("http://www.veltenor.com");
 						// Width and Height are written through their string form, so a unit such
 						// as "200px" is kept in the style.
 						writer.Write("<div style=\"border:1px solid #dddddd; overflow:auto; width:" + this._owner.Width.ToString() + 

@@ -14,7 +14,7 @@ namespace App.Data
 {
 	#region Consts
 	/// <summary>
-	/// Every field is static readonly, so each Localizer.RY call runs once when the class is first
+	/// Every field is static readonly, so each Localizer.GetString call runs once when the class is first
 	/// used. Captions keep the UI culture of that moment and do not change if the culture changes
 	/// later.
 	/// </summary>
@@ -75,112 +75,112 @@ namespace App.Data
 		internal static readonly int IconIndex10 = 10;
 
 		// Title messages
-		internal static readonly string AppTitle = Localizer.RY("VelteNor DataObjects Schema Designer");
-		internal static readonly string ProductName = Localizer.RY("VelteNor DataObjects for .NET");
-		internal static readonly string DesignerName = Localizer.RY("Schema Designer");
-		internal static readonly string ErrorCaption = Localizer.RY("Error");
-		internal static readonly string UntitledCaption = Localizer.RY("Untitled");
+		internal static readonly string AppTitle = Localizer.GetString("VelteNor DataObjects Schema Designer");
+		internal static readonly string ProductName = Localizer.GetString("VelteNor DataObjects for .NET");
+		internal static readonly string DesignerName = Localizer.GetString("Schema Designer");
+		internal static readonly string ErrorCaption = Localizer.GetString("Error");
+		internal static readonly string UntitledCaption = Localizer.GetString("Untitled");
 		
 		// Window names
-		internal static readonly string TablesCaption = Localizer.RY("Tables");
-		internal static readonly string TableCaption = Localizer.RY("Table");
-		internal static readonly string RelationsCaption = Localizer.RY("Relations");
-		internal static readonly string RelationCaption = Localizer.RY("Relation");
-		internal static readonly string DatabaseTablesCaption = Localizer.RY("Database Tables");
-		internal static readonly string DbTableCaption = Localizer.RY("DB Table");
-		internal static readonly string DataSetsCaption = Localizer.RY("DataSets");
-		internal static readonly string DataSetCaption = Localizer.RY("DataSet");
-		internal static readonly string CompositeTablesCaption = Localizer.RY("Composite Tables");
-		internal static readonly string CompositeTableCaption = Localizer.RY("Composite Table");
-		internal static readonly string CompositeTableTypeName = Localizer.RY("CompositeTable");
-		internal static readonly string SimpleTablesCaption = Localizer.RY("Simple Tables");
-		internal static readonly string SimpleTableCaption = Localizer.RY("Simple Table");
-		internal static readonly string TableTypeName = Localizer.RY("Table");
-		internal static readonly string FieldTypeName = Localizer.RY("Field");
-		internal static readonly string TableFieldTypeName = Localizer.RY("TableField");
-		internal static readonly string CompositeTableFieldTypeName = Localizer.RY("CompositeTableField");
-		internal static readonly string FieldCaption = Localizer.RY("Field");
-		internal static readonly string ConnectionsCaption = Localizer.RY("Connections");
-		internal static readonly string ConnectionCaption = Localizer.RY("Connection");
-		internal static readonly string ViewCaption = Localizer.RY("View");
-		internal static readonly string ViewsCaption = Localizer.RY("Views");
-		internal static readonly string AliasCaption = Localizer.RY("Alias");
-		internal static readonly string AliasesCaption = Localizer.RY("Aliases");
-		internal static readonly string SchemaCaption = Localizer.RY("Schema");
-		internal static readonly string ViewRelationTypeName = Localizer.RY("ViewRelation");
-		internal static readonly string CompositeDefRelationTypeName = Localizer.RY("CompositeDefRelation");
-		internal static readonly string ViewRelationsCaption = Localizer.RY("View relations");
-		internal static readonly string ConstraintsCaption = Localizer.RY("Constraints");
-		internal static readonly string CalculationsCaption = Localizer.RY("Calculations");
-		internal static readonly string JoinConditionsCaption = Localizer.RY("Join Conditions");
-		internal static readonly string CollectionCaption = Localizer.RY("Collection");
-		internal static readonly string TableViewCaption = Localizer.RY("Table view");
-		internal static readonly string CompositeDefViewTypeName = Localizer.RY("CompositeDefView");
-		internal static readonly string TableViewFieldCaption = Localizer.RY("Table view field");
+		internal static readonly string TablesCaption = Localizer.GetString("Tables");
+		internal static readonly string TableCaption = Localizer.GetString("Table");
+		internal static readonly string RelationsCaption = Localizer.GetString("Relations");
+		internal static readonly string RelationCaption = Localizer.GetString("Relation");
+		internal static readonly string DatabaseTablesCaption = Localizer.GetString("Database Tables");
+		internal static readonly string DbTableCaption = Localizer.GetString("DB Table");
+		internal static readonly string DataSetsCaption = Localizer.GetString("DataSets");
+		internal static readonly string DataSetCaption = Localizer.GetString("DataSet");
+		internal static readonly string CompositeTablesCaption = Localizer.GetString("Composite Tables");
+		internal static readonly string CompositeTableCaption = Localizer.GetString("Composite Table");
+		internal static readonly string CompositeTableTypeName = Localizer.GetString("CompositeTable");
+		internal static readonly string SimpleTablesCaption = Localizer.GetString("Simple Tables");
+		internal static readonly string SimpleTableCaption = Localizer.GetString("Simple Table");
+		internal static readonly string TableTypeName = Localizer.GetString("Table");
+		internal static readonly string FieldTypeName = Localizer.GetString("Field");
+		internal static readonly string TableFieldTypeName = Localizer.GetString("TableField");
+		internal static readonly string CompositeTableFieldTypeName = Localizer.GetString("CompositeTableField");
+		internal static readonly string FieldCaption = Localizer.GetString("Field");
+		internal static readonly string ConnectionsCaption = Localizer.GetString("Connections");
+		internal static readonly string ConnectionCaption = Localizer.GetString("Connection");
+		internal static readonly string ViewCaption = Localizer.GetString("View");
+		internal static readonly string ViewsCaption = Localizer.GetString("Views");
+		internal static readonly string AliasCaption = Localizer.GetString("Alias");
+		internal static readonly string AliasesCaption = Localizer.GetString("Aliases");
+		internal static readonly string SchemaCaption = Localizer.GetString("Schema");
+		internal static readonly string ViewRelationTypeName = Localizer.GetString("ViewRelation");
+		internal static readonly string CompositeDefRelationTypeName = Localizer.GetString("CompositeDefRelation");
+		internal static readonly string ViewRelationsCaption = Localizer.GetString("View relations");
+		internal static readonly string ConstraintsCaption = Localizer.GetString("Constraints");
+		internal static readonly string CalculationsCaption = Localizer.GetString("Calculations");
+		internal static readonly string JoinConditionsCaption = Localizer.GetString("Join Conditions");
+		internal static readonly string CollectionCaption = Localizer.GetString("Collection");
+		internal static readonly string TableViewCaption = Localizer.GetString("Table view");
+		internal static readonly string CompositeDefViewTypeName = Localizer.GetString("CompositeDefView");
+		internal static readonly string TableViewFieldCaption = Localizer.GetString("Table view field");
 
 
 		// error messages
-		internal static readonly string ConfirmDeleteTableViewFields = Localizer.RY("Existing TableView fields will be deleted. Continue?");
-		internal static readonly string ConfirmDeleteTableFields = Localizer.RY("Existing Table fields will be deleted. Continue?");
+		internal static readonly string ConfirmDeleteTableViewFields = Localizer.GetString("Existing TableView fields will be deleted. Continue?");
+		internal static readonly string ConfirmDeleteTableFields = Localizer.GetString("Existing Table fields will be deleted. Continue?");
 		/// <summary>
 		/// {0} takes the object type name (see GetObjectTypeName) and {1} the object name.
 		/// </summary>
-		internal static readonly string RenameFailedMessage = Localizer.RY("Could not rename {0} {1}. Make sure the new name is unique.");
-		internal static readonly string RenameTableFieldFailedMessage = Localizer.RY("Could not rename table field {0}. Make sure the new name is unique.");
-		internal static readonly string RetrieveFieldsNoConnectionMessage = Localizer.RY("Could not retrieve fields. Connection property not specified.");
-		internal static readonly string RetrieveFieldsNoCommandTextMessage = Localizer.RY("Could not retrieve fields. SelectCommandText property not specified.");
-		internal static readonly string RetrieveFieldsNoTableNameMessage = Localizer.RY("Could not retrieve fields. DbTableName property not specified.");
-		internal static readonly string RetrieveFieldsCheckPropertiesMessage = Localizer.RY("Could not retrieve fields. Check Connection, DbTableName and SelectCommandText properties.");
-	    internal static readonly string TableNotSpecifiedMessage = Localizer.RY("Table property is not specified.");
-		internal static readonly string LoadSchemaErrorMessage = Localizer.RY("Error loading schema from file. Additional information: {0}");
-		internal static readonly string SaveSchemaErrorMessage = Localizer.RY("Error saving schema to file. Additional information: {0}");
+		internal static readonly string RenameFailedMessage = Localizer.GetString("Could not rename {0} {1}. Make sure the new name is unique.");
+		internal static readonly string RenameTableFieldFailedMessage = Localizer.GetString("Could not rename table field {0}. Make sure the new name is unique.");
+		internal static readonly string RetrieveFieldsNoConnectionMessage = Localizer.GetString("Could not retrieve fields. Connection property not specified.");
+		internal static readonly string RetrieveFieldsNoCommandTextMessage = Localizer.GetString("Could not retrieve fields. SelectCommandText property not specified.");
+		internal static readonly string RetrieveFieldsNoTableNameMessage = Localizer.GetString("Could not retrieve fields. DbTableName property not specified.");
+		internal static readonly string RetrieveFieldsCheckPropertiesMessage = Localizer.GetString("Could not retrieve fields. Check Connection, DbTableName and SelectCommandText properties.");
+	    internal static readonly string TableNotSpecifiedMessage = Localizer.GetString("Table property is not specified.");
+		internal static readonly string LoadSchemaErrorMessage = Localizer.GetString("Error loading schema from file. Additional information: {0}");
+		internal static readonly string SaveSchemaErrorMessage = Localizer.GetString("Error saving schema to file. Additional information: {0}");
 		/// <summary>
 		/// {0} takes the document name, for example UntitledCaption when the schema has no file
 		/// yet.
 		/// </summary>
-		internal static readonly string SaveChangesPrompt = Localizer.RY("Do you want to save changes to {0}?");
-		internal static readonly string ConnectionStringMissingMessage = Localizer.RY("Connection string is not specified");
-		internal static readonly string DatabaseConnectionErrorMessage = Localizer.RY("Database connection error. Check connection string, user name and password.");
-		internal static readonly string NoTablesMessage = Localizer.RY("Database contains no tables for this user.");
-		internal static readonly string DeleteTablePrompt = Localizer.RY("Table {0} is used in other schema objects. Some properties will be set to null and some objects will be removed. Do you want to delete the table?");
-		internal static readonly string DeleteFieldPrompt = Localizer.RY("Field {0} is used in one or more relations. Some properties will be set to null and some objects will be removed. Do you want to delete the field?");
-		internal static readonly string DeleteRelationPrompt = Localizer.RY("Relation {0} is used in other schema objects. Some properties will be set to null and some objects will be removed. Do you want to delete the relation?");
-		internal static readonly string DeleteConnectionPrompt = Localizer.RY("Connection {0} is used in other schema objects. Some properties will be set to null and some objects will be removed. Do you want to delete the connection?");
-		internal static readonly string DeleteTableFieldsPrompt = Localizer.RY("One or more existing table fields are used in other schema objects. Some properties will be set to null and some objects will be removed. Do you want to proceed?");
+		internal static readonly string SaveChangesPrompt = Localizer.GetString("Do you want to save changes to {0}?");
+		internal static readonly string ConnectionStringMissingMessage = Localizer.GetString("Connection string is not specified");
+		internal static readonly string DatabaseConnectionErrorMessage = Localizer.GetString("Database connection error. Check connection string, user name and password.");
+		internal static readonly string NoTablesMessage = Localizer.GetString("Database contains no tables for this user.");
+		internal static readonly string DeleteTablePrompt = Localizer.GetString("Table {0} is used in other schema objects. Some properties will be set to null and some objects will be removed. Do you want to delete the table?");
+		internal static readonly string DeleteFieldPrompt = Localizer.GetString("Field {0} is used in one or more relations. Some properties will be set to null and some objects will be removed. Do you want to delete the field?");
+		internal static readonly string DeleteRelationPrompt = Localizer.GetString("Relation {0} is used in other schema objects. Some properties will be set to null and some objects will be removed. Do you want to delete the relation?");
+		internal static readonly string DeleteConnectionPrompt = Localizer.GetString("Connection {0} is used in other schema objects. Some properties will be set to null and some objects will be removed. Do you want to delete the connection?");
+		internal static readonly string DeleteTableFieldsPrompt = Localizer.GetString("One or more existing table fields are used in other schema objects. Some properties will be set to null and some objects will be removed. Do you want to proceed?");
 		/// <summary>
 		/// Same argument order as RenameFailedMessage, for example "Do you want to delete Table
 		/// Orders?".
 		/// </summary>
-		internal static readonly string DeleteObjectPrompt = Localizer.RY("Do you want to delete {0} {1}?");
-		internal static readonly string DeleteObjectsPrompt = Localizer.RY("Do you want to delete {0} objects(s)?");
-		internal static readonly string RetrieveFieldsPrompt = Localizer.RY("Do you want to retrieve fields? All existing fields will be deleted.");
+		internal static readonly string DeleteObjectPrompt = Localizer.GetString("Do you want to delete {0} {1}?");
+		internal static readonly string DeleteObjectsPrompt = Localizer.GetString("Do you want to delete {0} objects(s)?");
+		internal static readonly string RetrieveFieldsPrompt = Localizer.GetString("Do you want to retrieve fields? All existing fields will be deleted.");
 		/// <summary>
 		/// The leading space lets this be appended straight to a name, for example "R1" becomes "R1
 		/// (inverted)".
 		/// </summary>
-		internal static readonly string InvertedSuffix = Localizer.RY(" (inverted)");
-		internal static readonly string ClearSchemaBeforeImportPrompt = Localizer.RY("Clear schema before import?");
-		internal static readonly string VerificationFailedPrompt = Localizer.RY("Schema verification failed. Using this schema may cause errors. Save anyway?");
-		internal static readonly string NoTablesToImportMessage = Localizer.RY("No selected tables to import. Please select tables you want to import to schema.");
-		internal static readonly string ConnectionBuilderOpenMessage = Localizer.RY("Connection String Builder (Data Link Properties dialog) already open.");
-		internal static readonly string HelpFileNotFoundMessage = Localizer.RY("Cannot find the help file. C1DataObjects may not be correctly installed.");
-		internal static readonly string HelpRegistryMissingMessage = Localizer.RY("Could not find information about help file in registry. Check that C1DataObjects is correctly installed.");
+		internal static readonly string InvertedSuffix = Localizer.GetString(" (inverted)");
+		internal static readonly string ClearSchemaBeforeImportPrompt = Localizer.GetString("Clear schema before import?");
+		internal static readonly string VerificationFailedPrompt = Localizer.GetString("Schema verification failed. Using this schema may cause errors. Save anyway?");
+		internal static readonly string NoTablesToImportMessage = Localizer.GetString("No selected tables to import. Please select tables you want to import to schema.");
+		internal static readonly string ConnectionBuilderOpenMessage = Localizer.GetString("Connection String Builder (Data Link Properties dialog) already open.");
+		internal static readonly string HelpFileNotFoundMessage = Localizer.GetString("Cannot find the help file. C1DataObjects may not be correctly installed.");
+		internal static readonly string HelpRegistryMissingMessage = Localizer.GetString("Could not find information about help file in registry. Check that C1DataObjects is correctly installed.");
 
 
-		internal static readonly string NoCategoryCheckedMessage = Localizer.RY("You need to check at least one category of objects for import to proceed.");
-		internal static readonly string ImportNextHint = Localizer.RY("Press Next when you have selected all necessary tables and fields. Press Cancel to exit.");
-		internal static readonly string ImportFinishHint = Localizer.RY("Press Finish to add selected tables and fields to the schema. Press Cancel to exit.");
-		internal static readonly string SelectConnectionMessage = Localizer.RY("Please select connection object.");
+		internal static readonly string NoCategoryCheckedMessage = Localizer.GetString("You need to check at least one category of objects for import to proceed.");
+		internal static readonly string ImportNextHint = Localizer.GetString("Press Next when you have selected all necessary tables and fields. Press Cancel to exit.");
+		internal static readonly string ImportFinishHint = Localizer.GetString("Press Finish to add selected tables and fields to the schema. Press Cancel to exit.");
+		internal static readonly string SelectConnectionMessage = Localizer.GetString("Please select connection object.");
 
-		internal static readonly string ReportTitle = Localizer.RY("VelteNor Data(tm) Schema Designer report");
-		internal static readonly string OperationAbortedMessage = Localizer.RY("Operation aborted.");
+		internal static readonly string ReportTitle = Localizer.GetString("VelteNor Data(tm) Schema Designer report");
+		internal static readonly string OperationAbortedMessage = Localizer.GetString("Operation aborted.");
 
-		internal static readonly string ConnectCustomNotSupportedMessage = Localizer.RY("Connecting to database is not supported for ConnectionType=Custom.");
-		internal static readonly string ImportCustomNotSupportedMessage = Localizer.RY("Database structure import is not supported for ConnectionType=Custom.");
-		internal static readonly string DataLinkCustomNotSupportedMessage = Localizer.RY("Data Link dialog is not supported for ConnectionType=Custom. Type ConnectionString manually.");
-		internal static readonly string SpecifyDllPathMessage = Localizer.RY("Please specify path to the DataObjects DLL.");
+		internal static readonly string ConnectCustomNotSupportedMessage = Localizer.GetString("Connecting to database is not supported for ConnectionType=Custom.");
+		internal static readonly string ImportCustomNotSupportedMessage = Localizer.GetString("Database structure import is not supported for ConnectionType=Custom.");
+		internal static readonly string DataLinkCustomNotSupportedMessage = Localizer.GetString("Data Link dialog is not supported for ConnectionType=Custom. Type ConnectionString manually.");
+		internal static readonly string SpecifyDllPathMessage = Localizer.GetString("Please specify path to the DataObjects DLL.");
 		
-		internal static readonly string ClearAllObjectsPrompt = Localizer.RY("All existing schema objects will be deleted. Continue?");
+		internal static readonly string ClearAllObjectsPrompt = Localizer.GetString("All existing schema objects will be deleted. Continue?");
 
 		/// <summary>
 		/// The leading backslash means the path is appended directly to a directory path that has
@@ -189,50 +189,50 @@ namespace App.Data
 		internal static readonly string HelpFileRelativePath = "\\Help\\C1DataObjectsNet.chm";
 		internal static readonly string HelpUriPrefix = "ms-help://C1.Data";
 
-		internal static readonly string NotLicensedMessage = Localizer.RY("VelteNor DataObjects for .NET is not licensed for design-time use on this computer.");
+		internal static readonly string NotLicensedMessage = Localizer.GetString("VelteNor DataObjects for .NET is not licensed for design-time use on this computer.");
 
 		// schema designer
-		internal static readonly string RetrieveFieldsCommand = Localizer.RY("Retrieve fields");
-		internal static readonly string RetrieveAllFieldsCommand = Localizer.RY("Retrieve all fields");
-		internal static readonly string AddAbsentFieldsCommand = Localizer.RY("Add absent fields");
-		internal static readonly string FieldsEllipsisCaption = Localizer.RY("Fields...");
-		internal static readonly string FieldsCaption = Localizer.RY("Fields");
-		internal static readonly string RemoveCaption = Localizer.RY("Remove");
-		internal static readonly string ModifiedCaption = Localizer.RY("Modified");
-		internal static readonly string NextButtonCaption = Localizer.RY("Next >");
-		internal static readonly string FinishButtonCaption = Localizer.RY("Finish");
-        internal static readonly string UseNewConnectionStringCaption = Localizer.RY("Use new connection string");
+		internal static readonly string RetrieveFieldsCommand = Localizer.GetString("Retrieve fields");
+		internal static readonly string RetrieveAllFieldsCommand = Localizer.GetString("Retrieve all fields");
+		internal static readonly string AddAbsentFieldsCommand = Localizer.GetString("Add absent fields");
+		internal static readonly string FieldsEllipsisCaption = Localizer.GetString("Fields...");
+		internal static readonly string FieldsCaption = Localizer.GetString("Fields");
+		internal static readonly string RemoveCaption = Localizer.GetString("Remove");
+		internal static readonly string ModifiedCaption = Localizer.GetString("Modified");
+		internal static readonly string NextButtonCaption = Localizer.GetString("Next >");
+		internal static readonly string FinishButtonCaption = Localizer.GetString("Finish");
+        internal static readonly string UseNewConnectionStringCaption = Localizer.GetString("Use new connection string");
 
 		// widgets
-		internal static readonly string EmptyCaption = Localizer.RY("Empty");
+		internal static readonly string EmptyCaption = Localizer.GetString("Empty");
 
 		// reports
-		internal static readonly string OutputCaption = Localizer.RY("Output");
-		internal static readonly string NoneCaption = Localizer.RY("(None)");
+		internal static readonly string OutputCaption = Localizer.GetString("Output");
+		internal static readonly string NoneCaption = Localizer.GetString("(None)");
 		/// <summary>
 		/// Starts with a space for the same reason as InvertedSuffix.
 		/// </summary>
-		internal static readonly string SqlSuffix = Localizer.RY(" (SQL)");
+		internal static readonly string SqlSuffix = Localizer.GetString(" (SQL)");
 
-		internal static readonly string ConnectToDatabaseCaption = Localizer.RY("Connect to database");
+		internal static readonly string ConnectToDatabaseCaption = Localizer.GetString("Connect to database");
 
 		// help texts
-		internal static readonly string InformationCaption = Localizer.RY("Information");
-		internal static readonly string CloseCaption = Localizer.RY("Close");
-		internal static readonly string DesignCaption = Localizer.RY("Design");
-		internal static readonly string PreviewDataCaption = Localizer.RY("Preview data");
-		internal static readonly string ConnectForFieldsHint = Localizer.RY("<Connect to database to retrieve fields...>");
-		internal static readonly string ConnectForTableNamesHint = Localizer.RY("<Connect to database to retrieve table names...>");
-		internal static readonly string NotConnectedCaption = Localizer.RY("not connected");
-		internal static readonly string UnnamedConnectionCaption = Localizer.RY("unnamed connection");
+		internal static readonly string InformationCaption = Localizer.GetString("Information");
+		internal static readonly string CloseCaption = Localizer.GetString("Close");
+		internal static readonly string DesignCaption = Localizer.GetString("Design");
+		internal static readonly string PreviewDataCaption = Localizer.GetString("Preview data");
+		internal static readonly string ConnectForFieldsHint = Localizer.GetString("<Connect to database to retrieve fields...>");
+		internal static readonly string ConnectForTableNamesHint = Localizer.GetString("<Connect to database to retrieve table names...>");
+		internal static readonly string NotConnectedCaption = Localizer.GetString("not connected");
+		internal static readonly string UnnamedConnectionCaption = Localizer.GetString("unnamed connection");
 
 		// previewer
-		internal static readonly string CreatingTempSchemaMessage = Localizer.RY("Creating temporary schema...");
-		internal static readonly string FetchingDataMessage = Localizer.RY("Fetching data...");
-		internal static readonly string PressCloseMessage = Localizer.RY("Press Close, correct the problem and try again");
-		internal static readonly string CommitFailedMessage = Localizer.RY("Commiting changes (C1DataSet.Update) failed with the following error message: {0}");
-		internal static readonly string CommitConfirmPrompt = Localizer.RY("Are you sure you want to commit the changes to the database?");
-		internal static readonly string NoChangesToCommitMessage = Localizer.RY("No changes to commit.");
+		internal static readonly string CreatingTempSchemaMessage = Localizer.GetString("Creating temporary schema...");
+		internal static readonly string FetchingDataMessage = Localizer.GetString("Fetching data...");
+		internal static readonly string PressCloseMessage = Localizer.GetString("Press Close, correct the problem and try again");
+		internal static readonly string CommitFailedMessage = Localizer.GetString("Commiting changes (C1DataSet.Update) failed with the following error message: {0}");
+		internal static readonly string CommitConfirmPrompt = Localizer.GetString("Are you sure you want to commit the changes to the database?");
+		internal static readonly string NoChangesToCommitMessage = Localizer.GetString("No changes to commit.");
 
 
 		// global variables
@@ -247,140 +247,140 @@ namespace App.Data
 		internal static readonly string CheckColumnPropertiesKey = "CheckColumnProperties";
 
 		// toolbar buttons tips
-		internal static readonly string ExitDesignerTooltip = Localizer.RY("Exit schema designer");
-		internal static readonly string SaveSchemaTooltip = Localizer.RY("Save the current schema");
-		internal static readonly string ReadSchemaTooltip = Localizer.RY("Read schema from a file");
-		internal static readonly string SaveSchemaAsTooltip = Localizer.RY("Save the schema with a new name");
-		internal static readonly string OpenRecentSchemaTooltip = Localizer.RY("Open recently edited schema");
-		internal static readonly string CutTooltip = Localizer.RY("Cuts the selection and moves it to the clipboard");
-		internal static readonly string CopyTooltip = Localizer.RY("Copies the selection to the clipboard");
-		internal static readonly string DeleteTooltip = Localizer.RY("Deletes the selected items");
-		internal static readonly string PasteTooltip = Localizer.RY("Inserts the clipboard contents");
-		internal static readonly string ToggleTablesWindowTooltip = Localizer.RY("Shows or hides the Tables window");
-		internal static readonly string ToggleDataSetsWindowTooltip = Localizer.RY("Shows or hides the DataSets window");
-		internal static readonly string ToggleRelationsWindowTooltip = Localizer.RY("Shows or hides the Relations window");
-		internal static readonly string ToggleConnectionsWindowTooltip = Localizer.RY("Shows or hides the Connections window");
-		internal static readonly string ToggleDatabaseTablesWindowTooltip = Localizer.RY("Shows or hides the Database Tables window");
-		internal static readonly string ToggleOutputWindowTooltip = Localizer.RY("Shows or hides the Output window");
-		internal static readonly string ToggleInformationWindowTooltip = Localizer.RY("Shows or hides the Information window");
-		internal static readonly string VerifySchemaTooltip = Localizer.RY("Verifies the schema");
-		internal static readonly string ConnectTooltip = Localizer.RY("Connects to a database");
-		internal static readonly string ClearSchemaTooltip = Localizer.RY("Removes all schema objects");
-		internal static readonly string ImportStructureTooltip = Localizer.RY("Imports database structure");
-		internal static readonly string OptionsTooltip = Localizer.RY("Shows the Options dialog");
+		internal static readonly string ExitDesignerTooltip = Localizer.GetString("Exit schema designer");
+		internal static readonly string SaveSchemaTooltip = Localizer.GetString("Save the current schema");
+		internal static readonly string ReadSchemaTooltip = Localizer.GetString("Read schema from a file");
+		internal static readonly string SaveSchemaAsTooltip = Localizer.GetString("Save the schema with a new name");
+		internal static readonly string OpenRecentSchemaTooltip = Localizer.GetString("Open recently edited schema");
+		internal static readonly string CutTooltip = Localizer.GetString("Cuts the selection and moves it to the clipboard");
+		internal static readonly string CopyTooltip = Localizer.GetString("Copies the selection to the clipboard");
+		internal static readonly string DeleteTooltip = Localizer.GetString("Deletes the selected items");
+		internal static readonly string PasteTooltip = Localizer.GetString("Inserts the clipboard contents");
+		internal static readonly string ToggleTablesWindowTooltip = Localizer.GetString("Shows or hides the Tables window");
+		internal static readonly string ToggleDataSetsWindowTooltip = Localizer.GetString("Shows or hides the DataSets window");
+		internal static readonly string ToggleRelationsWindowTooltip = Localizer.GetString("Shows or hides the Relations window");
+		internal static readonly string ToggleConnectionsWindowTooltip = Localizer.GetString("Shows or hides the Connections window");
+		internal static readonly string ToggleDatabaseTablesWindowTooltip = Localizer.GetString("Shows or hides the Database Tables window");
+		internal static readonly string ToggleOutputWindowTooltip = Localizer.GetString("Shows or hides the Output window");
+		internal static readonly string ToggleInformationWindowTooltip = Localizer.GetString("Shows or hides the Information window");
+		internal static readonly string VerifySchemaTooltip = Localizer.GetString("Verifies the schema");
+		internal static readonly string ConnectTooltip = Localizer.GetString("Connects to a database");
+		internal static readonly string ClearSchemaTooltip = Localizer.GetString("Removes all schema objects");
+		internal static readonly string ImportStructureTooltip = Localizer.GetString("Imports database structure");
+		internal static readonly string OptionsTooltip = Localizer.GetString("Shows the Options dialog");
 
-		internal static readonly string ImportObjectsTooltip = Localizer.RY("Imports database objects (tables, fields, relations) existing in the database and absent in the schema.");
-		internal static readonly string FindDifferencesTooltip = Localizer.RY("Finds differences between schema and database structure that can result from changing the database and other reasons.");
-		internal static readonly string CloseWindowTooltip = Localizer.RY("Close active window");
-		internal static readonly string CloseAllWindowsTooltip = Localizer.RY("Close all windows");
-		internal static readonly string HelpTopicsCaption = Localizer.RY("Help topics");
-		internal static readonly string AboutTitle = Localizer.RY("About VelteNor DataObjects");
+		internal static readonly string ImportObjectsTooltip = Localizer.GetString("Imports database objects (tables, fields, relations) existing in the database and absent in the schema.");
+		internal static readonly string FindDifferencesTooltip = Localizer.GetString("Finds differences between schema and database structure that can result from changing the database and other reasons.");
+		internal static readonly string CloseWindowTooltip = Localizer.GetString("Close active window");
+		internal static readonly string CloseAllWindowsTooltip = Localizer.GetString("Close all windows");
+		internal static readonly string HelpTopicsCaption = Localizer.GetString("Help topics");
+		internal static readonly string AboutTitle = Localizer.GetString("About VelteNor DataObjects");
 
 		/// <summary>
 		/// The trailing space differs from AboutTitle, so the two must stay separate entries.
 		/// </summary>
-		internal static readonly string AboutTitleWithSpace = Localizer.RY("About VelteNor DataObjects ");
-		internal static readonly string OtherProductsText = Localizer.RY("For information about our other fine products, please visit:");
+		internal static readonly string AboutTitleWithSpace = Localizer.GetString("About VelteNor DataObjects ");
+		internal static readonly string OtherProductsText = Localizer.GetString("For information about our other fine products, please visit:");
 
 		// DbSchema, TableView, TableField
-		internal static readonly string ParentTableMessage = Localizer.RY("Parent table: {0}");
-		internal static readonly string ChildTableMessage = Localizer.RY("Child table: {0}");
-		internal static readonly string CardinalityMessage = Localizer.RY("Cardinality: {0}");
-		internal static readonly string TotalViewRelationsMessage = Localizer.RY("Total view relations: {0}");
-		internal static readonly string TotalRelationsMessage = Localizer.RY("Total relations: {0}");
-		internal static readonly string RelationContextMenuHint = Localizer.RY("To get additional information about a relation, select it in the context menu");
-		internal static readonly string ParentTableViewMessage = Localizer.RY("Parent table view: {0}");
-		internal static readonly string ChildTableViewMessage = Localizer.RY("Child table view: {0}");
-		internal static readonly string SelectedCaption = Localizer.RY("Selected:");
+		internal static readonly string ParentTableMessage = Localizer.GetString("Parent table: {0}");
+		internal static readonly string ChildTableMessage = Localizer.GetString("Child table: {0}");
+		internal static readonly string CardinalityMessage = Localizer.GetString("Cardinality: {0}");
+		internal static readonly string TotalViewRelationsMessage = Localizer.GetString("Total view relations: {0}");
+		internal static readonly string TotalRelationsMessage = Localizer.GetString("Total relations: {0}");
+		internal static readonly string RelationContextMenuHint = Localizer.GetString("To get additional information about a relation, select it in the context menu");
+		internal static readonly string ParentTableViewMessage = Localizer.GetString("Parent table view: {0}");
+		internal static readonly string ChildTableViewMessage = Localizer.GetString("Child table view: {0}");
+		internal static readonly string SelectedCaption = Localizer.GetString("Selected:");
 
 		// messages
 		private static string[] verificationMessages = new string[]
 			{
-				Localizer.RY("Verifying..."),
-				Localizer.RY("Table: {0}"),
-				Localizer.RY("Table name not specified"),
-				Localizer.RY("Bound table must have non-empty Connection and DbTableName"),
-				Localizer.RY("SQL-based table must have non-empty Connection and empty DbTableName"),
-				Localizer.RY("Unbound table must have empty Connection and empty DbTableName"),
-				Localizer.RY("Invalid Constraint condition"),
-				Localizer.RY("Invalid Constraint expression"),
-				Localizer.RY("Not all CompositeDefView objects in the composite table are properly connected by relations (connectivity conditions are not satisfied)"),
-				Localizer.RY("There are loops in the composite table diagram"),
-				Localizer.RY("Some CompositeDefView objects have more than one parent"),
-				Localizer.RY("CompositeDefView objects {0} and {1} with incoming 1-M relations are mutually unrelated"),
-				Localizer.RY("Table property not specified for the following CompositeDefView: {0}"),
-				Localizer.RY("Relation property not specified for the following CompositeDefRelation: {0}"),
+				Localizer.GetString("Verifying..."),
+				Localizer.GetString("Table: {0}"),
+				Localizer.GetString("Table name not specified"),
+				Localizer.GetString("Bound table must have non-empty Connection and DbTableName"),
+				Localizer.GetString("SQL-based table must have non-empty Connection and empty DbTableName"),
+				Localizer.GetString("Unbound table must have empty Connection and empty DbTableName"),
+				Localizer.GetString("Invalid Constraint condition"),
+				Localizer.GetString("Invalid Constraint expression"),
+				Localizer.GetString("Not all CompositeDefView objects in the composite table are properly connected by relations (connectivity conditions are not satisfied)"),
+				Localizer.GetString("There are loops in the composite table diagram"),
+				Localizer.GetString("Some CompositeDefView objects have more than one parent"),
+				Localizer.GetString("CompositeDefView objects {0} and {1} with incoming 1-M relations are mutually unrelated"),
+				Localizer.GetString("Table property not specified for the following CompositeDefView: {0}"),
+				Localizer.GetString("Relation property not specified for the following CompositeDefRelation: {0}"),
 
-				Localizer.RY("Name property is not specified for one or more TableViews in this DataSet"),
-				Localizer.RY("Name property is not unique for CompositeDef {0}"),
-				Localizer.RY("Name property is not specified for one or more CompositeDefRelation objects"),
-				Localizer.RY("Name property is not unique for CompositeDefRelation {0}"),
+				Localizer.GetString("Name property is not specified for one or more TableViews in this DataSet"),
+				Localizer.GetString("Name property is not unique for CompositeDef {0}"),
+				Localizer.GetString("Name property is not specified for one or more CompositeDefRelation objects"),
+				Localizer.GetString("Name property is not unique for CompositeDefRelation {0}"),
 
-				Localizer.RY("Table name {0} is not unique"),
-				Localizer.RY("Table with empty PrimaryKey must be read-only"),
-				Localizer.RY("CompositeDefView {0} is based on an unbound or SQL-based table. It must have DataMode=Bound to be used in a composite table."),
-				Localizer.RY("CompositeDefView {0} is based on a table with empty PrimaryKey. It cannot be used in a composite table"),
+				Localizer.GetString("Table name {0} is not unique"),
+				Localizer.GetString("Table with empty PrimaryKey must be read-only"),
+				Localizer.GetString("CompositeDefView {0} is based on an unbound or SQL-based table. It must have DataMode=Bound to be used in a composite table."),
+				Localizer.GetString("CompositeDefView {0} is based on a table with empty PrimaryKey. It cannot be used in a composite table"),
 
-				Localizer.RY("Empty expression: {0}"),
-				Localizer.RY("SelectCommandText property can be used only with DataMode=SqlBased."),
+				Localizer.GetString("Empty expression: {0}"),
+				Localizer.GetString("SelectCommandText property can be used only with DataMode=SqlBased."),
 
-				Localizer.RY("Composite table with AllowMultipleConnections=False cannot have tables belonging to different connections."),
-				Localizer.RY("Relation {0} has field(s) on the parent side with ReadOnly=False. In order to be used as a 1-M relation in a composite table, it must have EnforceConstraints=True and UpdateCascadeRule=Cascade."),
+				Localizer.GetString("Composite table with AllowMultipleConnections=False cannot have tables belonging to different connections."),
+				Localizer.GetString("Relation {0} has field(s) on the parent side with ReadOnly=False. In order to be used as a 1-M relation in a composite table, it must have EnforceConstraints=True and UpdateCascadeRule=Cascade."),
 
-				Localizer.RY("Table view {0}: If MemoryResident=True, the table view's ReadOnly and the underlying table's ReadOnly must be set to True."),
-
-				"",
-				Localizer.RY("DataSet: {0}"),
-				Localizer.RY("DataSet name is not specified"),
-				Localizer.RY("TableDef property not specified for the following TableView: {0}"),
-				Localizer.RY("RelationDef property not specified for the following ViewRelation: {0}"),
-				Localizer.RY("Name property is not specified for one or more TableView objects in this DataSet"),
-				Localizer.RY("Name property is not unique for TableView {0}"),
-				Localizer.RY("Name property is not specified for one or more ViewRelation objects in this DataSet"),
-				Localizer.RY("Name property is not unique for ViewRelation {0}"),
-                Localizer.RY("DataSet name is not unique"),
-				Localizer.RY("Empty expression: {0}"),
-				Localizer.RY("TableView {0} in virtual mode (see DataAccessMode property) cannot have empty PrimaryKey."),
-				Localizer.RY("Table view {0}: If MemoryResident=True, the table view's ReadOnly and the underlying table's ReadOnly must be set to True."),
-				Localizer.RY("TableView {0} in virtual mode (see DataAccessMode property) cannot be used in a cached dataset (CacheProperties.CacheMode other than InWebForms)."),
-				Localizer.RY("TableView {0} with empty PrimaryKey cannot be used in a cached dataset (CacheProperties.CacheMode other than NotCached)."),
+				Localizer.GetString("Table view {0}: If MemoryResident=True, the table view's ReadOnly and the underlying table's ReadOnly must be set to True."),
 
 				"",
-				Localizer.RY("Relation: {0}"),
-				Localizer.RY("Relation name not specified"),
-				Localizer.RY("Parent property value not specified"),
-				Localizer.RY("Child property value not specified"),
-				Localizer.RY("ParentTableView property value not specified"),
-				Localizer.RY("ChildTableView property value not specified"),
-				Localizer.RY("ParentField property not specified for join {0}"),
-				Localizer.RY("ChildField property not specified for join {0}"),
-				Localizer.RY("Relation name is not unique"),
-				Localizer.RY("ParentField and ChildField types are not equal in join {0}."),
-				Localizer.RY("Relation has the same parent/child fields as relation {0}. Remove one of the duplicate relations from the schema."),
+				Localizer.GetString("DataSet: {0}"),
+				Localizer.GetString("DataSet name is not specified"),
+				Localizer.GetString("TableDef property not specified for the following TableView: {0}"),
+				Localizer.GetString("RelationDef property not specified for the following ViewRelation: {0}"),
+				Localizer.GetString("Name property is not specified for one or more TableView objects in this DataSet"),
+				Localizer.GetString("Name property is not unique for TableView {0}"),
+				Localizer.GetString("Name property is not specified for one or more ViewRelation objects in this DataSet"),
+				Localizer.GetString("Name property is not unique for ViewRelation {0}"),
+                Localizer.GetString("DataSet name is not unique"),
+				Localizer.GetString("Empty expression: {0}"),
+				Localizer.GetString("TableView {0} in virtual mode (see DataAccessMode property) cannot have empty PrimaryKey."),
+				Localizer.GetString("Table view {0}: If MemoryResident=True, the table view's ReadOnly and the underlying table's ReadOnly must be set to True."),
+				Localizer.GetString("TableView {0} in virtual mode (see DataAccessMode property) cannot be used in a cached dataset (CacheProperties.CacheMode other than InWebForms)."),
+				Localizer.GetString("TableView {0} with empty PrimaryKey cannot be used in a cached dataset (CacheProperties.CacheMode other than NotCached)."),
 
 				"",
-				Localizer.RY("Connection: {0}"),
-				Localizer.RY("Name not specified"),
-				Localizer.RY("Connection name is not unique"),
+				Localizer.GetString("Relation: {0}"),
+				Localizer.GetString("Relation name not specified"),
+				Localizer.GetString("Parent property value not specified"),
+				Localizer.GetString("Child property value not specified"),
+				Localizer.GetString("ParentTableView property value not specified"),
+				Localizer.GetString("ChildTableView property value not specified"),
+				Localizer.GetString("ParentField property not specified for join {0}"),
+				Localizer.GetString("ChildField property not specified for join {0}"),
+				Localizer.GetString("Relation name is not unique"),
+				Localizer.GetString("ParentField and ChildField types are not equal in join {0}."),
+				Localizer.GetString("Relation has the same parent/child fields as relation {0}. Remove one of the duplicate relations from the schema."),
 
 				"",
-				Localizer.RY("Warning(s) in table: {0}"),
-				Localizer.RY("No fields"),
+				Localizer.GetString("Connection: {0}"),
+				Localizer.GetString("Name not specified"),
+				Localizer.GetString("Connection name is not unique"),
 
 				"",
-				Localizer.RY("Warning(s) in DataSet: {0}"),
-				Localizer.RY("No TableViews specified"),
+				Localizer.GetString("Warning(s) in table: {0}"),
+				Localizer.GetString("No fields"),
 
 				"",
-				Localizer.RY("Warning(s) in relation: {0}"),
-				Localizer.RY("No join conditions specified"),
+				Localizer.GetString("Warning(s) in DataSet: {0}"),
+				Localizer.GetString("No TableViews specified"),
 
 				"",
-				Localizer.RY("Warning(s) in connection: {0}"),
-				Localizer.RY("No connection string specified"),
+				Localizer.GetString("Warning(s) in relation: {0}"),
+				Localizer.GetString("No join conditions specified"),
 
 				"",
-				Localizer.RY("Total {0} error(s), {1} warning(s)")
+				Localizer.GetString("Warning(s) in connection: {0}"),
+				Localizer.GetString("No connection string specified"),
+
+				"",
+				Localizer.GetString("Total {0} error(s), {1} warning(s)")
 			};
 		#region Methods
 		/// <summary>
@@ -417,7 +417,7 @@ namespace App.Data
 			if (c is SchemaObjects.TableViewField) return Consts.TableViewFieldCaption;
 			if (c is SchemaObjects.ViewRelation) return Consts.ViewRelationTypeName;
 			if (c is SchemaObjects.CompositeDefRelation) return Consts.CompositeDefRelationTypeName;
-			return Localizer.RY("Unknown");
+			return Localizer.GetString("Unknown");
 		}
 
 		/// <summary>
@@ -426,7 +426,7 @@ namespace App.Data
 		/// </summary>
 		internal static string GetObjectName(object c)
 		{
-			if (c == null) return Localizer.RY("No object specified");
+			if (c == null) return Localizer.GetString("No object specified");
 			// A Schema is handled before the reflection lookup, so it is always named
 			// SimpleTablesCaption, whatever its own Name holds.
 			if (c is SchemaObjects.Schema) return Consts.SimpleTablesCaption;
@@ -449,7 +449,7 @@ namespace App.Data
 					return "";
 				}
 			}
-			else return Localizer.RY("Untitled");
+			else return Localizer.GetString("Untitled");
 		}
 
 		/// <summary>

@@ -42,7 +42,7 @@ namespace C1.Win.C1Thesaurus
 			m_c = this.Component as System.ComponentModel.Component;	
 			m_assem = System.Reflection.Assembly.GetAssembly(component.GetType());							
 			// Adds an About entry to the component's design-time verb menu.
-			Verbs.Add(new DesignerVerb(C1Localizer.GetString("About VelteNor C1Thesaurus..."), new EventHandler(OnEditVersion)));
+			Verbs.Add(new DesignerVerb(Localizer.GetString("About VelteNor C1Thesaurus..."), new EventHandler(OnEditVersion)));
 		}						
 	}
 
@@ -91,7 +91,7 @@ namespace C1.Win.C1Thesaurus
 
 		
 		//-------------------------------------------------------
-		private SynonymDialog m_Dialog = null;
+		private ThesaurusDialog m_Dialog = null;
 		private DialogProperty m_DialogProperty;
         
 		//-------------------------------------------------------
@@ -186,9 +186,9 @@ namespace C1.Win.C1Thesaurus
 		/// <summary>
 		/// Sets the filename of the Thesaurus file to open.
 		/// </summary>
-		[C1Description("Sets or returns the fully qualified filename of the main thesaurus file.")]
+		[LocalizedDescription("Sets or returns the fully qualified filename of the main thesaurus file.")]
 		[Browsable(true)]
-		[C1Category("Misc")]
+		[LocalizedCategory("Misc")]
 		public string MainThesFile
 		{
 			get 
@@ -207,7 +207,7 @@ namespace C1.Win.C1Thesaurus
 		/// <summary>
 		/// Returns the synonym collection found for the word.
 		/// </summary>
-		[C1Description("Returns the synonym collection found for the word.")]
+		[LocalizedDescription("Returns the synonym collection found for the word.")]
 		[Browsable(false)]
 		public StringCollection Synonyms 
 		{
@@ -221,7 +221,7 @@ namespace C1.Win.C1Thesaurus
 		/// Returns the synonym chosen as a replacement for the CheckWord method 
 		/// following a thesaurus check.
 		/// </summary>
-		[C1Description("Returns the synonym chosen as a replacement for the CheckWord method following a thesaurus check.")]
+		[LocalizedDescription("Returns the synonym chosen as a replacement for the CheckWord method following a thesaurus check.")]
 		[Browsable(false)]
 		public string ChangedWord
 		{
@@ -234,7 +234,7 @@ namespace C1.Win.C1Thesaurus
 		/// <summary>
 		/// Returns the language of the words in the current main thesaurus file.
 		/// </summary>
-		[C1Description("Returns the language of the words in the current main thesaurus file.")]
+		[LocalizedDescription("Returns the language of the words in the current main thesaurus file.")]
 		[Browsable(false)]
 		public LanguageEnum ThesaurusLanguage
 		{
@@ -247,7 +247,7 @@ namespace C1.Win.C1Thesaurus
 		/// <summary>
 		/// Returns the version the current main thesaurus file.
 		/// </summary>
-		[C1Description("Returns the version the current main thesaurus file.")]
+		[LocalizedDescription("Returns the version the current main thesaurus file.")]
 		[Browsable(false)]
 		public int ThesaurusVersion
 		{
@@ -260,7 +260,7 @@ namespace C1.Win.C1Thesaurus
 		/// <summary>
 		/// Returns the code of the last error that occurred on the control.
 		/// </summary>
-		[C1Description("Returns the code of the last error that occurred on the control.")]
+		[LocalizedDescription("Returns the code of the last error that occurred on the control.")]
 		[Browsable(false)]
 		public ErrorTypeEnum LastThesError
 		{
@@ -274,9 +274,9 @@ namespace C1.Win.C1Thesaurus
 		/// Sets or returns whether the dialog box will be used and the 
 		/// language that should be used to display it.
 		/// </summary>
-		[C1Category("Dialog")]
+		[LocalizedCategory("Dialog")]
 		[Browsable(true)]
-		[C1Description("Sets or returns whether the synonym dialog box will be used and the language that should be used to display it.")]
+		[LocalizedDescription("Sets or returns whether the synonym dialog box will be used and the language that should be used to display it.")]
 		[DefaultValue(AutomaticDialogEnum.EnglishDialog)]
 		public AutomaticDialogEnum AutomaticDialog
 		{
@@ -293,9 +293,9 @@ namespace C1.Win.C1Thesaurus
 		/// <summary>
 		/// Sets or returns the title, font and location of the dialog box.
 		/// </summary>
-		[C1Category("Dialog")]
+		[LocalizedCategory("Dialog")]
 		[Browsable(true)]
-		[C1Description("Sets or returns the title, font and location of the synonym dialog box.")]
+		[LocalizedDescription("Sets or returns the title, font and location of the synonym dialog box.")]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
 		public DialogProperty DialogProp
 		{
@@ -308,9 +308,9 @@ namespace C1.Win.C1Thesaurus
 		/// <summary>
 		/// Sets or the caption of the option button on the dialog box.
 		/// </summary>
-		[C1Category("Dialog")]
+		[LocalizedCategory("Dialog")]
 		[Browsable(true)]
-		[C1Description("Sets or returns the caption of the Option button on the synonym dialog box.")]
+		[LocalizedDescription("Sets or returns the caption of the Option button on the synonym dialog box.")]
 		[DefaultValue("")]
 		public string OptionBtnCaption
 		{
@@ -327,9 +327,9 @@ namespace C1.Win.C1Thesaurus
 		/// <summary>
 		/// Sets or returns if the option button is visible on the dialog box.
 		/// </summary>
-		[C1Category("Dialog")]
+		[LocalizedCategory("Dialog")]
 		[Browsable(true)]
-		[C1Description("Sets or returns if the Option button is visible on the synonym dialog box.")]
+		[LocalizedDescription("Sets or returns if the Option button is visible on the synonym dialog box.")]
 		[DefaultValue(false)]
 		public bool OptionBtnVisible
 		{
@@ -346,9 +346,9 @@ namespace C1.Win.C1Thesaurus
 		/// <summary>
 		/// Sets of returns if the help button is visbile on the dialog box.
 		/// </summary>
-		[C1Description("Sets or returns if the Help button is visible on the synonym dialog box.")]
+		[LocalizedDescription("Sets or returns if the Help button is visible on the synonym dialog box.")]
 		[Browsable(true)]
-		[C1Category("Dialog")]
+		[LocalizedCategory("Dialog")]
 		[DefaultValue(false)]
 		public bool HelpBtnVisible
 		{
@@ -366,7 +366,7 @@ namespace C1.Win.C1Thesaurus
 		/// Sets a word to be looked up in the thesaurus.
 		/// </summary>
 		[Browsable(false)]
-		[C1Description("Sets a word to be looked up in the thesaurus.")]
+		[LocalizedDescription("Sets a word to be looked up in the thesaurus.")]
 		public string CheckWord(string word)
 		{				
 			// Only the first word of the trimmed input is looked up; the text after it is kept and
@@ -395,7 +395,7 @@ namespace C1.Win.C1Thesaurus
 		/// <summary>
 		/// Fired when the word being checked is not found in the main thesaurus file.
 		/// </summary>
-		[C1Description("Fired when the word being checked is not found in the main thesaurus file.")]
+		[LocalizedDescription("Fired when the word being checked is not found in the main thesaurus file.")]
 		public event BadWordEventHandler NotFound 
 		{
 			add 
@@ -426,7 +426,7 @@ namespace C1.Win.C1Thesaurus
 		/// <summary>
 		/// Fired when the Help button on the dialog box is clicked.
 		/// </summary>
-		[C1Description("Fired when the Help button on the synonym dialog box is clicked.")]
+		[LocalizedDescription("Fired when the Help button on the synonym dialog box is clicked.")]
 		public event EventHandler HelpBtnClick 
 		{
 			add 
@@ -453,7 +453,7 @@ namespace C1.Win.C1Thesaurus
 		/// <summary>
 		/// Fired when the Options button on the dialog box is clicked.
 		/// </summary>
-		[C1Description("Fired when the Options button on the synonym dialog box is clicked.")]
+		[LocalizedDescription("Fired when the Options button on the synonym dialog box is clicked.")]
 		public event EventHandler OptionBtnClick 
 		{
 			add 
@@ -481,7 +481,7 @@ namespace C1.Win.C1Thesaurus
 		/// <summary>
 		/// Fired after the thesaurus check is performed.
 		/// </summary>
-		[C1Description("Fired after the thesaurus check is performed.")]
+		[LocalizedDescription("Fired after the thesaurus check is performed.")]
 		public event CompleteEventHandler Complete 
 		{
 			add 
@@ -508,7 +508,7 @@ namespace C1.Win.C1Thesaurus
 		/// <summary>
 		/// Fired when the user pressed the replace button on the synonym dialog box.
 		/// </summary>
-		[C1Description("Fired to indicate that the user pressed the Replace button on the synonym dialog box.")]
+		[LocalizedDescription("Fired to indicate that the user pressed the Replace button on the synonym dialog box.")]
 		public event EventHandler Changed 
 		{
 			add 
@@ -535,7 +535,7 @@ namespace C1.Win.C1Thesaurus
 		/// <summary>
 		/// Fired after each synonym is added to the synonym collection.
 		/// </summary>
-		[C1Description("Fired after each synonym is added to the Synonym collection.")]
+		[LocalizedDescription("Fired after each synonym is added to the Synonym collection.")]
 		public event SuggestionEventHandler Suggestion 
 		{
 			add 
@@ -562,7 +562,7 @@ namespace C1.Win.C1Thesaurus
 		/// <summary>
 		/// Fired when an error occurs.
 		/// </summary>
-		[C1Description("Fired when an error occurs.")]
+		[LocalizedDescription("Fired when an error occurs.")]
 		public event ThesErrorEventHandler ThesError 
 		{
 			add 
@@ -599,22 +599,22 @@ namespace C1.Win.C1Thesaurus
 			{
 				case ErrorTypeEnum.CanNotFindFile:
 					lastError = ErrorTypeEnum.CanNotFindFile;
-					e.ErrorDesc = C1Localizer.GetString("Thesaurus file not found.");
+					e.ErrorDesc = Localizer.GetString("Thesaurus file not found.");
 					break;
 		
 				case ErrorTypeEnum.CanNotOpenFile:
 					lastError = ErrorTypeEnum.CanNotOpenFile;
-					e.ErrorDesc = C1Localizer.GetString("Cannot open thesaurus file.");
+					e.ErrorDesc = Localizer.GetString("Cannot open thesaurus file.");
 					break;
 		
 				case ErrorTypeEnum.WrongFileVersion:
 					lastError = ErrorTypeEnum.WrongFileVersion;
-					e.ErrorDesc = C1Localizer.GetString("Wrong thesaurus version.");
+					e.ErrorDesc = Localizer.GetString("Wrong thesaurus version.");
 					break;
 		
 				case ErrorTypeEnum.InvalidFile:
 					lastError = ErrorTypeEnum.InvalidFile;
-					e.ErrorDesc = C1Localizer.GetString("Invalid thesaurus file.");
+					e.ErrorDesc = Localizer.GetString("Invalid thesaurus file.");
 					break;
 					
 				default:
@@ -725,7 +725,7 @@ namespace C1.Win.C1Thesaurus
 		}
 
 		/// <summary>
-		/// Look up a word and show the SynonymDialog if required.
+		/// Look up a word and show the ThesaurusDialog if required.
 		/// </summary>
 		/// <param name="word">word to find</param>
 		private  void LookupWord(string word) 
@@ -766,7 +766,7 @@ namespace C1.Win.C1Thesaurus
 			}
             
 			// Active mode. i.e. using the display dialog box.
-			m_Dialog = new SynonymDialog();
+			m_Dialog = new ThesaurusDialog();
 			m_Dialog.Thesaurus = this;
 			m_Dialog.ShowDialog();
 			

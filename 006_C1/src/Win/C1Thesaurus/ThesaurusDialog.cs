@@ -21,7 +21,7 @@ namespace C1.Win.C1Thesaurus
 		private System.Windows.Forms.Button replaceButton;
 		private C1Thesaurus thesaurus;
 		private bool initialized;
-		private string noSynonymsText = C1.Util.Localization.Localizer.fg("(No Synonyms)");
+		private string noSynonymsText = C1.Util.Localization.Localizer.GetString("(No Synonyms)");
 		private System.ComponentModel.Container components = null;
 		private ListBox synonymsListBox;
 		private TextBox currentTextBox;
@@ -299,7 +299,7 @@ namespace C1.Win.C1Thesaurus
 				{
 					this.lookedUpLabel.Text = "&Buscar por:";
 					this.changeToLabel.Text = "Cambiar por:";
-					this.synonymsLabel.Text = "Sinуnimos:";
+					this.synonymsLabel.Text = "Sinónimos:";
 					this.replaceButton.Text = "&Remplazar";
 					this.cancelButton.Text = "Cancelar";
 					this.helpButton.Text = "&Ayuda";
@@ -310,7 +310,7 @@ namespace C1.Win.C1Thesaurus
 				case AutomaticDialogEnum.GermanDialog:
 				{
 					this.lookedUpLabel.Text = "&Nachschlagen:";
-					this.changeToLabel.Text = "Дndern:";
+					this.changeToLabel.Text = "Ändern:";
 					this.synonymsLabel.Text = "Synonym:";
 					this.replaceButton.Text = "&Ersetzen";
 					this.cancelButton.Text = "Abbrechen";

@@ -43,7 +43,7 @@ namespace Naming.Data.Design
 			public BdpConnectionEditorForm()
 			{
 				InitializeComponent();
-				Util.Localization.FormLocalizer.Translate(this, components);			
+				Util.Localization.Localizer.Localize(this, components);			
 			}
 
 			protected override void Dispose(bool disposing)

@@ -23,7 +23,7 @@ namespace Naming.Data.Design
 			public BusinessLogicForm()
 			{
 				InitializeComponent();
-				Util.Localization.FormLocalizer.Translate(this, components);			
+				Util.Localization.Localizer.Localize(this, components);			
 
 			}
 

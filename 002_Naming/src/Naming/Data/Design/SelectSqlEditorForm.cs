@@ -27,7 +27,7 @@ namespace Naming.Data.Design
 
 			// Localization runs after InitializeComponent so the controls it translates already
 			// exist.
-			FormLocalizer.Localize(this, components);
+			Localizer.Localize(this, components);
 		}
 
 		/// <summary>

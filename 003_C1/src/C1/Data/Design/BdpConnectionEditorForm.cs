@@ -36,7 +36,7 @@ namespace C1.Data.Design
 		public BdpConnectionEditorForm()
 		{
             InitializeComponent();
-            Localizer.Start( this, components );
+            Localizer.Localize( this, components );
         }
 
 		/// <summary>

@@ -52,7 +52,7 @@ namespace C1.Data.Designer
 		public BaseCollectionEditorCtrl()
 		{
 			InitializeComponent();
-			Localizer.S1(this, components);
+			Localizer.Localize(this, components);
 			_oProperties.Text = ResourceStrings.PropertiesSuffix;
 			if (Gui.MainForm.Current != null)
 			{

@@ -23,7 +23,7 @@ namespace C1.Data.Designer
 		public BaseCollectionEditorForm()
 		{
             InitializeComponent();
-            Localizer.Start( this, components );
+            Localizer.Localize( this, components );
 
             // Created after InitializeComponent so that buttonClose already exists and its height
             // can be used for sizing below.

@@ -66,7 +66,7 @@ namespace C1.Data.Express.Designers
 			//
 			InitializeComponent();
 			
-			Localizer.Apply(this, components);
+			Localizer.Localize(this, components);
 		}
 
 		/// <summary>

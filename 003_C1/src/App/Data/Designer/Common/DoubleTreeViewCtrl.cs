@@ -40,7 +40,7 @@ namespace App.Data.Designer.Common
 			InitializeComponent();
 
 			// Automatic localization
-			C1.Util.Localization.Localizer.S1(this, components);
+			C1.Util.Localization.Localizer.Localize(this, components);
 		}
 
 		/// <summary> 

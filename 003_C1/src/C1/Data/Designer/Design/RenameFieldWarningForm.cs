@@ -32,7 +32,7 @@ namespace C1.Data.Designer.Design
 		public RenameFieldWarningForm()
 		{
 			InitializeComponent();
-			C1.Util.Localization.Localizer.TranslateControl(this, this.components);
+			C1.Util.Localization.Localizer.Localize(this, this.components);
 		}
 
 		/// <summary>

@@ -45,7 +45,7 @@ namespace C1.Data.Designer.Gui
 			// This call is required by the Windows.Forms Designer.
 			InitializeComponent();
 
-			C1.Util.Localization.Localizer.LocalizeControlAndSubControls(this,components);
+			C1.Util.Localization.Localizer.Localize(this,components);
 
 			if(!base.DesignMode)
 			{

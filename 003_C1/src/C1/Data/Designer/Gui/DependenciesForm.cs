@@ -34,7 +34,7 @@ namespace C1.Data.Designer.Gui
 			//
 			InitializeComponent();
 
-			C1.Util.Localization.Localizer.LocalizeForm(this, this.components);
+			C1.Util.Localization.Localizer.Localize(this, this.components);
 		}
 
 		/// <summary>

@@ -138,7 +138,7 @@ namespace C1.Data.Designer.Gui
 
 			// Localize before the add items are cloned below, so the clones carry the localized
 			// captions.
-			Localizer.LocalizeWithMenus(this, components, menuAddEntity);
+			Localizer.Localize(this, components, menuAddEntity);
 
 			menuAdd.MenuItems.Add(
 				menuSimpleTable.CloneMenu());

@@ -112,7 +112,7 @@ namespace C1.Data.Designer.Gui
 			//
 			InitializeComponent();
 
-			Localizer.LocalizeControl(this, components);
+			Localizer.Localize(this, components);
 
 			fieldsCollectionEditor = new FieldCollectionEditor(typeof(TableField));
 

@@ -25,7 +25,7 @@ namespace C1.Data.Designer.Gui
 		{
 			InitializeComponent();
 
-			C1.Util.Localization.Localizer.LocalizePanel(this, components);
+			C1.Util.Localization.Localizer.Localize(this, components);
 		}
 
 		protected override void Dispose( bool disposing )

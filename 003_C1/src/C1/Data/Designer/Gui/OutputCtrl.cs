@@ -31,7 +31,7 @@ namespace C1.Data.Designer.Gui
 			// This call is required by the Windows.Forms Designer.
 			InitializeComponent();
 			
-			Localizer.SetObjects( this, components, comboBox1.Items );			
+			Localizer.Localize( this, components, comboBox1.Items );			
 		}
 
 		/// <summary> 

@@ -21,7 +21,7 @@ namespace C1.Data.Designer.Gui
 		{
 			InitializeComponent();
 			
-			Localizer.SetObjects( this, components );
+			Localizer.Localize( this, components );
 		}
 
 		/// <summary> 

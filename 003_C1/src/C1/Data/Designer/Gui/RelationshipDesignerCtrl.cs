@@ -33,7 +33,7 @@ namespace C1.Data.Designer.Gui
 			// This call is required by the Windows.Forms Designer.
 			InitializeComponent();
 
-			Localizer.SetObjects( this, components );
+			Localizer.Localize( this, components );
 			
 			// One editor for JoinCondition items is kept and reused each time the joins of a
 			// simple relation are shown.

@@ -29,7 +29,7 @@ namespace C1.Data.Designer.Gui
 		{
 			// This call is required by the Windows.Forms Designer.
 			InitializeComponent();
-			C1.Util.Localization.Localizer.TranslateControl(this, this.components);
+			C1.Util.Localization.Localizer.Localize(this, this.components);
 
 			// The base tool window uses ItemsControl for the items it manages, so it must be set
 			// before the controller below is given the tree.

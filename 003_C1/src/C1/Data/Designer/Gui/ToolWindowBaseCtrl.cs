@@ -38,7 +38,7 @@ namespace C1.Data.Designer.Gui
 		public ToolWindowBaseCtrl()
 		{
 			InitializeComponent();
-			Localizer.ApplyResourcesTo(this, components);
+			Localizer.Localize(this, components);
 			if(MainForm.Current != null)
 			{
 				this.toolBar1.ImageList = MainForm.Current.MainImages;
