@@ -241,7 +241,7 @@ namespace C1.C1Flash
 	/// Represent the slide of images.
 	/// </summary>
 	[
-	LicenseProvider(typeof(LicenseProvider)),
+	LicenseProvider(typeof(ProviderInfo)),
 	ToolboxItem(true), 
 	ToolboxBitmap(typeof(C1FlashSlide)),
 	Designer(typeof(Design.C1FlashSlideDesigner)),

@@ -13,7 +13,7 @@ namespace C1.C1Flash
 	/// <summary>
 	/// Represents a flash canvas.
 	/// </summary>
-	[LicenseProvider(typeof(LicenseProvider))]
+	[LicenseProvider(typeof(ProviderInfo))]
 	[ToolboxItem(true)]
 	[Designer(typeof(C1FlashDesigner))]
 	[ToolboxBitmap(typeof(C1FlashCanvas))]

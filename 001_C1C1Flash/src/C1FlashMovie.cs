@@ -13,7 +13,7 @@ namespace C1.C1Flash
 	/// <summary>
 	/// Represents a flash movie.
 	/// </summary>
-	[LicenseProvider(typeof(LicenseProvider))]
+	[LicenseProvider(typeof(ProviderInfo))]
 	[ToolboxItem(true)]
 	[Designer(typeof(C1FlashDesigner))]
 	[ToolboxBitmap(typeof(C1FlashMovie))]

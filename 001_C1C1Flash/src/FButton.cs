@@ -95,7 +95,7 @@ namespace C1.C1Flash
 				{
 					// The child shapes are defined only, without being placed; the button shows
 					// them through its button records.
-					button.bProtectOut = true;
+					button.b2Export = true;
 					button.Draw(w, movie);
 				}
 

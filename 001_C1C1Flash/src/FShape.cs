@@ -592,7 +592,7 @@ namespace C1.C1Flash
 			ImageFillState.Tiled	= ImageFillTypeValue == FImageFillType.Tile;
 
 			// the jpeg picture.
-			ImageFillState.Character		= new EmbeddedImage(buffer);
+			ImageFillState.Character		= new DefineBitsTag(buffer);
 			// The returned ID is the ID of the embedded image character, not of the shape.
 			return ImageFillState.Character.ID;
 		}

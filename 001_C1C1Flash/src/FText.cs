@@ -34,7 +34,7 @@ namespace C1.C1Flash
 		/// <param name="font">The font of the text.</param>
 		public FText(string text, FFont font) : base(0, 0, 0, 0)
 		{
-			// Null text is stored as an empty string so WriteToMovie can loop without a null
+			// Null text is stored as an empty string so Draw can loop without a null
 			// check. A null font throws instead.
 			if (text == null)
 			{
@@ -67,13 +67,13 @@ namespace C1.C1Flash
 				{
 					value = string.Empty;
 				}
-				// Assigning equal text leaves HasBeenDefined alone, so the text tag is not written
+				// Assigning equal text leaves isDefined alone, so the text tag is not written
 				// again.
 				if (value != _text)
 				{
 					_text = value;
 					ResetBound();
-					HasBeenDefined = false;
+					isDefined = false;
 				}
 			}
 		}
@@ -96,7 +96,7 @@ namespace C1.C1Flash
 				// Any assignment forces a redefinition, even when the same font is set again.
 				_font = value;
 				ResetBound();
-				HasBeenDefined = false;
+				isDefined = false;
 			}
 		}
 
@@ -104,7 +104,7 @@ namespace C1.C1Flash
 
 		#region ** internal methods
 
-		internal override void WriteToMovie(ShapeCollection f, C1FlashMovie m)
+		internal override void Draw(ShapeCollection f, C1FlashMovie m)
 		{
 			// The font goes first because the text record below refers to _font.ID.
 			_font.WriteToMovie(f, m);					// define font first.
@@ -114,7 +114,7 @@ namespace C1.C1Flash
 			{
 				TextTag dsn = new TextTag(Geometry, new MatrixRecord());
 				// Marks the text as defined in this movie, so later frames skip this block.
-				MarkDefined(dsn.ID);
+				AssignShapeID(dsn.ID);
 
 				dsn.AddRecord(new TextRecord(true, true, false, false, this._font.ID, 1024, new SwfColor(this.SolidFillColor), 0, 0));
 
@@ -133,7 +133,7 @@ namespace C1.C1Flash
 				dsn.AddRecord(gl);
 
 				f.Add(dsn);
-				HasBeenDefined = true;
+				isDefined = true;
 			}
 
 			// The colour transform is added once and then reused, whether or not the text tag was

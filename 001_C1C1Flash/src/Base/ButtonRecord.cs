@@ -8,11 +8,11 @@ namespace C1.C1Flash.Base
 		private bool up_;
 		private ushort layer_;
 		private MatrixRecord matrix_;
-		private SwfRecord colorTransform_;
+		private FlashTag colorTransform_;
 		private ushort characterID_;
 
 		public ButtonRecord(bool up, bool over, bool down, bool hit,
-			ushort characterID, ushort layer, MatrixRecord matrix, SwfRecord colorTransform)
+			ushort characterID, ushort layer, MatrixRecord matrix, FlashTag colorTransform)
 		{
 			up_ = up;
 			over_ = over;

@@ -11,15 +11,15 @@ namespace C1.C1Flash.Base
 
 	#endregion
 
-	#region ** SwfRecord
+	#region ** FlashTag
 
 	/// <summary>
-	/// Base class of the records written to a SWF stream.
+	/// Base class of the tags and records written to a SWF stream.
 	/// </summary>
-	internal class SwfRecord : SwfElement
+	internal class FlashTag : SwfElement
 	{
 		#region ** Constructor
-		public SwfRecord()
+		public FlashTag()
 		{
 		}
 		#endregion
@@ -35,6 +35,14 @@ namespace C1.C1Flash.Base
 		}
 
 		#endregion
+
+		/// <summary>
+		/// True only for the tag that ends a frame; MovieWriter counts the frames by it.
+		/// </summary>
+		internal virtual bool IsShowFrame()
+		{
+			return false;
+		}
 	}
 
 	#endregion
@@ -136,7 +144,7 @@ namespace C1.C1Flash.Base
 	/// <summary>
 	/// Flash color transform without alpha.
 	/// </summary>
-	internal class ColorTransform : SwfRecord
+	internal class ColorTransform : FlashTag
 	{
 		#region ** Field
 
@@ -334,7 +342,7 @@ namespace C1.C1Flash.Base
 	/// <summary>
 	/// Flash color transform.
 	/// </summary>
-	internal class ColorTransformAlpha : SwfRecord
+	internal class ColorTransformAlpha : FlashTag
 	{
 		#region ** Field
 

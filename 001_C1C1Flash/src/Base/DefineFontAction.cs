@@ -12,7 +12,7 @@ namespace C1.C1Flash.Base
 {
 	#region ** action context
 
-	internal class DoActionTag : SwfTag
+	internal class DoActionTag : FlashTag
 	{
 		ArrayList m_Actions = new ArrayList();
 		public DoActionTag()
@@ -45,7 +45,7 @@ namespace C1.C1Flash.Base
 
 	#region ** common tag type
 
-	internal class FrameLabelTag : SwfTag
+	internal class FrameLabelTag : FlashTag
 	{
 		private StringRecord m_FrameName;
 		/// <summary>
@@ -68,7 +68,7 @@ namespace C1.C1Flash.Base
 	/// <summary>
 	/// Places a character at a depth. The matrix is required; the colour transform is optional.
 	/// </summary>
-	internal class PlaceObjectTag : SwfTag
+	internal class PlaceObjectTag : FlashTag
 	{
 		private ushort m_CharacterID;
 		private ushort m_Depth;
@@ -105,7 +105,7 @@ namespace C1.C1Flash.Base
 		}
 	}
 
-	internal class SetBackgroundColorTag : SwfTag
+	internal class SetBackgroundColorTag : FlashTag
 	{
 		private SwfColor m_Color;
 		public SetBackgroundColorTag(SwfColor color)
@@ -126,7 +126,7 @@ namespace C1.C1Flash.Base
 	/// <summary>
 	/// The sound info is dereferenced on write, so it must not be null.
 	/// </summary>
-	internal class StartSoundTag : SwfTag
+	internal class StartSoundTag : FlashTag
 	{
 		private ushort m_SoundID;
 		private SoundStreamHead m_SoundInfo;

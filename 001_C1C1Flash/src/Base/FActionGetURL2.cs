@@ -55,8 +55,10 @@ namespace C1.C1Flash.Base
 		/// <param name="stream">SWF stream to write to.</param>
 		public override void WriteToSWFStream(FSWFStream stream)
 		{
-			// The four bit fields below add up to exactly 8 bits and fill one byte.
+			// The length word is 1: the four bit fields below add up to exactly 8 bits and fill
+			// one byte.
 			stream.WriteByte(0x9a);
+			stream.WriteWord(1);
 			// The method takes two bits, which fits the SendMethod values 0 through 2.
 			stream.WriteBits((uint)method_, 2);
 			// Four reserved bits are written as zero to keep the two flags in the lowest bits of

@@ -23,8 +23,9 @@ namespace C1.C1Flash.Base
 		/// <param name="stream">SWF stream to write to.</param>
 		public override void WriteToSWFStream(FSWFStream stream)
 		{
-			// The label string record is written directly after the action code.
+			// The length word counts the label's bytes and its closing zero.
 			stream.WriteByte(0x8c);
+			stream.WriteWord((uint)label_.Length + 1);
 			label_.WriteToSWFStream(stream);
 		}
 	}

@@ -23,8 +23,9 @@ namespace C1.C1Flash.Base
 		/// <param name="stream">SWF stream to write to.</param>
 		public override void WriteToSWFStream(FSWFStream stream)
 		{
-			// The target name string record follows the action code directly.
+			// The length word counts the target name's bytes and its closing zero.
 			stream.WriteByte(0x8b);
+			stream.WriteWord((uint)targetName_.Length + 1);
 			targetName_.WriteToSWFStream(stream);
 		}
 	}

@@ -22,7 +22,7 @@ namespace C1.C1Flash.Base
 		/// <param name="stream">SWF stream to write to.</param>
 		public override void WriteToSWFStream(FSWFStream stream)
 		{
-			stream.WriteByte(0x8a);
+			stream.WriteByte(0x8d);
 			// The length of 1 covers only the skip count byte that follows.
 			stream.WriteWord(1);		// sp of data
 			// This form carries no frame index, only the skip count.

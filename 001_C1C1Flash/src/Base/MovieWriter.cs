@@ -144,7 +144,7 @@ namespace C1.C1Flash.Base
 
         private void WriteEndTag(FSWFStream stream)
         {
-            stream.WriteTagHeader(TagCode.End, 0, null);
+            stream.WriteTag(SwfStreamMode.End, 0, null);
         }
 
         #endregion

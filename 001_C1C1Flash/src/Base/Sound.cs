@@ -269,7 +269,8 @@ namespace C1.C1Flash.Base
 			{
 			}
 			ms.Close();
-			EncodeSamples(words, length, output);
+			// length counts bytes, two to a sample.
+			EncodeSamples(words, length / 2, output);
 		}
 
 		/// <summary>
@@ -371,7 +372,7 @@ namespace C1.C1Flash.Base
 
 		#region ** IBase Members
 
-		public virtual void WriteToSWFStream(FSWFStream stream)
+		public override void WriteToSWFStream(FSWFStream stream)
 		{
 			// Layout: 4-bit sync flags and four presence flags, then in-point, out-point, loop
 			// count and envelope, each only when its flag is set.

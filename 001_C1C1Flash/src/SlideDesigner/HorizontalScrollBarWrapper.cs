@@ -64,7 +64,7 @@ namespace C1.C1Flash.SlideDesigner
 		{
 			// Without an owner, scroll events are dropped.
 			if (baseOwner!= null)
-				baseOwner.OnScrollbarScroll(se);
+				baseOwner.HandleScrollEvents(se);
 		}
 
 
