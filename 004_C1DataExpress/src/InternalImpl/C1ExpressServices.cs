@@ -9,6 +9,7 @@ using System.Globalization;
 using System.IO;
 using System.Xml;
 using System.Xml.Serialization;
+using SchemaImporter = C1.Data.Design.SchemaImporter;
 
 namespace C1.Data.Express.InternalImpl
 {
@@ -214,14 +215,14 @@ namespace C1.Data.Express.InternalImpl
       DbTable dbTable1 = (DbTable) null;
       if (tableView != null)
         dbTable1 = tableView.Table as DbTable;
-      // Builds a new table when there is none or the current one is not in SQLStatement mode, so a
+      // Builds a new table when there is none or the current one is not in SqlBased mode, so a
       // custom SQL statement is never put on a table that is read directly by name.
-      if (dbTable1 != null && dbTable1.DataMode != DataModeEnum.SQLStatement || dbTable1 == null)
+      if (dbTable1 != null && dbTable1.DataMode != DataModeEnum.SqlBased || dbTable1 == null)
       {
         string baseName = "CustomSQLTable";
         dbTable1 = new DbTable(t.OwnerSchema);
         ((BaseTable) dbTable1).Name = Schema.GetUniqueName((CollectionBase) t.OwnerSchema.Tables, baseName + "_", baseName, (object) dbTable1);
-        dbTable1.DataMode = DataModeEnum.SQLStatement;
+        dbTable1.DataMode = DataModeEnum.SqlBased;
         dbTable1.Connection = t.OwnerSchema.Connections[0];
       }
       // The express table is pointed at the schema table by name, so whether the table was reused
@@ -540,7 +541,7 @@ namespace C1.Data.Express.InternalImpl
       object obj = serializer.Deserialize((Stream) memoryStream, type);
       textWriter.Close();
       TableViewField tableViewField = obj as TableViewField;
-      DesignTimeHelper.SetTableView((Field) tableViewField, newParent);
+      DesignTimeHelper.SetTableView(tableViewField, newParent);
       // The table field is found by name in refTable; if there is no such name the copy has no
       // table field.
       if (src.TableField != null)
@@ -569,11 +570,11 @@ namespace C1.Data.Express.InternalImpl
       // table.
       if (field.PrimaryKey)
       {
-        TableField tableField = field.TableViewField.TableField;
+        TableField tableField = field.RefField.TableField;
         int num = 0;
         for (int index = 0; index < field.Table.Fields.Count; ++index)
         {
-          if (field.Table.Fields[index].TableViewField.TableField == tableField)
+          if (field.Table.Fields[index].RefField.TableField == tableField)
             ++num;
         }
         if (num == 1)

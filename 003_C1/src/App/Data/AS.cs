@@ -69,7 +69,7 @@ namespace App.Data
 					return;
 				}
 				_theParentFields.Add(dbField);
-				fieldInfo = _theSession.GetFieldInfo(_theParentTable, dbField);
+				fieldInfo = _theSession.GetTableField(_theParentTable, dbField);
 				if (fieldInfo == null)
 				{
 					return;
@@ -82,7 +82,7 @@ namespace App.Data
 					return;
 				}
 				_theChildFields.Add(dbField);
-				fieldInfo = _theSession.GetFieldInfo(_theChildTable, dbField);
+				fieldInfo = _theSession.GetTableField(_theChildTable, dbField);
 				if (fieldInfo == null)
 				{
 					return;
@@ -176,7 +176,7 @@ namespace App.Data
 			SimpleRelation simpleRel = rel as SimpleRelation;
 			// Only relations whose update rule is Cascade are tracked; all others give null
 			// without reading any rowset.
-			if (simpleRel == null || simpleRel.UpdateCascadeRule != RelationUpdateCascadeRuleEnum.Cascade)
+			if (simpleRel == null || simpleRel.UpdateCascadeRule != ReferentialIntegrityRuleEnum.Cascade)
 			{
 				return null;
 			}

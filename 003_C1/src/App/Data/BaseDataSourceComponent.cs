@@ -124,8 +124,8 @@ namespace App.Data
                     }
                     if ((isNewRow == false))
                     {
-                        CurrencyPositionAction action = new CurrencyPositionAction(this, true, true, this.manager, oldRowNo, ParameterDirection.Position);
-                        action.ExecuteStage(false, ConnectionMode.PositionChanged);
+                        CurrencyPositionAction action = new CurrencyPositionAction(this, true, true, this.manager, oldRowNo, ParameterDirection.AllPhases);
+                        action.ExecuteStage(false, ConnectionMode.DeferredAtRoot);
                     }
                 }
             }
@@ -277,8 +277,8 @@ namespace App.Data
             {
                 return;
             }
-            CurrencyPositionAction action = new CurrencyPositionAction(this, true, false, null, -1, ParameterDirection.Position);
-            action.ExecuteStage(false, ConnectionMode.PositionChanged);
+            CurrencyPositionAction action = new CurrencyPositionAction(this, true, false, null, -1, ParameterDirection.AllPhases);
+            action.ExecuteStage(false, ConnectionMode.DeferredAtRoot);
         }
 
         internal void UpdateWithPosition(bool reportError, bool restorePosition, System.Windows.Forms.CurrencyManager currencyManager, int oldRowNo)

@@ -240,7 +240,7 @@ namespace App.Data
 			}
 
 			//  Only works for non-virtual access or for a fully loaded consolidated virtual cache
-			if (view.DataAccessMode != DataAccessModeEnum.Normal)
+			if (view.DataAccessMode != DataAccessModeEnum.Static)
 			{
 				if (view.DataAccessMode != DataAccessModeEnum.VirtualAutomatic || !view.VirtualConsolidateRows)
 				{
@@ -1302,8 +1302,8 @@ namespace App.Data
 				if (!flag)
 				{
 					// Runs the update as a staged action bound to the target position.
-					CurrencyPositionAction positionAction = new CurrencyPositionAction(this, true, true, currencyManager, newPosition, ParameterDirection.force);
-					positionAction.ExecuteStage(false, ConnectionMode.Wrap);
+					CurrencyPositionAction positionAction = new CurrencyPositionAction(this, true, true, currencyManager, newPosition, ParameterDirection.AllPhases);
+					positionAction.ExecuteStage(false, ConnectionMode.DeferredAtRoot);
 				}
 			}
 			return false;

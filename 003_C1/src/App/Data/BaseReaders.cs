@@ -353,7 +353,7 @@ namespace App.Data
 		{
 			errorColumnMap = rowsetRef;
 			SimpleTable table = (SimpleTable) diagEntity.Table;
-			InternalRowset innerRowset = this.diagramSession.U5(table);
+			InternalRowset innerRowset = this.diagramSession.GetRowset(table);
 			this.simpleReader = new SimpleTableReader(this.diagramSession, diagEntity, table, innerRowset, connection);
 		}
 
@@ -521,7 +521,7 @@ namespace App.Data
 		{
 			get
 			{
-				ComplexDiagramEntityRowset complexRowset = diagramSession.U8(tableView) as ComplexDiagramEntityRowset;
+				ComplexDiagramEntityRowset complexRowset = diagramSession.GetViewRowset(tableView) as ComplexDiagramEntityRowset;
 				return complexRowset;
 			}
 		}

@@ -89,12 +89,12 @@ if (Phase != ParameterDirection.BeforeChange)
 {
 return;
 }
-EditRowAction rca;
-// A row without pending changes is put into edit first, so the field write happens inside an edit
-// and can later be committed or cancelled.
+FirstChangeStep rca;
+// A row without pending changes gets the first-change step first, which raises the first-change
+// events and marks the row as modified.
 if (!Row.HasPendingChanges)
 {
-rca = new EditRowAction(Row, ParameterDirection.AllPhases);
+rca = new FirstChangeStep(Row, ParameterDirection.AllPhases);
 AttachChild(rca, false, false);
 }
 FieldBase field = FieldColumn;
@@ -103,7 +103,7 @@ ConstraintAction fca;
 // affect the null test.
 if ((object)field.ConstraintRules != null)
 {
-foreach (ConstraintCheck c in field.ConstraintRules.Constraints)
+foreach (ConstraintCheck c in field.ConstraintRules.Checks)
 {
 fca = new ConstraintAction(Row, c, ParameterDirection.BeforeChange);
 // Field-specific constraints are attached before the rowset-wide field constraints, so they run
@@ -113,7 +113,7 @@ AttachChild(fca, true, true);
 }
 if ((object)Row.Rowset.FieldLevelConstraints != null)
 {
-foreach (ConstraintCheck c in Row.Rowset.FieldLevelConstraints.Constraints)
+foreach (ConstraintCheck c in Row.Rowset.FieldLevelConstraints.Checks)
 {
 fca = new ConstraintAction(Row, c, ParameterDirection.BeforeChange);
 AttachChild(fca, true, true);
@@ -549,7 +549,7 @@ if (Row != null)
 if (!Row.IsSuppressed)
 {
 // Fields are validated before the notification, so listeners see the row after validation.
-Row.Rowset.Fields.Validate(Row.RowNo);
+Row.Rowset.Fields.NotifyRowChanged(Row.RowNo);
 // While the storage row still holds a Proposed version, which means it is mid-edit, ItemChanged is
 // withheld if the session asks to suppress it in edit mode.
 if (!(Row.StorageRow.HasVersion(DataRowVersion.Proposed) && 
@@ -564,7 +564,7 @@ else
 // A Reset revalidates every row, since the whole list is reported as changed.
 foreach (DataItem row2 in TargetRowset.Rows)
 {
-TargetRowset.Fields.Validate(row2.RowNo);
+TargetRowset.Fields.NotifyRowChanged(row2.RowNo);
 }
 RaiseRowChange( TargetRowset, null, LoadState.Changed, ListChangedType.Reset, null, null, null, null );
 }
@@ -612,7 +612,7 @@ internal class AddNewAction : RowAction
     {
         if (!Row.IsSuppressed && Phase == ParameterDirection.AllPhases)
         {
-            BeginEditAction action = new BeginEditAction(Row, ParameterDirection.AllPhases);
+            BeginEditStep action = new BeginEditStep(Row, ParameterDirection.AllPhases);
             action.ExecuteStage(false, ConnectionMode.Deferred);
         }
     }

@@ -26,7 +26,7 @@ namespace App.Data
             this.rowNoOrdinal = rowNoOrdinal;
         }
 
-        internal override int GetRowNo(int rowno)
+        internal override int GetReferencedRowIndex(int rowno)
         {
             return (int)ownerRowset.GetStorageRow(rowno)[rowNoOrdinal];
         }
@@ -206,7 +206,7 @@ namespace App.Data
         }
     }
 
-    internal class RelationBinding : DirectReference
+    internal class RelationBinding : RowsetReference2
     {
         internal RelationBinding(InternalRowset ownerRowset, InternalRowset referencedRowset, TableView diagramEntity)
             : base(ownerRowset, referencedRowset, diagramEntity)
@@ -660,11 +660,11 @@ namespace App.Data
             UpdateTimestamp(rowno);
         }
 
-        internal override int GetRowNo(int rowno)
+        internal override int GetReferencedRowIndex(int rowno)
         {
             // The timestamp is checked before reading, so the stored row number is current.
             UpdateTimestamp(rowno);
-            return base.GetRowNo(rowno);
+            return base.GetReferencedRowIndex(rowno);
         }
 
         /// <summary>
@@ -687,7 +687,7 @@ namespace App.Data
 
             // The link is found again from the parent node's row through the relation. The first
             // live related row wins, and -1 means none.
-            int parentrow = parentNode.GetRowNo(rowno);
+            int parentrow = parentNode.GetReferencedRowIndex(rowno);
             if (parentrow != -1)
             {
                 DataItem parentItem = (DataItem)parentNode.ReferencedRowset.Rows[parentrow];
@@ -1095,7 +1095,7 @@ namespace C1.Data.InternalImpl
                 {
                     rowset.Clear();
                     if (rowset.VirtualCache != null)
-                        rowset.VirtualCache.Invalidate();
+                        rowset.VirtualCache.Reset();
                 }
             }
             finally
@@ -1109,7 +1109,7 @@ namespace C1.Data.InternalImpl
             foreach (InternalRowset rowset in rowsets)
             {
                 if (rowset.VirtualCache != null)
-                    rowset.VirtualCache.Invalidate();
+                    rowset.VirtualCache.Reset();
             }
         }
 
@@ -1191,7 +1191,7 @@ namespace C1.Data.InternalImpl
         }
 
         /// <summary>
-        /// Each thread has its own context. A thread with none reads ConnectionMode.None, and
+        /// Each thread has its own context. A thread with none reads ConnectionMode.Immediate, and
         /// writes from that thread are ignored.
         /// </summary>
         internal ChangeContext GetCurrentSession()
@@ -1210,7 +1210,7 @@ namespace C1.Data.InternalImpl
             get
             {
                 ChangeContext listener = GetCurrentSession();
-                return listener == null ? ConnectionMode.None : listener.CurrentMode;
+                return listener == null ? ConnectionMode.Immediate : listener.CurrentMode;
             }
             set
             {
@@ -1290,7 +1290,7 @@ namespace C1.Data.InternalImpl
                             MergeChanges(listener.PendingEvents);
                             listener.PendingEvents = null;
                         }
-                        UpdateAction cp = new UpdateAction(this, pendingChanges, App.Data.ParameterDirection.InputOutput);
+                        UpdateAction cp = new UpdateAction(this, pendingChanges, App.Data.ParameterDirection.AllPhases);
                         // The collection is cleared before Execute, so changes made during the
                         // update start a new batch.
                         pendingChanges.Clear();

@@ -86,7 +86,7 @@ internal class DataExpression : ExpressionBase
 
         foreach (AggregateTerm aggr in TermCollection)
         {
-            string name = aggr.mColumnName;
+            string name = aggr.Name;
             // Brackets are removed so that the DataColumn name matches the name inside "[name]" in
             // the rewritten text.
             if ( name.Length > 2 && name[0] == '[' && name[name.Length-1] == ']' )
@@ -94,10 +94,10 @@ internal class DataExpression : ExpressionBase
                 name = name.Substring( 1, name.Length-2 );
             }
             // Terms with the same name share one column.
-            aggr.dataColumnIndex = mTable.Columns.IndexOf( name );
-            if ( aggr.dataColumnIndex == -1 )
+            aggr.Index = mTable.Columns.IndexOf( name );
+            if ( aggr.Index == -1 )
             {
-                aggr.dataColumnIndex = mTable.Columns.Add( name, aggr.mColType ).Ordinal;
+                aggr.Index = mTable.Columns.Add( name, aggr.ValueType ).Ordinal;
             }
         }
         mTable.Columns.Add( ResultColumnName, ExpressionType );
@@ -131,7 +131,7 @@ internal class DataExpression : ExpressionBase
         {
             // Term values are set inside a single edit, so the expression column recomputes once
             // they are all written.
-            mTable.Rows[0][aggr.dataColumnIndex] = aggr.mColValue;                
+            mTable.Rows[0][aggr.Index] = aggr.Value;                
         }
         mTable.Rows[0].EndEdit();
 
@@ -366,11 +366,11 @@ internal class DataExpression : ExpressionBase
                     TermCollection.AddItem(rptAggr);
 
                     // Only related or aggregate terms are rewritten to "[column]". For example,
-                    // "Sum(Child.Qty)" becomes "[" + mColumnName + "]", and scanning resumes after
+                    // "Sum(Child.Qty)" becomes "[" + Name + "]", and scanning resumes after
                     // it.
                     if (childLevel != 0 || parentLevel != 0 || aggr != DataTypeCode.None)
                     {
-                        string colName = "[" + rptAggr.mColumnName + "]";
+                        string colName = "[" + rptAggr.Name + "]";
                         mText =
                             mText.Substring(0, exprStart) + colName +
                             mText.Substring(exprEnd, mText.Length - exprEnd);

@@ -323,7 +323,7 @@ namespace App.Data
         internal CurrencyPositionAction(BaseDataSourceComponent dataSourceComp, bool reportError, bool restorePosition, 
                         CurrencyManager currencyManager, int oldRowNo, ParameterDirection actionPhase)
             : 
-        base(dataSourceComp.DataTable.mRowset.Session, dataSourceComp.DataTable.mRowset, actionPhase)
+        base(dataSourceComp.DataTable.Rowset.Session, dataSourceComp.DataTable.Rowset, actionPhase)
         {
             mDataSourceComp = dataSourceComp;                                           
             mReportError = reportError;

@@ -222,7 +222,7 @@ namespace App.Data
 				// Notification runs last, after the row and any related row are in their final
 				// state, so listeners see committed data; dataRowToSignal may still be null here.
 				C1DataSet dataSet = DataTable.DataSet;
-				dataSet.SchemaDefComp.NotifyAcceptChanges (dataSet.DiagramSession, dataSet.DataSetDef, DataTable, this, dataRowToSignal);
+				dataSet.SchemaDefComp.RouteRowChanged (dataSet.DiagramSession, dataSet.DataSetDef, DataTable, this, dataRowToSignal);
 			}
 		}
         
@@ -289,7 +289,7 @@ namespace App.Data
 			// Notifications.
 			{
 				C1DataSet dataSet = DataTable.DataSet;
-				dataSet.SchemaDefComp.NotifyRejectChanges (dataSet.DiagramSession, dataSet.DataSetDef, DataTable, this, dataRowToSignal);
+				dataSet.SchemaDefComp.RouteRowDeleted (dataSet.DiagramSession, dataSet.DataSetDef, DataTable, this, dataRowToSignal);
 			}
 		}
 
@@ -451,7 +451,7 @@ namespace App.Data
 		public string GetFieldError (string fieldName)
 		{
 			// IndexOf returns -1 for an unknown name, which is turned into ArgumentException.
-			int fieldIndex = rowItem.Rowset.Fields.IndexOf (fieldName);
+			int fieldIndex = rowItem.Rowset.Fields.IndexOfField (fieldName);
 			if (fieldIndex == -1)
 			{
 				throw new System.ArgumentException();
@@ -490,7 +490,7 @@ namespace App.Data
 		[C1.Util.Localization.LocalizedDescription ("C1DataRow.SetFieldError", "Sets the error description for a field in the row.")]
 		public void SetFieldError (string fieldName, string errorMsg)
 		{
-			int fieldIndex = rowItem.Rowset.Fields.IndexOf (fieldName);
+			int fieldIndex = rowItem.Rowset.Fields.IndexOfField (fieldName);
 			if (fieldIndex == -1)
 			{
 				throw new System.ArgumentException();
@@ -937,7 +937,7 @@ namespace App.Data
 			}
 			C1DataSetLogic replaced = this.Logic as C1DataSetLogic;
 			if (replaced != null) {
-				replaced.AddChildRows (this, relationName, ref list);
+				replaced.RaiseGetChildRows (this, relationName, ref list);
 			}
 		}
 			
@@ -951,7 +951,7 @@ namespace App.Data
 			// nothing, and the first source that returns a row wins.
 			C1DataSetLogic replaced = this.Logic as C1DataSetLogic;
 			if (replaced != null) {
-				dataRow = replaced.FindParentRow (this, relationName);
+				dataRow = replaced.RaiseGetParentRow (this, relationName);
 			}
 			if (dataRow == null) {
 				foreach (BaseDataTableSource dts in this.DataTable.ReferencingSources) {
@@ -1242,14 +1242,14 @@ namespace App.Data
 			// The base adds rows from table sources and table logic first; this row's data set
 			// logic then appends its own rows to the same list.
 			base.OnGetChildRows (ref list, relationName);
-			((C1DataSetLogic) this.logic).AddChildRows (this, relationName, ref list);
+			((C1DataSetLogic) this.logic).RaiseGetChildRows (this, relationName, ref list);
 		}
 
 		protected internal override C1DataRow OnGetParentRow(string relationName)
 		{
 			// This row's data set logic is asked first; only when it finds nothing does the base
 			// search table logic and table sources.
-			C1DataRow dataRowToReturn = ((C1DataSetLogic) this.logic).FindParentRow (this, relationName);
+			C1DataRow dataRowToReturn = ((C1DataSetLogic) this.logic).RaiseGetParentRow (this, relationName);
 			if (dataRowToReturn == null) {
 				dataRowToReturn = base.OnGetParentRow (relationName);
 			}

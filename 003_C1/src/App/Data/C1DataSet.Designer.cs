@@ -247,7 +247,7 @@ namespace App.Data
             {
                 return "";
             }
-            diagram.EnsureValid();
+            diagram.RefreshViews();
             string path = "";
             int startIndex = 0;
             if ((tableView == null))
@@ -282,7 +282,7 @@ namespace App.Data
             {
                 return new System.ComponentModel.PropertyDescriptorCollection(new System.ComponentModel.PropertyDescriptor[0]);
             }
-            diagram.EnsureValid();
+            diagram.RefreshViews();
             if (((listAccessors == null) || (listAccessors.Length == 0)))
             {
                 System.Collections.ArrayList list = new System.Collections.ArrayList();

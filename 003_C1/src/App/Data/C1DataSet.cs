@@ -481,18 +481,18 @@ namespace App.Data
 			{
 				// Cache names are taken before BeforeFill so its handler sees which table view
 				// caches the fill will touch.
-				dataSetCaches = _storageSession.TranslateToTableViewCacheNames(tableViewNames);
+				dataSetCaches = _storageSession.GetTableViewNames(tableViewNames);
 				RaiseBeforeFill(ref filter, dataSetCaches);
 				// Translated again after the handler runs, because a BeforeFill handler may change
 				// the set of table views, and AfterFill must report the caches actually filled.
-				dataSetCaches = _storageSession.TranslateToTableViewCacheNames(tableViewNames);
+				dataSetCaches = _storageSession.GetTableViewNames(tableViewNames);
 			}
 
 			_filters = filter;
 
 			// IsSessionOpen is read again here, after any refresh, so the storage session learns
 			// whether it still has to open itself.
-			_storageSession.TransferData(filter, !IsSessionOpen, fetchData, null, tableViewNames, _dynamicConnections, null);
+			_storageSession.FillData(filter, !IsSessionOpen, fetchData, null, tableViewNames, _dynamicConnections, null);
 
 			if (addcols)
 				AttachDataTableSources();
@@ -614,9 +614,9 @@ namespace App.Data
 					matched = true;
 				}
 
-				InternalRowset rowset = _storageSession.ResolveRowsetFromTableView(tv);
+				InternalRowset rowset = _storageSession.GetViewRowset(tv);
 				if (rowset.VirtualCache != null)
-					rowset.VirtualCache.AbortFetch();
+					rowset.VirtualCache.CancelBackgroundLoad();
 			}
 
 			// raise exception only when name specified and there was not match
@@ -719,7 +719,7 @@ namespace App.Data
 				exn = null;
 				try
 				{
-					if (_storageSession.Commit(ref err, tableNames, _dynamicConnections))
+					if (_storageSession.UpdateData(ref err, tableNames, _dynamicConnections))
 						break;
 				}
 				catch (Exception ex)
@@ -761,11 +761,11 @@ namespace App.Data
 			if (_storageSession == null)
 				throw new InvalidOperationException(DataObjectsResources.ObjectClosedOperationMessage);
 
-			DataSet ds = _storageSession.GetDataSetChanges(tableNames, rowStates, null);
+			DataSet ds = _storageSession.GetChangeSet(tableNames, rowStates, null);
 			if (ds == null)
 				return null;
 
-			_storageSession.CopyErrorsToChanges(ds);
+			_storageSession.MarkChangedRows(ds);
 
 			// The copy shares this data set's schema component and definition names but gets its
 			// own session, filled only with the change rows.
@@ -781,7 +781,7 @@ namespace App.Data
 
 			DiagramSession session = new DiagramSession(copy, _schema, Diagram);
 			copy.DiagramSession = session;
-			session.TransferData(ds);
+			session.MergeChangeSet(ds);
 
 			return copy;
 		}
@@ -818,7 +818,7 @@ namespace App.Data
 			{
 				try
 				{
-					_storageSession.HandleMergeDataSet(temp);
+					_storageSession.ApplyUpdateResults(temp);
 				}
 				finally
 				{
@@ -847,8 +847,8 @@ namespace App.Data
 
 			// Both the rowset session and the schema component are updated, so schema-level state
 			// matches the rows.
-			_storageSession.RowsetSession.AcceptChanges();
-			_schema.AcceptChanges(_storageSession, _diagramname, null, null, null);
+			_storageSession.RowsetSession.AcceptAllChanges();
+			_schema.RouteRowChanged(_storageSession, _diagramname, null, null, null);
 		}
     
 		/// <c1summary>
@@ -860,8 +860,8 @@ namespace App.Data
 			if (_storageSession == null)
 				throw new InvalidOperationException(DataObjectsResources.ObjectClosedOperationMessage);
 
-			_storageSession.RowsetSession.RejectChanges();
-			_schema.RejectChanges(_storageSession, _diagramname, null, null, null);
+			_storageSession.RowsetSession.RejectAllChanges();
+			_schema.RouteRowDeleted(_storageSession, _diagramname, null, null, null);
 		}
 
 		/// <c1summary>
@@ -902,7 +902,7 @@ namespace App.Data
 			else
 				emode = ConnectionMode.Deferred;
 					
-			_storageSession.RowsetSession.PushMode(emode);
+			_storageSession.RowsetSession.PushContext(emode);
 		}
 
 		/// <c1summary>
@@ -911,7 +911,7 @@ namespace App.Data
 		[LocalizedDescription("C1DataSet.PopExecutionMode", "Restore the execution mode affecting actions invoked while handling another action.")]
 		public void PopExecutionMode()
 		{
-			_storageSession.RowsetSession.PopMode();
+			_storageSession.RowsetSession.PopContext();
 		}
 
 		/// <c1summary>
@@ -969,7 +969,7 @@ namespace App.Data
 			smalldataset.ExtendedProperties.Add("EnforceConstraints", _storageSession.ExposedDataSet.EnforceConstraints ? "true" : "");
 			smalldataset.ExtendedProperties.Add("CreatedByGetChanges", _createdbygetchanges ? "true" : "");
 			smalldataset.ExtendedProperties.Add("DynamicConnections",
-				new SerializableConnections(_dynamicConnections).Serialize());
+				new SerializableConnections(_dynamicConnections).ToXmlString());
 
 			for (int i = 0; i < _storageSession.ExposedDataSet.Tables.Count; ++i)
 			{
@@ -1077,7 +1077,7 @@ namespace App.Data
 
 				if (props.ContainsKey("DynamicConnections"))
 				{
-					_dynamicConnections = SerializableConnections.Deserialize(
+					_dynamicConnections = SerializableConnections.FromXmlString(
 						(string)props["DynamicConnections"], _schema.Schema);
 				}
 
@@ -1140,7 +1140,7 @@ namespace App.Data
 			// design mode only the schema is exported.
 			if (!InDesignMode)
 			{
-				if (this._storageSession == null || !this._storageSession.Filled)
+				if (this._storageSession == null || !this._storageSession.IsDataFilled)
 					this.Fill();
 			}
 
@@ -1579,7 +1579,7 @@ namespace App.Data
 			if (tableView == null)
 				return null;
 
-			InternalRowset rowset = _storageSession.ResolveRowsetFromTableView(tableView);
+			InternalRowset rowset = _storageSession.GetViewRowset(tableView);
 			C1DataTable table = null;
 			if (rowset != null)
 				table = rowset.UserRowsetObj;
@@ -1667,11 +1667,11 @@ namespace App.Data
 				// The run mode is chosen from the data set: web, then two-tier when no server URL
 				// is set, else three-tier client.
 				if (dataSet.IsWebComponent)
-					schemaDef.RunsAtMode = RunsAtEnum.WebForms;
+					schemaDef.RunsAtSetting = RunsAtEnum.WebForms;
 				else if (dataSet.HasNoServerAddress)
-					schemaDef.RunsAtMode = RunsAtEnum.TwoTierClient;
+					schemaDef.RunsAtSetting = RunsAtEnum.TwoTierClient;
 				else
-					schemaDef.RunsAtMode = RunsAtEnum.ThreeTierClient;
+					schemaDef.RunsAtSetting = RunsAtEnum.ThreeTierClient;
 
 				if (dataSet.InDesignMode)
 					schemaDef.IsDesignTime = true;
@@ -2232,7 +2232,7 @@ namespace App.Data
 			{
 				if (_storageSession == null)
 					return false;
-				return _storageSession.IsOpen;
+				return _storageSession.IsCreated;
 			}
 		}
 
@@ -2247,7 +2247,7 @@ namespace App.Data
 			get
 			{
 				return (_storageSession == null) ?
-					false : _storageSession.Filled;
+					false : _storageSession.IsDataFilled;
 			}
 		}
 
@@ -2414,7 +2414,7 @@ namespace App.Data
 			{
 				if (_storageSession == null)
 					return ExecutionModeEnum.Immediate;
-				return (_storageSession.RowsetSession.ExecMode == ConnectionMode.Immediate) ? ExecutionModeEnum.Immediate : ExecutionModeEnum.Deferred;
+				return (_storageSession.RowsetSession.CurrentContext == ConnectionMode.Immediate) ? ExecutionModeEnum.Immediate : ExecutionModeEnum.Deferred;
 			}
 		}
 

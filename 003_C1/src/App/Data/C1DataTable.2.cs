@@ -96,7 +96,7 @@ namespace App.Data
 			// The aggregate evaluator must be prepared before Compute is called; the filter
 			// evaluator below is prepared the same way.
 			AggregateEvaluator evaluator1 = new AggregateEvaluator(calculation, this.intRowset);
-			evaluator1.Prepare();
+			evaluator1.Compile();
 			
 			// Create filter evaluator
 			AggregateEvaluator evaluator2 = null;
@@ -106,11 +106,11 @@ namespace App.Data
 			{
 				DataExpression calculation2 = new DataExpression(filter, typeof(bool));
 				evaluator2 = new AggregateEvaluator(calculation2, this.intRowset);
-				evaluator2.Prepare();
+				evaluator2.Compile();
 			}
 			
 			// Calculate the aggregate, filtered by filter evaluator
-			object result = evaluator1.Compute(evaluator2);
+			object result = evaluator1.EvaluateRelated(evaluator2);
 			return result;
 		}
 		
@@ -148,7 +148,7 @@ namespace App.Data
 			this.intRowset.Refresh();
 			
 			C1DataSet dataset = DataSet;
-			dataset.SchemaDefComp.DataTable_AfterEndEdit(dataset.DiagramSession, dataset.DataSetDef, this, null, null);
+			dataset.SchemaDefComp.RouteRowChanged(dataset.DiagramSession, dataset.DataSetDef, this, null, null);
 		}
 		
 		[LocalizedDescription("C1DataTable.RejectChanges", "Rolls back all changes made to the table since it was filled with data or the last time AcceptChanges or RejectChanges was called.")]
@@ -185,7 +185,7 @@ namespace App.Data
 			this.intRowset.Refresh();
 			
 			C1DataSet dataset = DataSet;
-			dataset.SchemaDefComp.DataTable_AfterCancelEdit(dataset.DiagramSession, dataset.DataSetDef, this, null, null);
+			dataset.SchemaDefComp.RouteRowDeleted(dataset.DiagramSession, dataset.DataSetDef, this, null, null);
 		}
 	
 		internal void AddTableSource(BaseDataTableSource source)

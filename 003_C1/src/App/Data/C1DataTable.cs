@@ -160,9 +160,9 @@ namespace App.Data
 				if (ds == null)
 					return 0;
 				else if (this.allDiagramEntities)
-					return ds.AllEntityCount;
+					return ds.TableCount;
 				else
-					return ds.DiagramEntityCount;
+					return ds.TableViewCount;
 			}
 		}
 
@@ -224,9 +224,9 @@ namespace App.Data
 			if (ds == null)
 				return -1;
 			else if (this.allDiagramEntities)
-				return ds.TableFromCaption(name, true);
+				return ds.IndexOfTable(name, true);
 			else
-				return ds.TableFromCaptionNonSpecial(name, true);
+				return ds.IndexOfTableView(name, true);
 		}
 
 		/// <summary>
@@ -240,9 +240,9 @@ namespace App.Data
 				if (ds == null)
 					return null;
 				else if (this.allDiagramEntities)
-					return ds.GetEntityRowset(index).UserRowsetObj;
+					return ds.GetTableRowsetAt(index).UserRowsetObj;
 				else
-					return ds.GetDiagramEntityRowset(index).UserRowsetObj;
+					return ds.GetTableViewRowsetAt(index).UserRowsetObj;
 			}
 		}
 
@@ -258,9 +258,9 @@ namespace App.Data
 					return null;
 				int index;
 				if (this.allDiagramEntities)
-					index = ds.TableFromCaption(name, true);
+					index = ds.IndexOfTable(name, true);
 				else
-					index = ds.TableFromCaptionNonSpecial(name, true);
+					index = ds.IndexOfTableView(name, true);
 				// Unlike IndexOf, a missing name throws here, while a missing session still
 				// returns null.
 				if (index == -1)
@@ -286,16 +286,16 @@ namespace App.Data
 					return null;
 				InternalRowset rowset = null;
 				if ((schemaTable is C1.Data.SchemaObjects.TableView) && !this.allDiagramEntities)
-					rowset = ds.FindTableViewRowset((C1.Data.SchemaObjects.TableView) schemaTable);
+					rowset = ds.GetViewRowset((C1.Data.SchemaObjects.TableView) schemaTable);
 				else if (schemaTable is C1.Data.SchemaObjects.SimpleTable && this.allDiagramEntities)
-					rowset = !this.allDiagramEntities ? null : ds.FindSimpleTableRowset((C1.Data.SchemaObjects.SimpleTable) schemaTable);
+					rowset = !this.allDiagramEntities ? null : ds.GetRowset((C1.Data.SchemaObjects.SimpleTable) schemaTable);
 				else if (schemaTable is C1.Data.SchemaObjects.CompositeTable && this.allDiagramEntities)
 				{
 					// Finds the complex entity whose table view wraps the given composite table.
 					// This assumes every complex rowset's SchemaEntity is a TableView.
-					for (int i = 0; i < ds.DiagramEntityCount; i++) 
+					for (int i = 0; i < ds.TableViewCount; i++) 
 					{
-						ComplexDiagramEntityRowset r = ds.GetDiagramEntityRowset(i) as ComplexDiagramEntityRowset;
+						ComplexDiagramEntityRowset r = ds.GetTableViewRowsetAt(i) as ComplexDiagramEntityRowset;
 						if (r != null)
 						{
 							C1.Data.SchemaObjects.TableView tableView = r.SchemaEntity as C1.Data.SchemaObjects.TableView;

@@ -6,6 +6,7 @@ namespace App.Data
 internal class ChildViewAction : RowsetAction
 {
     private InternalView mParentView;
+    private DataItem mParentRow;
 internal ChildViewAction(InternalView view, DataItem parentRow, InternalRowset rowset, ParameterDirection actionPhase)
 :
 base(rowset, actionPhase)

@@ -785,7 +785,7 @@ namespace App.Data
             {
                 this._isDefault = false;
                 if (this._internalView != null && this._internalView.Rowset != null && this._internalView.Rowset.Rows != null)
-                    this._internalView.Rowset.Rows.CleanMe();
+                    this._internalView.Rowset.Rows.RefreshTableSources();
 
                 if(this._proxyViews != null)
                 {
@@ -821,7 +821,7 @@ namespace App.Data
                 if (this._internalView != null && this._internalView.Rowset != null)
                 {
                     if (this._internalView.Rowset.Rows != null)
-                        this._internalView.Rowset.Rows.CleanMe();
+                        this._internalView.Rowset.Rows.RefreshTableSources();
                     if (this._internalView.Rowset.ProxyRowsets != null)
                     {
                         object[] array = this._internalView.Rowset.ProxyRowsets.ToArray();

@@ -14,7 +14,7 @@ using C1.Data.InternalImpl;
 using C1.Data.SchemaObjects;
 using C1.Util.Localization;
 using Controls.Util.Design;
-using ADODB;
+using System.ComponentModel.Design.Serialization;
 
 namespace App.Data
 {
@@ -512,7 +512,7 @@ namespace App.Data
 					// A table logic reaches only the rowset of its table; a data set logic is set
 					// on the rowset of every table view in its definition.
 					SimpleTable tableDef = _schema.Tables[tableLogic.Table] as SimpleTable;
-					InternalRowset rowset = diagramSession.FindTableRowset(tableDef);
+					InternalRowset rowset = diagramSession.GetRowset(tableDef);
 					if(rowset != null)
 					{
 						rowset.UserRowsetObj.Logic = tableLogic;
@@ -526,7 +526,7 @@ namespace App.Data
 						Diagram dataSetDef = _schema.DataSetDefs[dataSetLogic.DataSetDef];
 						foreach(TableView view in dataSetDef.TableViews)
 						{
-							InternalRowset rowset = diagramSession.FindViewRowset(view);
+							InternalRowset rowset = diagramSession.GetViewRowset(view);
 							if(rowset != null)
 							{
 								rowset.UserRowsetObj.Logic = dataSetLogic;
@@ -881,7 +881,7 @@ namespace App.Data
 					logicRow = parentRow;
 					SimpleDiagramEntityRowset simpleDiagRowset = dataTable.Rowset as SimpleDiagramEntityRowset;
 					if (simpleDiagRowset != null)
-						logicTable = simpleDiagRowset.SimpleEntityRef.Entity.UserRowsetObj;
+						logicTable = simpleDiagRowset.SimpleEntityRef.ReferencedRowset.UserRowsetObj;
 				}
 
 				if (logicTable != null)
@@ -926,7 +926,7 @@ namespace App.Data
 					logicRow = parentRow;
 					SimpleDiagramEntityRowset simpleDiagRowset = dataTable.Rowset as SimpleDiagramEntityRowset;
 					if (simpleDiagRowset != null)
-						logicTable = simpleDiagRowset.SimpleEntityRef.Entity.UserRowsetObj;
+						logicTable = simpleDiagRowset.SimpleEntityRef.ReferencedRowset.UserRowsetObj;
 				}
 
 				if (logicTable != null)

@@ -529,10 +529,10 @@ namespace App.Data
 		/// </summary>
 		internal void Reset()
 		{
-            expressionCheck.ZO();
+            expressionCheck.Compile();
             if (conditionCheck != null)
             {
-                conditionCheck.ZO();
+                conditionCheck.Compile();
             }
         }
 
@@ -544,15 +544,15 @@ namespace App.Data
 		internal void CheckRow(int row)
 		{
 			// A missing condition (null evaluator) means the constraint applies to every row.
-			if (conditionCheck != null && !conditionCheck.ZQ(row))
+			if (conditionCheck != null && !conditionCheck.EvaluateBool(row))
 				return;
-			// When the expression evaluator's eog member is empty, the row is accepted without the
+			// When the expression evaluator's text is empty, the row is accepted without the
 			// expression being evaluated at all.
-			if ((expressionCheck.eog.Length == 0) != false)
+			if ((expressionCheck.ExpressionText.Length == 0) != false)
 			{
 				return;
 			}
-			if (!expressionCheck.ZQ(row))
+			if (!expressionCheck.EvaluateBool(row))
 			{
 				// The exception carries the rowset's user-facing table and, for field-level
 				// checks, the field's data-field object. A table-level check has no target field,

@@ -17,53 +17,6 @@ namespace App.Data
 	/// Delegate for the events of the C1DataSet objects.
 	/// </summary>
 	public delegate void DataSetEventHandler(object sender, DataSetEventArgs e);
-
-	/// <summary>
-	/// Represents an event argument for the events of the C1DataSet objects.
-	/// </summary>
-	public class DataSetEventArgs : System.EventArgs
-	{
-		#region Constructors
-
-		/// <summary>
-		/// Initializes a new instance of the App.Data.DataSetEventArgs.
-		/// </summary>
-		public DataSetEventArgs() : this(DataSetEventStatusEnum.Continue)
-		{
-		}
-
-		/// <summary>
-		/// Initializes a new instance of the App.Data.DataSetEventArgs for the providedc status.
-		/// </summary>
-		/// <param name="status">The status of the handled operation.</param>
-		public DataSetEventArgs(DataSetEventStatusEnum status)
-		{
-			// The parameterless constructor starts with Continue.
-			m_eventStatus = status;
-		}
-		#endregion
-
-		#region Properties
-
-		/// <summary>
-		/// Gets or sets the status of the event.
-		/// </summary>
-		public DataSetEventStatusEnum EventStatus
-		{
-			get {return m_eventStatus;}
-			set {m_eventStatus = value;}
-		}
-		#endregion
-
-		#region Private members
-
-		/// <summary>
-		/// Handlers set Skip or ErrorsOccured here to stop the default handling.
-		/// </summary>
-		private DataSetEventStatusEnum m_eventStatus;
-
-		#endregion
-	}
 	#endregion
 
 	#endregion

@@ -125,7 +125,7 @@ namespace App.Data
 			}
 			try
 			{
-				ChangeAction action = new BeginEditAction(this, ParameterDirection.InputOutput);
+				ChangeAction action = new BeginEditStep(this, ParameterDirection.AllPhases);
 				action.Execute();
 			}
 			catch (Exception ex)
@@ -195,7 +195,7 @@ namespace App.Data
 				}
 				else
 				{
-					ChangeAction action = new EndEditAction(this, ParameterDirection.InputOutput);
+					ChangeAction action = new EndEditStep(this, ParameterDirection.AllPhases);
 					action.Execute();
 				}
 			}
@@ -206,7 +206,7 @@ namespace App.Data
 		}
 		internal void CommitEdit()
 		{
-			ChangeAction action = new AddNewAction(this, ParameterDirection.InputOutput, false);
+			ChangeAction action = new AddNewAction(this, ParameterDirection.AllPhases, false);
 			action.Execute();
 		}
 		/// <summary>
@@ -254,14 +254,14 @@ namespace App.Data
 				}
 				// The session is told which row is ending its edit, and the finally block closes
 				// that bracket even if EndEdit throws.
-				this.rowset.Session.BeginRowEndEdit(this.storageRow);
+				this.rowset.Session.BeginRow(this.storageRow);
 				try
 				{
 					this.storageRow.EndEdit();
 				}
 				finally
 				{
-					this.rowset.Session.EndRowEndEdit();
+					this.rowset.Session.EndRow();
 				}
 				if (!notifyAdded && (this.rowset.Session.NotificationMode & ListChangedFlags.NotifyEndEdit) != 0 && this.HasPendingChanges)
 				{
@@ -324,7 +324,7 @@ namespace App.Data
 				{
 					return;
 				}
-				ChangeAction action = new CancelEditAction(this, ParameterDirection.InputOutput);
+				ChangeAction action = new CancelEditStep(this, ParameterDirection.AllPhases);
 				action.Execute();
 			}
 			catch (Exception ex)
@@ -405,7 +405,7 @@ namespace App.Data
 				{
 					((IEditableObject)this).BeginEdit();
 				}
-				ChangeAction action = new RequestModificationAction(this, ParameterDirection.InputOutput);
+				ChangeAction action = new FirstChangeStep(this, ParameterDirection.AllPhases);
 				action.Execute();
 			}
 			catch (Exception ex)
@@ -511,7 +511,7 @@ namespace App.Data
 			{
 				throw new DisabledOperationException(this.rowset.UserRowsetObj, OperationEnum.Modify);
 			}
-			ChangeAction action = new FieldValueAction(this, fieldNo, value, ParameterDirection.InputOutput);
+			ChangeAction action = new FieldValueAction(this, fieldNo, value, ParameterDirection.AllPhases);
 			action.Execute();
 		}
 		internal object GetCurrentFieldValue(int fieldNo)
@@ -645,7 +645,7 @@ namespace App.Data
 		internal void ApplyRowOperation()
 		{
 			this.CheckSuppressed();
-			ChangeAction action = new ListChangedAction(this, ParameterDirection.InputOutput);
+			ChangeAction action = new ListChangedAction(this, ParameterDirection.AllPhases);
 			action.Execute();
 		}
 		/// <summary>
@@ -808,7 +808,7 @@ namespace App.Data
 		}
 		internal void ApplyAcceptEdit()
 		{
-			ChangeAction action = new DeleteAction(this, ParameterDirection.InputOutput);
+			ChangeAction action = new DeleteAction(this, ParameterDirection.AllPhases);
 			action.Execute();
 		}
 		internal object[] OriginalValues
@@ -883,7 +883,7 @@ namespace App.Data
 						object[] newKey = this.Rowset.GetPrimaryKeyValue(this.RowNo);
 						if (newKey != null && newKey.Length > 0)
 						{
-							this.Rowset.RowStatesHistory.ReplaceKey(this.storedPkValue, newKey);
+							this.Rowset.RowStatesHistory.TrackKeyChange(this.storedPkValue, newKey);
 						}
 						break;
 				}
@@ -908,7 +908,7 @@ namespace App.Data
 				this.simpleEntityRow = (DataItem)diagramRowset.SimpleEntityRef.ReferencedRowset.Rows[referencedNo];
 			}
 			this.rowset.DeleteRow(this.rowset, this.rowNo, false, false);
-			foreach (BaseDataTableSource source in this.rowset.UserRowsetObj.DataSources)
+			foreach (BaseDataTableSource source in this.rowset.UserRowsetObj.ReferencingSources)
 			{
 				source.BeginLeavingRow();
 			}
@@ -1113,7 +1113,7 @@ namespace App.Data
 				}
 				if (complete)
 				{
-					ChangeAction action = new AddNewAction(this, ParameterDirection.InputOutput, true);
+					ChangeAction action = new AddNewAction(this, ParameterDirection.AllPhases, true);
 					// Deferred mode: the add is not sent to the database here.
 					action.ExecuteStage(false, ConnectionMode.Deferred);
 				}

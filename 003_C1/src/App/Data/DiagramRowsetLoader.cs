@@ -22,7 +22,7 @@ namespace App.Data
 		internal DiagramRowsetLoader(C1.Data.InternalImpl.DiagramSession session)
 		{
 			m_DiagramSession = session;
-			m_DiagramSession.OwnerDiagram.MarkFilteredRelations(m_Tables, m_Relations);
+			m_DiagramSession.OwnerDiagram.CollectRelatedTables(m_Tables, m_Relations);
 		}
 
 		#region Internal methods
@@ -87,16 +87,16 @@ namespace App.Data
 
 			// The state object is held under Monitor for the whole load, so the cache check, the
 			// fetch and the cache store happen as one step for other threads using the same state.
-			bool isCached = m_DiagramSession.DataSetState != null;
+			bool isCached = m_DiagramSession.Cache != null;
 			if (isCached)
-				Monitor.Enter(m_DiagramSession.DataSetState);
+				Monitor.Enter(m_DiagramSession.Cache);
 			try
 			{
 				if (isCached)
 				{
-					if (m_DiagramSession.DataSetState.IsCached(m_DiagramSession.DataSet))
+					if (m_DiagramSession.Cache.IsCached(m_DiagramSession.DataSet))
 					{
-						m_DiagramSession.DataSetState.LoadStateAndLock(
+						m_DiagramSession.Cache.LoadStateAndLock(
 							owner.Name.GetHashCode());
 
 						// Cached loading requires every table to have at least one primary-key
@@ -118,18 +118,18 @@ namespace App.Data
 
 						cachedTables = new ListDictionary();
 						// One stamp is shared by all GetData calls of this request.
-						int operationStamp = m_DiagramSession.DataSetState.GetUniqueStamp();
+						int operationStamp = m_DiagramSession.Cache.GetUniqueStamp();
 						foreach (TableView tv in (IEnumerable) tableViews)
 						{
-							// Only materialized views can be served from the cache.
-							if (tv.DataAccessMode != DataAccessModeEnum.Materialized)
+							// Only static views can be served from the cache.
+							if (tv.DataAccessMode != DataAccessModeEnum.Static)
 								throw new SchemaException(
 									DataObjectsResources.CachedViewAccessModeMessage, tv.Name,
 									tv.GetType());
 							// Memory-resident views are never read from the cache.
 							if (IsMemoryResident(tv))
 								continue;
-							CachedDataSet cachedData = m_DiagramSession.DataSetState.GetData(
+							CachedDataSet cachedData = m_DiagramSession.Cache.GetData(
 								owner.Name, filterConditions, tv.Name, operationStamp);
 							if (cachedData != null)
 								cachedTables.Add(tv, cachedData);
@@ -140,7 +140,7 @@ namespace App.Data
 						// The lock is released here and isCached is cleared, so the finally block
 						// below neither unlocks nor exits the monitor a second time.
 						isCached = false;
-						Monitor.Exit(m_DiagramSession.DataSetState);
+						Monitor.Exit(m_DiagramSession.Cache);
 					}
 				}
 
@@ -157,7 +157,7 @@ namespace App.Data
 					if (st != null && (cachedTables == null || !(cachedTables.Contains(tv))))
 					{
 						SimpleDiagramEntityRowset simpleED =
-							m_DiagramSession.FindDiagramEntityRowset(tv) as
+							m_DiagramSession.GetViewRowset(tv) as
 							SimpleDiagramEntityRowset;
 						if (IsMemoryResident(tv))
 						{
@@ -191,7 +191,7 @@ namespace App.Data
 						connections.Add(simpleED, rowsetAdapter);
 						// Names fetched from the database are recorded so that the result can be
 						// stored in the cache afterwards.
-						if (m_DiagramSession.DataSetState != null)
+						if (m_DiagramSession.Cache != null)
 						{
 							if (nonCachedTableViews == null)
 								nonCachedTableViews = new ArrayList();
@@ -210,7 +210,7 @@ namespace App.Data
 						if (ct != null && (cachedTables == null || !(cachedTables.Contains(tv))))
 						{
 							ComplexDiagramEntityRowset complexED =
-								m_DiagramSession.FindDiagramEntityRowset(tv) as
+								m_DiagramSession.GetViewRowset(tv) as
 								ComplexDiagramEntityRowset;
 							if (IsMemoryResident(tv))
 							{
@@ -221,7 +221,7 @@ namespace App.Data
 							ComplexDataReader adapter = new ComplexDataReader(
 								m_DiagramSession, tv, complexED);
 							TableNodeList nodes =
-								m_DiagramSession.FindCompositeTableInfo(tv);
+								m_DiagramSession.GetViewState(tv);
 							Connection conn = null;
 							SegmentReader segment = null;
 							int segmentIndex = 0;
@@ -294,7 +294,7 @@ namespace App.Data
 										(TimestampedRelationNode) node.Entity);
 							}
 							connections.Add(complexED, adapter);
-							if (m_DiagramSession.DataSetState != null)
+							if (m_DiagramSession.Cache != null)
 							{
 								// When the last main entity is enabled, its reference name is
 								// recorded with the cached data.
@@ -315,7 +315,7 @@ namespace App.Data
 					IDataReader reader = null;
 					// Request events are raised only for full loads, not for virtual fetches.
 					if (virtualFetchInfo == null)
-						m_DiagramSession.RequestEvents.RaiseBeforeDiagramRequest(m_DiagramSession,
+						m_DiagramSession.SchemaDef.RouteBeforeRead(m_DiagramSession,
 							m_DiagramSession.OwnerDiagram.Name, null, filterConditions,
 							DataSetEventStatusEnum.Continue, null, "", ref reader);
 					try
@@ -440,7 +440,7 @@ namespace App.Data
 					finally
 					{
 						if (virtualFetchInfo == null)
-							m_DiagramSession.RequestEvents.RaiseAfterDiagramRequest(m_DiagramSession,
+							m_DiagramSession.SchemaDef.RouteAfterRead(m_DiagramSession,
 								m_DiagramSession.OwnerDiagram.Name, null,
 								filterConditions, DataSetEventStatusEnum.Continue, null, "",
 								reader);
@@ -472,10 +472,10 @@ namespace App.Data
 							new SerializableDataSet(m_DiagramSession.ExposedDataSet,
 							m_DiagramSession.InternalDataSet),
 							new CachedDataSetInfo(masterStringCache));
-						m_DiagramSession.DataSetState.Add(owner.Name, filterConditions,
+						m_DiagramSession.Cache.Add(owner.Name, filterConditions,
 							(string[]) nonCachedTableViews.ToArray(typeof(string)),
 							newCachedData);
-						m_DiagramSession.DataSetState.SaveState();
+						m_DiagramSession.Cache.SaveState();
 					}
 				}
 			}
@@ -483,8 +483,8 @@ namespace App.Data
 			{
 				if (isCached)
 				{
-					m_DiagramSession.DataSetState.UnlockState();
-					Monitor.Exit(m_DiagramSession.DataSetState);
+					m_DiagramSession.Cache.UnlockState();
+					Monitor.Exit(m_DiagramSession.Cache);
 				}
 			}
 			// Merging runs after the state lock is released. Cached tables merge with pending
@@ -492,7 +492,7 @@ namespace App.Data
 			if (isCached)
 			{
 				DataSetChanges dataSetChanges =
-					m_DiagramSession.Cache.GetChanges(m_DiagramSession.DataSet);
+					m_DiagramSession.ChangesCache.GetChanges(m_DiagramSession.DataSet);
 				ChangeSynchronizer synchronizer = null;
 				if (cachedTables != null || dataSetChanges != null)
 					synchronizer = new ChangeSynchronizer(m_DiagramSession);
@@ -515,7 +515,7 @@ namespace App.Data
 			SimpleEntityRowset simpleEntityRowset = new SimpleEntityRowset(
 				simpleTable.Name,
 				simpleTable);
-			m_DiagramSession.StoreSimpleEntityRowset(simpleTable, simpleEntityRowset);
+			m_DiagramSession.AddTableMapping(simpleTable, simpleEntityRowset);
 			SimpleTableReader simpleRowsetAdapter = new SimpleTableReader(
 				m_DiagramSession, null, simpleTable, simpleEntityRowset,
 				null);
@@ -526,7 +526,7 @@ namespace App.Data
 			foreach (ReaderField fe in ((ReaderNode)(sra.Nodes[0])).Fields)
 			{
 				StorageField en = (StorageField) simpleEntityRowset.AddField(fe.Field);
-				m_DiagramSession.StoreField((SimpleTable)(fe.Field.Table), fe.Field,
+				m_DiagramSession.AddTableFieldMapping((SimpleTable)(fe.Field.Table), fe.Field,
 					en);
 				if (fe.Field.PrimaryKey)
 					primaryKeys.Add(en);
@@ -566,10 +566,10 @@ namespace App.Data
 			if (!(r.Parent is SimpleTable) || !(r.Child is SimpleTable))
 				throw new SchemaException(DataObjectsResources.InvalidRelationParentChildMessage + r.Name,
 					r.Name, typeof(SimpleRelation));
-			SimpleEntityRowset parent = m_DiagramSession.FindSimpleEntityRowset((SimpleTable)(r.Parent))
+			SimpleEntityRowset parent = m_DiagramSession.GetRowset((SimpleTable)(r.Parent))
 				as SimpleEntityRowset;
 
-			SimpleEntityRowset child = m_DiagramSession.FindSimpleEntityRowset((SimpleTable)(r.Child))
+			SimpleEntityRowset child = m_DiagramSession.GetRowset((SimpleTable)(r.Child))
 				as SimpleEntityRowset;
 
 			// An express schema tolerates a relation without joins by skipping it. Otherwise a
@@ -587,9 +587,9 @@ namespace App.Data
 			for (int i = 0; i < r.Joins.Count; i++)
 			{
 				JoinCondition j = r.Joins[i];
-				StorageField parentEn = m_DiagramSession.FindField((SimpleTable)(j.ParentField.Table),
+				StorageField parentEn = m_DiagramSession.GetTableField((SimpleTable)(j.ParentField.Table),
 					j.ParentField) as StorageField;
-				StorageField childEn = m_DiagramSession.FindField((SimpleTable)(j.ChildField.Table),
+				StorageField childEn = m_DiagramSession.GetTableField((SimpleTable)(j.ChildField.Table),
 					j.ChildField) as StorageField;
 				parentDcs[i] = parent.Storage.Columns[parentEn.StorageOrdinal];
 				childDcs[i] = child.Storage.Columns[childEn.StorageOrdinal];
@@ -602,13 +602,13 @@ namespace App.Data
 				childDcs = parentDcs;
 				parentDcs = temp;
 			}
-			SchemaDataRelation dr = null;
+			StorageRelation dr = null;
 			bool reverse = false;
 			string key = ToString(parentDcs);
 			string key2 = ToString(childDcs);
 			// An existing relation on the same column sets is reused. If it is found with parent
 			// and child reversed, the cardinalities conflict.
-			foreach (SchemaDataRelation tdr in m_DiagramSession.ExposedDataSet.Relations)
+			foreach (StorageRelation tdr in m_DiagramSession.ExposedDataSet.Relations)
 			{
 				string key1 = ToString(tdr.ParentColumns);
 				string key3 = ToString(tdr.ChildColumns);
@@ -666,7 +666,7 @@ namespace App.Data
 				// When enforcement is off, a constraint is still created, but both its update and
 				// delete rules are None.
 				bool eConstraints = (r.EnforceConstraints || !enforceConstraints);
-				dr = new SchemaDataRelation(r, r.Name, parentDcs, childDcs, eConstraints);
+				dr = new StorageRelation(r, r.Name, parentDcs, childDcs, eConstraints);
 				m_DiagramSession.ExposedDataSet.Relations.Add(dr);
 
 				if (eConstraints == true)
@@ -719,7 +719,7 @@ namespace App.Data
 			if (reverse)
 				topLeft = !topLeft;
 
-			m_DiagramSession.StoreDataRelation(r, dr, topLeft);
+			m_DiagramSession.AddRelationMapping(r, dr, topLeft);
 			SimpleRelation2 sroOut = new
 				SimpleRelation2(parent, child,
 				r.Name, dr, topLeft);
@@ -738,12 +738,12 @@ namespace App.Data
 			if (simpleTable == null)
 				return;
 			SimpleEntityRowset baseSimpleEntityRowset =
-				m_DiagramSession.FindSimpleEntityRowset(simpleTable)
+				m_DiagramSession.GetRowset(simpleTable)
 				as SimpleEntityRowset;
 			SimpleDiagramEntityRowset simpleDiagramEntityRowset =
 				new SimpleDiagramEntityRowset(
 				baseSimpleEntityRowset, tableView.Name, tableView);
-			m_DiagramSession.AddDiagramEntityRowset(tableView, simpleDiagramEntityRowset);
+			m_DiagramSession.AddTableViewMapping(tableView, simpleDiagramEntityRowset);
 			TableViewField tableViewField;
 			for (IEnumerator tableFields = tableView.Fields.GetEnumerator();
 				tableFields.MoveNext(); )
@@ -752,7 +752,7 @@ namespace App.Data
 				FieldBase field;
 				if (tableViewField.TableField != null)
 				{
-					StorageField baseField = m_DiagramSession.FindField(
+					StorageField baseField = m_DiagramSession.GetTableField(
 						simpleTable, tableViewField.TableField)
 						as StorageField;
 					field = simpleDiagramEntityRowset.AddField(tableViewField, baseField);
@@ -760,7 +760,7 @@ namespace App.Data
 				else
 					field = simpleDiagramEntityRowset.AddStoredField(tableViewField);
 
-				m_DiagramSession.AddField(tableView, tableViewField, field);
+				m_DiagramSession.AddViewFieldMapping(tableView, tableViewField, field);
 			}
 			simpleDiagramEntityRowset.Activate(
 				m_DiagramSession.RowsetSession,
@@ -775,8 +775,8 @@ namespace App.Data
 		{
 			TableView parentTV = viewRelation.Parent;
 			TableView childTV = viewRelation.Child;
-			InternalRowset parentList = m_DiagramSession.FindDiagramEntityRowset(parentTV);
-			InternalRowset childList = m_DiagramSession.FindDiagramEntityRowset(childTV);
+			InternalRowset parentList = m_DiagramSession.GetViewRowset(parentTV);
+			InternalRowset childList = m_DiagramSession.GetViewRowset(childTV);
 			if (viewRelation.GetRowsEvent)
 			{
 				OrdinalRelation voo = new
@@ -804,7 +804,7 @@ namespace App.Data
 					? r
 					: cr.SimpleRelation;
 				bool parentAtTop;
-				DataRelation baseDataRelation = m_DiagramSession.FindDataRelation(
+				DataRelation baseDataRelation = m_DiagramSession.GetDataRelation(
 					baseRelation, out parentAtTop);
 				Table parentBase = parentTV.Table;
 				Table childBase = childTV.Table;
@@ -848,7 +848,7 @@ namespace App.Data
 						: cr.ChildTableView;
 					if (ptv != null)
 					{
-						TableNodeList parentNodes = m_DiagramSession.FindCompositeTableInfo(
+						TableNodeList parentNodes = m_DiagramSession.GetViewState(
 							parentTV);
 						TableNode parentNode = parentNodes.FindNode(ptv);
 						pBaseei = parentNode.Entity.RowNoOrdinal;
@@ -857,7 +857,7 @@ namespace App.Data
 						pBaseei = ((SimpleDiagramEntityRowset)(parentList)).SimpleEntityRef.RowNoOrdinal;
 					if (ctv != null)
 					{
-						TableNodeList childNodes = m_DiagramSession.FindCompositeTableInfo(
+						TableNodeList childNodes = m_DiagramSession.GetViewState(
 							childTV);
 						TableNode childNode = childNodes.FindNode(ctv);
 						cBaseei = childNode.Entity.RowNoOrdinal;
@@ -884,11 +884,11 @@ namespace App.Data
 					InternalRowset baseComplexParentEntityRowset = (complexParentEntityRowset !=
 						null)
 						? complexParentEntityRowset.ComplexEntity
-						: m_DiagramSession.FindSimpleEntityRowset(parentBase);
+						: m_DiagramSession.GetRowset(parentBase);
 					InternalRowset baseComplexChildEntityRowset = (complexChildEntityRowset !=
 						null)
 						? complexChildEntityRowset.ComplexEntity
-						: m_DiagramSession.FindSimpleEntityRowset(childBase);
+						: m_DiagramSession.GetRowset(childBase);
 
 					if (complexParentEntityRowset != null ||
 						complexChildEntityRowset != null)
@@ -924,9 +924,9 @@ namespace App.Data
 			ComplexDiagramEntityRowset complexDiagramEntityRowset = new
 				ComplexDiagramEntityRowset(
 				tableView.Name, tableView);
-			m_DiagramSession.AddDiagramEntityRowset(tableView, complexDiagramEntityRowset);
+			m_DiagramSession.AddTableViewMapping(tableView, complexDiagramEntityRowset);
 			TableNodeList cti = new TableNodeList(tableView);
-			m_DiagramSession.AddCompositeTableInfo(tableView, cti);
+			m_DiagramSession.SetViewState(tableView, cti);
 			Diagram ctDef = ct.CompositeTableDef;
 			if (ctDef.TableViews.Count == 0)
 				throw new SchemaException(
@@ -956,7 +956,7 @@ namespace App.Data
 				rootE.Table = root;
 				rootE.Parent = null;
 				SimpleEntityRowset baseEntityRowset =
-					m_DiagramSession.FindSimpleEntityRowset(
+					m_DiagramSession.GetRowset(
 					(SimpleTable)(root.Table)) as SimpleEntityRowset;
 				// Reference names are ComplexRefName plus a counter plus the view name. The root
 				// uses 0 and each added node increments the counter, so names are unique within
@@ -1007,11 +1007,11 @@ namespace App.Data
 											childE.Parent = pe;
 											childE.Relation = pvr;
 											SimpleEntityRowset childBaseEntityRowset =
-												m_DiagramSession.FindSimpleEntityRowset(
+												m_DiagramSession.GetRowset(
 												(SimpleTable)(tv.Table)) as SimpleEntityRowset;
 											bool parentAtTop;
 											DataRelation parentChildER =
-												m_DiagramSession.FindDataRelation(
+												m_DiagramSession.GetDataRelation(
 												pvr.Relation, out parentAtTop);
 											string s = DataObjectsResources.ComplexRefName + (++nextAI).
 												ToString(CultureInfo.InvariantCulture)
@@ -1056,7 +1056,7 @@ namespace App.Data
 							baseTableField.Name, typeof(TableField));
 					if (compositeTableField.TableViewField != null)
 					{
-						FieldBase baseEn = m_DiagramSession.FindField((SimpleTable)
+						FieldBase baseEn = m_DiagramSession.GetTableField((SimpleTable)
 							(compositeTableField.TableViewField.TableField.Table),
 							compositeTableField.TableViewField.TableField);
 						TableNode cte = cti.FindNode(
@@ -1091,7 +1091,7 @@ namespace App.Data
 					}
 					else
 						field = complexDiagramEntityRowset.AddStoredField(tableViewField);
-					m_DiagramSession.AddField(tableView, tableViewField, field);
+					m_DiagramSession.AddViewFieldMapping(tableView, tableViewField, field);
 				}
 				complexDiagramEntityRowset.Activate(
 					m_DiagramSession.RowsetSession,
@@ -1114,7 +1114,7 @@ namespace App.Data
 			// returned value.
 			adapter.FetchSegments(filterConditions, ref vfi, requestTime);
 			if (cacheResult)
-				ir.VirtualCache.StoreResult(filterConditions, vfi, vfi.Sort);
+				ir.VirtualCache.ApplyFilter(filterConditions, vfi, vfi.Sort);
 		}
 
 		private bool IsMemoryResident(TableView tableView)

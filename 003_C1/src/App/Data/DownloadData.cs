@@ -294,9 +294,9 @@ namespace App.Data
 		{
 			fromClause = "";
 
-			// Syntaxes other than Access use a comma-separated table list and put the join
+			// Syntaxes other than SQL2 use a comma-separated table list and put the join
 			// conditions in WHERE.
-			if (rowsetReader.Connection.SqlInfo.Syntax != SqlSyntaxEnum.MSAccess)
+			if (rowsetReader.Connection.SqlInfo.Syntax != SqlSyntaxEnum.SQL2)
 			{
 				for (int i = 0; i < nodes.Count; i++)
 				{
@@ -576,7 +576,7 @@ namespace App.Data
 				}
 			}
 
-            if (rowsetReader.Connection.SqlInfo.Syntax != SqlSyntaxEnum.MSAccess)
+            if (rowsetReader.Connection.SqlInfo.Syntax != SqlSyntaxEnum.SQL2)
             {
 				for (int i = 1; i < nodes.Count; i++)
 				{

@@ -32,7 +32,7 @@ namespace App.Data
 			session = diagramSession;
             
             CascadeUpdateRows relationMatcher;
-            foreach (Relation rel in session.SchemaDefinition.Relations)
+            foreach (Relation rel in session.Schema.Relations)
             {
                 relationMatcher = CascadeUpdateRows.Create(session, rel);
                 if (relationMatcher != null)
@@ -63,7 +63,7 @@ namespace App.Data
             DataSetEventStatusEnum fireAfterUpdateStatus = DataSetEventStatusEnum.Continue;
             try
             {
-                fireAfterUpdateStatus = session.OnUpdate.OnBeforeUpdate(session.OwnerDiagram.Name, session, ref exceptionToFireEventWith);
+                fireAfterUpdateStatus = session.SchemaDef.OnBeforeUpdate(session.OwnerDiagram.Name, session, ref exceptionToFireEventWith);
                 if (fireAfterUpdateStatus == DataSetEventStatusEnum.ErrorsOccured)
                 {
                     if (exceptionToFireEventWith == null)
@@ -242,7 +242,7 @@ namespace App.Data
                     fireAfterUpdateStatus = DataSetEventStatusEnum.ErrorsOccured;
                 try
                 {
-                    fireAfterUpdateStatus = session.OnUpdate.OnAfterUpdate(session.OwnerDiagram.Name, session, fireAfterUpdateStatus, exceptionToFireEventWith);
+                    fireAfterUpdateStatus = session.SchemaDef.OnAfterUpdate(session.OwnerDiagram.Name, session, fireAfterUpdateStatus, exceptionToFireEventWith);
                 }
                 catch (Exception ex)
                 {
@@ -286,13 +286,13 @@ namespace App.Data
             {
                 ArrayList curOrder = (cur_pass == 1) ? reverseTables : orderedTables;
 
-                int totalTables = session.SchemaDefinition.Tables.Count;
+                int totalTables = session.Schema.Tables.Count;
                 int processedTables = 0;
                 bool bTablesFound = true;
                 while (processedTables < totalTables)
                 {
                     int processedTablesBeforeWhile = processedTables; // to check for deadlock
-                    foreach (Table t in session.SchemaDefinition.Tables)
+                    foreach (Table t in session.Schema.Tables)
                     {
                         if (!(t is SimpleTable))
                             continue;
@@ -305,7 +305,7 @@ namespace App.Data
                         bool bHasEarlierRow = false;
                         if (bTablesFound)
                         {
-                            foreach (Relation relationUntyped in session.SchemaDefinition.Relations)
+                            foreach (Relation relationUntyped in session.Schema.Relations)
                             {
                                 SimpleRelation relation = relationUntyped as SimpleRelation;
                                 if (relation != null)

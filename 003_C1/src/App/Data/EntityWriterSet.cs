@@ -343,7 +343,7 @@ namespace App.Data
 					{
 						// pendingEvents is cleared before the action runs, so row events queued
 						// while it runs start a new collection.
-						UpdateAction action = new UpdateAction(context.Session, context.PendingEvents, ParameterDirection.RowsetChanged);
+						UpdateAction action = new UpdateAction(context.Session, context.PendingEvents, ParameterDirection.AllPhases);
 						context.PendingEvents = null;
 
 						this.Enqueue(action);
@@ -466,7 +466,7 @@ namespace App.Data
 			{
 				// Spreads changes to dependent and referencing rowsets until nothing new is added;
 				// after each addition the scan starts over because the list has changed. Setting
-				// dependents to Never marks an item as spread, which ends the loop.
+				// dependents to None marks an item as spread, which ends the loop.
 				bool bAgain = true;
 				while(bAgain)
 				{
@@ -475,9 +475,9 @@ namespace App.Data
 					{
 						ChangeNotification item = (ChangeNotification)this.changes[i];
 
-						if (item.dependents != LoadState.Never)
+						if (item.dependents != LoadState.None)
 						{
-							item.dependents = LoadState.Never;
+							item.dependents = LoadState.None;
 
 							// Notify all dependent rowsets
 							foreach (InternalRowset rowset in item.rowset.DependentRowsets) 
@@ -516,7 +516,7 @@ namespace App.Data
 				{
 					ChangeNotification item = (ChangeNotification)this.changes[i];
 					int rowId = item.row == null ? -1 : item.row.RowNo;
-					item.rowset.FireChangeNotification(item.changeType, rowId, LoadState.Never, null, null, null, null, false);
+					item.rowset.FireChangeNotification(item.changeType, rowId, LoadState.None, null, null, null, null, false);
 				}
 			}
 			if (this.refreshers != null)

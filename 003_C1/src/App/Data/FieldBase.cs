@@ -75,7 +75,7 @@ namespace App.Data
 		}
 		
 		/// <summary>
-		/// Observers are kept unique so Reevaluate and Validate run once per observer.
+		/// Observers are kept unique so LoadRow and IsRowValid run once per observer.
 		/// </summary>
 		internal void AddObserver(IRowCollection observer)
 		{
@@ -103,7 +103,7 @@ namespace App.Data
 		{
 			foreach (IRowCollection observer in observers)
 			{
-				observer.Reevaluate(pos);
+				observer.LoadRow(pos);
 			}
 			ValidateRow(pos);
 		}
@@ -139,14 +139,14 @@ namespace App.Data
 		internal abstract string GetRowText(DataItem item);
 		
 		/// <summary>
-		/// Stops at the first observer whose Validate returns true; later observers are not
+		/// Stops at the first observer whose IsRowValid returns true; later observers are not
 		/// consulted.
 		/// </summary>
 		internal void ValidateRow(int pos)
 		{
 			foreach (IRowCollection observer in observers)
 			{
-				if (observer.Validate(pos))
+				if (observer.IsRowValid(pos))
 				{
 					return;
 				}
@@ -184,7 +184,7 @@ namespace App.Data
 		{
 			if (calculator != null)
 			{
-				calculator.ResetCalculations();
+				calculator.PrepareAll();
 			}
 			if (constraintChecker != null)
 			{

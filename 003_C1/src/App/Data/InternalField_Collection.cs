@@ -54,7 +54,7 @@ namespace App.Data
 		{
 			// Looked up by name on every call, so the value tracks later reordering of the
 			// rowset's fields.
-			get { return intField.OwnerRowset.Fields.IndexOf(intField.FieldName); }
+			get { return intField.OwnerRowset.Fields.IndexOfField(intField.FieldName); }
 		}
 		
 		[LocalizedDescription("DataField.ExtendedProperties", "Gets a collection of custom user information associated with the field.")]
@@ -172,7 +172,7 @@ namespace App.Data
 
 		public int IndexOf(string name)
 		{
-			return rowset.Fields.IndexOf(name);
+			return rowset.Fields.IndexOfField(name);
 		}
 		
 		IEnumerator IEnumerable.GetEnumerator()

@@ -38,7 +38,7 @@ namespace App.Data
         {
             switch (Phase)
             {
-                case ParameterDirection.PreHandler:
+                case ParameterDirection.BeforeChange:
                     try {
                         Row.OnPreBeginEdit();
                     } catch (Exception ex) {
@@ -48,10 +48,10 @@ namespace App.Data
                         throw DataActionCanceledException.CreateFromException(TargetRowset.UserRowsetObj, null, ex);
                     }
                     break;
-                case ParameterDirection.Execute:
+                case ParameterDirection.Change:
                     Row.PropagateBeginEdit();
                     break;
-                case ParameterDirection.PostHandler:
+                case ParameterDirection.AfterChange:
                     Row.OnPostBeginEdit();
                     break;
             }
@@ -80,20 +80,20 @@ namespace App.Data
         internal override void OnPrepare()
         {
             // Constraint checks are attached only when preparing the pre-handler phase, so they
-            // belong to the commit's pre-event stage and not to Execute or PostHandler.
-            if (Phase == ParameterDirection.PreHandler)
+            // belong to the commit's pre-event stage and not to Change or AfterChange.
+            if (Phase == ParameterDirection.BeforeChange)
             {
                 if (TargetRowset.RecordLevelConstraints != null)
                 {
                     // One ConstraintAction per record-level constraint, attached ahead of the
                     // row's own pre-handler child created below.
-                    foreach (ConstraintCheck constraint in TargetRowset.RecordLevelConstraints.Constraints)
+                    foreach (ConstraintCheck constraint in TargetRowset.RecordLevelConstraints.Checks)
                     {
-                        ConstraintAction constraintAction = new ConstraintAction(Row, constraint, ParameterDirection.PreHandler);
+                        ConstraintAction constraintAction = new ConstraintAction(Row, constraint, ParameterDirection.BeforeChange);
                         AttachChild(constraintAction, true, true);
                     }
                 }
-                CreateChild(Row.Rowset, Row, -1, ParameterDirection.PreHandler, true, true);
+                CreateChild(Row.Rowset, Row, -1, ParameterDirection.BeforeChange, true, true);
             }
         }
 
@@ -112,16 +112,16 @@ namespace App.Data
             bool hasChanges = (Row.ChangedFieldIndexes != null && Row.ChangedFieldIndexes.Count > 0);
             switch (Phase)
             {
-                case ParameterDirection.PreHandler:
+                case ParameterDirection.BeforeChange:
                     // A throwing pre-end-edit handler cancels the commit through
                     // DataActionCanceledException.
                     try { Row.OnPreEndEdit(hasChanges); }
                     catch (Exception ex) { throw DataActionCanceledException.CreateFromException(TargetRowset.UserRowsetObj, null, ex); }
                     break;
-                case ParameterDirection.Execute:
+                case ParameterDirection.Change:
                     Row.CommitEditChanges(Row.Rowset, Row, null);
                     break;
-                case ParameterDirection.PostHandler:
+                case ParameterDirection.AfterChange:
                     Row.OnPostEndEdit(hasChanges);
                     break;
             }
@@ -159,16 +159,16 @@ namespace App.Data
         {
             switch (Phase)
             {
-                case ParameterDirection.PreHandler:
+                case ParameterDirection.BeforeChange:
                     // A throwing pre-cancel handler stops the cancel through
                     // DataActionCanceledException.
                     try { Row.OnPreCancelEdit(); }
                     catch (Exception ex) { throw DataActionCanceledException.CreateFromException(TargetRowset.UserRowsetObj, null, ex); }
                     break;
-                case ParameterDirection.Execute:
+                case ParameterDirection.Change:
                     Row.CancelEditRecursive(Row.Rowset, Row, null);
                     break;
-                case ParameterDirection.PostHandler:
+                case ParameterDirection.AfterChange:
                     Row.OnPostCancelEdit();
                     break;
             }
@@ -211,18 +211,18 @@ namespace App.Data
 
             switch (Phase)
             {
-                case ParameterDirection.PreHandler:
+                case ParameterDirection.BeforeChange:
                     // A throwing pre-first-change handler cancels the change through
                     // DataActionCanceledException.
                     try { Row.OnPreFirstChange(); }
                     catch (Exception ex) { throw DataActionCanceledException.CreateFromException(TargetRowset.UserRowsetObj, null, ex); }
                     break;
-                case ParameterDirection.Execute:
+                case ParameterDirection.Change:
                     {
                         Row.MarkEditRequested();
                     }
                     break;
-                case ParameterDirection.PostHandler:
+                case ParameterDirection.AfterChange:
                     Row.OnPostFirstChange();
                     break;
             }
@@ -255,23 +255,23 @@ namespace App.Data
         /// </summary>
         internal override void OnExecute()
         {
-            // The row made in the Execute phase is stored on the owning action rather than on this
+            // The row made in the Change phase is stored on the owning action rather than on this
             // one, so the post phase can find it later. A cast exception follows if Owner is not a
             // RowsetAction.
             RowsetAction actionInstance = (RowsetAction)Owner;
 
             switch (Phase)
             {
-                case ParameterDirection.PreHandler:
+                case ParameterDirection.BeforeChange:
                     // A throwing pre-add handler cancels the add through
                     // DataActionCanceledException.
                     try { TargetRowset.OnPreAddNew(); }
                     catch (Exception ex) { throw DataActionCanceledException.CreateFromException(TargetRowset.UserRowsetObj, null, ex); }
                     break;
-                case ParameterDirection.Execute:
+                case ParameterDirection.Change:
                     actionInstance.Row = TargetRowset.DoAddNewRow();
                     break;
-                case ParameterDirection.PostHandler:
+                case ParameterDirection.AfterChange:
                     // A position of -1 means the new row is not among the target rowset's rows,
                     // and then the post-add event is not raised.
                     int position = actionInstance.Rowset.GetReferencedRow(TargetRowset, actionInstance.DataRow.RowNo);

@@ -230,7 +230,7 @@ namespace App.Data
 			{
 				// A referenced row still being added is committed along with this one; -1 means
 				// there is none.
-				int masterRowNo = rowsetRef.GetReferencedRowsetRowNo(rowNo);
+				int masterRowNo = rowsetRef.GetReferencedRowIndex(rowNo);
 				if (masterRowNo != -1)
 					rowsetRef.ReferencedRowset.EndAddNew(masterRowNo);
 			}
@@ -304,9 +304,9 @@ namespace App.Data
 			DataItem parentRow = levelItem == null ? null : levelItem.DataRow;
 			InternalRowset parentRowset = parentRow == null ? this : parentRow.Rowset;
 			int parentRowNo = levelItem2 == null ? -1 : levelItem2.FieldNumber;
-			item.CreateChild(parentRowset, parentRow, parentRowNo, ParameterDirection.ToDetails, true, false);
-			item.CreateChild(parentRowset, parentRow, parentRowNo, ParameterDirection.ToMasters, true, false);
-			item.CreateChild(parentRowset, parentRow, parentRowNo, ParameterDirection.ToLinks, true, false);
+			item.CreateChild(parentRowset, parentRow, parentRowNo, ParameterDirection.BeforeChange, true, false);
+			item.CreateChild(parentRowset, parentRow, parentRowNo, ParameterDirection.Change, true, false);
+			item.CreateChild(parentRowset, parentRow, parentRowNo, ParameterDirection.AfterChange, true, false);
 		}
 
 		internal StorageRow GetStorageRow(int rowNo)
@@ -389,8 +389,8 @@ namespace App.Data
 
 		internal DataItem AddNewRow()
 		{
-			RowsetAction progress = new RowsetAction(this, ParameterDirection.Self);
-			progress.ExecuteStage(false, ConnectionMode.WaitForCurrent);
+			RowsetAction progress = new RowsetAction(this, ParameterDirection.AllPhases);
+			progress.ExecuteStage(false, ConnectionMode.Immediate);
 			return progress.DataRow;
 		}
 
@@ -480,7 +480,7 @@ namespace App.Data
 		//Refresh the rowset data
 		internal void Refresh()
 		{
-			ChangeAction progress = new ListChangedAction(this, ParameterDirection.Self);
+			ChangeAction progress = new ListChangedAction(this, ParameterDirection.AllPhases);
 			progress.Execute();
 		}
 
@@ -651,7 +651,7 @@ namespace App.Data
 				ChangeContext curOperation = _session.GetCurrentSession();
 				if (curOperation != null)
 				{
-					curOperation.CurrentLevel.Enqueue(new ChangeNotification(this, rowNo == -1 ? null : (DataItem)_rows[rowNo], dependents, changeType, sourceRowset, sourceRow, sourceField, sourceRef));
+					curOperation.CurrentLevel.AddChange(new ChangeNotification(this, rowNo == -1 ? null : (DataItem)_rows[rowNo], dependents, changeType, sourceRowset, sourceRow, sourceField, sourceRef));
 					return;
 				}
 			}
@@ -1026,7 +1026,7 @@ namespace App.Data
 			IList refs = null;
 			foreach (RowsetReference rsRef in _rowsetReferences)
 			{
-				if (rsRef is DirectReference)
+				if (rsRef is RowsetReference2)
 				{
 					if (refs == null)
 						refs = new ArrayList();

@@ -5,23 +5,28 @@ namespace App.Data
 	#region Internal types
 
 	/// <summary>
-	/// Internal state machines rely on these explicit values, so the numbers must stay unchanged.
+	/// Where an action goes in a running change context (ChangeAction.ExecuteStage). Immediate is
+	/// 0, the mode of a new change level and of a thread with no context.
 	/// </summary>
 	internal enum ConnectionMode
 	{
-		Closed = 0,
-		Opening = 1,
-		Open = 2,
-		Executing = 3,
-		Broken = 4
+		Immediate = 0,
+		Deferred = 1,
+		DeferredAtRoot = 2,
+		InsertAtLeaf = 3,
+		InsertAtRoot = 4
 	}
 
+	/// <summary>
+	/// Phase of a change action. An action is made with AllPhases; its rowset expands it into one
+	/// child per phase, run in the order BeforeChange, Change, AfterChange.
+	/// </summary>
 	internal enum ParameterDirection
 	{
-		Input = 0,
-		Output = 1,
-		InputOutput = 2,
-		ReturnValue = 3
+		AllPhases = 0,
+		BeforeChange = 1,
+		Change = 2,
+		AfterChange = 3
 	}
 
 	internal interface IRowCollection
@@ -32,40 +37,53 @@ namespace App.Data
 		int GetRowCount();
 	}
 
+	/// <summary>
+	/// Kind of a change notification for the dependent rowsets. None (0) is not passed on to
+	/// dependent rowsets; every other kind is.
+	/// </summary>
 	internal enum LoadState
 	{
-		Idle = 0,
-		Loading = 1,
-		Loaded = 2
+		None = 0,
+		Body = 1,
+		Changed = 2,
+		Original = 3,
+		Loaded = 4,
+		Unconditionally = 5,
+		Unspecified = 6,
+		Insert = 7,
+		GridView = 8,
+		NullView = 9
 	}
 
 	/// <summary>
-	/// Negative values can never collide with a valid row index, which is 0 or greater.
+	/// Markers stored in a calculation's timestamp column. Negative values can never collide with a
+	/// real timestamp, which is 0 or greater; Base reads as older than any timestamp.
 	/// </summary>
 	internal enum RowMarker
 	{
-		NoRow = -1,
-		Pending = -2,
-		Removed = -3
+		ValidCalculation = -1,
+		ExpiredCalculation = -2,
+		BeginCalculation = -3,
+		Base = -4
 	}
 
 	/// <summary>
-	/// Explicit values keep stored codes stable if members are reordered.
+	/// Aggregate or version function of an expression term. The parser tries the names from 1 up to
+	/// Original in this order.
 	/// </summary>
 	internal enum DataTypeCode
 	{
-		Empty = 0,
-		Object = 1,
-		DBNull = 2,
-		Boolean = 3,
-		Char = 4,
-		SByte = 5,
-		Byte = 6,
-		Int16 = 7,
-		UInt16 = 8,
-		Int32 = 9,
-		UInt32 = 10,
-		Int64 = 11
+		None = 0,
+		Sum = 1,
+		Avg = 2,
+		Min = 3,
+		Max = 4,
+		Count = 5,
+		StDev = 6,
+		Var = 7,
+		Current = 8,
+		BeforeChange = 9,
+		Original = 10
 	}
 
 	internal delegate void DataEventHandler(object sender, NameResolveEventArgs e);

@@ -28,8 +28,8 @@ namespace App.Data {
 		private bool _isBuilt;
 		private bool _loaded;
 		private bool _ownsList;
-		private RowFilterEvaluator _userWhereCheckExpression;
-		private RowFilterEvaluator _viewWhereCheckExpression;
+		private AggregateEvaluator _userWhereCheckExpression;
+		private AggregateEvaluator _viewWhereCheckExpression;
 		private SortFieldCollection _sortMemory;
 		private DataItemComparer _sortComparer;
 		private ArrayList _deletedRows;
@@ -78,15 +78,15 @@ namespace App.Data {
 				s = _dataSet.DiagramSession;
 				if (s != null) {
 					if (_diagEntity != null) {
-						_rowset = s.FindRowset(_diagEntity);
+						_rowset = s.GetViewRowset(_diagEntity);
 						if (_rowset != null && diagRel != null) {
 							_relationName = diagRel.Name;
 							_nestedSchemaRelation = _rowset.GetParentRelation(diagRel.Name);
-							if (_diagEntity.DataAccessMode != DataAccessMode.Default)
+							if (_diagEntity.DataAccessMode != DataAccessModeEnum.Static)
 								throw new InvalidDataOperationException(DataObjectsResources.VirtualChildRelationMessage, _rowset.UserRowsetObj);
 						}
 					} else if (_diagTable != null) {
-						_rowset = s.FindRowset(_diagTable);
+						_rowset = s.GetRowset(_diagTable);
 					}
 					if (_rowset != null) {
 						if (_rowset.Session == null) _rowset = null;
@@ -129,14 +129,14 @@ namespace App.Data {
 			s = _dataSet.DiagramSession;
 			if (s != null) {
 				if (_diagEntity != null) {
-					_rowset = s.FindRowset(_diagEntity);
+					_rowset = s.GetViewRowset(_diagEntity);
 					if (_rowset != null && _relationName.Length > 0) {
 						_nestedSchemaRelation = _rowset.GetParentRelation(_relationName);
-						if (_diagEntity.DataAccessMode != DataAccessMode.Default)
+						if (_diagEntity.DataAccessMode != DataAccessModeEnum.Static)
 							throw new InvalidDataOperationException(DataObjectsResources.VirtualChildRelationMessage, _rowset.UserRowsetObj);
 					}
 				} else if (_diagTable != null) {
-					_rowset = s.FindRowset(_diagTable);
+					_rowset = s.GetRowset(_diagTable);
 				}
 				if (_rowset != null) {
 					if (_rowset.Session == null) _rowset = null;
@@ -227,12 +227,12 @@ namespace App.Data {
 			DataExpression whereExp;
 			if (_rowFilter.Length != 0) {
 				whereExp = new DataExpression(_rowFilter, typeof(bool));
-				_userWhereCheckExpression = new RowFilterEvaluator(whereExp, _rowset);
-				_userWhereCheckExpression.Initialize();
+				_userWhereCheckExpression = new AggregateEvaluator(whereExp, _rowset);
+				_userWhereCheckExpression.Compile();
 				// Fields reached through relations in the filter are collected so that changes to
 				// them also reach this view.
-				foreach (ExpressionItem step in _userWhereCheckExpression.Items) {
-					RelationExpression vs = step as RelationExpression;
+				foreach (ExpressionNode step in _userWhereCheckExpression.NodeList) {
+					FieldReferenceNode vs = step as FieldReferenceNode;
 					if (vs != null) {
 						if (_proxyFields.IndexOf(vs.VariableRef.TargetField) == -1) {
 							_proxyFields.Add(vs.VariableRef.TargetField);
@@ -242,10 +242,10 @@ namespace App.Data {
 			}
 			if (_viewRowFilter.Length != 0) {
 				whereExp = new DataExpression(_viewRowFilter, typeof(bool));
-				_viewWhereCheckExpression = new RowFilterEvaluator(whereExp, _rowset);
-				_viewWhereCheckExpression.Initialize();
-				foreach (ExpressionItem step in _viewWhereCheckExpression.Items) {
-					RelationExpression vs = step as RelationExpression;
+				_viewWhereCheckExpression = new AggregateEvaluator(whereExp, _rowset);
+				_viewWhereCheckExpression.Compile();
+				foreach (ExpressionNode step in _viewWhereCheckExpression.NodeList) {
+					FieldReferenceNode vs = step as FieldReferenceNode;
 					if (vs != null) {
 						if (_proxyFields.IndexOf(vs.VariableRef.TargetField) == -1) {
 							_proxyFields.Add(vs.VariableRef.TargetField);
@@ -438,9 +438,9 @@ namespace App.Data {
 		/// </summary>
 		public void Refresh(bool defer) {
 			if (defer) {
-				ChangeContext context = _rowset.Session.GetChangeContext();
+				ChangeContext context = _rowset.Session.GetCurrentSession();
 				if (context != null) {
-					context.CurrentLevel.RegisterPendingRefresh(this);
+					context.CurrentLevel.AddRefresher(this);
 					return;
 				}
 			} else {
@@ -600,7 +600,7 @@ namespace App.Data {
 				return;
 			}
 			foreach (DataItem docRow in _pendingRows) {
-				_nestedSchemaRelation.NotifyAddRelationInfo(_parentRow, docRow);
+				_nestedSchemaRelation.SetChildParentRow(_parentRow, docRow);
 				_rowset.FireChangeNotification(ListChangedType.ItemChanged, docRow.RowNo, LoadState.Loaded, null, null, null, null);
 			}
 		}
@@ -621,9 +621,9 @@ namespace App.Data {
 				FieldBase storageField = null;
 				if (dataSet.DiagramSession != null) {
 					if (tableView != null) {
-						storageField = dataSet.DiagramSession.GetField(tableView, field);
+						storageField = dataSet.DiagramSession.GetViewField(tableView, field);
 					} else {
-						storageField = dataSet.DiagramSession.GetField(table, field);
+						storageField = dataSet.DiagramSession.GetTableField(table, field);
 					}
 				}
 				if (field.Name.Length != 0) {
@@ -870,9 +870,9 @@ namespace App.Data {
 					return _rowset.AddNewRow();
 				}
 				ClearPendingAddNew();
-				ChildViewAction action = new ChildViewAction(this, _parentRow, _rowset, ParameterDirection.AddNew);
-				action.Execute(false, ConnectionMode.None);
-				return action.NewRow;
+				ChildViewAction action = new ChildViewAction(this, _parentRow, _rowset, ParameterDirection.AllPhases);
+				action.ExecuteStage(false, ConnectionMode.Immediate);
+				return action.DataRow;
 			} catch (Exception ex) {
 				HandleError(ex);
 				return null;
@@ -887,7 +887,7 @@ namespace App.Data {
 				item.LinkChildRow(this, _cachedList.Count + _pendingRows.Count - 1);
 				if (_nestedSchemaRelation != null) {
 					if (_parentRow == null || !_parentRow.IsSuppressed) {
-						_nestedSchemaRelation.NotifyAddRelationInfo(_parentRow, item);
+						_nestedSchemaRelation.SetChildParentRow(_parentRow, item);
 						_rowset.AfterAddNew(item.RowNo);
 					}
 				}
@@ -1212,10 +1212,10 @@ namespace App.Data {
 		/// </summary>
 		private void AddFilteredRow(DataItem item) {
 			if (_viewWhereCheckExpression != null) {
-				if (!_viewWhereCheckExpression.Evaluate(item.RowNo)) return;
+				if (!_viewWhereCheckExpression.EvaluateBool(item.RowNo)) return;
 			}
 			if (_userWhereCheckExpression != null) {
-				if (!_userWhereCheckExpression.Evaluate(item.RowNo)) return;
+				if (!_userWhereCheckExpression.EvaluateBool(item.RowNo)) return;
 			}
 			_cachedList.Add(item);
 		}

@@ -6,43 +6,6 @@ using Microsoft.Win32;
 
 namespace App.Data
 {
-	#region Design time
-
-	/// <summary>
-	/// Represents an event argument passed to the C1NotifyingDataTable.CurrentRowChanged event.
-	/// </summary>
-	public class CurrentRowChangedEventArgs : EventArgs
-	{
-		/// <summary>
-		/// Initializes a new instance of the CurrentRowChangedEventArgs class with a provided data table.
-		/// </summary>
-		/// <param name="dataTable"></param>
-		public CurrentRowChangedEventArgs(DataTable dataTable)
-		{
-			// The table is fixed at construction; the event carries no row index.
-			m_dataTable = dataTable;
-		}
-
-		/// <summary>
-		/// Gets the DataTable of a changed current row.
-		/// </summary>
-		public DataTable DataTable
-		{
-			// The returned table is the one whose current row changed, not the sender.
-			get {return m_dataTable;}
-		}
-		/// <summary>
-		/// Private members.
-		/// </summary>
-		private readonly DataTable m_dataTable;
-	}
-
-	/// <summary>
-	/// Handles the event of changing a current row of a data table.
-	/// </summary>
-	public delegate void CurrentRowChangedEventHandler(object sender, CurrentRowChangedEventArgs e);
-	#endregion
-
 	#region Other interfaces
 	/// <summary>
 	/// Provides an interface for notifying the DataView objects about important changes of DataSet objects.

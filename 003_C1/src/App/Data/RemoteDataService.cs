@@ -90,7 +90,7 @@ namespace App.Data
 			FilterConditions filterConditions = 
 				SerializableFilterConditions.FromXml(filters, session.DiagramSession.OwnerDiagram);
 			C1.Data.SchemaObjects.ConnectionCollection dynConns = 
-				C1.Data.InternalImpl.SerializableConnections.dkz
+				C1.Data.InternalImpl.SerializableConnections.FromXmlString
 				(substituteConnections, session.Schema);
 			if(dynConns == null)
 			{
@@ -123,7 +123,7 @@ namespace App.Data
 				throw new System.Runtime.Remoting.RemotingException(DataObjectsResources.ObjectClosedOperationMessage);
 
 			C1.Data.SchemaObjects.ConnectionCollection substConns = 
-				C1.Data.InternalImpl.SerializableConnections.dkz
+				C1.Data.InternalImpl.SerializableConnections.FromXmlString
 				(substituteConnections, session.Schema);
 					
 			if(substConns == null)

@@ -69,7 +69,7 @@ namespace App.Data
 				this._diagramSession.ExposedDataSet.CaseSensitive = caseSensitive;
 			}
 			aDataSet.EnforceConstraints = false;
-			aDataSet.DiagramSession.TR(filterConditions, !aDataSet.IsSessionOpen, true, virtInfo, tableViewNames, 
+			aDataSet.DiagramSession.FillData(filterConditions, !aDataSet.IsSessionOpen, true, virtInfo, tableViewNames, 
 				dynamicConnections, _service);
 
 			SerializableDataSet returnDS = new SerializableDataSet();
@@ -107,7 +107,7 @@ namespace App.Data
 			C1.Data.InternalImpl.DiagramSession diagramSession = 
 				new C1.Data.InternalImpl.DiagramSession(aDataSet, _schemaDef, dsDef);
 			aDataSet.DiagramSession = diagramSession;
-			diagramSession.TZ(changesDataSet);
+			diagramSession.MergeChangeSet(changesDataSet);
 			diagramSession.RowsetSession.dak();
 			try
 			{
@@ -155,7 +155,7 @@ namespace App.Data
 			_schemaDef = C1DataSet.GetOrCreateSchemaDef(schemaType, false, null);
 			if(_schemaDef == null)
 				return null;
-			_schemaDef.eft =  RunsAtEnum.ThreeTierServer;
+			_schemaDef.RunsAtSetting =  RunsAtEnum.ThreeTierServer;
 			RemoteSession._pool.Add(schemaClassName, _schemaDef);
 			return _schemaDef.Schema;
 		}

@@ -2,8 +2,6 @@
 
 namespace App.Data
 {
-	public delegate void RowUpdateEventHandler(object sender, RowUpdateEventArgs e);
-
 	/// <summary>
 	/// Tells handlers whether field values changed or the current row moved.
 	/// </summary>

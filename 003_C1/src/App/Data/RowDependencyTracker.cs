@@ -111,7 +111,7 @@ namespace App.Data
                             // Stops at the first constraint that returns true.
                             for (int n = 0; !result && n < constraints.Count; n++)
                             {
-                                result = ((IRowCollection)constraints[n]).h(index);
+                                result = ((IRowCollection)constraints[n]).IsRowLoaded(index);
                             }
                         }
                         finally

@@ -4,10 +4,10 @@ namespace App.Data {
     /// </summary>
     internal class RowsetReference2 : RowsetReference {
 
-        internal RowsetReference2(InternalRowset ownerRowset, InternalRowset referencedRowset, App.Data.SchemaObjects.TableView diagramEntity) : base (ownerRowset, referencedRowset, diagramEntity) {
+        internal RowsetReference2(InternalRowset ownerRowset, InternalRowset referencedRowset, C1.Data.SchemaObjects.TableView diagramEntity) : base (ownerRowset, referencedRowset, diagramEntity) {
         }
 
-        internal override int __ne2a10314dadfe6ad66168ed8(int c) {
+        internal override int GetReferencedRowIndex(int c) {
             return c;
         }
 

@@ -53,7 +53,7 @@ namespace App.Data
                         CopyTable(exposedDataSet, exposedData, dt.TableName, tablNames.Contains(dt.TableName));
                     }
                     {
-                        InternalRowset sourceRowset = diagramSession.U8(cursor.Table);
+                        InternalRowset sourceRowset = diagramSession.GetViewRowset(cursor.Table);
                         if (cursor.KeyColumns != null)
                         {
                             primaryKeys = new System.Collections.ArrayList();
@@ -211,7 +211,7 @@ namespace App.Data
                 // re-added afterwards so a non-append refresh does not lose them. The current
                 // storage values are used when the row still exists; otherwise its cached values
                 // are used, and rows with neither are dropped.
-                System.Collections.ArrayList kvl = rowset.RowStatesHistory.cuu();
+                System.Collections.ArrayList kvl = rowset.RowStatesHistory.GetAddedKeys();
                 foreach (KeyValue kv in kvl)
                 {
                     int no = rowset.FindByPrimaryKey(kv.Values);
@@ -297,7 +297,7 @@ namespace App.Data
                                         // Exposed rows still referenced by rows of other cached
                                         // rowsets are marked as matched, so they are never
                                         // overwritten with unrelated fetched data.
-                                        foreach (InternalRowset otherRowset in cursor.Session.RowsetSession.erz)
+                                        foreach (InternalRowset otherRowset in cursor.Session.RowsetSession.Rowsets)
                                         {
                                             if (otherRowset != rowset && otherRowset.VirtualCache != null)
                                             {
@@ -342,8 +342,8 @@ namespace App.Data
                                             // The fetched key is first passed through the rowset
                                             // history, and its recorded state is then looked up by
                                             // that key.
-                                            krs = iExTb.RowStatesHistory.cuv(krs);
-                                            DataRowStateEnum state = iExTb.RowStatesHistory.cut(krs);
+                                            krs = iExTb.RowStatesHistory.GetOriginalValues(krs);
+                                            DataRowStateEnum state = iExTb.RowStatesHistory.GetRowStateByValues(krs);
                                             // A row deleted locally is given target -2. It is
                                             // neither written nor added, and child rows that point
                                             // at it are later skipped.
@@ -407,7 +407,7 @@ namespace App.Data
                                                         // would overwrite user work or orphan children.
                                                         if (eRow.EditCount <= 0)
                                                         {
-                                                            DataRowStateEnum versionState = eRow.Rowset.RowStatesHistory.cus(new KeyValue(eRow, eRow.Rowset.PrimaryKey));
+                                                            DataRowStateEnum versionState = eRow.Rowset.RowStatesHistory.GetRowState(new KeyValue(eRow, eRow.Rowset.PrimaryKey));
                                                             if (versionState == DataRowStateEnum.Unchanged)
                                                             {
                                                                 bool hasChildren = false;
@@ -458,7 +458,7 @@ namespace App.Data
                                 // there are no deletions.
                                 DataTable internalStorageDT = rowset.Storage.GetChanges(DataRowState.Deleted);
                                 {
-                                    InternalRowset exSrc = cursor.CacheSession.U8(cursor.Table);
+                                    InternalRowset exSrc = cursor.CacheSession.GetViewRowset(cursor.Table);
                                     if (!append)
                                     {
                                         rowset.Clear();

@@ -452,7 +452,7 @@ namespace App.Data
 					}
 					// Views that cannot be modified need no primary key field. The key is found
 					// from field flags here, not from the view's PrimaryKey property.
-					if (!primaryKey && tableView.DataAccessMode != DataAccessModeEnum.NotModifiable)
+					if (!primaryKey && tableView.DataAccessMode != DataAccessModeEnum.Static)
 					{
 						AddScreenErrorCode(SchemaCodes.Code210, dataSet, tableView);
 					}
@@ -477,7 +477,7 @@ namespace App.Data
 					if ((dataSet.CacheProperties.CacheMode != CacheModeEnum.NotCached))
 					{
 						// REMOTEORCACHEDIT_READONLY
-						if (tableView.DataAccessMode != DataAccessModeEnum.NotModifiable && (dataSet.CacheProperties.CacheMode != CacheModeEnum.NotCached))
+						if (tableView.DataAccessMode != DataAccessModeEnum.Static && (dataSet.CacheProperties.CacheMode != CacheModeEnum.NotCached))
 						{
 							AddScreenErrorCode(SchemaCodes.Code212, dataSet, tableView);
 						}
@@ -877,7 +877,7 @@ namespace App.Data
 					if (viewRelation_List.IndexOf(viewRelationTemp) == -1 && 
 						tableViewAfterChecking.IndexOf(viewRelationTemp.Parent) >= 0 &&
 						tableViewAfterChecking.IndexOf(viewRelationTemp.Child) == -1 &&
-						viewRelationTemp.Cardinality == RelationCardinalityEnum.OneToOne)
+						viewRelationTemp.Cardinality == RelationCardinalityEnum.ManyToOne)
 					{
 						numTerminalCases++;
 						conflictingViews.Add(viewRelationTemp.Child);
@@ -952,7 +952,7 @@ namespace App.Data
 					continue;
 				
 				ViewRelation tableViewRelation = tableView.Parents[0];
-				if (tableViewRelation.Cardinality != RelationCardinalityEnum.OneToOne)
+				if (tableViewRelation.Cardinality != RelationCardinalityEnum.ManyToOne)
 					continue;
 				
 				SimpleRelation simpleRelation = (tableViewRelation.Relation as SimpleRelation);
@@ -1010,7 +1010,7 @@ namespace App.Data
 					continue;
 				
 				// Writable linked keys need enforced constraints with a cascading update rule.
-				if (!simpleRelation.EnforceConstraints || simpleRelation.UpdateCascadeRule != CascadeRuleEnum.Cascade)
+				if (!simpleRelation.EnforceConstraints || simpleRelation.UpdateCascadeRule != ReferentialIntegrityRuleEnum.Cascade)
 				{
 					AddScreenErrorCode(SchemaCodes.Code124, compositeTableDef.CompositeTable, simpleRelation);
 				}

@@ -184,7 +184,7 @@ namespace App.Data
 			if (!checkMode && 
 				schema.Provider != null)
 			{
-				schema.Provider.O1(null);
+				schema.Provider.OnSchemaObjectChanged(null);
 			}
 			return true;
 		}
@@ -197,7 +197,7 @@ namespace App.Data
 			if (!checkMode && 
 				schema.Provider != null)
 			{
-				schema.Provider.O1(destObj);
+				schema.Provider.OnSchemaObjectChanged(destObj);
 			}
 			if (destObj == schema.Tables && 
 				m_EntityList.Count > 0)
@@ -825,7 +825,7 @@ namespace App.Data
 			if (!checkMode && 
 				schema.Provider != null)
 			{
-				schema.Provider.O1(null);
+				schema.Provider.OnSchemaObjectChanged(null);
 			}
 			return false;
 		}

@@ -95,10 +95,10 @@ namespace App.Data
 				foreach (C1.Data.SchemaObjects.TableView diagramEntity in _diagram.TableViews)
 				{
 					// Skips views already filled through FillView, and views that are not
-					// read-only.
+					// static.
 					if (
 						_tableViewsFillOnRuntime.Contains(diagramEntity.Name)
-						|| diagramEntity.DataAccessMode != DataAccessMode.ReadOnly)
+						|| diagramEntity.DataAccessMode != DataAccessModeEnum.Static)
 						continue;
 
 					ArrayList				diagramRecs = GetViewRows(diagramEntity.Name);
@@ -383,7 +383,7 @@ namespace App.Data
 			if (diagramEntity == null)
 				return null;
 
-			return _diagramSession.GetRowsetFromDiagramEntity(diagramEntity);
+			return _diagramSession.GetViewRowset(diagramEntity);
 		}
 
 		#region class EntityNode

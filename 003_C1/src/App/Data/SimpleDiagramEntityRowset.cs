@@ -25,14 +25,14 @@ namespace App.Data
         internal FieldBase AddStoredField(TableViewField entityField)
         {
             FieldBase f = new StorageField(entityField, GetNewStorageOrdinal(entityField.Name, entityField.Type));
-            Fields.ForceAdd(f);
+            Fields.AddField(f);
             return f;
         }
 
         internal ReferencedField AddField(TableViewField entityField, StorageField simpleEntityField)
         {
             ReferencedField f = new ReferencedField(entityField, _simpleEntity, simpleEntityField.FieldOrdinal);
-            Fields.ForceAdd(f);
+            Fields.AddField(f);
             return f;
         }
 
@@ -70,7 +70,7 @@ namespace App.Data
         {
             // Deletes are passed on to the shared table by the mapped row number, so both views
             // follow the same delete.
-            int s_rowNo = _simpleEntity.ToStorageRow(rowNo);
+            int s_rowNo = _simpleEntity.GetReferencedRowIndex(rowNo);
             _simpleEntity.ReferencedRowset.DeleteRow(source, s_rowNo, finalRemove, finalWithFixup);
         }
 
@@ -78,7 +78,7 @@ namespace App.Data
         {
             if (referencedRowset == this) return rowNo;
             // Any rowset other than this view or its shared table has no matching row, giving -1.
-            if (referencedRowset == _simpleEntity.ReferencedRowset) return _simpleEntity.ToStorageRow(rowNo);
+            if (referencedRowset == _simpleEntity.ReferencedRowset) return _simpleEntity.GetReferencedRowIndex(rowNo);
             return -1;
         }
 
@@ -92,7 +92,7 @@ namespace App.Data
                 return;
             // Every key field of the shared table must have a matching field in this view, or the
             // view cannot look rows up by key.
-            ReferencedField[] myFields = _fields.GetReferencingFields(fields, null);
+            ReferencedField[] myFields = _fields.FindLinks(fields, null);
             if (myFields == null || myFields.Length != fields.Length)
             //can't find some of the original pk fields or there is no pk
                 if (fields.Length != 0)
@@ -136,19 +136,19 @@ namespace App.Data
                     referencedFieldNo = refField.LinkedField.FieldOrdinal;
             }
 
-            item.CreateChild(this, row, fieldNo, ParameterDirection.DeleteFields, true, false);
+            item.CreateChild(this, row, fieldNo, ParameterDirection.BeforeChange, true, false);
             // A stored field of this view only has no linked field in the shared table, so only
             // this view is changed for it.
             if (referencedFieldNo != -1 || fieldNo == -1) //do the modification unless it is delete
-                item.CreateChild(_simpleEntity.ReferencedRowset, referencedRow, referencedFieldNo, ParameterDirection.DeleteFields, true, false);
+                item.CreateChild(_simpleEntity.ReferencedRowset, referencedRow, referencedFieldNo, ParameterDirection.BeforeChange, true, false);
 
-            item.CreateChild(this, row, fieldNo, ParameterDirection.Insert, true, false);
+            item.CreateChild(this, row, fieldNo, ParameterDirection.Change, true, false);
             if (referencedFieldNo != -1 || fieldNo == -1) //do the modification unless it is delete
-                item.CreateChild(_simpleEntity.ReferencedRowset, referencedRow, referencedFieldNo, ParameterDirection.InsertFields, true, false);
+                item.CreateChild(_simpleEntity.ReferencedRowset, referencedRow, referencedFieldNo, ParameterDirection.AfterChange, true, false);
 
             // Ordering matters: delete child actions go before insert ones, and this view comes
             // before the shared table in each step.
-            item.CreateChild(this, row, fieldNo, ParameterDirection.InsertFields, true, false);
+            item.CreateChild(this, row, fieldNo, ParameterDirection.AfterChange, true, false);
         }
 
         internal RequiredRowNumberBinding SimpleEntityRef

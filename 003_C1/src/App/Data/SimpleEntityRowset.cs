@@ -38,7 +38,7 @@ namespace App.Data
                 // those are skipped.
                 if (rowNo >= 0 && rowNo < Rows.Count)
                 {
-                    DataItem item = Rows[rowNo];
+                    DataItem item = (DataItem)Rows[rowNo];
                     item.ProcessStoredPkChanged();
                     RowEdited(item);
                 }
@@ -72,7 +72,7 @@ namespace App.Data
                 {
                     int rowNo = ((StorageRow)e.Row).RowNumber;
                     if (rowNo >= 0 && rowNo < Rows.Count)
-                        RowCanBeDeleted(Rows[rowNo]); //stores pk values
+                        RowCanBeDeleted((DataItem)Rows[rowNo]); //stores pk values
                 }
             }
             else if (e.Action == DataRowAction.Change && _session.CurrentRow != null && _session.CurrentRow != e.Row)
@@ -82,7 +82,7 @@ namespace App.Data
                 int rowNo = ((StorageRow)e.Row).RowNumber;
                 if (rowNo >= 0 && rowNo < Rows.Count)
                 {
-                    DataItem item = Rows[rowNo];
+                    DataItem item = (DataItem)Rows[rowNo];
                     // The current key value is stored before the change so that the old key is
                     // still known after the change.
                     item.StorePKValue(DataRowVersionEnum.Current);
@@ -104,7 +104,7 @@ namespace App.Data
                 int rowNo = ((StorageRow)e.Row).RowNumber;
                 if (rowNo >= 0 && rowNo < Rows.Count)
                 {
-                    DataItem item = Rows[rowNo];
+                    DataItem item = (DataItem)Rows[rowNo];
                     item.TrackChangedField(e.Column.Ordinal);
                 }
             }
@@ -122,7 +122,7 @@ namespace App.Data
         internal FieldBase AddField(TableField entityField)
         {
             StorageField f = new StorageField(entityField, Fields.Count);
-            Fields.ForceAdd(f);
+            Fields.AddField(f);
             // The storage column is reserved here; the field is added at Fields.Count, so field
             // order and storage order stay in step.
             GetNewStorageOrdinal(f.FieldName, f.FieldType);

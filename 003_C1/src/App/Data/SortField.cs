@@ -18,7 +18,7 @@ namespace App.Data
 			_fieldName = fieldName;
 			_descending = descending;
 			if(_rowset != null)
-				_index = _rowset.Fields.GetIndex(fieldName);
+				_index = _rowset.Fields.IndexOfField(fieldName);
 		}
 		#endregion
 
@@ -42,7 +42,7 @@ namespace App.Data
 				if(_index != -1)
 					return _index;
 				if(_rowset != null)
-					_index = _rowset.Fields.GetIndex(_fieldName);
+					_index = _rowset.Fields.IndexOfField(_fieldName);
 				return _index;
 			}
 		}

@@ -3,6 +3,7 @@ namespace App.Data
 	using System;
 	using System.Data;
 	using System.Collections;
+	using System.ComponentModel;
 	using C1.Data.SchemaObjects;
 
 	/// <summary>
@@ -106,14 +107,14 @@ namespace App.Data
 			bool isInEditMode = itemTemp.StorageRow.HasVersion(DataRowVersion.Proposed);
 			if (!isInEditMode)
 			{
-				ownerRowset.Session.BeginRowNotificationSuppression(itemTemp.StorageRow);
+				ownerRowset.Session.BeginRow(itemTemp.StorageRow);
 				try
 				{
 					itemTemp.StorageRow[storageOrdinal] = value;
 				}
 				finally
 				{
-					ownerRowset.Session.EndRowNotificationSuppression();
+					ownerRowset.Session.EndRow();
 				}
 				if (fieldLinks != null)
 				{

@@ -272,7 +272,7 @@ namespace App.Data
 						return false;
 					// 如果所有数据都已经fetch结束，则从rowset中查找即可
 					if (dataSourceLoaded) {
-						int rowNo = this._rowset.Rows.FindByPrimaryKey (rowKey.Values, keyFields, true);
+						int rowNo = this._rowset.Rows.FindRowIndex (rowKey.Values, keyFields, true);
 						fetched = rowNo >= 0;
 						if (rowNo < 0) {
 							// A negative result is the bitwise complement of the insertion point;
@@ -323,7 +323,7 @@ namespace App.Data
 					}
 					if (isFirst && !fetched)
 						return false;
-					int ro = this._rowset.Rows.FindByPrimaryKey (rowKey.Values, keyFields, true);
+					int ro = this._rowset.Rows.FindRowIndex (rowKey.Values, keyFields, true);
 					if (ro >= 0) {
 						fetsCurrentRow = ro;
 						return true;
@@ -494,7 +494,7 @@ namespace App.Data
 			if (scCurrent == null) {
 				scCurrent = new DiagramSession (
 					this.sc.DataSet,
-					this.sc.RowsetSession, this.sc.OwnerDiagram);
+					this.sc.SchemaDef, this.sc.OwnerDiagram);
 
 				if (withDataset) {
 					DiagramRowsetLoader builder = new DiagramRowsetLoader (scCurrent);
@@ -512,7 +512,7 @@ namespace App.Data
 			// 对临时的session的环境进行构造
 			scCurrent.ExposedDataSet.EnforceConstraints = false;
 			scCurrent.InternalDataSet.EnforceConstraints = false;
-			scCurrent.CreateReloadEnvironment (_filterConditions, newSession, true,
+			scCurrent.FillData (_filterConditions, newSession, true,
 				info, null, scCurrent.DataSet.DynamicConnections, null);
 			RowsetSynchronizer vmf = null;
 			try {
@@ -543,7 +543,7 @@ namespace App.Data
 				}
 			}
 			finally {
-				// Runs even when building the synchronizer throws, so the shared rowset session is
+				// Runs even when building the synchronizer throws, so the temporary rowset session is
 				// always returned to its normal storage.
 				scCurrent.RowsetSession.RestoreSession ();
 			}
@@ -556,11 +556,11 @@ namespace App.Data
 			if (scBackground == null) {
 				scBackground = new DiagramSession (
 					this.sc.DataSet,
-					this.sc.RowsetSession, this.sc.OwnerDiagram);
+					this.sc.SchemaDef, this.sc.OwnerDiagram);
 			}
 			scBackground.ExposedDataSet.EnforceConstraints = false;
 			scBackground.InternalDataSet.EnforceConstraints = false;
-			scBackground.CreateReloadEnvironment (_filterConditions, newSession, true,
+			scBackground.FillData (_filterConditions, newSession, true,
 				info, null, scBackground.DataSet.DynamicConnections, null);
 			RowsetSynchronizer vmf = null;
 			try {
@@ -588,8 +588,8 @@ namespace App.Data
 			DataSet dsInt = scCurrent.InternalDataSet;
 			try {
 				// disable relations in the exposed data set before the insert to speed things up
-				bool wasEnforced = sc.RowsetSession.enforceConstraints;
-				sc.RowsetSession.enforceConstraints = false;
+				bool wasEnforced = sc.RowsetSession.EnforceConstraints;
+				sc.RowsetSession.EnforceConstraints = false;
 				ArrayList rules = new ArrayList ();
 				ArrayList ruleValues = new ArrayList ();
 				foreach (DataRelation dr in sc.ExposedDataSet.Relations) {
@@ -600,7 +600,7 @@ namespace App.Data
 					dr.ChildKeyConstraint.UpdateRule = Rule.None;
 				}
 				try {
-					scCurrent.RestoreSession (newFetch.ExposedData, newFetch.InternalData);
+					scCurrent.SetDataSets (newFetch.ExposedData, newFetch.InternalData);
 					newFetch.Synchronize (false, null);
 					sc.RowsetSession.RestoreObjectsFromStorage (false);
 					// convert the old current key into a new current row number, if it exists
@@ -620,7 +620,7 @@ namespace App.Data
 							DataRelation dr = (DataRelation)rules[i];
 							dr.ChildKeyConstraint.UpdateRule = (Rule)ruleValues[i];
 						}
-						sc.RowsetSession.enforceConstraints = wasEnforced;
+						sc.RowsetSession.EnforceConstraints = wasEnforced;
 					} catch (Exception Ex) {
 						throw Ex;
 					}
@@ -628,7 +628,7 @@ namespace App.Data
 			} finally {
 				// The temporary session always gets its own datasets back, even when synchronizing
 				// fails.
-				scCurrent.RestoreSession (dsExp, dsInt);
+				scCurrent.SetDataSets (dsExp, dsInt);
 			}
 		}
 
@@ -746,7 +746,7 @@ namespace App.Data
 			if (_asyncEnabled && this._tableView.DataAccessMode == DataAccessModeEnum.VirtualAutomatic)
 				FetchMore ();
 			if (!dataSourceLoaded) {
-				this._rowset.Rows.ReLoadRows (LoadState.None, System.ComponentModel.ListChangedType.Reset, -1);
+				this._rowset.Rows.NotifyListChanged (LoadState.None, System.ComponentModel.ListChangedType.Reset, -1);
 				if (_boundControl != null) {
 					int c = _boundControl.GetVisibleRowCount ();
 					if (c != 0)
@@ -824,7 +824,7 @@ namespace App.Data
 					if (fetch.RowCount != 0) {
 						MoveToFetch (fetch);
 					}
-					this._rowset.Rows.ReLoadRows (LoadState.None, System.ComponentModel.ListChangedType.Reset, -1);
+					this._rowset.Rows.NotifyListChanged (LoadState.None, System.ComponentModel.ListChangedType.Reset, -1);
 				} finally {
 					timerLock--;
 				}
@@ -1056,8 +1056,8 @@ namespace App.Data
 						asyncTimer.Enabled = false;
 						asyncTimer = null;
 					}
-					bool wasEnforced = sc.RowsetSession.enforceConstraints;
-					sc.RowsetSession.enforceConstraints = false;
+					bool wasEnforced = sc.RowsetSession.EnforceConstraints;
+					sc.RowsetSession.EnforceConstraints = false;
 					try {
 						// Rows added locally but not yet saved are taken out before the rowset is
 						// cleared and added back after all segments are merged, so they survive
@@ -1070,7 +1070,7 @@ namespace App.Data
 						// one before it so rows shared by overlapping segments are copied only
 						// once.
 						foreach (RowsetSynchronizer vmf in fetsState) {
-							scCurrent.RestoreSession (vmf.ExposedData, vmf.InternalData);
+							scCurrent.SetDataSets (vmf.ExposedData, vmf.InternalData);
 							vmf.Synchronize (true, lastKey);
 							lastKey = vmf.GetRow (vmf.RowCount - 1);
 						}
@@ -1086,16 +1086,16 @@ namespace App.Data
 						if (visibleRowFirst != -1)
 							visibleRowFirst = this._rowset.FindByPrimaryKey (fetsCurrentFetch.GetVisibleRow (visibleRowFirst).Values);
 					} finally {
-						sc.RowsetSession.enforceConstraints = wasEnforced;
+						sc.RowsetSession.EnforceConstraints = wasEnforced;
 					}
 					// Reset clears the segment list and sets dataSourceLoaded to false, so the
 					// flag is set again after it.
 					Reset ();
 					dataSourceLoaded = true;
-					this._rowset.Rows.ReLoadRows (LoadState.None, System.ComponentModel.ListChangedType.Reset, -1);
+					this._rowset.Rows.NotifyListChanged (LoadState.None, System.ComponentModel.ListChangedType.Reset, -1);
 					if (_boundControl != null && fetsCurrentRow != -1)
 						_boundControl.ScrollToRow (fetsCurrentRow, this._rowset.Rows.Count);
-					foreach (BaseDataTableSource bdts in this._rowset.UserRowsetObj.DataSources) {
+					foreach (BaseDataTableSource bdts in this._rowset.UserRowsetObj.ReferencingSources) {
 						bdts.RaiseAsyncFetchComplete ();
 					}
 				} finally {

@@ -367,9 +367,9 @@ namespace App.Data
 			if (CurrentRowset != null)
 			{
 				//if the expression reference a field of the builder's rowset
-				if (CurrentRowset.Fields.cqv(Variable.FieldName) != -1)
+				if (CurrentRowset.Fields.IndexOfField(Variable.FieldName) != -1)
 				{
-					BoundField = CurrentRowset.Fields.get_2NU(Variable.FieldName);
+					BoundField = CurrentRowset.Fields[Variable.FieldName];
 					// The term's value type is replaced here by the aggregate's result type, and
 					// later ExpressionValue objects for this term use it. For example, a sum over
 					// an Int32 field becomes Int64.
@@ -418,14 +418,14 @@ namespace App.Data
 			}
 			switch (Variable.Aggregation)
 			{
-				case DataTypeCode.exprCur:
+				case DataTypeCode.Current:
 					if (false == BoundField.HasRowVersion(row, DataRowVersionEnum.Current))
 					{
 						Variable.Value = System.Convert.DBNull;
 					}
 					Variable.Value = BoundField.GetValueAt(row, true, DataRowVersionEnum.Current, true, true);
 					return;
-				case DataTypeCode.exprOrg:
+				case DataTypeCode.Original:
 				{
 					if (false == BoundField.HasRowVersion(row, DataRowVersionEnum.Original))
 					{
@@ -440,13 +440,13 @@ namespace App.Data
 
 					Variable.Value = System.Convert.DBNull;
 
-					// For exprEva, or when the expression is suppressed, a value pending in the
+					// For BeforeChange, or when the expression is suppressed, a value pending in the
 					// change context for the same target field takes precedence over the stored
-					// one. exprEva takes the action's CurrentValue; otherwise the action's
+					// one. BeforeChange takes the action's CurrentValue; otherwise the action's
 					// ProposedValue is used.
-					if (Variable.Aggregation == DataTypeCode.exprEva || Variable.Expression.IsSuppressed)
+					if (Variable.Aggregation == DataTypeCode.BeforeChange || Variable.Expression.IsSuppressed)
 					{
-						ChangeContext rw = CurrentRowset.Session.dat();
+						ChangeContext rw = CurrentRowset.Session.GetCurrentSession();
 						if (rw != null)
 						{
 							// The walk goes from the current level back through PreviousLevel and
@@ -457,7 +457,7 @@ namespace App.Data
 								FieldValueAction bvi = instance.CurrentItem.Owner as FieldValueAction;
 								if (bvi != null && bvi.FieldColumn.TargetField == BoundField.TargetField)
 								{
-									if (Variable.Aggregation == DataTypeCode.exprEva)
+									if (Variable.Aggregation == DataTypeCode.BeforeChange)
 									{
 										Variable.Value = bvi.CurrentValue;
 									}
@@ -521,13 +521,13 @@ namespace App.Data
 			ExpressionValue sum = null;
 			switch(Variable.Aggregation)
 			{
-				case DataTypeCode.exprAvgRe:
-				case DataTypeCode.exprVar:
-				case DataTypeCode.exprVarP:
-					// Counting uses exprCount, which skips null values, so the divisor for the
+				case DataTypeCode.Avg:
+				case DataTypeCode.Var:
+				case DataTypeCode.StDev:
+					// Counting uses Count, which skips null values, so the divisor for the
 					// average and variance matches the number of values actually added.
 					count = new ExpressionValue(null, typeof(long), Variable.Expression);
-					this.AggregateLevel(0, this.Rowset, row, count, DataTypeCode.exprCount, filter);
+					this.AggregateLevel(0, this.Rowset, row, count, DataTypeCode.Count, filter);
 					break;
 				default:
 					break;
@@ -535,10 +535,10 @@ namespace App.Data
 			
 			switch(Variable.Aggregation)
 			{
-				case DataTypeCode.exprVar:
-				case DataTypeCode.exprVarP:
+				case DataTypeCode.Var:
+				case DataTypeCode.StDev:
 					sum = new ExpressionValue(null, Variable.ValueType, Variable.Expression);
-					this.AggregateLevel(0, this.Rowset, row, sum, DataTypeCode.exprSum, filter);
+					this.AggregateLevel(0, this.Rowset, row, sum, DataTypeCode.Sum, filter);
 					break;
 				default:
 					break;
@@ -551,7 +551,7 @@ namespace App.Data
 				// Average example: the values 2, 4 and a null give sum 6 and count 2, so the
 				// average is 3. For integer fields the total is Int64 and the division is integer,
 				// so 1 and 2 give 1.
-				case DataTypeCode.exprAvgRe:
+				case DataTypeCode.Avg:
 					// When every value is null, both sum and count stay DBNull, so the average
 					// stays DBNull.
 					if (result.Value != System.Convert.DBNull)	//try to reslove Zero division
@@ -565,8 +565,8 @@ namespace App.Data
 
 			switch (Variable.Aggregation)
 			{
-				case DataTypeCode.exprSum:
-				case DataTypeCode.exprCount:
+				case DataTypeCode.Sum:
+				case DataTypeCode.Count:
 				{
 					if (System.Convert.DBNull == result.Value)
 					{
@@ -583,8 +583,8 @@ namespace App.Data
 			// so (14 - 6*6/3) / (3 - 1) = 1. The divisor is count - 1.
 			switch (Variable.Aggregation)
 			{
-				case DataTypeCode.exprVar:
-				case DataTypeCode.exprVarP:
+				case DataTypeCode.Var:
+				case DataTypeCode.StDev:
 					result.AccumulateVariance(count,sum);
 					break;
 
@@ -594,9 +594,9 @@ namespace App.Data
 
 			switch (Variable.Aggregation)
 			{
-				// exprVarP takes the square root of that variance, so it yields the deviation: 1
+				// StDev takes the square root of that variance, so it yields the deviation: 1
 				// for the values above.
-				case DataTypeCode.exprVarP:
+				case DataTypeCode.StDev:
 					result.CalculateSquareRoot();
 					break;
 				default:
@@ -666,9 +666,9 @@ namespace App.Data
 			}
 			object obVal = BoundField.GetValue(row);
 
-			// Every kind except exprNone skips null and DBNull values. exprNone copies each value,
+			// Every kind except None skips null and DBNull values. None copies each value,
 			// so the last row visited wins.
-			if ((obVal == null || obVal == System.Convert.DBNull) && kind != DataTypeCode.exprNone)
+			if ((obVal == null || obVal == System.Convert.DBNull) && kind != DataTypeCode.None)
 			{
 				return;
 			}
@@ -679,18 +679,18 @@ namespace App.Data
 
 			switch (_obj)
 			{
-				case DataTypeCode.exprNone:
+				case DataTypeCode.None:
 					result.CopyFrom(exValue);
 					return;
-				case DataTypeCode.exprCount:
+				case DataTypeCode.Count:
 					result.Increment();
 					return;
-				case DataTypeCode.exprSum:
-				case DataTypeCode.exprAvgRe:
+				case DataTypeCode.Sum:
+				case DataTypeCode.Avg:
 					result.AddValue(exValue);
 					return;
-				case DataTypeCode.exprMax:
-				case DataTypeCode.exprMin:
+				case DataTypeCode.Max:
+				case DataTypeCode.Min:
 					// The first non-null value seeds the result; later values are compared against
 					// it.
 					if (result.Value == System.Convert.DBNull)
@@ -699,14 +699,14 @@ namespace App.Data
 						return;
 					}
 					int j = result.CompareValue(exValue);
-					if ((_obj == DataTypeCode.exprMax && j > 0) || (_obj == DataTypeCode.exprMin && j < 0))
+					if ((_obj == DataTypeCode.Max && j > 0) || (_obj == DataTypeCode.Min && j < 0))
 					{
 						result.CopyFrom(exValue);
 					}
 					return;
 
-				case DataTypeCode.exprVar:
-				case DataTypeCode.exprVarP:
+				case DataTypeCode.Var:
+				case DataTypeCode.StDev:
 					result.AddSquare(exValue);
 					return;
 			}
@@ -738,6 +738,7 @@ namespace App.Data
 		private bool isString;
 		private bool isTimeSpan;
 		private object value;
+		private static System.Collections.Hashtable typeTable;
 
 		internal ExpressionValue(object val, Type type, ExpressionBase exp)	//constructor with value && Type
 		{
@@ -762,9 +763,9 @@ namespace App.Data
 
 		internal void Assign(object newValue, Type type)	//compute with value && type
 		{
-			// The type table is built once, on first use, and shared through ga.ede by all
+			// The type table is built once, on first use, and shared through typeTable by all
 			// instances.
-			if (null == ga.ede)
+			if (null == typeTable)
 			{
 				System.Collections.Hashtable h = new System.Collections.Hashtable(36, .5f);
 				h.Add("System.DBNull", 0);
@@ -785,7 +786,7 @@ namespace App.Data
 				h.Add("System.Double", 14);
 				h.Add("System.Single", 15);
 				h.Add("System.String", 16);
-				ga.ede = h;
+				typeTable = h;
 			}
 
 			// A null value is stored as DBNull. The conversions below run only for non-null input,
@@ -800,7 +801,7 @@ namespace App.Data
 				object o = index;
 				if (index != null)
 				{
-					if ((o = ga.ede[o]) != null)
+					if ((o = typeTable[o]) != null)
 					{
 						switch ((int)o)
 						{
@@ -902,11 +903,11 @@ namespace App.Data
 			ExpressionValue probe;
 			switch (aggregation)
 			{
-				case DataTypeCode.exprSum:
-				case DataTypeCode.exprVar:
-				case DataTypeCode.exprVarP:
+				case DataTypeCode.Sum:
+				case DataTypeCode.Var:
+				case DataTypeCode.StDev:
 					probe = new ExpressionValue(null, fieldType, exp);
-					if (aggregation == DataTypeCode.exprVar || aggregation == DataTypeCode.exprVarP)
+					if (aggregation == DataTypeCode.Var || aggregation == DataTypeCode.StDev)
 					{
 						if (probe.isInteger || probe.isDecimal || probe.isTimeSpan)
 						{
@@ -916,12 +917,12 @@ namespace App.Data
 					}
 					return probe.valueType;
 
-				case DataTypeCode.exprMax:
-				case DataTypeCode.exprMin:
-				case DataTypeCode.exprAvgRe:
+				case DataTypeCode.Max:
+				case DataTypeCode.Min:
+				case DataTypeCode.Avg:
 					return fieldType;
 
-				case DataTypeCode.exprCount:
+				case DataTypeCode.Count:
 					return typeof(Int32);
 
 				default:
@@ -1384,11 +1385,11 @@ namespace App.Data
 			this.Dependence.RegisterDependentRowset(field.OwnerRowset);
 			this.Dependence.RegisterDependentRowset(field.TargetRowset);
 		}
-		bool IRowCollection.__n8d82e59cbce92419d5631ea0(int row)
+		bool IRowCollection.IsRowValid(int row)
 		{
 			return this.Dependence.ValidateRow(row);
 		}
-		bool IRowCollection.__n2e86b6dca9fecdcf40ceaaf5(int row)
+		bool IRowCollection.IsRowLoaded(int row)
 		{
 			// UpdateResult runs only when the condition holds. A row that fails the condition
 			// reports false and keeps its result.
@@ -1398,7 +1399,7 @@ namespace App.Data
 			}
 			return false;
 		}
-		void IRowCollection.__nb2490bb4a88688c17b5fadd2(int row)
+		void IRowCollection.LoadRow(int row)
 		{
 			this.Dependence.ResetRowVersion(row);
 		}
@@ -1675,7 +1676,7 @@ namespace App.Data
 				if ( !bo.Equals(this.ResultField.GetValueAt(row,false,DataRowVersionEnum.Current,false,true)) )
 				{
 					DataItem item = (DataItem)ResultField.OwnerRowset.Rows[row];
-					ChangeAction preChangeItem = new FieldValueAction(item, ResultField.FieldOrdinal, bo, ParameterDirection.dataPenty);
+					ChangeAction preChangeItem = new FieldValueAction(item, ResultField.FieldOrdinal, bo, ParameterDirection.AllPhases);
 					preChangeItem.Execute();
 				}
 			}

@@ -431,14 +431,14 @@ namespace App.Data
         {
             DataItem row = (DataItem)items[index];
 
-            ChangeContext undo = rowset.Session.dat();
+            ChangeContext undo = rowset.Session.GetCurrentSession();
             rowset.RowDeleted(row);
             row.RemoveFromEditing();
             row.SuspendErrors(false);
             items.RemoveAt(index);
             rowset.IncrementTimestamp();
             if (undo != null)
-                undo.CurrentLevel.YO(new ChangeNotification(rowset, row, LoadState.NullView, ListChangedType.ItemDeleted, null, null, null, null));
+                undo.CurrentLevel.AddChange(new ChangeNotification(rowset, row, LoadState.NullView, ListChangedType.ItemDeleted, null, null, null, null));
         }
 
     // ****************************************************************************

@@ -59,4 +59,15 @@ namespace Interop.Msdasc
 			set;
 		}
 	}
+
+	/// <summary>
+	/// The OLE DB Data Links coclass (MSDASC.DataLinks); an instance is cast to
+	/// IDataSourceLocator to show the dialog. Windows only: there is no COM under Mono.
+	/// </summary>
+	[ComImport]
+	[Guid("2206CDB2-19C1-11D1-89E0-00C04FD7A829")]
+	[ClassInterface(ClassInterfaceType.None)]
+	public class DataLinksClass
+	{
+	}
 }

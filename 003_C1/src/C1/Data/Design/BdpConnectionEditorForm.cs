@@ -1,5 +1,6 @@
 using System;
 
+using App.Data;
 using C1.Util.Localization;
 
 namespace C1.Data.Design

@@ -114,7 +114,7 @@ namespace C1.Data.Design
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public static void RefreshSchema (C1SchemaDef schemaDef)
 		{
-			schemaDef.DoSetImplementationObjects ();
+			schemaDef.RefreshSchema ();
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
@@ -138,7 +138,7 @@ namespace C1.Data.Design
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public static void GetOccuringEntities (C1.Data.SchemaObjects.Diagram diagram, ArrayList entities, ArrayList relationships)
 		{
-			diagram.DoGetOccuringEntities (entities, relationships);
+			diagram.CollectRelatedTables (entities, relationships);
 		}
 
 		/// <summary>
@@ -157,7 +157,7 @@ namespace C1.Data.Design
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public static void UpdateAdapterTableMappings (C1SchemaDef schemaDef)
 		{
-			schemaDef.UpdateExistingAdapterTableMappings ();
+			schemaDef.SyncTableAdapters ();
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]

@@ -5,7 +5,6 @@ using System.CodeDom;
 
 using App.Data;
 using C1.Data.SchemaObjects;
-using C1.Data.MetaData;
 
 namespace C1.Data.Design
 {

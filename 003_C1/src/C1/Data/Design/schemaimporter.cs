@@ -419,7 +419,7 @@ namespace C1.Data.Design
             finally
             {
                 connection.Close();
-                connection.Dispose();
+                ((IDisposable)connection).Dispose();
             }
         }
 
@@ -1351,7 +1351,7 @@ namespace C1.Data.Design
                                                         //stored proc 'output' parameters are not supported for SQL Server.
                                                         IDbDataParameter p = t.Connection.CreateParameter();
                                                         if (outArg)
-                                                            p.Direction = ParameterDirection.Output;
+                                                            p.Direction = System.Data.ParameterDirection.Output;
                                                         object t2 = r.GetValue(1);
                                                         if (!ValueConverter.IsNullOrEmpty(t2))
                                                             p.ParameterName = t2.ToString();
@@ -1436,11 +1436,11 @@ namespace C1.Data.Design
                                             //parameter direction
                                             if (t0 == BdpServices.BdpParamType.ParamIN)
                                             {
-                                                p.Direction = ParameterDirection.Input;
+                                                p.Direction = System.Data.ParameterDirection.Input;
                                             }
                                             else if (t0 == BdpServices.BdpParamType.ParamINOUT)
                                             {
-                                                p.Direction = ParameterDirection.InputOutput;
+                                                p.Direction = System.Data.ParameterDirection.InputOutput;
                                             }
                                             //parameter precision
                                             object oPPrec = tbrow["ParamPrecision"];
@@ -1636,7 +1636,7 @@ namespace C1.Data.Design
             {
                 t.Fields.Clear();
             }
-            if (t.DataMode == DataModeEnum.Live)
+            if (t.DataMode == DataModeEnum.Bound)
             {
                 if (t.Connection.ConnectionType == ConnectionTypeEnum.OleDb)
                 {

@@ -123,7 +123,7 @@ namespace C1.Data.Designer
 		{
 			// By default the object is passed to the schema controller even when
 			// CanShowDependencies returns false; the menu item is hidden in that case.
-			Gui.MainForm.SchemaController.O7(o);
+			Gui.MainForm.SchemaController.ShowDependencies(o);
 		}
 
 		/// <summary>
@@ -183,7 +183,7 @@ namespace C1.Data.Designer
 			// the collection instance in place.
 			editedValue = value;
 			editorForm = new BaseCollectionEditorForm();
-			editorCtrl = editorForm.agq;
+			editorCtrl = editorForm.EditorCtrl;
 			editorCtrl.propertyGrid.ToolbarVisible = !SimpleMode;
 			editorCtrl.CollectionEditor = this;
 			editorCtrl.Collection = value;

@@ -474,7 +474,7 @@ namespace C1.Data.Designer
 				if (CanRemoveItem)
 				{
 					RemoveSelectedItem();
-					Gui.MainForm.SchemaController.PG(true);
+					Gui.MainForm.SchemaController.SetStatusText(true);
 				}
 			}
 			else if (e.Button == m_btnMoveUp)
@@ -487,7 +487,7 @@ namespace C1.Data.Designer
 						// Index 0 has no item above it; moves are marked as schema changes through
 						// the controller.
 						m_editor.Swap(itemsTree.SelectedNode.Index, itemsTree.SelectedNode.Index - 1);
-						Gui.MainForm.SchemaController.PG(true);
+						Gui.MainForm.SchemaController.SetStatusText(true);
 						return;
 					}
 				}
@@ -500,29 +500,29 @@ namespace C1.Data.Designer
 					if (obj != null && itemsTree.SelectedNode.Index < itemsTree.Nodes.Count - 1)
 					{
 						m_editor.Swap(itemsTree.SelectedNode.Index, itemsTree.SelectedNode.Index + 1);
-						Gui.MainForm.SchemaController.PG(true);
+						Gui.MainForm.SchemaController.SetStatusText(true);
 						return;
 					}
 				}
 			}
             else if (m_editor.OnCustomAction(e.Button))
             {
-                Gui.MainForm.SchemaController.PG(true);
+                Gui.MainForm.SchemaController.SetStatusText(true);
             }
 		}
 
 		private void m_pgdProps_PropertyValueChanged(object sender, PropertyValueChangedEventArgs e)
 		{
-			Gui.MainForm.SchemaController.PG(true);
+			Gui.MainForm.SchemaController.SetStatusText(true);
 			if (itemsTree.SelectedNode != null)
 			{
 				object _tagObj = itemsTree.SelectedNode.Tag;
 				
 				// force update of description for selected object
 				if (e.ChangedItem.PropertyDescriptor.Name == "Description" &&
-					Gui.MainForm.Current.ObjectDescriptionPanel.ehu == _tagObj)
+					Gui.MainForm.Current.ObjectDescriptionPanel.InspectedObject == _tagObj)
 				{
-					Gui.MainForm.Current.ObjectDescriptionPanel.ehu = _tagObj;
+					Gui.MainForm.Current.ObjectDescriptionPanel.InspectedObject = _tagObj;
 				}
 				
 				// Text and image are refreshed because a changed property may alter the item's
@@ -671,14 +671,14 @@ namespace C1.Data.Designer
 			// only in modeless mode.
 			if (m_modelessEditing && propertyGrid.SelectedObject != null 
 				&& propertyGrid.SelectedObject.GetType().GetProperty("Description") != null)
-				Gui.MainForm.Current.ObjectDescriptionPanel.ehu = propertyGrid.SelectedObject;
+				Gui.MainForm.Current.ObjectDescriptionPanel.InspectedObject = propertyGrid.SelectedObject;
 		}
 
 		private void m_oCollectionList_Enter(object sender, EventArgs e)
 		{
 			if (m_modelessEditing && propertyGrid.SelectedObject != null
 				&& propertyGrid.SelectedObject.GetType().GetProperty("Description") != null)
-				Gui.MainForm.Current.ObjectDescriptionPanel.ehu = propertyGrid.SelectedObject;
+				Gui.MainForm.Current.ObjectDescriptionPanel.InspectedObject = propertyGrid.SelectedObject;
 		}
 
 		private void m_ShowDependencies_Click(object sender, EventArgs e)

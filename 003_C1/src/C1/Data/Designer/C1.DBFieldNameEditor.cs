@@ -75,13 +75,13 @@ namespace C1.Data.Designer
                     editor.SelectedObject = value;
 
                     service.DropDownControl(editor);
-                    // The Now marker means the user asked to connect first: a connect dialog opens
+                    // The TableSP marker means the user asked to connect first: a connect dialog opens
                     // for the table's connection and, on OK, the drop-down is shown again.
-                    if (editor.SelectedObject.Equals(DesignMarkerEnum.Now))
+                    if (editor.SelectedObject.Equals(DesignMarkerEnum.TableSP))
                     {
                         // The flag is raised only while the connect dialog and the second
                         // drop-down are shown.
-                        MainForm.SchemaController.WaitConnectionForm = true; 
+                        MainForm.SchemaController.DesignersSuppressed = true; 
                         DBConnectForm dbCF = new DBConnectForm();
                         // Assumes the selected entity is a DbTable; otherwise the null result
                         // makes the Connection access throw.
@@ -97,7 +97,7 @@ namespace C1.Data.Designer
                             // than the marker.
                             value = editor.SelectedObject;
                         }
-                        MainForm.SchemaController.WaitConnectionForm = false;
+                        MainForm.SchemaController.DesignersSuppressed = false;
                     }
                     else
                         value = editor.SelectedObject;

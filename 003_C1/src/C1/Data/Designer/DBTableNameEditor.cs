@@ -82,13 +82,13 @@ namespace C1.Data.Designer
 					clbDBTableName.SelectedObject = value;
 					_service.DropDownControl(clbDBTableName);
 
-					// Choosing the new-table marker opens the connection dialog and then shows the
+					// Choosing the AllNames marker opens the connection dialog and then shows the
 					// list a second time, so the marker itself is never returned.
-					if(clbDBTableName.SelectedObject.Equals(DesignMarkerEnum.NewTable))
+					if(clbDBTableName.SelectedObject.Equals(DesignMarkerEnum.AllNames))
 					{
-						// The eie flag is set only while the connection dialog is up and is
+						// Designers are suppressed only while the connection dialog is up, and this is
 						// cleared afterwards even when the dialog is cancelled.
-						MainForm.SchemaController.eie = true;
+						MainForm.SchemaController.DesignersSuppressed = true;
 						DBConnectForm form = new DBConnectForm();
 						form.ChosenConnection = (context.Instance as DbTable).Connection;
 						if(_service.ShowDialog(form) == DialogResult.OK)
@@ -106,7 +106,7 @@ namespace C1.Data.Designer
 							_service.DropDownControl(clbDBTableName);
 							value = clbDBTableName.SelectedObject;
 						}
-						MainForm.SchemaController.eie = false;
+						MainForm.SchemaController.DesignersSuppressed = false;
 					}
 					else
 					{				

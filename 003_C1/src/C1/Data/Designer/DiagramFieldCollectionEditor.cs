@@ -79,11 +79,11 @@ namespace C1.Data.Designer
 		}
 		public override void CopyItemsToClipboard(ArrayList items)
 		{
-			MainForm.SchemaController.ehw.CopyDiagramEntityFields(items);
+			MainForm.SchemaController.FieldClipboard.CopyDiagramEntityFields(items);
 		}
 		public override void PasteFromClipboard()
 		{
-			MainForm.SchemaController.ehw.Paste(MainForm.ActiveSchema,editedValue);
+			MainForm.SchemaController.FieldClipboard.Paste(MainForm.ActiveSchema,editedValue);
 		}
 
 								
@@ -118,7 +118,7 @@ namespace C1.Data.Designer
 
 			// The diagram is told about the view before the form state and splitter position are
 			// saved.
-			MainForm.SchemaController.PC(tView.Diagram, tView);
+			MainForm.SchemaController.RefreshDataSetDefTableView(tView.Diagram, tView);
 
 			ApplicationServices.SaveFormState(editorForm);
 			ApplicationServices.SetRegValue(editorForm.Name, "SplitterPosition", 
@@ -156,7 +156,7 @@ namespace C1.Data.Designer
 		{
 			// The final true argument makes the Paste call a check only, so the value says whether
 			// a paste could succeed.
-			return ( MainForm.SchemaController.ehw.Paste(MainForm.ActiveSchema,editedValue,0,0,true) );
+			return ( MainForm.SchemaController.FieldClipboard.Paste(MainForm.ActiveSchema,editedValue,0,0,true) );
 		}
 		public override System.Boolean CanCopy(System.Object obj)
 		{

@@ -38,7 +38,7 @@ namespace C1.Data.Designer
 		public void Open ()
 		{
 			m_si = new SchemaImporter (m_schema, m_connection.ConnectionType);
-			m_si.TableTypes.AddRange (m_importObjects);
+			m_si.TableTypes.SetCheckedIndices(m_importObjects);
 			m_si.Open (m_connection.ConnectionString);
 		}
 
@@ -56,9 +56,9 @@ namespace C1.Data.Designer
 			if (t1 is DbTable )
 			{
 				DbTable dbt = (DbTable)t1;
-				// Only TableView tables bound to this connection map directly onto database
+				// Only Bound tables on this connection map directly onto database
 				// columns. SQL-based tables are checked separately against their query result.
-				if (dbt.DataMode == DataModeEnum.TableView && dbt.Connection == m_connection) 
+				if (dbt.DataMode == DataModeEnum.Bound && dbt.Connection == m_connection) 
 				{
 					for (int i = 0; i < dbt.Fields.Count; i ++)
 					{
@@ -404,7 +404,7 @@ namespace C1.Data.Designer
 									outputControl.BeginInvoke(new TreeViewEventHandler (MainForm.AddDiffNode), new object [] {null, new TreeViewEventArgs( tableNode)});
 								}
 							}
-							else if (t1.DataMode == DataModeEnum.TableView)
+							else if (t1.DataMode == DataModeEnum.Bound)
 							{
 								// A bound table that has no database table is an error.
 								DiffNode tableNode = new DiffNode (Consts.IconIndex3, ComparisonMessages.BoundTableMissingInDatabase, t1, t1.DbTableName);
@@ -639,7 +639,7 @@ namespace C1.Data.Designer
 
 		/// <summary>
 		/// Returns true when the schema relation's joins equal the database relation's column pairs
-		/// and no cardinality is set. With a null node it only tests. With a node it adds one
+		/// and the cardinality is OneToMany. With a null node it only tests. With a node it adds one
 		/// warning child per difference and counts it.
 		/// </summary>
 		internal bool MatchesImportRelation (SimpleRelation sr, SchemaImporter.RelationInfo simpleRelationDef, DiffNode tableNode)
@@ -713,9 +713,10 @@ namespace C1.Data.Designer
 				}
 			}
 
-			// Cardinality is checked only when the joins match. Any cardinality other than NotSet
-			// counts as inconsistent, and it is an error rather than a warning.
-			if (ok && sr.Cardinality != Cardinality.NotSet)
+			// Cardinality is checked only when the joins match. A database relationship is one to
+			// many, so any other cardinality counts as inconsistent, and it is an error rather than
+			// a warning.
+			if (ok && sr.Cardinality != RelationCardinalityEnum.OneToMany)
 			{
 				ok = false;
 				if (tableNode != null)

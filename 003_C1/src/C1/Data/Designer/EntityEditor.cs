@@ -67,7 +67,7 @@ namespace C1.Data.Designer
 				{
 					EntityItemEditorCtrl clbEntityName = new EntityItemEditorCtrl();
 					clbEntityName.Service = _service;
-                    object _currentDiagram = MainForm.SchemaController.OY();
+                    object _currentDiagram = MainForm.SchemaController.GetCurrentState();
                     if (_currentDiagram is CompositeTable)
                         clbEntityName.ItemType = Consts.ErrorCode5;
                     else

@@ -43,14 +43,14 @@ namespace C1.Data.Designer
 					miBySQL.DefaultItem = true;
 					cmS.MenuItems.Add(Consts.AddAbsentFieldsCommand, new System.EventHandler(GetDBTableFields));
 					btnS.Style = ToolBarButtonStyle.Separator;
-					editorCtrl.m_toolBar.Buttons.Add(btnS);
+					editorCtrl.toolBar.Buttons.Add(btnS);
 
 					btnS = new ToolBarButton("");
 					btnS.Style = ToolBarButtonStyle.DropDownButton;
 					btnS.ImageIndex = Consts.ErrorCode39;
 					btnS.ToolTipText = Consts.RetrieveFieldsCommand;
 					btnS.DropDownMenu = cmS;
-					editorCtrl.m_toolBar.Buttons.Add(btnS);
+					editorCtrl.toolBar.Buttons.Add(btnS);
 				}
 				isFieldsToolBarsAdded = true;
 			}
@@ -80,9 +80,9 @@ namespace C1.Data.Designer
 					Consts.CompositeTableFieldTypeName);
 				tfc.Add(tf);
 			}
-			// Asks the schema controller to invalidate on the schema change caused by this
-			// addition.
-			MainForm.SchemaController.m_invalidateOnSchemaChanged = true;
+			// Until the new field is renamed, the schema controller renames the fields that
+			// depend on a renamed field without asking.
+			MainForm.SchemaController.RenameAllRequested = true;
 			return tf;
 		}
 
@@ -124,17 +124,17 @@ namespace C1.Data.Designer
 
 		public override void CopyItemsToClipboard(ArrayList items)
 		{
-			MainForm.SchemaController.Serializer.CopyEntityFields(items);
+			MainForm.SchemaController.FieldClipboard.CopyEntityFields(items);
 		}
 		
 		public override void PasteFromClipboard()
 		{
-			MainForm.SchemaController.Serializer.Paste(MainForm.ActiveSchema, editedValue);
+			MainForm.SchemaController.FieldClipboard.Paste(MainForm.ActiveSchema, editedValue);
 		}
 		
 		/// <summary>
-		/// After editing, database table fields are refilled from the table name and composite
-		/// table fields are refreshed.
+		/// After editing, the designer of a database table is refreshed and the field list of a
+		/// composite table's designer is refreshed.
 		/// </summary>
 		public override void AfterEdit()
 		{			
@@ -142,9 +142,9 @@ namespace C1.Data.Designer
 			Table tbl = tfc.Table;
 
 			if (tbl is DbTable)
-				MainForm.SchemaController.FillDbTableFieldsByDbTableName((DbTable)tbl);
+				MainForm.SchemaController.RefreshDbTable((DbTable)tbl);
 			else if (tbl is CompositeTable)
-				MainForm.SchemaController.RefreshFieldsForCompositeTable((CompositeTable)tbl, 
+				MainForm.SchemaController.RefreshCompositeTableField((CompositeTable)tbl, 
 					true, null);
 		}
 
@@ -168,7 +168,7 @@ namespace C1.Data.Designer
 			if (!conflict)
 				((TableField)obj).Name = newName;
 			
-			MainForm.SchemaController.m_invalidateOnSchemaChanged = false;
+			MainForm.SchemaController.RenameAllRequested = false;
 			return !conflict;
 		}
 
@@ -191,7 +191,7 @@ namespace C1.Data.Designer
 
 		public override bool CanPaste()
 		{
-			return MainForm.SchemaController.Serializer.Paste(MainForm.ActiveSchema, editedValue, true);
+			return MainForm.SchemaController.FieldClipboard.Paste(MainForm.ActiveSchema, editedValue, true);
 		}
 
 		public override bool CanCopy(object obj)
@@ -309,13 +309,13 @@ namespace C1.Data.Designer
 			try
 			{
 				MainForm.Current.Cursor = Cursors.WaitCursor;
-				MainForm.SchemaController.m_invalidateOnSchemaChanged = true;
-				MainForm.SchemaController.RefreshFieldsForTable(tbl, viaSQL);
+				MainForm.SchemaController.RenameAllRequested = true;
+				MainForm.SchemaController.RetrieveTableFields(tbl, viaSQL);
 			}
 			finally
 			{
 				MainForm.Current.Cursor = Cursors.Default;	
-				MainForm.SchemaController.m_invalidateOnSchemaChanged = false;	
+				MainForm.SchemaController.RenameAllRequested = false;	
 			}
 			return true;
 		}

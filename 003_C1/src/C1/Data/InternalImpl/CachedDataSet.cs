@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Specialized;
 using System.ComponentModel;
+using App.Data;
 
 namespace C1.Data.InternalImpl
 {

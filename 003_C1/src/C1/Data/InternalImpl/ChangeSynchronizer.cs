@@ -42,7 +42,7 @@ namespace C1.Data.InternalImpl
 				SerializableDataSet cachedDataSet	= data.Data;
 				CachedDataSetInfo cachedDataSetInfo = data.Info;
 
-				InternalRowset entityRowset = session.GetRowset(tableView);
+				InternalRowset entityRowset = session.GetViewRowset(tableView);
 				DataTable entityCachedTable = entityRowset.Storage;
 				DataTable entityCachedTableActual = cachedDataSet.InternalDataSet.Tables[entityCachedTable.TableName];
 
@@ -147,8 +147,8 @@ namespace C1.Data.InternalImpl
 						{
 							noLookup = true;
 						}
-						else if (binding is ParentRelationNode && cachedDataSetInfo.FullyLoadedReferences != null
-							&& cachedDataSetInfo.FullyLoadedReferences.Contains(binding.ReferenceName))
+						else if (binding is ParentRelationNode && cachedDataSetInfo._distinctRefs != null
+							&& cachedDataSetInfo._distinctRefs.Contains(binding.ReferenceName))
 						{
 							noLookup = true;
 						}
@@ -327,13 +327,13 @@ namespace C1.Data.InternalImpl
 					{
 						newRow.Delete();
 
-						entityRowset.Rows.InnerList.RemoveAt(entityRowset.Rows.Count - 1);
+						entityRowset.Rows.Items.RemoveAt(entityRowset.Rows.Count - 1);
 
 						if (tabColl != null)		// tab -> shuttle situation
 						{
 							foreach(RowsetReference eR in tabColl)
 							{
-								eR.ReferencedRowset.Rows.InnerList.RemoveAt(eR.ReferencedRowset.Rows.Count - 1);
+								eR.ReferencedRowset.Rows.Items.RemoveAt(eR.ReferencedRowset.Rows.Count - 1);
 							}
 						}
 					}
@@ -441,7 +441,7 @@ namespace C1.Data.InternalImpl
 			// find all new entities added to diagram
 			foreach(TableView viewTab in session.OwnerDiagram.TableViews)
 			{
-				InternalRowset entityRowset = session.GetRowset(viewTab);
+				InternalRowset entityRowset = session.GetViewRowset(viewTab);
 
 				if (entityRowset.RowsAdded)		// new rows added to rowset
 				{
@@ -543,7 +543,7 @@ namespace C1.Data.InternalImpl
 				foreach(DictionaryEntry de in c.DiagEntityAdds)	// collection of diagram entities
 				{
 					string diagEntityName = (String)de.Key;
-					InternalRowset entityRowset	= session.GetRowset(session.OwnerDiagram.TableViews[diagEntityName]);
+					InternalRowset entityRowset	= session.GetViewRowset(session.OwnerDiagram.TableViews[diagEntityName]);
 					IList referenceTable = GetSimpleReferences(entityRowset);
 
 					System.Data.DataTable entityTable = entityRowset.Storage;

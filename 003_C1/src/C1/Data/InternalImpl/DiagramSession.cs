@@ -58,7 +58,7 @@ namespace C1.Data.InternalImpl
 					condition.ResolveTableView( ownerDiagram );
 
 			if ( create )
-				schemaDefinition.ya();
+				schemaDefinition.RefreshSchema();
 
 			// With no server address the rowsets are built and filled in this process; otherwise
 			// FillRemote fetches a serialized data set from the remote service.
@@ -90,7 +90,7 @@ namespace C1.Data.InternalImpl
 								assembler.BuildDiagram();
 
 								if ( IsNotRunningAtServer )
-									schemaDefinition.yc( this );
+									schemaDefinition.AssignRowsets( this );
 
 								rowsetSession.PrepareAll( IsNotRunningAtServer );
 							}
@@ -270,7 +270,7 @@ namespace C1.Data.InternalImpl
 								internalRowset.Clear();
 								// The row-state history is reset after Clear so the cleared rows
 								// do not show up as pending deletions.
-								internalRowset.RowStatesHistory.cuw();
+								internalRowset.RowStatesHistory.ClearTracking();
 
 								ArrayList referencedRowsets = internalRowset.RowsetReferences;
 								ArrayList nonCascadedReferences = new ArrayList();
@@ -320,7 +320,7 @@ namespace C1.Data.InternalImpl
 									if ( nonCascadedReferences.IndexOf( rowsetReference.ReferencedRowset ) == -1 )
 									{
 										rowsetReference.ReferencedRowset.Clear();
-										internalRowset.RowStatesHistory.cuw();
+										internalRowset.RowStatesHistory.ClearTracking();
 									}
 								}
 							}
@@ -371,7 +371,7 @@ namespace C1.Data.InternalImpl
 							!inMemResidentIndirParents.Contains( internalRowset2 ) && 
 							!inMemResidentIndirParents.Contains( internalRowset2.StorageRowset ) )
 						{
-							internalRowset2.RowStatesHistory.cuw();
+							internalRowset2.RowStatesHistory.ClearTracking();
 							internalRowset2.Clear();
 						}
 					}
@@ -396,7 +396,7 @@ namespace C1.Data.InternalImpl
 			{
 				DiagramRowsetLoader assembler = new DiagramRowsetLoader( this );
 				assembler.BuildDiagram();
-				schemaDefinition.yc( this );
+				schemaDefinition.AssignRowsets( this );
 				rowsetSession.PrepareAll( true );
 
 				structureCreated = true;
@@ -411,7 +411,7 @@ namespace C1.Data.InternalImpl
 			options.Add( "CaseSensitive", ownerDataSet.CaseSensitive ? "1" : "0" );
 
 			SerializableDataSet serDataSet = ownerDataSet.RemoteDataService.GetDataRemote( ownerDataSet.SchemaTypeName, ownerDiagram.Name,
-				new SerializableFilterConditions( conditions ).ToXml(), virtualFetchInfo, tableNames, new SerializableConnections( connections ).dky(), ownerDataSet.ExtendedProperties, options );
+				new SerializableFilterConditions( conditions ).ToXml(), virtualFetchInfo, tableNames, new SerializableConnections( connections ).ToXmlString(), ownerDataSet.ExtendedProperties, options );
 
 			if ( virtualFetchInfo != null )
 			{
@@ -447,7 +447,7 @@ namespace C1.Data.InternalImpl
 				if ( internalRowset.VirtualCache != null && virtualFetchInfo == null )
 				{
 					string rhsCacheKey = FilterConditions.GetFillSort( conditions, (TableView) internalRowset.SchemaEntity );
-					internalRowset.VirtualCache.X5( conditions, null, rhsCacheKey );
+					internalRowset.VirtualCache.ApplyFilter( conditions, null, rhsCacheKey );
 				}
 			}
 
@@ -607,7 +607,7 @@ namespace C1.Data.InternalImpl
 			if ( !HasNoServerAddress )
 			{
 				exposedDataSet = ownerDataSet.RemoteDataService.UpdateDataRemote( ownerDataSet.SchemaTypeName, ownerDiagram.Name,
-					changeSet, ref extendedError, new SerializableConnections( connections ).dky(), ownerDataSet.ExtendedProperties );
+					changeSet, ref extendedError, new SerializableConnections( connections ).ToXmlString(), ownerDataSet.ExtendedProperties );
 			}
 			else
 			{
@@ -779,10 +779,10 @@ namespace C1.Data.InternalImpl
 		/// </summary>
 		internal void MergeChangeSet( DataSet changeSet )
 		{
-			schemaDefinition.ya();
+			schemaDefinition.RefreshSchema();
 			DiagramRowsetLoader assembler = new DiagramRowsetLoader( this );
 			assembler.BuildSchemaObjects( true );
-			schemaDefinition.yc( this );
+			schemaDefinition.AssignRowsets( this );
 			rowsetSession.PrepareAll( false );
 			
 			// Create mark cols in the existing tables

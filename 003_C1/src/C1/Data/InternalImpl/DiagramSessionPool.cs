@@ -98,7 +98,7 @@ namespace C1.Data.InternalImpl
 		{
 			lock (_diagSessionsBorrowed)
 			{
-				diagSess.Reset();
+				diagSess.Close();
 
 				int						i = _diagSessionsBorrowed.IndexOf(diagSess);
 				if (i != -1)
@@ -109,14 +109,14 @@ namespace C1.Data.InternalImpl
 						_diagSessionsFree.Add(diagSess);
 				}
 
-				// A detached session's kept rowsets are persisted when it returns, matching what
+				// A detached session's kept rowsets are cleared when it returns, matching what
 				// ClearPooledSessions did for the free sessions.
 				if (_diagSessionsDetached != null)
 				{
 					i = _diagSessionsDetached.IndexOf(diagSess);
 					if (i != -1)
 					{
-						diagSess.PersistKeptRowsets(null, true);
+						diagSess.ClearRowsets(null, true);
 						_diagSessionsDetached.RemoveAt(i);
 					}
 				}
@@ -162,7 +162,7 @@ namespace C1.Data.InternalImpl
 			{
 				_diagSessionsDetached = new ArrayList(_diagSessionsBorrowed);
 				foreach (DiagramSession diagSess in _diagSessionsFree)
-					diagSess.PersistKeptRowsets(null, true);
+					diagSess.ClearRowsets(null, true);
 			}
 		}
 
@@ -178,7 +178,7 @@ namespace C1.Data.InternalImpl
 			if (_diagSessionsFree.Count > 0)
 			{
 				newDiagSess = (DiagramSession)_diagSessionsFree[_diagSessionsFree.Count - 1];
-				newDiagSess._schemaDef = schemaDef;
+				newDiagSess.SchemaDef = schemaDef;
 				newDiagSess.DataSet = dataSet;
 				_diagSessionsFree.RemoveAt(_diagSessionsFree.Count - 1);
 			}

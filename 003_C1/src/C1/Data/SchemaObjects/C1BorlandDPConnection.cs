@@ -222,7 +222,7 @@ namespace C1.Data.SchemaObjects
 		/// </summary>
 		protected override void InitSqlInfo() 
 		{
-			SqlInfo.Init();
+			SqlInfo.ResetDefaults();
 			SqlInfo.NameQuote = SqlQuoteEnum.DoubleQuote;
 			string connStr = ConnectionString.ToUpper();
 			if (connStr.IndexOf("INTERBASE") != -1)

@@ -25,7 +25,7 @@ namespace C1.Data.SchemaObjects
 			{
 				schema.IsModified = true;
 				if (schema.Provider != null)
-					schema.Provider.EntitiesChangeCompleted();
+					schema.Provider.OnSchemaReset();
 			}
           
 		}
@@ -821,9 +821,9 @@ namespace C1.Data.SchemaObjects
                     }
                 }
 				// Whatever triggered the sync, the provider is told through
-				// ViewRelationChildChangeComplete.
+				// DiagramEntityVisibilityChanged.
 				if (schema!=null && schema.Provider!=null)
-					schema.Provider.ViewRelationChildChangeComplete(tv);
+					schema.Provider.DiagramEntityVisibilityChanged(tv);
 
             }
         }
@@ -908,7 +908,7 @@ namespace C1.Data.SchemaObjects
 			else
 				schema = de.Diagram.Schema;
 			if (schema != null && schema.Provider != null)
-				schema.Provider.DiagramEntityEntityDefChangeComplete(de);
+				schema.Provider.DiagramEntityMoved(de);
 		}
 		public void DiagramEntityFieldsRemoveComplete(TableViewField f)
 		{
@@ -1108,14 +1108,14 @@ namespace C1.Data.SchemaObjects
 					schema = ct.Schema;
 				}
 				if (schema !=null && schema.Provider!=null)
-					schema.Provider.DiagramEntityDesignTimeChangeCompleted(obj);
+					schema.Provider.DiagramEntityResized(obj);
 			}
 			else
 			{
 				Table obj = (Table)schemaObj;
 				schema = obj.Schema;
 				if (schema !=null && schema.Provider!=null)
-					schema.Provider.TableDesignTimeChangeCompleted(obj);
+					schema.Provider.TableChanged(obj);
 			}
 		}
 

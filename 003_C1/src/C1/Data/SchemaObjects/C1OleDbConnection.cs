@@ -131,7 +131,7 @@ namespace C1.Data.SchemaObjects {
 		/// </summary>
 		protected override void InitSqlInfo()
 		{
-			SqlInfo.Init();
+			SqlInfo.ResetDefaults();
 
 			bool isSQLServer = false;
 			bool isJetEngine = false;

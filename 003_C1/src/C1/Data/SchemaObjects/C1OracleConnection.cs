@@ -85,7 +85,7 @@ namespace C1.Data.SchemaObjects {
 			IDbConnection connection = newConnection as IDbConnection;
 			if (connection == null)
 			{
-				throw new InvalidCastException(DataObjectsResources.CM_ConnectionNotCreated);
+				throw new InvalidCastException(DataObjectsResources.ConnectionCreateErrorMessage);
 			}
 			return connection;
 		}
@@ -106,7 +106,7 @@ namespace C1.Data.SchemaObjects {
 			IDbConnection connection = newConnection as IDbConnection;
 			if (connection == null)
 			{
-				throw new InvalidCastException(DataObjectsResources.CM_ConnectionNotCreated);
+				throw new InvalidCastException(DataObjectsResources.ConnectionCreateErrorMessage);
 			}
 			return connection;
 		}

@@ -646,9 +646,11 @@ namespace C1.Data.SchemaObjects
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public static Connection CreateConnection(Schema schema, ConnectionTypeEnum connectionType)
 		{
-			// Any unlisted type, including OleDb and custom, falls back to an OLE DB connection.
+			// Any unlisted type, including OleDb, falls back to an OLE DB connection.
 			switch(connectionType)
 			{
+				case ConnectionTypeEnum.Custom:
+					return new C1CustomConnection(schema);
 				case ConnectionTypeEnum.SqlServer:
 					return new C1SqlServerConnection(schema);
 				case ConnectionTypeEnum.Oracle:
@@ -715,13 +717,13 @@ namespace C1.Data.SchemaObjects
 			switch(connectionType)
 			{
 				case ConnectionTypeEnum.SqlServer:
-					hashingPoint = C1SqlServerConnection.sqlServerConnElems;
+					hashingPoint = C1SqlServerConnection.ConnectionStringKeywords;
 					break;
 				case ConnectionTypeEnum.Oracle:
-					hashingPoint = C1OracleConnection.oracleConnElems;
+					hashingPoint = C1OracleConnection.ConnectionStringKeywords;
 					break;
 				case ConnectionTypeEnum.MSOracle:
-					hashingPoint = C1MSOracleConnection.msOracleConnElems;
+					hashingPoint = C1MSOracleConnection.connectionKeywords;
 					break;
 				default:
 					break;

@@ -63,7 +63,7 @@ namespace C1.Data.SchemaObjects
 			// Without a connection nothing is retrieved and the fields stay as they are.
 			if (Connection == null)
 				return;
-			SchemaImporter.RetrieveFields(this, true);
+			C1.Data.Design.SchemaImporter.RetrieveFields(this, true);
 		}
 
 		/// <summary>
@@ -139,7 +139,7 @@ namespace C1.Data.SchemaObjects
 		/// </summary>
 		[LocalizedCategory("Data")]
 		[XmlAttribute]
-		[Editor(typeof(SelectSqlEditor), typeof(UITypeEditor))]
+		[Editor("C1.Data.Design.SelectSqlEditor, C1.Data.Design", typeof(UITypeEditor))]
 		[DefaultValue("")]
 		[LocalizedDescription("DbTable.SelectCommandText", "Gets or sets the command text for fetching data used in DataMode = SqlBased.")]
 		public string SelectCommandText

@@ -131,6 +131,26 @@ namespace C1.Data.SchemaObjects
 		}
 
 		/// <summary>
+		/// Renumbers the fetch indexes of the table views to 0 .. Count - 1 in their current fetch
+		/// order; views with equal indexes keep their list order. TableView.FetchIndex needs the
+		/// indexes to be exactly such a sequence.
+		/// </summary>
+		internal void EnsureUniqueTableViewOrder()
+		{
+			int count = TableViews.Count;
+			TableView[] views = new TableView[count];
+			long[] keys = new long[count];
+			for (int i = 0; i < count; i++)
+			{
+				views[i] = TableViews[i];
+				keys[i] = (long)views[i].InternalFetchIndex * count + i;
+			}
+			Array.Sort(keys, views);
+			for (int i = 0; i < count; i++)
+				views[i].InternalFetchIndex = i;
+		}
+
+		/// <summary>
 		/// Adds each distinct table shown in the diagram to tables, along with the tables a
 		/// composite table is built from. When relations is not null, it also collects the schema
 		/// relations whose parent and child are both in tables.

@@ -51,7 +51,7 @@ namespace C1.Data.SchemaObjects
 		private YesNoDefaultEnum convertNullToEmpty = YesNoDefaultEnum.Default;
 		private YesNoDefaultEnum convertEmptyToNull = YesNoDefaultEnum.Default;
 		private FieldCalculationCollection calculations = new FieldCalculationCollection();
-		private ConstraintCollection constraints = new ConstraintCollection();
+		private App.Data.ConstraintCollection constraints = new App.Data.ConstraintCollection();
 
 		private string description = "";
 		
@@ -1010,7 +1010,7 @@ namespace C1.Data.SchemaObjects
 		[LocalizedDescription("Field.Constraints", "Gets the collection of field constraints, ConstraintInfo objects."), LocalizedCategory("Data")]
 		[CollectionElementType(typeof(ConstraintInfo))]
 		[Editor(typeof(ConstraintCollectionEditor), typeof(UITypeEditor))]
-		public ConstraintCollection Constraints
+		public App.Data.ConstraintCollection Constraints
 		{
 			get
 			{

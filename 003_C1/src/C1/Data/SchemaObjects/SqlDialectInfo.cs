@@ -27,6 +27,8 @@ namespace C1.Data.SchemaObjects
 		/// </summary>
 		private bool _changedByUserPersist = false;
 		private IdentityColumnRetrieveModeEnum _identityColumnRetrieveMode = IdentityColumnRetrieveModeEnum.AfterInsertCommand;
+		private bool _isLimitTopSupported = true;
+		private bool _unicodeSupported = true;
 
 		private Connection _connection;
 
@@ -120,6 +122,26 @@ namespace C1.Data.SchemaObjects
 		{
 			get{ return _changedByUser;}
 			set{ _changedByUser = value;}
+		}
+
+		/// <summary>
+		/// False where the connection type turns off limiting a SELECT with TOP n. Set by the
+		/// connection itself; not persisted and not marked as a user change.
+		/// </summary>
+		internal bool IsLimitTopSupported
+		{
+			get{ return _isLimitTopSupported;}
+			set{ _isLimitTopSupported = value;}
+		}
+
+		/// <summary>
+		/// False where the provider has no Unicode (national) character parameters. Set by the
+		/// connection itself; not persisted and not marked as a user change.
+		/// </summary>
+		internal bool UnicodeSupported
+		{
+			get{ return _unicodeSupported;}
+			set{ _unicodeSupported = value;}
 		}
 
 		/// <summary>
@@ -221,7 +243,7 @@ namespace C1.Data.SchemaObjects
 		[XmlAttribute]
         [C1.Util.Localization.LocalizedDescription("SqlDialectInfo.IdentityColumnLastValueSelect", "Gets or sets a string representing the SELECT command returning the last assigned identity (autoincrement) value in the current database connection.")]
         [C1.Util.Localization.LocalizedCategory("Data")]
-        [Editor(typeof(SelectSqlEditor), typeof(System.Drawing.Design.UITypeEditor))]
+        [Editor("C1.Data.Design.SelectSqlEditor, C1.Data.Design", typeof(System.Drawing.Design.UITypeEditor))]
         [DefaultValue(typeof(string), "")]
 		public string IdentityColumnLastValueSelect
 		{

@@ -196,7 +196,7 @@ namespace C1.Data.SchemaObjects
 			}
 			if (schema != null && schema.Provider != null)
 			{
-				schema.Provider.OnFieldsRetrieved(this);
+				schema.Provider.DiagramEntityStyleChanged(this);
 			}
 			// Raised only when _diagram is set, because the early return above skips it otherwise.
 			SchemaManager.NotifyDirty(this.OwnerSchema);

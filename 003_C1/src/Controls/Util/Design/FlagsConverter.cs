@@ -86,7 +86,7 @@ namespace Controls.Util.Design
 						_valueInfo[i, 1];
 
 					if ( ( visibility == DesignLayoutEnum.Default ) ||
-						( visibility == DesignLayoutEnum.Property ) )
+						( visibility == DesignLayoutEnum.Flag ) )
 						return true;
 				}
 			}
@@ -150,7 +150,7 @@ namespace Controls.Util.Design
 						_valueInfo[i, 1];
 
 					if ( ( visibility == DesignLayoutEnum.Default ) ||
-						( visibility == DesignLayoutEnum.StandardValues ) )
+						( visibility == DesignLayoutEnum.Exclusive ) )
 						return true;
 				}
 			}
@@ -187,10 +187,10 @@ namespace Controls.Util.Design
 							DesignLayoutEnum visibility = ( DesignLayoutEnum )
 								_valueInfo[j, 1];
 
-							// A value marked for neither Default nor StandardValues is left out of
+							// A value marked for neither Default nor Exclusive is left out of
 							// the dropdown; duplicate rows use only the first match.
 							if ( ( visibility != DesignLayoutEnum.Default ) &&
-								( visibility != DesignLayoutEnum.StandardValues ) )
+								( visibility != DesignLayoutEnum.Exclusive ) )
 								break;
 
 							// Records the table row of each kept value so the list can be

@@ -7,21 +7,27 @@ using C1.Util.Xml.Serialization;
 namespace Controls.Util.Design
 {
 	/// <summary>
-	/// The member names carry no meaning of their own, so callers depend on declaration order and
-	/// ordinal values.
+	/// How a value of a flags enum is shown in the property grid: Default both as a flag
+	/// sub-property and in the drop-down list, Flag only as a sub-property, Exclusive only in the
+	/// drop-down list; NoCollection and NoCollectionExpandAll leave it out of the sub-properties.
 	/// </summary>
 	internal enum DesignLayoutEnum
 	{
-		Option0,
-		Option1,
-		Option2,
-		Option3
+		Default,
+		Flag,
+		Exclusive,
+		NoCollection,
+		NoCollectionExpandAll
 	}
 
+	/// <summary>
+	/// Optional treatment of a value when the zero member is unchecked: Null has none, and the
+	/// first Hide value is the fallback of the values without one.
+	/// </summary>
 	internal enum DesignAlignEnum
 	{
-		Choice0,
-		Choice1,
-		Choice2
+		Default,
+		Null,
+		Hide
 	}
 }

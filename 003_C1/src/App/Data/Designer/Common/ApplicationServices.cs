@@ -5,7 +5,7 @@ using System.Globalization;
 
 using Microsoft.Win32;
 
-namespace App.Data.Designer.Common
+namespace C1.Data.Designer.Common
 {
 	/// <summary>
 	/// ApplicationServices class encapsulates Modified Registry Keys. 

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Windows.Forms;
 using System.ComponentModel;
 
-namespace App.Data.Designer.Common
+namespace C1.Data.Designer.Common
 {
 	/// <summary>
 	/// Allows for Custom Draw On Items,

@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Collections;
 using System.Globalization;
 
-namespace App.Data.Designer.Common
+namespace C1.Data.Designer.Common
 {
 	/// <summary>
 	/// Common Helper Functions for Windows Controls

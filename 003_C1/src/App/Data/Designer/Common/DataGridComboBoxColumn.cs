@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using System.Drawing;
 
 
-namespace App.Data.Designer.Common
+namespace C1.Data.Designer.Common
 {
 	// Define new column class derived from basic text column style.
 	public class DataGridComboBoxColumn : DataGridTextBoxColumn

@@ -1,4 +1,4 @@
-namespace App.Data.Designer.Common
+namespace C1.Data.Designer.Common
 {
 	using System;
 	using System.Drawing;

@@ -5,6 +5,6 @@ namespace C1.Data.Designer.Design
 {
 	internal enum DesignMarkerEnum
 	{
-		Primary, Secondary
+		AllNames, TableSP
 	}
 }

@@ -136,12 +136,12 @@ namespace C1.Data.Designer.Design
 					// throw.
 					if(SelectedObject != null &&
 						SelectedObject.Equals(DesignMarkerEnum.AllNames) ||
-						(MainForm.SchemaController.Connection == dbtable.Connection && dbtable.Connection != null))
+						(MainForm.SchemaController.ActiveConnection == dbtable.Connection && dbtable.Connection != null))
 					{
 						//add tables names
-						for(int i = 0; i < MainForm.SchemaController.ContextNodes.Nodes.Count; i++)
+						for(int i = 0; i < MainForm.SchemaController.DataSetTablesTree.Nodes.Count; i++)
 						{
-							DataTable table = (DataTable)MainForm.SchemaController.ContextNodes.Nodes[i].Tag;
+							DataTable table = (DataTable)MainForm.SchemaController.DataSetTablesTree.Nodes[i].Tag;
 							string name = table.TableName;
 							string publishedName = name;
 							if (table.ExtendedProperties.Contains("DbTableName"))
@@ -347,11 +347,11 @@ namespace C1.Data.Designer.Design
 					DbTable dbtable = SelectedEntity as DbTable;
 					if(SelectedObject != null &&
 						SelectedObject.Equals(DesignMarkerEnum.TableSP) ||
-						(MainForm.SchemaController.Connection == dbtable.Connection && dbtable.Connection != null))
+						(MainForm.SchemaController.ActiveConnection == dbtable.Connection && dbtable.Connection != null))
 					{
-						for(int i = 0; i < MainForm.SchemaController.ContextNodes.Nodes.Count; i++)
+						for(int i = 0; i < MainForm.SchemaController.DataSetTablesTree.Nodes.Count; i++)
 						{
-							TreeNode node = MainForm.SchemaController.ContextNodes.Nodes[i];
+							TreeNode node = MainForm.SchemaController.DataSetTablesTree.Nodes[i];
 							// Only the first context node whose text equals the database table
 							// name is used; its child node texts become the items.
 							if (node.Text == tableName)

@@ -5,6 +5,7 @@ namespace C1.Data.Designer.Gui
 	using System.ComponentModel;
 	using System.Windows.Forms;
 	using C1.Data.SchemaObjects;
+	using App.Data;
 	using ADODB;
 
 	/// <summary>
@@ -297,10 +298,10 @@ namespace C1.Data.Designer.Gui
 				BdpServices.Init();
 
 				C1.Data.Design.BdpConnectionEditorForm frm = new C1.Data.Design.BdpConnectionEditorForm();
-				frm.connString = this.textConnString.Text;
+				frm.ConnectionString = this.textConnString.Text;
 				if (frm.ShowDialog() == DialogResult.OK)
 				{
-					this.textConnString.Text = frm.connString;
+					this.textConnString.Text = frm.ConnectionString;
 					connectionStr = this.textConnString.Text;
 				}
 			
@@ -331,7 +332,7 @@ namespace C1.Data.Designer.Gui
 			string c = conn.ConnectionString;
 			if (c!=null)
 			{
-				if (connectionType == C1.Data.SchemaObjects.ConnectionTypeEnum.OleDbConnection)
+				if (connectionType == C1.Data.SchemaObjects.ConnectionTypeEnum.OleDb)
 				{
 					// For OLE DB the part after the extended-properties prefix is kept, dropping
 					// the last character after it.
@@ -354,8 +355,8 @@ namespace C1.Data.Designer.Gui
 			// The description panel is reassigned only when it shows this connection, so it picks
 			// up the new Description.
 			if (e.ChangedItem.PropertyDescriptor.Name == "Description" 
-				&& MainForm.Current.ObjectDescriptionPanel.SelectedObject == this.pgdProps.SelectedObject)
-				MainForm.Current.ObjectDescriptionPanel.SelectedObject = this.pgdProps.SelectedObject;
+				&& MainForm.Current.ObjectDescriptionPanel.InspectedObject == this.pgdProps.SelectedObject)
+				MainForm.Current.ObjectDescriptionPanel.InspectedObject = this.pgdProps.SelectedObject;
 
 		}
 	}

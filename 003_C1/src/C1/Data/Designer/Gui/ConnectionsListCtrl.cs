@@ -40,7 +40,7 @@ namespace C1.Data.Designer.Gui
             // statement reads MainForm.Current without that check.
             if (MainForm.Current != null)
             {
-                MainForm.SchemaController.treeView = this.listConnections;
+                MainForm.SchemaController.ConnectionsTree = this.listConnections;
             }
 
             listConnections.ImageList = MainForm.Current.MainImages;
@@ -260,7 +260,7 @@ namespace C1.Data.Designer.Gui
         {
             if(listConnections.SelectedNode != null)
             {
-                MainForm.SchemaController.EditConnection(listConnections.SelectedNode.Tag);
+                MainForm.SchemaController.OpenDesigner(listConnections.SelectedNode.Tag);
             }
         }
 
@@ -420,7 +420,7 @@ namespace C1.Data.Designer.Gui
             menuCopy.Enabled = isConnSelected;
             // Paste is called with its last argument true to ask only whether the clipboard
             // content can go into the connections collection, which decides the menu item's state.
-            menuPaste.Enabled = MainForm.SchemaController.ClipboardManager.Paste(MainForm.ActiveSchema, MainForm.ActiveSchema.Connections, true);
+            menuPaste.Enabled = MainForm.SchemaController.TableClipboard.Paste(MainForm.ActiveSchema, MainForm.ActiveSchema.Connections, true);
         }
 
         protected override void RefreshToolButtonStates()
@@ -436,7 +436,7 @@ namespace C1.Data.Designer.Gui
 
             // The description panel follows the selection and is cleared with null when no node is
             // selected.
-            MainForm.Current.ObjectDescriptionPanel.ActiveObject = obj;
+            MainForm.Current.ObjectDescriptionPanel.InspectedObject = obj;
         }
 
         #endregion
@@ -489,7 +489,7 @@ namespace C1.Data.Designer.Gui
 			{
 				ArrayList list = new ArrayList();
 				list.Add(listConnections.SelectedNode.Tag);
-				MainForm.SchemaController.ClipboardManager.CopyConnections(list);
+				MainForm.SchemaController.TableClipboard.CopyConnections(list);
 			}
 		}
 
@@ -499,7 +499,7 @@ namespace C1.Data.Designer.Gui
 		/// <seealso cref="OnCopyClick"/>
 		protected override void OnPasteClick()
 		{
-			MainForm.SchemaController.ClipboardManager.Paste(MainForm.ActiveSchema, 
+			MainForm.SchemaController.TableClipboard.Paste(MainForm.ActiveSchema, 
 				MainForm.ActiveSchema.Connections);
 		}
 
@@ -561,10 +561,10 @@ namespace C1.Data.Designer.Gui
             // swap the item
             if (nextIndex != index)
             {
-                MainForm.ActiveSchema.Connections.SwapItem(index, nextIndex);
+                MainForm.ActiveSchema.Connections.SwapItems(index, nextIndex);
                 // The tree is rebuilt after the swap, so the moved connection's node is found
                 // again by Tag to keep it selected.
-                MainForm.SchemaController.RefreshNashvilleControl();
+                MainForm.SchemaController.RefreshConnectionsTree();
                 TreeNode node = ComCtrlServices.FindTreeNodeByTag(this.listConnections, setup);
                 if (node != null)
                     listConnections.SelectedNode = node;
@@ -599,8 +599,8 @@ namespace C1.Data.Designer.Gui
             // swap the item
             if (prevIndex != index)
             {
-                MainForm.ActiveSchema.Connections.SwapItem(index, prevIndex);
-                MainForm.SchemaController.RefreshNashvilleControl();
+                MainForm.ActiveSchema.Connections.SwapItems(index, prevIndex);
+                MainForm.SchemaController.RefreshConnectionsTree();
                 TreeNode node = ComCtrlServices.FindTreeNodeByTag(this.listConnections, setup);
                 if (node != null)
                     listConnections.SelectedNode = node;
@@ -630,12 +630,12 @@ namespace C1.Data.Designer.Gui
                     }
                 }
                 if (i != index)
-                    MainForm.ActiveSchema.Connections.SwapItem(i, index);
+                    MainForm.ActiveSchema.Connections.SwapItems(i, index);
             }
 
             // The tree is refreshed once after all swaps, between BeginUpdate and EndUpdate, so
             // the list does not redraw on every swap.
-            MainForm.SchemaController.RefreshNashvilleControl();
+            MainForm.SchemaController.RefreshConnectionsTree();
             listConnections.EndUpdate();
         }
 

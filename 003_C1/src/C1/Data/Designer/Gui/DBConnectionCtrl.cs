@@ -557,8 +557,7 @@ namespace C1.Data.Designer.Gui
 					// Generate a new connection name
 					conn.Name = Schema.GetUniqueName(MainForm.ActiveSchema.Connections, Consts.ConnectionCaption + "_", Consts.ConnectionCaption);
 
-					MainForm.SchemaController.UnselectCurrentConnection();
-					MainForm.SchemaController.SelectConnection(conn, false);
+					MainForm.SchemaController.ActiveConnection = conn;
 
 					return conn;
 				}

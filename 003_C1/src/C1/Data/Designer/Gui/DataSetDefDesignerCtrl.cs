@@ -212,7 +212,7 @@ namespace C1.Data.Designer.Gui
 			{
 				// The combo is refilled from the current table views each time preview opens, so
 				// renames and deletions made in design show up.
-				ComboBox cb = dataSetPreviewCtrl1.TableViewComboColumn.ComboBox;
+				ComboBox cb = dataSetPreviewCtrl1.TableViewComboColumn.ComboEditor;
 
 				cb.Items.Clear();
 				
@@ -261,12 +261,12 @@ namespace C1.Data.Designer.Gui
 			{
 				// A rename that fails the uniqueness check against the schema's data set
 				// definitions returns early, so no schema change is announced for it.
-				if (!MainForm.SchemaController.CheckName(m_dataSetDef, MainForm.ActiveSchema.DataSetDefs, e.OldValue))
+				if (!MainForm.SchemaController.RenameUnique(m_dataSetDef, MainForm.ActiveSchema.DataSetDefs, e.OldValue))
 					return;
 			}
 
 			// notify app of schema change
-			MainForm.SchemaController.OnSchemaObjectChanged(true);
+			MainForm.SchemaController.SetStatusText(true);
 		}
 
 	

@@ -27,6 +27,6 @@ namespace C1.Data.Designer.Gui
 
 	internal enum GuiStateEnum
 	{
-		Enabled, Disabled
+		Undefined, Designer, Preview
 	}
 }

@@ -189,7 +189,7 @@ namespace C1.Data.Designer.Gui
 			TreeNode selectedNode = sourceTree.SelectedNode;
 			if ( selectedNode == null )
 				return;
-			MainForm.SchemaController.OpenObject ( selectedNode.Tag );
+			MainForm.SchemaController.OpenDesigner( selectedNode.Tag );
 		}
 		#endregion
 

@@ -523,7 +523,7 @@ namespace C1.Data.Designer.Gui
 
 		internal void OnRetrieveFieldsClick(object sender, System.EventArgs e)
 		{
-			MainForm.SchemaController.RetrieveFields((TableView)this._entity);
+			MainForm.SchemaController.RetrieveViewFields((TableView)this._entity);
 		}
 
 		internal void SelectListItem(object valueToSelect)
@@ -738,7 +738,7 @@ namespace C1.Data.Designer.Gui
 				this.DesignInfo.SetBounds(this.Left - this.Designer.DiagramPanel.AutoScrollPosition.X,
 					this.Top - this.Designer.DiagramPanel.AutoScrollPosition.Y,
 					this.Width, this.Height);
-				MainForm.SchemaController.SetDirtyFlag(true);
+				MainForm.SchemaController.SetStatusText(true);
 				this.Designer.UpdateRegion(this._entity, hidRegion);
 			}
 			this.Refresh();
@@ -1107,13 +1107,13 @@ namespace C1.Data.Designer.Gui
 
 		private void menuItemEdit_Click2(object sender, System.EventArgs e)
 		{
-			MainForm.SchemaController.OnEditFieldProperties(this._entity);
+			MainForm.SchemaController.OpenDesigner(this._entity);
 		}
 
 		private void DiagramEntityCtrl_DoubleClick(object sender, System.EventArgs e)
 		{
 			if (this._diagramDesignerCtrl.DiagramMode == false)
-				MainForm.SchemaController.OnEditFieldProperties(this._entity);
+				MainForm.SchemaController.OpenDesigner(this._entity);
 		}
 
 		private void DiagramEntityCtrl_Enter(object sender, System.EventArgs e)

@@ -41,7 +41,7 @@ namespace C1.Data.Designer.Gui
 				this.listDiagrams.ImageList = MainForm.Current.MainImages;
 
 			//регистрируем контрол, чтобы синхронизировать выделение
-			MainForm.SchemaController.DiagramsListCtrl = listDiagrams;
+			MainForm.SchemaController.DataSetDefsTree = listDiagrams;
 
 			this.Text = Consts.DataSetsCaption;
 
@@ -157,7 +157,7 @@ namespace C1.Data.Designer.Gui
 			{
                 Diagram diag = (Diagram)this.listDiagrams.SelectedNode.Tag;
 				if (diag != null)
-					MainForm.SchemaController.ShowDiagram(diag); 
+					MainForm.SchemaController.OpenDesigner(diag); 
 			}
 		}
 
@@ -246,7 +246,7 @@ namespace C1.Data.Designer.Gui
 			menuCopy.Enabled = isDiagramSelected;
 			
 
-			menuPaste.Enabled = MainForm.SchemaController.CopyPaste.Paste(MainForm.ActiveSchema, MainForm.ActiveSchema.DataSetDefs, true);
+			menuPaste.Enabled = MainForm.SchemaController.TableClipboard.Paste(MainForm.ActiveSchema, MainForm.ActiveSchema.DataSetDefs, true);
 
 		}
 
@@ -263,7 +263,7 @@ namespace C1.Data.Designer.Gui
 
 			bRemove.Enabled = tag is Diagram;
 
-			MainForm.Current.ObjectDescriptionPanel.Component = tag;
+			MainForm.Current.ObjectDescriptionPanel.InspectedObject = tag;
 		}
 		#endregion
 
@@ -310,15 +310,15 @@ namespace C1.Data.Designer.Gui
 			{
 				ArrayList arr = new ArrayList();
 				arr.Add(this.listDiagrams.SelectedNode.Tag);
-				MainForm.SchemaController.CopyPaste .CopyDiagrams(arr);
+				MainForm.SchemaController.TableClipboard.CopyDiagrams(arr);
 			} 
 		}
 
 		protected override void OnPasteClick()
 		{			
-			if (MainForm.SchemaController.CopyPaste.Paste(MainForm.ActiveSchema, MainForm.ActiveSchema.DataSetDefs))
+			if (MainForm.SchemaController.TableClipboard.Paste(MainForm.ActiveSchema, MainForm.ActiveSchema.DataSetDefs))
 			{
-				MainForm.SchemaController.SyncDiagramsNodes();
+				MainForm.SchemaController.RefreshDataSetDefsTree();
 			}
 		}
 
@@ -361,9 +361,9 @@ namespace C1.Data.Designer.Gui
 				int indexNext = ds.TableViews.IndexOf(next);
 				if (indexNext != indexSD)
 				{
-					ds.TableViews.Move(indexSD, indexNext);
+					ds.TableViews.Swap(indexSD, indexNext);
 
-					MainForm.SchemaController.SyncSchemaFileRootNode(ds);
+					MainForm.SchemaController.RefreshDataSetDefNode(ds);
 					//восстанавливаем новую ноду сдвинутой таблицы(связанной с ней) после обновления дерева
 					TreeNode newNode = ComCtrlServices.FindTreeNodeByTag(this.listDiagrams, sd);
 					if (newNode != null)
@@ -382,9 +382,9 @@ namespace C1.Data.Designer.Gui
 				int indexNext = MainForm.ActiveSchema.DataSetDefs.IndexOf(next);
 				if (indexNext != indexSchemeElement)
 				{
-					MainForm.ActiveSchema.DataSetDefs.Move(indexSchemeElement, indexNext);
+					MainForm.ActiveSchema.DataSetDefs.SwapItems(indexSchemeElement, indexNext);
 
-					MainForm.SchemaController.SyncDiagramsNodes();
+					MainForm.SchemaController.RefreshDataSetDefsTree();
 					//восстанавливаем новую ноду сдвинутой схемы(связанной с ней) после обновления дерева
 					TreeNode newNode = ComCtrlServices.FindTreeNodeByTag(this.listDiagrams, se);
 					if (newNode != null)
@@ -412,9 +412,9 @@ namespace C1.Data.Designer.Gui
 				int indexPrev = ds.TableViews.IndexOf(prev);
 				if (indexSD != indexPrev)
 				{
-					ds.TableViews.Move(indexSD, indexPrev);
+					ds.TableViews.Swap(indexSD, indexPrev);
 
-					MainForm.SchemaController.SyncSchemaFileRootNode(ds);
+					MainForm.SchemaController.RefreshDataSetDefNode(ds);
 					//восстанавливаем новую ноду сдвинутой таблицы(связанной с ней) после обновления дерева
 					TreeNode newNode = ComCtrlServices.FindTreeNodeByTag(this.listDiagrams, sd);
 					if (newNode != null)
@@ -433,9 +433,9 @@ namespace C1.Data.Designer.Gui
 				int indexPrev = MainForm.ActiveSchema.DataSetDefs.IndexOf(prev);
 				if (indexSchemeElement != indexPrev)
 				{
-					MainForm.ActiveSchema.DataSetDefs.Move(indexSchemeElement, indexPrev);
+					MainForm.ActiveSchema.DataSetDefs.SwapItems(indexSchemeElement, indexPrev);
 
-					MainForm.SchemaController.SyncDiagramsNodes();
+					MainForm.SchemaController.RefreshDataSetDefsTree();
 					//восстанавливаем новую ноду сдвинутой схемы(связанной с ней) после обновления дерева
 					TreeNode newNode = ComCtrlServices.FindTreeNodeByTag(this.listDiagrams, se);
 					if (newNode != null)
@@ -470,10 +470,10 @@ namespace C1.Data.Designer.Gui
 						}
 					}
 					if (i != index)
-						ds.TableViews.Move(i, index);
+						ds.TableViews.Swap(i, index);
 				}
 
-				MainForm.SchemaController.SyncSchemaFileRootNode(ds);
+				MainForm.SchemaController.RefreshDataSetDefNode(ds);
 				this.listDiagrams.EndUpdate();
 				
 				return;
@@ -493,10 +493,10 @@ namespace C1.Data.Designer.Gui
 					}
 				}
 				if (i != index)
-					MainForm.ActiveSchema.DataSetDefs.Move(i, index);
+					MainForm.ActiveSchema.DataSetDefs.SwapItems(i, index);
 			}
 
-			MainForm.SchemaController.SyncDiagramsNodes();
+			MainForm.SchemaController.RefreshDataSetDefsTree();
 			
 			this.listDiagrams.EndUpdate();
 		}
@@ -523,7 +523,7 @@ namespace C1.Data.Designer.Gui
 			{
                 Diagram diag = (Diagram)this.listDiagrams.SelectedNode.Tag;
 				if (diag != null)
-					MainForm.SchemaController.ShowDiagram(diag, GuiStateEnum.Data); 
+					MainForm.SchemaController.OpenDesignerWith(diag, GuiStateEnum.Preview); 
 			}
 		}
 

@@ -149,7 +149,7 @@ namespace C1.Data.Designer.Gui
 
 			// The schema controller is given this tree so it can rebuild the nodes when it
 			// refreshes data.
-			MainForm.SchemaController.EntitiesTree = treeEntities;
+			MainForm.SchemaController.TablesTree = treeEntities;
 
 			// This can run before a main form exists, for example when the control is created in
 			// the forms designer; the tree then has no images.
@@ -158,7 +158,7 @@ namespace C1.Data.Designer.Gui
 				treeEntities.ImageList = MainForm.Current.MainImages;
 			}
 
-			this.Text = Consts.EntitiesTitle;
+			this.Text = Consts.TablesCaption;
 
 			menuCut.Visible = false;
 			menuCut.Enabled = false;
@@ -186,7 +186,7 @@ namespace C1.Data.Designer.Gui
 			object	tag		= node.Tag;
 			if(tag is Table)
 			{
-				MainForm.SchemaController.Edit(tag);
+				MainForm.SchemaController.OpenDesigner(tag);
 			}
 		}
 
@@ -218,7 +218,7 @@ namespace C1.Data.Designer.Gui
 			menuCopy.Enabled	= tag is Table;
 			// The trailing true appears to ask only whether a paste into the tables is possible,
 			// so the menu can be enabled without changing anything.
-			menuPaste.Enabled	= MainForm.SchemaController.ClipboardAssistant.Paste(MainForm.ActiveSchema,
+			menuPaste.Enabled	= MainForm.SchemaController.TableClipboard.Paste(MainForm.ActiveSchema,
 																									MainForm.ActiveSchema.Tables,
 																									true);
 		}
@@ -235,7 +235,7 @@ namespace C1.Data.Designer.Gui
 			{
 				obj = node.Tag;
 			}
-			MainForm.Current.ObjectDescriptionPanel.SchemaObject = obj;
+			MainForm.Current.ObjectDescriptionPanel.InspectedObject = obj;
 		}
 
 
@@ -316,8 +316,8 @@ namespace C1.Data.Designer.Gui
 			{
 				// After the move, the tree is rebuilt from the schema, so the moved table is found
 				// again by its tag and selected once more.
-				MainForm.ActiveSchema.Tables.Move(pos1, pos2);
-				MainForm.SchemaController.RefreshData();
+				MainForm.ActiveSchema.Tables.SwapItems(pos1, pos2);
+				MainForm.SchemaController.RefreshAllTables();
 
 				TreeNode	treeNode	= ComCtrlServices.FindTreeNodeByTag(treeEntities, (object)table1);
 				if(treeNode != null)
@@ -340,8 +340,8 @@ namespace C1.Data.Designer.Gui
 
 			if(pos2 != pos1)
 			{
-				MainForm.ActiveSchema.Tables.Move(pos1, pos2);
-				MainForm.SchemaController.RefreshData();
+				MainForm.ActiveSchema.Tables.SwapItems(pos1, pos2);
+				MainForm.SchemaController.RefreshAllTables();
 
 				TreeNode	treeNode	= ComCtrlServices.FindTreeNodeByTag(treeEntities, (object)table1);
 				if(treeNode != null)
@@ -371,12 +371,12 @@ namespace C1.Data.Designer.Gui
 				}
 				// Move reorders the list itself, so each pass finds the smallest name among the
 				// entries that are not yet sorted.
-				if(i != pos) MainForm.ActiveSchema.Tables.Move(i, pos);
+				if(i != pos) MainForm.ActiveSchema.Tables.SwapItems(i, pos);
 			}
 
 			// The tree is rebuilt once, after all moves, while updates are suspended, so it does
 			// not redraw on every move.
-			MainForm.SchemaController.RefreshData();
+			MainForm.SchemaController.RefreshAllTables();
 			treeEntities.EndUpdate();
 		}
 
@@ -406,9 +406,10 @@ namespace C1.Data.Designer.Gui
 			treeEntities.Nodes[0].Expand();
 			treeEntities.SelectedNode = tn;
 
-			// The node is selected before the controller opens the new table. BeginEdit comes last
-			// so that the user can type the name straight away.
-			MainForm.SchemaController.New(table);
+			// The node is selected before the controller refreshes the new table's designer, which
+			// the insert has opened. BeginEdit comes last so that the user can type the name
+			// straight away.
+			MainForm.SchemaController.RefreshDbTable(table);
 			
 			tn.BeginEdit();
 		}
@@ -435,7 +436,7 @@ namespace C1.Data.Designer.Gui
 			treeEntities.Nodes[1].Expand();
 			treeEntities.SelectedNode = tn;
 
-			MainForm.SchemaController.UpdateCompositeTable(cTable);
+			MainForm.SchemaController.RefreshCompositeTable(cTable);
 			
 			tn.BeginEdit();
 		}
@@ -528,14 +529,14 @@ namespace C1.Data.Designer.Gui
 					ArrayList	entities	= new ArrayList();
 					entities.Add(treeEntities.SelectedNode.Tag);
 
-					MainForm.SchemaController.ClipboardAssistant.CopyEntities(entities);
+					MainForm.SchemaController.TableClipboard.CopyEntities(entities);
 				}
 			}
 		}
 
 		protected override void OnPasteClick()
 		{
-			MainForm.SchemaController.ClipboardAssistant.Paste(MainForm.ActiveSchema, MainForm.ActiveSchema.Tables);
+			MainForm.SchemaController.TableClipboard.Paste(MainForm.ActiveSchema, MainForm.ActiveSchema.Tables);
 		}
 
 		private void treeEntities_ItemDrag(object sender, ItemDragEventArgs e)
@@ -547,7 +548,7 @@ namespace C1.Data.Designer.Gui
 				ArrayList	entities	= new ArrayList();
 				entities.Add(treeEntities.SelectedNode.Tag);
 
-				MainForm.SchemaController.DragDropAssistant.CopyEntities(entities);
+				MainForm.SchemaController.TableClipboard.CopyEntities(entities);
 			
 				this.treeEntities.DoDragDrop(treeEntities.SelectedNode.Tag, DragDropEffects.Copy);
 			}
@@ -558,7 +559,7 @@ namespace C1.Data.Designer.Gui
 			// Converts the drop point from screen coordinates to this control's coordinates.
 			// DragEnter passes raw screen coordinates.
 			Point		pt = this.PointToClient(new Point(e.X,e.Y));
-			MainForm.SchemaController.DragDropAssistant.Paste(
+			MainForm.SchemaController.TableClipboard.Paste(
 				MainForm.ActiveSchema, 
 				MainForm.ActiveSchema.Tables, pt.X, pt.Y);
 		}
@@ -568,11 +569,11 @@ namespace C1.Data.Designer.Gui
 			// A table that is already stored for dragging is refused here, so a table cannot be
 			// dropped onto this list. Other data types are accepted only if a trial paste
 			// succeeds.
-			if(MainForm.SchemaController.DragDropAssistant.StoredDataType.IsSubclassOf(typeof(Table)))
+			if(MainForm.SchemaController.TableClipboard.StoredDataType.IsSubclassOf(typeof(Table)))
 			{
 				e.Effect = DragDropEffects.None;
 			}
-			else if(MainForm.SchemaController.DragDropAssistant.Paste(
+			else if(MainForm.SchemaController.TableClipboard.Paste(
 				MainForm.ActiveSchema, 
 				MainForm.ActiveSchema.Tables, e.X, e.Y, true))
 			{
@@ -622,7 +623,7 @@ namespace C1.Data.Designer.Gui
 			object	tag		= node.Tag;
 			if(tag is Table)
 			{
-				MainForm.SchemaController.PreviewData(tag, GuiStateEnum.Preview);
+				MainForm.SchemaController.OpenDesignerWith(tag, GuiStateEnum.Preview);
 			}
 		}
 	}

@@ -23,7 +23,7 @@ namespace C1.Data.Designer.Gui
 		private void InitializeComponent()
 		{
 			this.splitter1 = new System.Windows.Forms.Splitter();
-			this.fieldsEditor = new C1.Data.Designer.Gui.BaseCollectionEditorCtrl();
+			this.fieldsEditor = new C1.Data.Designer.BaseCollectionEditorCtrl();
 			this.pgdProps = new System.Windows.Forms.PropertyGrid();
 			this.tablePreviewCtrl1 = new C1.Data.Designer.Gui.TablePreviewCtrl();
 			this.panelDesign.SuspendLayout();
@@ -232,14 +232,14 @@ namespace C1.Data.Designer.Gui
 			{
 				// Setting the object again makes the description panel show the new description,
 				// but only when it is showing this table.
-				if(MainForm.Current.ObjectDescriptionPanel.SchemaObject == (object)table)
+				if(MainForm.Current.ObjectDescriptionPanel.InspectedObject == (object)table)
 				{
-					MainForm.Current.ObjectDescriptionPanel.SchemaObject = table;
+					MainForm.Current.ObjectDescriptionPanel.InspectedObject = table;
 				}
 			}
 			else if(evnt.ChangedItem.PropertyDescriptor.Name == "Name")
 			{
-				MainForm.SchemaController.CheckReferences(
+				MainForm.SchemaController.RenameUnique(
 					table,
 					table.Schema.Tables,
 					evnt.OldValue);
@@ -247,13 +247,13 @@ namespace C1.Data.Designer.Gui
 			else if(table is C1.Data.SchemaObjects.DbTable && evnt.ChangedItem.Value != null && evnt.ChangedItem.Value.ToString().Length > 0)
 			{
 				DbTable		dbTable = (DbTable)table;
-				// A trial run of the table is made only when a connection string is present and
+				// The fields are retrieved again only when a connection string is present and
 				// the edited property is the one that drives the current data mode.
 				if(dbTable.Connection == null || dbTable.Connection.ConnectionString.Length == 0) return;
 
 				if(evnt.ChangedItem.PropertyDescriptor.Name == "SelectCommandText" && dbTable.DataMode == DataModeEnum.SqlBased
-					|| evnt.ChangedItem.PropertyDescriptor.Name == "DbTableName" && dbTable.DataMode == DataModeEnum.TableBased)
-					MainForm.SchemaController.TestTable(dbTable, true);
+					|| evnt.ChangedItem.PropertyDescriptor.Name == "DbTableName" && dbTable.DataMode == DataModeEnum.Bound)
+					MainForm.SchemaController.RetrieveTableFields(dbTable, true);
 			}
 		}
 	}

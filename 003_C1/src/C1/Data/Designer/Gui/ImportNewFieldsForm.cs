@@ -255,7 +255,7 @@ namespace C1.Data.Designer.Gui
 
             // Throwing here stops the wizard on the welcome page. buttonOK_Click catches the
             // exception and shows its message.
-            if (_connection.ConnectionType == EConnectionType.Unknown)
+            if (_connection.ConnectionType == ConnectionTypeEnum.Custom)
             {
                 throw new Exception(Consts.ImportCustomNotSupportedMessage);
             }
@@ -272,7 +272,7 @@ namespace C1.Data.Designer.Gui
             _importer = new C1.Data.Design.SchemaImporter(MainForm.ActiveSchema, _connection.ConnectionType);
             // The table types must be assigned before Open, since Open loads InternalDataSet using
             // that filter.
-            _importer.TableTypes.Assign(importWelcomeScreenCtrl1.checkedListTableTypes);
+            _importer.TableTypes.UpdateFromCheckedList(importWelcomeScreenCtrl1.checkedListTableTypes);
             _importer.Open(_connection.ConnectionString);
 
             // Only the fields page offers the "show only schema tables" option.
@@ -641,7 +641,7 @@ namespace C1.Data.Designer.Gui
         private void AssignSchemaRelation()
         {
             Schema schema = MainForm.ActiveSchema;
-            MainForm.SchemaController.UpdatingAvailableTables = true;
+            MainForm.SchemaController.DesignersSuppressed = true;
             //	1. Iterate through selected tables
             for (int i = 0; i < importFieldsControl.SelectedTree.Nodes.Count; i++)
             {
@@ -710,9 +710,9 @@ namespace C1.Data.Designer.Gui
                     join.ParentField = C1DataSchemaManager.GetDBTableField(relation.Parent, info.ParentColumns[r]);
                     join.ChildField = C1DataSchemaManager.GetDBTableField(relation.Child, info.ChildColumns[r]);
                 }
-                MainForm.SchemaController.AddRelation(relation);
+                MainForm.SchemaController.UpdateRelationNode(relation);
             }
-            MainForm.SchemaController.UpdatingAvailableTables = false;
+            MainForm.SchemaController.DesignersSuppressed = false;
         }
         #endregion Private methods
 

@@ -964,7 +964,7 @@ namespace C1.Data.Designer.Gui
 				return;
 
 			MainForm.Current.ActiveDiagramDesigner.RefreshEntities();
-			MainForm.Current.ActiveDiagramDesigner.diagramView1.Refresh();
+			MainForm.Current.ActiveDiagramDesigner.DiagramPanel.Refresh();
 		}
 
 		/// <summary>

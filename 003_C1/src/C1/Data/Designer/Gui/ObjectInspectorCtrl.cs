@@ -275,7 +275,7 @@ namespace C1.Data.Designer.Gui
 		/// </summary>
 		private void pgdProps_PropertyValueChanged(object s, PropertyValueChangedEventArgs e)
 		{
-			MainForm.SchemaController.ToggleAppliedButton(true);
+			MainForm.SchemaController.SetStatusText(true);
 			if (propertyValueChanged != null)
 				propertyValueChanged(this, e);
 		}

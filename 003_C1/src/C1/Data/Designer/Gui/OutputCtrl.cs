@@ -169,13 +169,13 @@ namespace C1.Data.Designer.Gui
 		private void OnTreeNodeClick( object sender, System.EventArgs e )
 		{
 			if ( VerificationTree.SelectedNode != null && VerificationTree.SelectedNode.Tag != null )
-				MainForm.SchemaController.JumpToSchemaObject( VerificationTree.SelectedNode.Tag );
+				MainForm.SchemaController.OpenDesigner( VerificationTree.SelectedNode.Tag );
 		}
 		
 		private void OnTreeDiffDblClk( object sender, System.EventArgs e )
 		{
 			if ( DiffTree.SelectedNode != null && DiffTree.SelectedNode.Tag != null )
-				MainForm.SchemaController.JumpToSchemaObject( DiffTree.SelectedNode.Tag );
+				MainForm.SchemaController.OpenDesigner( DiffTree.SelectedNode.Tag );
 		}
 		
 		/// <summary>

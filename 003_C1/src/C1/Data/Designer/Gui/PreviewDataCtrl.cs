@@ -340,9 +340,9 @@ namespace C1.Data.Designer.Gui
 		{
 			if (e.KeyCode == Keys.F5 && e.Shift)
 			{
-				SchemaItemDesignerBaseCtrl designer = MainForm.SchemaController.FindDesignerUsingSchemaObject(this.SchemaObject);
+				SchemaItemDesignerBaseCtrl designer = MainForm.SchemaController.GetDesignerControl(this.SchemaObject);
 				if (designer != null)
-					designer.ActiveView = GuiStateEnum.Design;
+					designer.ActiveView = GuiStateEnum.Designer;
 			}
 
 		}

@@ -65,7 +65,7 @@ namespace C1.Data.Designer.Gui
 		private void InitializeComponent()
 		{
 			this.splitter1 = new System.Windows.Forms.Splitter();
-			this.joinsEditor = new C1.Data.Designer.Gui.BaseCollectionEditorCtrl();
+			this.joinsEditor = new C1.Data.Designer.BaseCollectionEditorCtrl();
 			this.pgdProps = new System.Windows.Forms.PropertyGrid();
 			this.SuspendLayout();
 			// 
@@ -127,23 +127,23 @@ namespace C1.Data.Designer.Gui
 		{
 			if ( e.ChangedItem.PropertyDescriptor.Name == "Description" )
 			{
-				if ( MainForm.Current.ObjectDescriptionPanel.DisplayedObject == pgdProps.SelectedObject )
-					MainForm.Current.ObjectDescriptionPanel.DisplayedObject = pgdProps.SelectedObject;
+				if ( MainForm.Current.ObjectDescriptionPanel.InspectedObject == pgdProps.SelectedObject )
+					MainForm.Current.ObjectDescriptionPanel.InspectedObject = pgdProps.SelectedObject;
 				return;
 			}	
 			else
 			if ( e.ChangedItem.PropertyDescriptor.Name == "Name" )
 			{
-				MainForm.SchemaController.RefreshObjectName( MyRelationship, MainForm.ActiveSchema.Relations, e.OldValue );
+				MainForm.SchemaController.RenameUnique( MyRelationship, MainForm.ActiveSchema.Relations, e.OldValue );
 				return;
 			}			
 			
-			MainForm.SchemaController.IsChanging = true;
+			MainForm.SchemaController.DesignersSuppressed = true;
 
 			// Edits made while InitDone is false, during RefreshObjectInfo, do not mark the schema
 			// as needing a save.
 			if ( e.OldValue != e.ChangedItem.Value && InitDone )
-				MainForm.SchemaController.SetSaveMode( true );
+				MainForm.SchemaController.SetStatusText(true);
 				
 			string name = e.ChangedItem.PropertyDescriptor.Name;
 			
@@ -231,11 +231,11 @@ namespace C1.Data.Designer.Gui
 
 							// The schema tree node still points to the old object and is retagged
 							// so selection resolves to the replacement.
-							TreeNode node = ComCtrlServices.FindTreeNodeByTag( MainForm.SchemaController.treeSchemaItems, oldrel );
+							TreeNode node = ComCtrlServices.FindTreeNodeByTag( MainForm.SchemaController.RelationsTree, oldrel );
 							if ( node != null )
 								node.Tag = SchemaObject;
 							
-							MainForm.SchemaController.UpdateXmlText();
+							MainForm.SchemaController.RefreshEntityDesigners();
 							break;
 						}
 					}
@@ -268,7 +268,7 @@ namespace C1.Data.Designer.Gui
 									SchemaObject = MainForm.ActiveSchema.Relations[i];
 									RefreshObjectInfo();
 		
-									TreeNode node = ComCtrlServices.FindTreeNodeByTag( MainForm.SchemaController.treeSchemaItems, oldrel );
+									TreeNode node = ComCtrlServices.FindTreeNodeByTag( MainForm.SchemaController.RelationsTree, oldrel );
 									if ( node != null )
 										node.Tag = SchemaObject;
 									break;
@@ -397,7 +397,7 @@ namespace C1.Data.Designer.Gui
 			}
 			// This also runs for the Child and Parent branches, since only the Description and
 			// Name cases return early.
-			MainForm.SchemaController.IsChanging = false;
+			MainForm.SchemaController.DesignersSuppressed = false;
 		}
 
 		public override object SchemaObject

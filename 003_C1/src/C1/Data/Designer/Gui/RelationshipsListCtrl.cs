@@ -38,7 +38,7 @@ namespace C1.Data.Designer.Gui
 			{
 				listRelationships.ImageList = MainForm.Current.MainImages;
 			}
-			MainForm.SchemaController.RelationshipsControl = listRelationships;
+			MainForm.SchemaController.RelationsTree = listRelationships;
 			this.Text = Consts.RelationsCaption;
 			// Cut is not offered for relations; only copy and paste are.
 			menuCut.Visible = false;
@@ -151,7 +151,7 @@ namespace C1.Data.Designer.Gui
 		{
 			if(listRelationships.SelectedNode!=null)
 			{					
-				MainForm.SchemaController.OnBeginEditNode(listRelationships.SelectedNode.Tag);
+				MainForm.SchemaController.OpenDesigner(listRelationships.SelectedNode.Tag);
 			}
 		}
 		private void menuAdd_Click(object sender, System.EventArgs e)
@@ -239,7 +239,7 @@ namespace C1.Data.Designer.Gui
 			menuCopy.Enabled = bFocus;
 			// Called with true, Paste reports whether the clipboard holds something pasteable into
 			// the relations collection, and the menu item uses that as its enabled state.
-			menuPaste.Enabled = MainForm.SchemaController.ClipboardManager.Paste(MainForm.ActiveSchema, MainForm.ActiveSchema.Relations, true);
+			menuPaste.Enabled = MainForm.SchemaController.TableClipboard.Paste(MainForm.ActiveSchema, MainForm.ActiveSchema.Relations, true);
 		}
 
 		protected override void RefreshToolButtonStates()
@@ -254,7 +254,7 @@ namespace C1.Data.Designer.Gui
 			}
 
 			// With no selection the description panel is given null and clears.
-			MainForm.Current.ObjectDescriptionPanel.CurrItem = obj;
+			MainForm.Current.ObjectDescriptionPanel.InspectedObject = obj;
 		}
 
 		protected override void OnRenameClick()
@@ -269,13 +269,13 @@ namespace C1.Data.Designer.Gui
 			{
 				ArrayList list = new ArrayList();
 				list.Add(listRelationships.SelectedNode.Tag);
-				MainForm.SchemaController.ClipboardManager.CopyRelationships(list);
+				MainForm.SchemaController.TableClipboard.CopyRelationships(list);
 			}
 		}
 
 		protected override void OnPasteClick()
 		{
-			MainForm.SchemaController.ClipboardManager.Paste(
+			MainForm.SchemaController.TableClipboard.Paste(
 				MainForm.ActiveSchema, 
 				MainForm.ActiveSchema.Relations);
 		}
@@ -379,8 +379,8 @@ namespace C1.Data.Designer.Gui
 			// Equal indexes leave the collection untouched and skip the editor refresh.
 			if (nNext!=n)
 			{
-				MainForm.ActiveSchema.Relations.MoveItem(n, nNext);
-				MainForm.SchemaController.UpdateEditor();
+				MainForm.ActiveSchema.Relations.SwapItems(n, nNext);
+				MainForm.SchemaController.RefreshRelationsTree();
 				// UpdateEditor rebuilds the nodes, so the moved relation's new node is found again
 				// by its tag to keep it selected.
 				TreeNode foundNode = ComCtrlServices.FindTreeNodeByTag(listRelationships, currTable);
@@ -407,8 +407,8 @@ namespace C1.Data.Designer.Gui
 
 			if (nPrev!=n)
 			{
-				MainForm.ActiveSchema.Relations.MoveItem(n, nPrev);
-				MainForm.SchemaController.UpdateEditor();
+				MainForm.ActiveSchema.Relations.SwapItems(n, nPrev);
+				MainForm.SchemaController.RefreshRelationsTree();
 				// UpdateEditor rebuilds the nodes, so the moved relation's new node is found again
 				// by its tag.
 				TreeNode foundNode = ComCtrlServices.FindTreeNodeByTag(listRelationships, currTable);
@@ -440,10 +440,10 @@ namespace C1.Data.Designer.Gui
 				}
 				if(i != index)
 				{
-					MainForm.ActiveSchema.Relations.MoveItem(i, index);
+					MainForm.ActiveSchema.Relations.SwapItems(i, index);
 				}
 			}
-			MainForm.SchemaController.UpdateEditor();
+			MainForm.SchemaController.RefreshRelationsTree();
 			listRelationships.EndUpdate();
 		}
 

@@ -77,7 +77,7 @@ namespace C1.Data.Designer.Gui
 			m_tabStatusBar.TabChanged += new EventHandler(EditorViewChanged);
 			// The tab order must match the indexes used in EditorViewChanged and ActiveView: 0 is
 			// design, 1 is preview.
-			m_tabStatusBar.Tabs = new string[]{App.Data.Consts.DesignCaption, App.Data.Consts.PreviewCaption};
+			m_tabStatusBar.Tabs = new string[]{App.Data.Consts.DesignCaption, App.Data.Consts.PreviewDataCaption};
 		}
 		#endregion
 
@@ -199,7 +199,7 @@ namespace C1.Data.Designer.Gui
 		{
 			if (MainForm.Current != null)
 			{
-				MainForm.Current.ObjectDescriptionPanel.SelectedObject = m_SchemaObject;
+				MainForm.Current.ObjectDescriptionPanel.InspectedObject = m_SchemaObject;
 			}
 		}
 

@@ -288,7 +288,7 @@ namespace C1.Data.Designer.Gui
 					modified = tv.SelectedNode.Tag;
 			}
 
-			MainForm.SchemaController.ShowAsModifed(modified, true);
+			MainForm.SchemaController.RefreshDesignerInfo(modified, true);
 		}
 
 		private void lv_AfterLabelEdit(object sender, LabelEditEventArgs e)
@@ -304,7 +304,7 @@ namespace C1.Data.Designer.Gui
 					modified = lv.SelectedItems[0].Tag;
 			}
 
-			MainForm.SchemaController.ShowAsModifed(modified, true);
+			MainForm.SchemaController.RefreshDesignerInfo(modified, true);
 
 		}
 		#endregion
@@ -561,7 +561,7 @@ namespace C1.Data.Designer.Gui
 				if(tv.SelectedNode != null &&
 					tv.SelectedNode.Tag != null)
 				{
-					MainForm.SchemaController.OpenDependencyWindowFor(
+					MainForm.SchemaController.ShowDependencies(
 						tv.SelectedNode.Tag);
 				}
 			}
@@ -572,7 +572,7 @@ namespace C1.Data.Designer.Gui
 				if(lv.SelectedItems.Count > 0 &&
 					lv.SelectedItems[0].Tag != null)
 				{
-					MainForm.SchemaController.OpenDependencyWindowFor(
+					MainForm.SchemaController.ShowDependencies(
 						lv.SelectedItems[0].Tag);
 				}
 			}
