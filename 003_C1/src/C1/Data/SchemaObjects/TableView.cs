@@ -749,6 +749,7 @@ namespace C1.Data.SchemaObjects
 		}
 
 		/// <exclude />
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public override Type RowType
 		{
 			get

@@ -10,14 +10,16 @@ namespace C1.Util.Xml.Serialization
 {
 	/// <summary>
 	/// How member types are written when serializing; Custom hands the work to an
-	/// IMemberTypeEncoder.
+	/// IMemberTypeEncoder, and Collection names the items of a collection by the collection's own
+	/// encoder.
 	/// </summary>
 	public enum TypeSerialization
 	{
 		None,
 		FullName,
 		AssemblyQualifiedName,
-		Custom
+		Custom,
+		Collection
 	}
 
 	/// <summary>

@@ -461,9 +461,13 @@ namespace C1.Util.Xml.Serialization
 			TypeSerialization ts			= TypeSerialization.None;
 
 			// Arrays and collections default to Content, so their items are written one by one
-			// unless an attribute overrides this.
+			// unless an attribute overrides this. They also default to Collection naming, so a
+			// collection with its own type encoder names its items with the tags it reads back.
 			if(o.GetType().IsArray || o.GetType().GetInterface("ICollection") != null)
+			{
 				dsv = DesignerSerializationVisibility.Content;
+				ts = TypeSerialization.Collection;
+			}
 
 			foreach(Object attr in attributes)
 			{
