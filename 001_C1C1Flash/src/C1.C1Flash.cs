@@ -25,7 +25,7 @@ namespace C1.C1Flash
 	{
         internal Point location;
         internal Size size;
-        internal bool visible = false;
+        internal bool visible = true;
         internal string text = null;
         internal Font font = null;
         internal Color foreColor = Color.Empty;
@@ -1186,7 +1186,7 @@ namespace C1.C1Flash
             }
             else
             {
-                hotImg = this.LoadButtonImage(index, buttonType, ButtonState.Normal);
+                hotImg = this.LoadButtonImage(index, buttonType, ButtonState.Flat);
             }
 
             FImage hotFrame = new FImage(baseRect, hotImg);
@@ -1555,6 +1555,7 @@ namespace C1.C1Flash
 		]
         public void RenderToFile(string fileName)
         {
+            int[] tagCounts = this.CountPageTags();
             // The navigation buttons are generated only in Manual mode.
             if (this._slideMode == SlideMode.Manual)
             {
@@ -1569,6 +1570,7 @@ namespace C1.C1Flash
             // gives about 0.333 frames per second.
             this._movie.FrameRate = (float)1000 / this._interval;
             this._movie.RenderToFile(fileName);
+            this.RemoveRenderTags(tagCounts);
         }
 
 		/// <summary>
@@ -1579,16 +1581,51 @@ namespace C1.C1Flash
 		]
         public void RenderToStream(MemoryStream memStream)
         {
-            // This path sets the same movie size and frame rate as RenderToFile.
+            // This path writes the same objects and sets the same movie size and frame rate as
+            // RenderToFile.
+            int[] tagCounts = this.CountPageTags();
             if (this._slideMode == SlideMode.Manual)
             {
                 this.CreateObjects();
             }
 
+            this.CreateEditTexts();
+
             this._movie.Width = this._width * Constants.TWIPS;
             this._movie.Height = this._height * Constants.TWIPS;
             this._movie.FrameRate = (float)1000 / this._interval;
             this._movie.RenderToStream(memStream);
+            this.RemoveRenderTags(tagCounts);
+        }
+
+        /// <summary>
+        /// The number of tags in the frame of each page before a render adds the buttons, stops and
+        /// texts.
+        /// </summary>
+        private int[] CountPageTags()
+        {
+            int[] counts = new int[this._pages.Count];
+            for (int i = 0; i < counts.Length; i++)
+            {
+                counts[i] = this._movie[i].GetTags().Count;
+            }
+            return counts;
+        }
+
+        /// <summary>
+        /// Takes the tags a render added out of the pages again, so the next render adds them once
+        /// more instead of twice.
+        /// </summary>
+        private void RemoveRenderTags(int[] counts)
+        {
+            for (int i = 0; i < counts.Length; i++)
+            {
+                ShapeCollection tags = this._movie[i].GetTags();
+                while (tags.Count > counts[i])
+                {
+                    tags.RemoveAt(counts[i]);
+                }
+            }
         }
 		#endregion
 	}

@@ -74,7 +74,7 @@ namespace C1.C1Flash
 
 			// Open arcs are drawn with fill ids of 0, so they get no fill; pie, chord and
 			// full-circle arcs keep the fill.
-			if (this.pie || this.chord || Math.Abs(startAngle - sweepAngle) >= 2*Math.PI)
+			if (this.pie || this.chord || Math.Abs(sweepAngle) >= 2*Math.PI)
 			{
 				shape.Shape.AddRecord(new PathMove(false, true, true, false, true,
 					endPointX, 

@@ -57,6 +57,19 @@ namespace C1.C1Flash
 		{
 		}
 
+		/// <summary>
+		/// Makes a shape with the given bounds in twips: opaque, untransformed, unfilled, with a
+		/// black line one pixel (20 twips) wide.
+		/// </summary>
+		internal FShape(int left, int top, int right, int bottom)
+		{
+			Geometry = new ShapeBounds(left, top, right, bottom);
+			ResetTransform();
+			OpacityValue = 1.0;
+			LineWidthValue = 20;
+			LineColorValue = Color.Black;
+		}
+
 		#endregion
 
 		#region Property
@@ -379,15 +392,15 @@ namespace C1.C1Flash
 					format = ImageFormatKind.Rgb24;
 					bits = GetRGB24BitsFromArray(bmd, 3, false);
 					break;
-				// Only Format32bppArgb keeps its alpha bytes; the premultiplied and plain 32-bit
-				// formats write 0 in that slot.
+				// The two alpha formats keep their alpha bytes; the plain 32-bit format writes 0 in
+				// that slot.
 				case PixelFormat.Format32bppArgb:
 					format = ImageFormatKind.Rgb24;
 					bits = GetRGB24BitsFromArray(bmd, 4, true);
 					break;
 				case PixelFormat.Format32bppPArgb:
 					format = ImageFormatKind.Rgb24;
-					bits = GetRGB24BitsFromArray(bmd, 4, false);
+					bits = GetRGB24BitsFromArray(bmd, 4, true);
 					break;
 				case PixelFormat.Format32bppRgb:
 					format = ImageFormatKind.Rgb24;
@@ -411,15 +424,15 @@ namespace C1.C1Flash
 					// Stride is used rather than Width times elementSize because rows may be
 					// padded; for a 3-pixel 24bpp row the stride is 12, not 9.
 					int offset = j*bmd.Stride + i*elementSize;
-					// GDI+ keeps pixels as B, G, R in memory; they are written out as R, G, B
-					// followed by one alpha or zero byte, four bytes per pixel in all.
-					ms.WriteByte((pp + offset)[2]);
-					ms.WriteByte((pp + offset)[1]);
-					ms.WriteByte(*(pp + offset));
+					// GDI+ keeps pixels as B, G, R in memory; they are written out as one alpha or
+					// zero byte followed by R, G, B, four bytes per pixel in all, as SWF wants.
 					if (AlphaFlag)
 						ms.WriteByte((pp + offset)[3]);
 					else
 						ms.WriteByte(0);
+					ms.WriteByte((pp + offset)[2]);
+					ms.WriteByte((pp + offset)[1]);
+					ms.WriteByte(*(pp + offset));
 				}
 			}
 			ms.Close();
@@ -663,6 +676,9 @@ namespace C1.C1Flash
 
 		internal void WriteFillRecords(ShapeCollection w, DefineShape3Tag shape)
 		{
+			// The ids of an earlier definition are dropped, so a fill or line removed since then
+			// is not referred to.
+			FillStyleId = AlternateFillStyleId = LineStyleId = 0;
 			ShapeFill fillStyle = null;
 			switch(FillType)
 			{
@@ -709,8 +725,7 @@ namespace C1.C1Flash
 					AlternateFillStyleId = FillStyleId;
 				}
 			}
-			// Line style ids are only set when the width is positive; otherwise LineStyleId keeps
-			// its previous value.
+			// A line style is only added when the width is positive; otherwise LineStyleId stays 0.
 			if (LineWidthValue > 0)
 				LineStyleId = (uint)shape.Shape.AddLineStyle(LineWidthValue, new SwfColor(LineColorValue));
 		}

@@ -107,7 +107,7 @@ namespace C1.C1Flash
 		internal override void Draw(ShapeCollection f, C1FlashMovie m)
 		{
 			// The font goes first because the text record below refers to _font.ID.
-			_font.WriteToMovie(f, m);					// define font first.
+			_font.Draw(f, m);					// define font first.
 
 			// Define text
 			if (!IsDefinedIn(m))
@@ -136,12 +136,29 @@ namespace C1.C1Flash
 				isDefined = true;
 			}
 
-			// The colour transform is added once and then reused, whether or not the text tag was
-			// written in this call.
-			if (!IsColorTransformDefined)
+			// The placement carries the transform and the opacity, whether or not the text tag
+			// was written in this call.
+			if (b2Export == false)
+				WritePlacement(f, m);
+		}
+
+		/// <summary>
+		/// The bounds of the text drawn at a height of 1024 twips from the origin on its
+		/// baseline: from the font's ascent above it to its descent below, as wide as the sum of
+		/// the advances.
+		/// </summary>
+		private void ResetBound()
+		{
+			int width = 0;
+			foreach (char ch in _text)
 			{
-				DefineColorTransform(f,m);					// Define ColorTransfom
+				int glyphindex = _font.GetGlyphIndexFromAscii(ch);
+				if (glyphindex >= 0)
+				{
+					width += _font.GetAdvance(glyphindex);
+				}
 			}
+			Geometry = new ShapeBounds(0, -_font.Ascent, width, _font.Descent);
 		}
 		#endregion
 	}

@@ -234,7 +234,8 @@ internal class FlashBitmap
 	
 	/// <summary>
 	/// Returns the palette as RGB triples (768 bytes, or null when there is
-	/// no palette) and the pixels as 4 bytes each.
+	/// no palette) and the pixels as 4 bytes each: 0, R, G, B, the layout of
+	/// a 24-bit lossless SWF bitmap, which needs no palette.
 	/// </summary>
 	/// <param name="rgb">Array for output of RGB triples.  May be null.</param>
 	/// <param name="bits">Array for output of pixels.</param>
@@ -300,7 +301,7 @@ internal class FlashBitmap
 			widthBytesTrue++;
 		
 		// A palette with a non-zero entry 0 and a black entry 1 has its bits flipped, so that
-		// output 1 always means black.
+		// output 0 always means black and 1 white.
 		bool invert = bmiSrc.Palette.Length > 1 &&
 			bmiSrc.Palette[0] != 0 && bmiSrc.Palette[1] == 0;
 			
@@ -344,10 +345,10 @@ internal class FlashBitmap
 				int val = (data[ offBitsCur + tt ]>>4) & 0x0f;
 				// An index past the palette gives black rather than throwing.
 				int rgbQuad = val < bmiSrc.Palette.Length ? bmiSrc.Palette[ val ] : 0;
+				dst.WriteByte( (byte) 0 );
 				dst.WriteByte( (byte) ( (rgbQuad>>16) & 0xFF ) );
 				dst.WriteByte( (byte) ( (rgbQuad>> 8) & 0xFF ) );
 				dst.WriteByte( (byte) ( (rgbQuad>> 0) & 0xFF ) );
-				dst.WriteByte( (byte) 0 );
 
 				//Second pixel
 				//If width is odd, roundoff to next widthByte
@@ -356,10 +357,10 @@ internal class FlashBitmap
 
 				val = (data[ offBitsCur + tt ]) & 0x0f;
 				rgbQuad = val < bmiSrc.Palette.Length ? bmiSrc.Palette[ val ] : 0;
+				dst.WriteByte( (byte) 0 );
 				dst.WriteByte( (byte) ( (rgbQuad>>16) & 0xFF ) );
 				dst.WriteByte( (byte) ( (rgbQuad>> 8) & 0xFF ) );
 				dst.WriteByte( (byte) ( (rgbQuad>> 0) & 0xFF ) );
-				dst.WriteByte( (byte) 0 );
 			}			
 		}
 	}
@@ -380,10 +381,10 @@ internal class FlashBitmap
 				int val = data[ offBitsCur + tt ];
 
 				int rgbQuad = val < bmiSrc.Palette.Length ? bmiSrc.Palette[ val ] : 0;
+				dst.WriteByte( (byte) 0 );
 				dst.WriteByte( (byte) ( (rgbQuad>>16) & 0xFF ) );
 				dst.WriteByte( (byte) ( (rgbQuad>> 8) & 0xFF ) );
 				dst.WriteByte( (byte) ( (rgbQuad>> 0) & 0xFF ) );
-				dst.WriteByte( (byte) 0 );
 			}			
 		}
 	}
@@ -409,10 +410,10 @@ internal class FlashBitmap
 				//EXPLANATION:  5 bits give a maximum value of 31,
 				//and 8 bits (look at dst.WriteByte) give a maximum value of 255.  
 				//That means we must shift up by 3 (8 minus 5) to get the best value.
+				dst.WriteByte( (byte) 0 );
 				dst.WriteByte( (byte) (((val >> 10)&0x1f) << 3) );	//red
 				dst.WriteByte( (byte) (((val >> 5)&0x1f) << 3)  );	//green
 				dst.WriteByte( (byte) (((val >> 0)&0x1f) << 3)  );	//blue
-				dst.WriteByte( (byte) 0 );
 			}			
 		}
 	}
@@ -432,13 +433,13 @@ internal class FlashBitmap
 				int rowSrc = topDown ? row : heightPx - row - 1; 
 				int tt = rowSrc * widthBytes + col * srcSize;	//Offset in src
 
+				//The first byte is always zero (SWF's pad byte before R, G, B)
+				dst.WriteByte( 0 );
+
 				//Swap red and blue
 				dst.WriteByte( data[ offBitsCur + tt + 2 ] );
 				dst.WriteByte( data[ offBitsCur + tt + 1 ] );
 				dst.WriteByte( data[ offBitsCur + tt + 0 ] );
-
-				//The fourth byte is always zero
-				dst.WriteByte( 0 );
 			}			
 		}
 	}

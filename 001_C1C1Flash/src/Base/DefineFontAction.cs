@@ -254,16 +254,10 @@ namespace C1.C1Flash.Base
 			MemoryStream memData = new MemoryStream();
 			C1.C1Zip.C1ZStreamWriter lines = new C1.C1Zip.C1ZStreamWriter(memData);
 			BinaryWriter bwNew = new System.IO.BinaryWriter(lines);
-			// Without a table, a single zero byte is compressed in front of the pixel data
-			// instead.
+			// Without a table the pixel data come first.
 			if (m_ColorTableSize > 0)
 			{
 				bwNew.Write(colorTableData);
-			}
-			else
-			{
-				byte b = (byte)0;
-				bwNew.Write(b);
 			}
 
 			bwNew.Write(imageData);
@@ -573,7 +567,7 @@ namespace C1.C1Flash.Base
 			m_Italic = italic;
 			m_Bold = bold;
 
-			m_FontName = new StringRecord(fontName);
+			m_FontName = new StringRecord(fontName, false);
 
 			m_AscenderHeight = ascenderHeight;
 			m_DescenderHeight = descenderHeight;
@@ -657,11 +651,9 @@ namespace C1.C1Flash.Base
 		
 		public override void WriteToSWFStream(FSWFStream stream)
 		{
-			// Any code above 0xfffa switches every code in the table to wide.
-			bool wide = false;
-			foreach(GlyphEntry glyph in m_Glyphs)
-				if (glyph.Code > 0xfffa)
-					wide = true;
+			// The code table is written in words, so the wide codes flag is always set (as the
+			// player wants from SWF 6 on).
+			bool wide = true;
 
 			FSWFStream buffer = new FSWFStream();
 			FSWFStream glyphData = new FSWFStream();
@@ -675,14 +667,20 @@ namespace C1.C1Flash.Base
 			foreach(GlyphEntry glyph in m_Glyphs)
 			{
 				// Each offset is the size of the glyph data before that glyph is appended, so the
-				// first glyph is always at 0.
+				// first glyph is always at 0; the size of the offset table is added when written.
 				offsets[i] = glyphData.Size;
-				// Any offset above 0xffff switches the whole offset table to the wide form.
-				if (offsets[i] > 0xffff) 
-					wideOffset = true;
 
 				glyph.Outline.WriteToSWFStream(glyphData);
 				i++;
+			}
+			// The offsets count from the start of the offset table, which holds one offset per
+			// glyph and the offset of the code table. Any offset above 0xffff switches the whole
+			// table to the wide form, 4 bytes each instead of 2.
+			uint tableSize = (uint)(m_Glyphs.Count + 1) * 2;
+			if (glyphData.Size + tableSize > 0xffff)
+			{
+				wideOffset = true;
+				tableSize *= 2;
 			}
 
 			// write font flags
@@ -723,17 +721,21 @@ namespace C1.C1Flash.Base
 			// glyph number
 			buffer.WriteWord((uint)m_Glyphs.Count);
 
-			// write glyph offsets
+			// write glyph offsets, then the offset of the code table
 			if (offsets != null)
 			{
 				for(i = 0; i < offsets.Length; i++)
 				{
 					if (wideOffset)
-						buffer.WriteWord(offsets[i]);
+						buffer.WriteDWord(offsets[i] + tableSize);
 					else
-						buffer.WriteByte(offsets[i]);
+						buffer.WriteWord(offsets[i] + tableSize);
 				}
 			}
+			if (wideOffset)
+				buffer.WriteDWord(tableSize + glyphData.Size);
+			else
+				buffer.WriteWord(tableSize + glyphData.Size);
 			// The order is fixed: the offset table, then the outlines, then one code per glyph in
 			// the same order they were added.
 			buffer.Append(glyphData);
@@ -757,8 +759,8 @@ namespace C1.C1Flash.Base
 				buffer.WriteWord((uint)m_KerningRecords.Count);
 				foreach(KerningRecord kerning in m_KerningRecords)
 				{
-					// Kerning codes are always written narrow here, whatever the glyph codes use.
-					kerning.WideCodes = false;
+					// Kerning codes take the size of the glyph codes.
+					kerning.WideCodes = wide;
 					kerning.WriteToSWFStream(buffer);
 				}
 			}

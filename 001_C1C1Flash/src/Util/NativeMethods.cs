@@ -10,7 +10,7 @@ namespace C1.C1Flash.Util
 	/// <summary>
 	/// Thin managed wrappers over USER32 messaging, key state, scroll info and window scrolling,
 	/// plus a GDI+ 3D border painter; all methods take a live window handle or a control whose
-	/// Handle is read.
+	/// Handle is read. The device context calls serve metafile playback.
 	/// </summary>
 	[SuppressUnmanagedCodeSecurity]
 	internal class NativeMethods
@@ -100,6 +100,16 @@ namespace C1.C1Flash.Util
 		private static extern bool GetScrollInfo(IntPtr hwnd, int fnBar, ref ScrollInfo scroll);
 		[DllImport("USER32.DLL")]
 		private static extern int SetScrollInfo(IntPtr hwnd, int fnBar, ref ScrollInfo scroll, int fRedraw);
+
+		// Device contexts, for metafile playback.
+		[DllImport("USER32.DLL")]
+		internal static extern IntPtr GetDC(IntPtr hwnd);
+		[DllImport("USER32.DLL")]
+		internal static extern int ReleaseDC(IntPtr hwnd, IntPtr hdc);
+		[DllImport("GDI32.DLL")]
+		internal static extern IntPtr CreateCompatibleDC(IntPtr hdc);
+		[DllImport("GDI32.DLL")]
+		internal static extern bool DeleteDC(IntPtr hdc);
 
 		internal static int SendMessageInt(Control ctl, int msgid, int wpar, int lpar)
 		{
