@@ -964,7 +964,7 @@ namespace C1.C1Flash.SlideDesigner
             }
             if (needDrawing)
             {
-                canvas.E4();
+                canvas.Refresh();
                 UpdateDefaultSizeButton();
                 propertyGrid.Refresh();
             }        		
