@@ -1205,7 +1205,10 @@ namespace C1.C1Flash
             FImage downFrame = new FImage(baseRect, downImg);
             downImg.Dispose();
 
+            // The hit area is the whole button rectangle, so it is filled: an unfilled shape
+            // responds only on its outline.
             FRectangle locFRect = new FRectangle(baseRect);
+            locFRect.FillSolidColor(Color.Black);
             FButton btn = new FButton(normalFrame, hotFrame, downFrame, locFRect);
 
             FActionRecord locAct = null;

@@ -1,3 +1,6 @@
+using System.Windows.Forms;
+using System.Windows.Forms.VisualStyles;
+
 namespace C1.Web.C1Flash
 {
 	#region MovieAlignemnt
