@@ -1348,5 +1348,75 @@ namespace C1.Data.InternalImpl
         {
             get { return currentRow; }
         }
+
+        #region Notification brackets
+
+        // reads in progress; what they change is not announced
+        private int suppressionCount;
+        // storage changes in progress; one Reset is sent when the last of them ends
+        private int storageChangeCount;
+        private bool delayChangeNotifications;
+
+        internal void BeginChangeNotificationSuppression()
+        {
+            suppressionCount++;
+        }
+
+        internal void EndChangeNotificationSuppression()
+        {
+            suppressionCount--;
+        }
+
+        internal void BeginStorageChange()
+        {
+            storageChangeCount++;
+        }
+
+        internal void EndStorageChange()
+        {
+            storageChangeCount--;
+            if (storageChangeCount == 0)
+                RefreshRowsets();
+        }
+
+        /// <summary>
+        /// While set, bound lists hear nothing; clearing it sends them one Reset.
+        /// </summary>
+        internal bool DelayChangeNotifications
+        {
+            get { return delayChangeNotifications; }
+            set
+            {
+                bool resume = delayChangeNotifications && !value;
+                delayChangeNotifications = value;
+                if (resume)
+                    RefreshRowsets();
+            }
+        }
+
+        internal bool NotificationsSuppressed
+        {
+            get { return delayChangeNotifications || suppressionCount != 0 || storageChangeCount != 0; }
+        }
+
+        internal void RefreshRowsets()
+        {
+            foreach (InternalRowset rowset in rowsets)
+                rowset.FireChangeNotification(ListChangedType.Reset, -1, LoadState.None, null, null, null, null);
+        }
+
+        /// <summary>
+        /// Stops the background fetches of the rowsets, as the session is going away.
+        /// </summary>
+        internal void RequestAbort()
+        {
+            foreach (InternalRowset rowset in rowsets)
+            {
+                if (rowset.VirtualCache != null)
+                    rowset.VirtualCache.CancelBackgroundLoad();
+            }
+        }
+
+        #endregion
     }
 }

@@ -346,7 +346,7 @@ namespace App.Data
 				// remain; otherwise the last RemoveDataTableSource or RemoveView call releases it
 				// once isdisposing is set.
 				if (this._sources.Count == 0 && this._views.Count == 0)
-					this.RelinquishDiagramSet();
+					this.DetachDiagramSession();
 
 				if (license != null)
 					license.Dispose();
@@ -354,10 +354,6 @@ namespace App.Data
 				flagschecker = null;
 			}
 			base.Dispose(disposing);
-		}
-
-		private void RelinquishDiagramSet()
-		{
 		}
 
 		/// <c1summary>
@@ -560,7 +556,8 @@ namespace App.Data
 						lst.BindingManager.Refresh();
 						// otherwise ctrls do not rebuild
 
-						cur.FireChangeNotification(ListChangedType.Reset, -1);
+						if (cur != null)
+							cur.FireChangeNotification(ListChangedType.Reset, -1);
 					}
 				}
 			}
@@ -1524,7 +1521,7 @@ namespace App.Data
 				_sources.Remove(src);
 
 			if (isdisposing && this._sources.Count == 0 && this._views.Count == 0)
-				this.RelinquishDiagramSet();
+				this.DetachDiagramSession();
 		}
 
 		internal void AddView(C1DataView src)
@@ -1539,7 +1536,7 @@ namespace App.Data
 				_views.Remove(src);
 
 			if (isdisposing && this._sources.Count == 0 && this._views.Count == 0)
-				this.RelinquishDiagramSet();
+				this.DetachDiagramSession();
 		}
 
 		internal C1DataView FindDefaultView(TableView tableView)
@@ -2445,8 +2442,8 @@ namespace App.Data
 		[Browsable(false)]
 		public bool ChangeInProgress
 		{
-			get { return _storageSession != null && _storageSession.RowsetSession.DelayAfterChanges; }
-			set { if (_storageSession != null) _storageSession.RowsetSession.DelayAfterChanges = value; }
+			get { return _storageSession != null && _storageSession.RowsetSession.Batching; }
+			set { if (_storageSession != null) _storageSession.RowsetSession.Batching = value; }
 		}
 
 		/// <c1summary>
@@ -2743,7 +2740,8 @@ namespace App.Data
 					props["domain"] = _credentials.Domain;
 				}
 
-				_remoteDataService.ApplyProxyConfiguration(service);
+				if (_remoteDataService != null)
+					_remoteDataService.ApplyProxyConfiguration(service);
 				return service;
 			}
 		}
@@ -2800,26 +2798,52 @@ namespace App.Data
 		}
 
 		/// <c1summary>
-		/// Gets the data cache; null by default.
+		/// Gets the data cache of the schema component; null without one.
 		/// </c1summary>
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public virtual IC1DataCache Cache
 		{
-			get { return null; }
+			get
+			{
+				EnsureCacheStorage();
+				return _schema == null ? null : _schema.Cache;
+			}
 		}
 
 		/// <c1summary>
-		/// Gets the changes cache; null by default.
+		/// Gets the changes cache of the schema component; null without one.
 		/// </c1summary>
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		[Browsable(false)]
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public virtual IC1DataChangesCache ChangesCache
 		{
-			get { return null; }
+			get
+			{
+				EnsureCacheStorage();
+				return _schema == null ? null : _schema.ChangesCache;
+			}
 		}
+
+		#region Cache storage
+
+		/// <summary>
+		/// A schema component without caches gets one in-process storage serving as both, shared
+		/// by the data sets built on it; the storage tells which data sets are cached.
+		/// </summary>
+		private void EnsureCacheStorage()
+		{
+			if (_schema != null && _schema.Cache == null && _schema.ChangesCache == null)
+			{
+				C1Storage storage = new C1Storage();
+				_schema.Cache = storage;
+				_schema.ChangesCache = storage;
+			}
+		}
+
+		#endregion
 
 		/// <c1summary>
 		/// Gets a value indicating whether the component is used in a Web application.

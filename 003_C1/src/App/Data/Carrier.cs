@@ -124,6 +124,7 @@ namespace App.Data
 		internal static readonly string OracleProviderMissingMessage = Localizer.GetString("Cannot create Oracle Data Provider connection object. Check that Oracle.DataAccess.dll is properly installed.");
 		internal static readonly string MsOracleProviderMissingMessage = Localizer.GetString("Cannot create Microsoft Data Provider for Oracle connection object. Check that System.Data.OracleClient.dll is properly installed.");
 		internal static readonly string BorlandProviderMissingMessage = Localizer.GetString("Cannot create Borland Data Provider connection object. Check that Borland.Data.Provider.dll is properly installed.");
+		internal static readonly string ConnectionCreateErrorMessage = Localizer.GetString("Cannot create connection object. The connection type of the data provider does not implement IDbConnection.");
 		internal static readonly string PoolTimeoutMessage = Localizer.GetString("Server operation timed out. Not less than PoolSize objects are already created, and they have all been busy for PoolTimeout seconds (PoolTimeout is non-zero)");
 		internal static readonly string MemoryResidentViewMessage = Localizer.GetString("MemoryResident table view must be ReadOnly and can contain only ReadOnly tables.");
 		internal static readonly string SchemaVersionUnsupportedMessage = Localizer.GetString("The schema is marked as a version not supported by the current version of C1DataObjects and cannot be loaded.");

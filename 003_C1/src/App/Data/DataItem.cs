@@ -461,7 +461,7 @@ namespace App.Data
 			{
 				return this.storageRow.DeletedValues[fieldNo];
 			}
-			return field.GetRowValue(this, useVersion, version, convert, true);
+			return field.GetValue(this, useVersion, version, true, convert);
 		}
 		/// <summary>
 		/// Returns a value of the field's declared type; DBNull becomes that type's default value.
@@ -470,7 +470,7 @@ namespace App.Data
 		{
 			this.CheckSuppressed();
 			FieldBase field = this.rowset.Fields[fieldNo];
-			object value = field.GetRowValue(this, useVersion, version, convert, true);
+			object value = field.GetValue(this, useVersion, version, true, convert);
 			if (value.GetType() == field.FieldType)
 			{
 				return value;
@@ -671,15 +671,26 @@ namespace App.Data
 			return true;
 		}
 		/// <summary>
-		/// Bulk-change brackets keep nested accepts from each sending their own notifications.
+		/// Storage-change brackets keep nested accepts from each sending their own notifications.
 		/// </summary>
 		internal void AcceptChangesRecursive()
 		{
-			this.rowset.Session.BeginBulkChange();
+			this.rowset.Session.BeginStorageChange();
 			try
 			{
 				this.CheckSuppressed();
+				bool deleted = this.storageRow.RowState == DataRowState.Deleted;
 				this.storageRow.AcceptChanges();
+				// A deleted row is out of its rowset, so its row number no longer leads to the rows it
+				// references; the entity row remembered at the delete is accepted instead.
+				if (deleted)
+				{
+					if (this.simpleEntityRow != null)
+					{
+						this.simpleEntityRow.AcceptChangesRecursive();
+					}
+					return;
+				}
 				DataItem child;
 				foreach (RowsetReference reference in this.rowset.RowsetReferences)
 				{
@@ -692,7 +703,7 @@ namespace App.Data
 			}
 			finally
 			{
-				this.rowset.Session.EndBulkChange();
+				this.rowset.Session.EndStorageChange();
 			}
 		}
 		/// <summary>
@@ -701,7 +712,7 @@ namespace App.Data
 		/// </summary>
 		internal void ReinsertRow()
 		{
-			this.rowset.Session.BeginBulkChange();
+			this.rowset.Session.BeginStorageChange();
 			try
 			{
 				bool wasSuppressed = this.suppressed;
@@ -789,7 +800,7 @@ namespace App.Data
 			}
 			finally
 			{
-				this.rowset.Session.EndBulkChange();
+				this.rowset.Session.EndStorageChange();
 			}
 		}
 		internal void RejectChangesRecursive(InternalRowset source, DataItem sourceRow, RowsetReference reference)
@@ -995,8 +1006,16 @@ namespace App.Data
 			this.isDetached = false;
 			this.addNewPending = false;
 		}
+		/// <summary>
+		/// A row taken out of its rowset whose storage row is gone for good, after a Clear or once
+		/// its removal is final, can no longer be used. A deleted row still answers until then.
+		/// </summary>
 		internal void CheckSuppressed()
 		{
+			if (this.suppressed && this.storageRow.RowState == DataRowState.Detached)
+			{
+				throw new RowNotInTableException();
+			}
 		}
 		internal void TrackChangedField(int fieldNo)
 		{

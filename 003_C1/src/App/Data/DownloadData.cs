@@ -181,6 +181,9 @@ namespace App.Data
 		protected string fromClause = "";
 		protected string whereClause = "";
 		protected string orderByClause = "";
+		// values of the WHERE clause parameters, in the order the clause refers to them: a field of
+		// the parent reader, read when the query runs, or a key value of the virtual fetch
+		protected ArrayList parameterValues = new ArrayList();
 
 		internal SqlQueryBuilder(DataReaderBase rowsetReader, QueryBuilderBase parent, FilterConditions filter, VirtualFetchInfo virtInfo, int segmentSize, int depth)
 			:
@@ -440,6 +443,7 @@ namespace App.Data
 		private void BuildWhereClause()
 		{
 			whereClause = "";
+			parameterValues.Clear();
 
 			int paramIndex = 0;
 			string parentCondition = "";
@@ -456,6 +460,7 @@ namespace App.Data
 						parentCondition += " AND ";
 					}
 					parentCondition += childField.Alias + " = " + rowsetReader.Connection.GetSqlParamName(paramIndex, "Param" + paramIndex.ToString(System.Globalization.CultureInfo.InvariantCulture));
+					parameterValues.Add(parentNode.FindQueryField(firstNode.JoinConditions[j].ParentField, firstNode.ParentNode.DiagramEntity));
 					paramIndex++;
 				}
 				if (parentCondition.Length != 0)
@@ -564,6 +569,7 @@ namespace App.Data
 					if (!isNull)
 					{
 						whereClause += " " + rowsetReader.Connection.GetSqlParamName(paramIndex, "Param" + paramIndex.ToString(System.Globalization.CultureInfo.InvariantCulture));
+						parameterValues.Add(keyValue);
 						paramIndex++;
 						// When the range runs downward on a nullable column, NULL rows are also
 						// included because they sort below any value.

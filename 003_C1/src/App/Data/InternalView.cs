@@ -234,8 +234,8 @@ namespace App.Data {
 				foreach (ExpressionNode step in _userWhereCheckExpression.NodeList) {
 					FieldReferenceNode vs = step as FieldReferenceNode;
 					if (vs != null) {
-						if (_proxyFields.IndexOf(vs.VariableRef.TargetField) == -1) {
-							_proxyFields.Add(vs.VariableRef.TargetField);
+						if (_proxyFields.IndexOf(vs.Field.TargetField) == -1) {
+							_proxyFields.Add(vs.Field.TargetField);
 						}
 					}
 				}
@@ -247,8 +247,8 @@ namespace App.Data {
 				foreach (ExpressionNode step in _viewWhereCheckExpression.NodeList) {
 					FieldReferenceNode vs = step as FieldReferenceNode;
 					if (vs != null) {
-						if (_proxyFields.IndexOf(vs.VariableRef.TargetField) == -1) {
-							_proxyFields.Add(vs.VariableRef.TargetField);
+						if (_proxyFields.IndexOf(vs.Field.TargetField) == -1) {
+							_proxyFields.Add(vs.Field.TargetField);
 						}
 					}
 				}

@@ -108,7 +108,7 @@ namespace App.Data
 				new C1.Data.InternalImpl.DiagramSession(aDataSet, _schemaDef, dsDef);
 			aDataSet.DiagramSession = diagramSession;
 			diagramSession.MergeChangeSet(changesDataSet);
-			diagramSession.RowsetSession.dak();
+			diagramSession.RowsetSession.Lock();
 			try
 			{
 				_schemaDef.Schema.OpenConnections();
@@ -131,7 +131,7 @@ namespace App.Data
 			}
 			finally
 			{
-				diagramSession.RowsetSession.dal();
+				diagramSession.RowsetSession.Unlock();
 			}
 			return diagramSession.ExposedDataSet;
 		}

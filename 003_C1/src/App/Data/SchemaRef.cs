@@ -296,12 +296,24 @@ namespace App.Data
 			get
 			{
 				// Reports design mode when either this component or its owner is sited in a
-				// designer. With no owner, or an owner without a site, only this component's own
-				// flag counts.
-				if(this.DesignMode) return true;
+				// designer, or when a data set in a designer marked it. With no owner, or an owner
+				// without a site, only this component's own flags count.
+				if(this.DesignMode || this._isDesignTime) return true;
 				if(this._owner == null || this._owner.Site == null) return false;
 				return this._owner.Site.DesignMode;
 			}
+		}
+
+		private bool _isDesignTime;
+
+		/// <summary>
+		/// Set on a schema definition that a data set in a designer took from a data library, since
+		/// that schema definition is not sited itself.
+		/// </summary>
+		internal bool IsDesignTime
+		{
+			get { return this._isDesignTime; }
+			set { this._isDesignTime = value; }
 		}
 		#endregion
 
@@ -555,9 +567,9 @@ namespace C1.Data.Design
 			IntPtr hFileMap=OpenFileMapping(FILE_MAP_ALL_ACCESS,0,pTag);
 			Marshal.FreeBSTR(pTag);
 
-			// If no state mapping is open under this name, the caller gets Running.
+			// If no state mapping is open under this name, the caller gets Closed.
 			if(hFileMap==IntPtr.Zero)
-				return DesignState.Running;
+				return DesignState.Closed;
 
 			IntPtr hView=MapViewOfFile(hFileMap,FILE_MAP_ALL_ACCESS,0,0,0);
 			int[] pData=new int[1];
@@ -711,12 +723,16 @@ namespace C1.Data.Design
 		private const uint FILE_MAP_READ=0x0004;
 		private const uint FILE_MAP_ALL_ACCESS=0x000f001f;
 
+		/// <summary>
+		/// Same numbering as the component side's SharedMemoryChannel.ChannelState: the state is
+		/// one int in the state mapping.
+		/// </summary>
 		internal enum DesignState : int
 		{
-			Unset,
-			Starting,
-			Running,
-			Stopped
+			Idle,
+			Requested,
+			Closed,
+			Completed
 		}
 
 		[DllImport("Kernel32.dll", CharSet=CharSet.Unicode)] 

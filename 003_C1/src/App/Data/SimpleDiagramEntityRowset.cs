@@ -63,7 +63,7 @@ namespace App.Data
 
         internal override void RemoveRowObj(int rowNo)
         {
-            Rows.RemoveAt(rowNo);
+            Rows.PurgeItemAt(rowNo);
         }
 
         internal override void DeleteRow(InternalRowset source, int rowNo, bool finalRemove, bool finalWithFixup)

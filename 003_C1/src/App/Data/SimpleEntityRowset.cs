@@ -193,7 +193,7 @@ namespace App.Data
 
         internal override void RemoveRowObj(int rowNo)
         {
-            Rows.RemoveAt(rowNo);
+            Rows.PurgeItemAt(rowNo);
         }
 
         internal override void PreparePrimaryKey()

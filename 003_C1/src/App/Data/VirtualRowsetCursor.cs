@@ -499,7 +499,7 @@ namespace App.Data
 				if (withDataset) {
 					DiagramRowsetLoader builder = new DiagramRowsetLoader (scCurrent);
 					builder.BuildDiagram ();
-					scCurrent.RowsetSession.ResetFieldTreeIndexes (true);
+					scCurrent.RowsetSession.PrepareAll (true);
 				}
 			}
 		}
@@ -543,9 +543,9 @@ namespace App.Data
 				}
 			}
 			finally {
-				// Runs even when building the synchronizer throws, so the temporary rowset session is
-				// always returned to its normal storage.
-				scCurrent.RowsetSession.RestoreSession ();
+				// Runs even when building the synchronizer throws, so the temporary rowset session
+				// always gives up the fetched rows, which the synchronizer holds as its own copy.
+				scCurrent.RowsetSession.ClearAll ();
 			}
 			return vmf;
 		}
@@ -574,7 +574,7 @@ namespace App.Data
 				}
 			}
 			finally {
-				scBackground.RowsetSession.RestoreSession ();
+				scBackground.RowsetSession.ClearAll ();
 			}
 			return vmf;
 		}

@@ -114,4 +114,49 @@ namespace App.Data
 	}
 
 	#endregion 
+
+	#region LateBindingIC1ComplexBoundControl
+
+	/// <summary>
+	/// Calls a bound control that implements an interface named IC1ComplexBoundControl from another
+	/// assembly, by reflection on that interface.
+	/// </summary>
+	internal class LateBindingIC1ComplexBoundControl : IC1ComplexBoundControl
+	{
+		private object _control;
+		private Type _interface;
+
+		private LateBindingIC1ComplexBoundControl(object control, Type controlInterface)
+		{
+			_control = control;
+			_interface = controlInterface;
+		}
+
+		/// <summary>
+		/// Returns null for a control without such an interface.
+		/// </summary>
+		internal static IC1ComplexBoundControl NewLateBindingIC1ComplexBoundControl(object control)
+		{
+			Type controlInterface = control.GetType().GetInterface(typeof(IC1ComplexBoundControl).Name);
+			if (controlInterface == null)
+				return null;
+			return new LateBindingIC1ComplexBoundControl(control, controlInterface);
+		}
+
+		public int GetFirstVisibleRow()
+		{
+			return (int)_interface.GetMethod("GetFirstVisibleRow").Invoke(_control, null);
+		}
+
+		public int GetVisibleRowCount()
+		{
+			return (int)_interface.GetMethod("GetVisibleRowCount").Invoke(_control, null);
+		}
+
+		public void ScrollToRow(int firstVisibleRow, int rowCount)
+		{
+			_interface.GetMethod("ScrollToRow").Invoke(_control, new object[] { firstVisibleRow, rowCount });
+		}
+	}
+	#endregion
 }

@@ -342,7 +342,7 @@ namespace App.Data
         internal void NotifyListChanged(LoadState bindingSourceTypeAndFlag, ListChangedType type, int index)
         {
             // No notification at all is sent while the session flag is set.
-            if (rowset.Session.esb)
+            if (rowset.Session.NotificationsSuppressed)
                 return;
 
             DataItem row = null;
@@ -391,7 +391,7 @@ namespace App.Data
 
             // notify dependent property descriptors
             if (type == ListChangedType.ItemChanged && index != -1 && row.ChildLinks != null)
-                row.ChildLinks.cwh(type);
+                row.ChildLinks.FireChangeNotification(type);
 
             // notify ProxyRowsets, so corresponding SourceBindingSource in bound controls know about changes
             object[] bindingSourcesAndProxyRowsets;

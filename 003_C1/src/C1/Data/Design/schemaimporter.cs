@@ -360,7 +360,9 @@ namespace C1.Data.Design
                     break;
 
                 case ConnectionTypeEnum.Custom:
-                    connection = new C1CustomConnection();
+                    // A custom connection names its provider in the connection object, not in the
+                    // string, so the importer's connection supplies it when set.
+                    connection = _connection != null ? (Connection)_connection.Clone() : new C1CustomConnection();
                     break;
 
                 default:

@@ -38,6 +38,7 @@ namespace C1.Data.Designer
 		public void Open ()
 		{
 			m_si = new SchemaImporter (m_schema, m_connection.ConnectionType);
+			m_si.Connection = m_connection;
 			m_si.TableTypes.SetCheckedIndices(m_importObjects);
 			m_si.Open (m_connection.ConnectionString);
 		}

@@ -22,6 +22,11 @@ namespace C1.Data.Designer
 			Init(imageIndex, str, tag, tag2);
 		}
 
+		public DiffNode(int imageIndex, string str, object tag, object tag1, object tag2)
+		{
+			Init(imageIndex, str, tag, tag1, tag2);
+		}
+
 		public DiffNode()
 		{
 		}

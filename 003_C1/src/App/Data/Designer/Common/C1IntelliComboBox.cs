@@ -5,7 +5,6 @@ namespace C1.Data.Designer.Common
 	using System.ComponentModel;
 	using System.Windows.Forms;
 	using System.Collections;
-	using System.Runtime.InteropServices;
 
 	#region class C1IntelliComboBox
 	/// <summary>
@@ -21,12 +20,6 @@ namespace C1.Data.Designer.Common
 		private bool _processed = false;
 		private ArrayList _matches = new ArrayList();
 		private ListPair _valuePair = new ListPair("", "");
-		/// <summary>
-		/// Posted rather than sent, so Text is set after the combo box has finished its own
-		/// selection handling, which would otherwise overwrite it.
-		/// </summary>
-		private int WM_COMBOBOXSELECTED = WM_USER + 1;
-		private const int WM_USER = 0x400;
 		private string _selectedValue = "";
 		#region "ListPair"
 		public class ListPair
@@ -92,15 +85,9 @@ namespace C1.Data.Designer.Common
 		{
 			components = new System.ComponentModel.Container();
 		}
-		[DllImport("USER32.DLL")]
-		internal static extern int PostMessage(IntPtr hWnd, int uMsg, int wParam, int lParam);
-		protected override void WndProc(ref System.Windows.Forms.Message m)
+		private void SetSelectedValueText()
 		{
-			base.WndProc (ref m);
-			if( m.Msg == WM_COMBOBOXSELECTED)
-			{
-				Text = _selectedValue;
-			}
+			Text = _selectedValue;
 		}
 		protected override void OnSelectedIndexChanged(System.EventArgs e)
 		{
@@ -111,7 +98,9 @@ namespace C1.Data.Designer.Common
 				return;
 			ListPair p = (ListPair)SelectedItem;
 			this._selectedValue = p.Value as string;
-			PostMessage(Handle, WM_COMBOBOXSELECTED,0,0);
+			// Queued rather than run now, so Text is set after the combo box has finished its own
+			// selection handling, which would otherwise overwrite it.
+			BeginInvoke(new MethodInvoker(SetSelectedValueText));
 			_processed = true;
 		}
 		protected override void OnKeyUp(System.Windows.Forms.KeyEventArgs e)

@@ -198,7 +198,7 @@ namespace C1.Data.Designer.Gui
 				| System.Windows.Forms.AnchorStyles.Right)));
 			this.TitleLabel.Location = new System.Drawing.Point(6, 6);
 			this.TitleLabel.Name = "label1";
-			this.TitleLabel.Size = new System.Drawing.Size(124, 13);
+			this.TitleLabel.Size = new System.Drawing.Size(124, 16);
 			this.TitleLabel.TabIndex = 2;
 			this.TitleLabel.Text = "label_1";
 			this.TitleLabel.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
@@ -606,15 +606,18 @@ namespace C1.Data.Designer.Gui
 		public void RefreshFieldsList()
 		{
 			// Rebuilds the list from the entity's field collection; in composite mode each view
-			// field also gets a check state from the composite table mappings.
+			// field also gets a check state from the composite table mappings. Drawing waits for
+			// EndUpdate, so no item is drawn before its tag is set.
 			this._bUpdatingFieldsList = true;
 			ListBox listFields = (this.ComplexEntityMode)? this.listFields2: this.listFields;
+			listFields.BeginUpdate();
 			listFields.Items.Clear();
 			if (this._entity is Table)
 			{
 				Table table = (Table)this._entity;
 				for (int i = 0; i < table.Fields.Count; ++i)
 					listFields.Items.Add(table.Fields[i]);
+				listFields.EndUpdate();
 				this.OnSizeUpdated();
 				this._bUpdatingFieldsList = false;
 				return;
@@ -661,6 +664,7 @@ namespace C1.Data.Designer.Gui
 					listFields2.SetItemCheckState(i, checkValue);
 				}
 			}
+			listFields.EndUpdate();
 			// visual
 			this.OnSizeUpdated();
 			this._bUpdatingFieldsList = false;

@@ -479,26 +479,24 @@ namespace C1.Data.Designer.Gui
             if (ctrl1 != null)
             {
                 newKey = parentKey.CreateSubKey("Control1");
-                if (ctrl1 is DockPanel)
-                {
-                    DockPanel dockC = (ctrl1 as DockPanel);
-                    dockC.SaveClientDimentions(regKey + "\\Control1");
-                }
                 newKey.SetValue("Left", ctrl1.Left);
                 newKey.SetValue("Top", ctrl1.Top);
                 newKey.SetValue("Right", ctrl1.Right);
                 newKey.SetValue("Bottom", ctrl1.Bottom);
                 newKey.SetValue("Visible", ctrl1.Visible);
                 newKey.Close();
+                // A nested panel saves into the same key, so it runs once this handle is closed:
+                // Mono's registry shares one handle per key, and closing it in the nested call
+                // would leave newKey unusable.
+                if (ctrl1 is DockPanel)
+                {
+                    DockPanel dockC = (ctrl1 as DockPanel);
+                    dockC.SaveClientDimentions(regKey + "\\Control1");
+                }
             }
             if (ctrl2 != null)
             {
                 newKey = parentKey.CreateSubKey("Control2");
-                if (ctrl2 is DockPanel)
-                {
-                    DockPanel dockC = (ctrl2 as DockPanel);
-                    dockC.SaveClientDimentions(regKey + "\\Control2");
-                }
 
                 newKey.SetValue("Left", ctrl2.Left);
                 newKey.SetValue("Top", ctrl2.Top);
@@ -506,6 +504,12 @@ namespace C1.Data.Designer.Gui
                 newKey.SetValue("Bottom", ctrl2.Bottom);
                 newKey.SetValue("Visible", ctrl2.Visible);
                 newKey.Close();
+                // As for Control1, saved once newKey is closed.
+                if (ctrl2 is DockPanel)
+                {
+                    DockPanel dockC = (ctrl2 as DockPanel);
+                    dockC.SaveClientDimentions(regKey + "\\Control2");
+                }
             }
             parentKey.Close();
         }

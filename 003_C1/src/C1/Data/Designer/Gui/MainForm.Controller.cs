@@ -484,6 +484,15 @@ namespace C1.Data.Designer.Gui
 		}
 
 		/// <summary>
+		/// Clears the verification results in the Output window; they may point at objects that
+		/// have just been removed.
+		/// </summary>
+		internal void ClearAlertList()
+		{
+			MainForm.Current.OutputWindow.VerificationTree.Nodes.Clear();
+		}
+
+		/// <summary>
 		/// Retrieval applies only to DataSetDef views bound to a table. A view with no fields is
 		/// filled without asking. Otherwise the user must confirm replacing the existing fields.
 		/// </summary>

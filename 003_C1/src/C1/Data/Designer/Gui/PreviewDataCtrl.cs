@@ -142,9 +142,10 @@ namespace C1.Data.Designer.Gui
 
 				// Fill
 				FilterConditions fcs= null;
-				// A one-column filter table gives per-view conditions on the table view (null when
-				// the target is a data set definition); two columns give a pair per row. Rows with
-				// null or DBNull values are skipped.
+				// A one-column filter table gives conditions on the previewed table's view; two
+				// columns give a view name and condition per row. Views are named through the data
+				// set, whose schema is a copy of previewSchema. Rows with null or DBNull values are
+				// skipped.
 				if (filterTable != null && filterTable.Rows.Count > 0)
 				{
 					fcs = new FilterConditions();
@@ -155,7 +156,7 @@ namespace C1.Data.Designer.Gui
 							object v = filterTable.Rows[i][0];
 							if (v != null && v != DBNull.Value)
 							{
-								FilterCondition fc = new FilterCondition(tableView, v.ToString());
+								FilterCondition fc = new FilterCondition(previewDataSet, tableView.Name, v.ToString());
 								fcs.Add(fc);
 							}
 						}

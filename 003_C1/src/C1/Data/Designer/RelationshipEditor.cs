@@ -1,0 +1,69 @@
+using C1.Data.Designer.Gui;
+using C1.Data.SchemaObjects;
+using App.Data;
+
+using System;
+using System.ComponentModel;
+using System.Drawing.Design;
+using System.Windows.Forms.Design;
+using C1.Data.Designer.Design;
+
+namespace C1.Data.Designer
+{
+	/// <summary>
+	/// Drop-down editor for the relation of a view relation: lists the schema relations between
+	/// the tables of its parent and child views, in either direction.
+	/// </summary>
+	public class RelationshipEditor : UITypeEditor
+	{
+		public RelationshipEditor()
+		{}
+
+		public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context)
+		{
+			if (context != null && context.Instance != null)
+				return UITypeEditorEditStyle.DropDown;
+
+			return base.GetEditStyle (context);
+		}
+
+		public override bool GetPaintValueSupported(ITypeDescriptorContext context)
+		{
+			if (context != null && context.Instance != null)
+				return context.PropertyDescriptor.GetValue(context.Instance) != null;
+
+			return base.GetPaintValueSupported (context);
+		}
+
+		public override void PaintValue(PaintValueEventArgs e)
+		{
+			e.Graphics.DrawImage(MainForm.Current.MainImages.Images[Consts.ErrorCode12], e.Bounds);
+		}
+
+		/// <summary>
+		/// A view relation with no parent or child view gets an empty list and keeps its value.
+		/// </summary>
+		public override object EditValue( ITypeDescriptorContext context, IServiceProvider provider, object value )
+		{
+			if (context == null || provider == null || !(context.Instance is ViewRelation))
+				return value;
+
+			IWindowsFormsEditorService service = (IWindowsFormsEditorService)provider.GetService(typeof(IWindowsFormsEditorService));
+			if (service == null)
+				return value;
+
+			ViewRelation viewRelation = (ViewRelation)context.Instance;
+			EntityItemEditorCtrl list = new EntityItemEditorCtrl();
+			list.Service = service;
+			// The views must be set before ItemType, which fills the list.
+			list.ParentDiagramEntity = viewRelation.Parent;
+			list.ChildDiagramEntity = viewRelation.Child;
+			list.ItemType = Consts.ErrorCode12;
+			list.SelectedObject = value;
+
+			service.DropDownControl(list);
+
+			return list.SelectedObject;
+		}
+	}
+}
