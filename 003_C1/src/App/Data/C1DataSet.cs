@@ -1059,7 +1059,11 @@ namespace App.Data
 
 				DataSet tds = new DataSet();
 				tds.Locale = System.Globalization.CultureInfo.InvariantCulture;
-				tds.ReadXmlSchema(reader);
+				// Each schema is read through a reader of its own element: on the whole reader
+				// ReadXmlSchema goes on into the next sibling schema and fails on its second
+				// NewDataSet element.
+				reader.MoveToContent();
+				tds.ReadXmlSchema(reader.ReadSubtree());
 				// Moves past the end of the first schema so the next ReadXmlSchema starts at the
 				// second one.
 				reader.Read();
@@ -1092,7 +1096,8 @@ namespace App.Data
 
 				tds = new DataSet();
 				tds.Locale = System.Globalization.CultureInfo.InvariantCulture;
-				tds.ReadXmlSchema(reader);
+				reader.MoveToContent();
+				tds.ReadXmlSchema(reader.ReadSubtree());
 				reader.Read();
 
 				foreach (DictionaryEntry dx in tds.ExtendedProperties)

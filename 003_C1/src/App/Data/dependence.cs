@@ -699,7 +699,7 @@ namespace App.Data
 						return;
 					}
 					int j = result.CompareValue(exValue);
-					if ((_obj == DataTypeCode.Max && j > 0) || (_obj == DataTypeCode.Min && j < 0))
+					if ((_obj == DataTypeCode.Max && j < 0) || (_obj == DataTypeCode.Min && j > 0))
 					{
 						result.CopyFrom(exValue);
 					}

@@ -12,7 +12,9 @@ namespace C1.Data.Designer
 {
 	/// <summary>
 	/// Drop-down editor for the relation of a view relation: lists the schema relations between
-	/// the tables of its parent and child views, in either direction.
+	/// the tables of its parent and child views, in either direction. For the simple relation of
+	/// a composite relation it lists the relations between its ends (on a composite end, the
+	/// tables of its views).
 	/// </summary>
 	public class RelationshipEditor : UITypeEditor
 	{
@@ -45,19 +47,27 @@ namespace C1.Data.Designer
 		/// </summary>
 		public override object EditValue( ITypeDescriptorContext context, IServiceProvider provider, object value )
 		{
-			if (context == null || provider == null || !(context.Instance is ViewRelation))
+			if (context == null || provider == null || !(context.Instance is ViewRelation || context.Instance is CompositeRelation))
 				return value;
 
 			IWindowsFormsEditorService service = (IWindowsFormsEditorService)provider.GetService(typeof(IWindowsFormsEditorService));
 			if (service == null)
 				return value;
 
-			ViewRelation viewRelation = (ViewRelation)context.Instance;
+			ViewRelation viewRelation = context.Instance as ViewRelation;
 			EntityItemEditorCtrl list = new EntityItemEditorCtrl();
 			list.Service = service;
-			// The views must be set before ItemType, which fills the list.
-			list.ParentDiagramEntity = viewRelation.Parent;
-			list.ChildDiagramEntity = viewRelation.Child;
+			// The views or tables must be set before ItemType, which fills the list.
+			if (viewRelation != null)
+			{
+				list.ParentDiagramEntity = viewRelation.Parent;
+				list.ChildDiagramEntity = viewRelation.Child;
+			}
+			else
+			{
+				list.ParentTable = ((CompositeRelation)context.Instance).Parent;
+				list.ChildTable = ((CompositeRelation)context.Instance).Child;
+			}
 			list.ItemType = Consts.ErrorCode12;
 			list.SelectedObject = value;
 

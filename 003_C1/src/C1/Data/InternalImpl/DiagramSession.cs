@@ -1047,6 +1047,12 @@ namespace C1.Data.InternalImpl
 			bool prevWriteStateCSForEmbedded = exposedData.EnforceConstraints;
 			exposedData.EnforceConstraints = false;
 
+			// Applied rows are removed from the result below: its relations must not delete their
+			// child rows with them (the result is disposed afterwards).
+			foreach ( DataRelation relation in exposedDataSet.Relations )
+				if ( relation.ChildKeyConstraint != null )
+					relation.ChildKeyConstraint.DeleteRule = Rule.None;
+
 			ArrayList updatedRowsets = new ArrayList();
 
 			foreach ( DataTable uploadedTable in exposedDataSet.Tables )

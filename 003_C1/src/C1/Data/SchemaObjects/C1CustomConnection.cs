@@ -70,7 +70,8 @@ namespace C1.Data.SchemaObjects
 				if (m_nativeType == null)
 					m_nativeType = Type.GetType(info.NativeTypeTypeName, false);
 			}
-			m_dataAdapterType = asm.GetType(info.DataAdapterTypeName, false);
+			if (info.DataAdapterTypeName != null && info.DataAdapterTypeName.Length > 0)
+				m_dataAdapterType = asm.GetType(info.DataAdapterTypeName, false);
 			m_commandType = asm.GetType(info.CommandTypeName, false);
 			
 			// The connection, command and parameter types are required. The adapter type may stay

@@ -35,10 +35,19 @@ namespace C1.Data.Designer.Common
 			}
 		}
 
+		/// <summary>
+		/// Before the control has a window the tab control takes the index without raising
+		/// SelectedIndexChanged, so TabChanged is raised here then.
+		/// </summary>
 		public int SelectedTabIndex
 		{
 			get { return SelectedIndex; }
-			set { SelectedIndex = value; }
+			set
+			{
+				SelectedIndex = value;
+				if (!IsHandleCreated && TabChanged != null)
+					TabChanged(this, EventArgs.Empty);
+			}
 		}
 
 		protected override void OnSelectedIndexChanged(EventArgs e)
