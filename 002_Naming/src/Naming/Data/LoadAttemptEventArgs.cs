@@ -3,7 +3,7 @@ using System.Data.OleDb;
 using System.Windows.Forms;
 using System.Web;
 
-namespace Naming.Data
+namespace C1.Data
 {
 	/// <summary>
 	/// Event data describing a named attempt with attached user data.

@@ -3,8 +3,9 @@ using System.Collections;
 using System.Collections.Specialized;
 using System.Globalization;
 using System.Runtime.CompilerServices;
+using App.Data;
 
-namespace Naming.Data
+namespace C1.Data
 {
 	/// <summary>
 	/// Creates unique identifier names and parses names, sort items and connection strings.

@@ -1,4 +1,4 @@
-namespace Naming.Data
+namespace C1.Data
 {
 	/// <summary>
 	/// Handlers set Handled to accept the candidate, or supply AttemptName to propose another.

@@ -1,4 +1,4 @@
-namespace Util.Localization
+namespace C1.Util.Localization
 {
 	using System;
 	using System.Collections;
@@ -301,7 +301,7 @@ namespace Util.Localization
 				selectSqlEditorStrings.Add("OK", "OK");
 				// SQL keywords are not translated, and key and value both keep the trailing space.
 				selectSqlEditorStrings.Add("SELECT * FROM ", "SELECT * FROM ");
-				selectSqlEditorStrings.Add("SelectCommandText property", "SelectCommandTextプロパティy");
+				selectSqlEditorStrings.Add("SelectCommandText property", "SelectCommandTextプロパティ");
 				selectSqlEditorStrings.Add("SQL statement:", "SQL文：");
 				Hashtable tableDesignerStrings = new Hashtable();
 				tableDesignerStrings.Add("+", "+");

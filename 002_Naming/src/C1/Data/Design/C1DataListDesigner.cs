@@ -10,8 +10,9 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 
-using Naming.Data;
+using C1.Data;
 using C1.Data.SchemaObjects;
+using App.Data;
 
 using Microsoft.Win32;
 
@@ -364,10 +365,11 @@ namespace C1.Data.Design
 
 		DesignerVerb _verbWizard;
 		BusinessLogicForm _businessLogicForm;
-		internal SchemaComponentDesigner()
+		public SchemaComponentDesigner()
 		{
 		}
 
+#if CONVERSION_WIZARD
 		internal void ShowConversionWizard(object sender, EventArgs e)
 		{
 			IWindowsFormsEditorService edSvc =
@@ -383,6 +385,7 @@ namespace C1.Data.Design
 				f.ShowDialog();
 			}
 		}
+#endif
 
 		public override System.Collections.ICollection AssociatedComponents
 		{
@@ -421,7 +424,7 @@ namespace C1.Data.Design
 					a2.Add(item.Name);
 				}
 			}
-			_businessLogicForm.Initialize(this, Component.Site.Name, a1,a2);
+			_businessLogicForm.ShowLists(this, Component.Site.Name, a1,a2);
 			_businessLogicForm.Show();
 		}//end_of_ShowBusinessLogicForm
 
@@ -515,7 +518,7 @@ namespace C1.Data.Design
 		System.Windows.Forms.Timer _timer = null;
 		SharedMemoryChannel _shadowCopy = null;
 
-		internal SchemaDefDesigner()
+		public SchemaDefDesigner()
 		{
 		}// End of Constructor
 
@@ -566,7 +569,7 @@ namespace C1.Data.Design
 			ArrayList deleteComponents = new ArrayList();
 
 			// Build Component List
-			ComponentCollection componentsCol = this.Component.Container.Components;
+			ComponentCollection componentsCol = this.Component.Site.Container.Components;
 			foreach(IComponent item in componentsCol)
 			{
 				// We do nothing for the components that not refer to Schema Component or Schema Ref Component
@@ -669,7 +672,7 @@ namespace C1.Data.Design
 			C1SchemaDef schemaDef = SchemaDef;
 			if(schemaDef == null)
 				return;
-			schemaDef.DataObjectsAssemblyFlags = DataObjectsAssemblyFlags.Connection | DataObjectsAssemblyFlags.DataSet;
+			schemaDef.DataObjectsAssemblyFlags = DataObjectsAssemblyFlags.DataSetNamespaces | DataObjectsAssemblyFlags.StaticNameFields;
 		}
 
 		public override DesignerVerbCollection Verbs
@@ -686,8 +689,10 @@ namespace C1.Data.Design
 				if(verbReadFromCode == null)
 					verbReadFromCode = new DesignerVerb(DesignStrings.CreateBusinessLogicComponentsText, new EventHandler(GenerateComponents));
 
+#if CONVERSION_WIZARD
 				if(verbWizard == null)
 					verbWizard = new DesignerVerb(DesignStrings.ConversionWizardMenuText, new EventHandler(ShowConversionWizard));
+#endif
 
 				// Verbs are inserted at fixed positions after the base verbs so the menu keeps its
 				// order; when the list is shorter they are appended instead.
@@ -709,10 +714,12 @@ namespace C1.Data.Design
 					else dvs.Add(ConversionVerb);
 				}
 
+#if CONVERSION_WIZARD
 				if(dvs.IndexOf(verbWizard) == -1)
 				{
 					dvs.Add(verbWizard);
 				}
+#endif
 				return dvs;
 			}
 		}//end_of_Verb
@@ -892,11 +899,13 @@ namespace C1.Data.Design
 					oldName = Path.GetFileName(newOptions.FullPathName);
 					// Rebuild happens only when the options name a folder and ask to recreate on
 					// save.
+#if SCHEMA_FILE_WRITER
 					if(oldPath != null && oldPath.Length > 0 && newOptions.RecreateOnSave)
 					{
 						SchemaFileWriter g = new SchemaFileWriter(((SchemaBase)this.SchemaDef).Schema, this.SchemaDef, oldGuidName, oldPath, oldName, newOptions);
 						g.GenerateAndCompileCodeFile();
 					}//end_of_if_Recreate
+#endif
 				}
 				catch(System.Exception e)
 				{

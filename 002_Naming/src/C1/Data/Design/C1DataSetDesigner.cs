@@ -10,8 +10,7 @@ using System.Xml;
 using ADODB;
 using Microsoft.Win32;
 using System.Reflection;
-using C1.Data.Express;
-using C1.Data.Express.Designers;
+using App.Data;
 using C1.Data.SchemaObjects;
 using System.Web.UI;
 
@@ -283,7 +282,7 @@ namespace C1.Data.Design
 			else 
 			{
 				// for Data
-				C1.Data.C1DataSet ds = context.Instance as C1.Data.C1DataSet;
+				App.Data.C1DataSet ds = context.Instance as App.Data.C1DataSet;
 				if (ds == null)
 				{
 					// A wrapper without an InternalDataSet property makes pi null, and the call

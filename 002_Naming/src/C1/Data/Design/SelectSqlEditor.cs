@@ -7,8 +7,7 @@ using System.Windows.Forms.Design;
 
 using ADODB;
 
-using C1.Data.Express;
-using C1.Data.Express.Designers;
+using App.Data;
 
 using C1.Data.SchemaObjects;
 
@@ -89,14 +88,14 @@ namespace C1.Data.Design
 				// caption changes.
 				if (context.Instance is SqlDialectInfo)
 					editorForm.Text = CommonConst.strLastIdentitySelectCmdCaption;
-				editorForm.tbSql.Text = value != null ? value.ToString() : "";
+				editorForm.SqlTextBox.Text = value != null ? value.ToString() : "";
 
 				// The text is returned only when OK was pressed and it differs from the old value;
 				// otherwise the old value stays.
 				if (editorForm.ShowDialog() == DialogResult.OK &&
-					!editorForm.tbSql.Text.Equals(value))
+					!editorForm.SqlTextBox.Text.Equals(value))
 				{
-					return editorForm.tbSql.Text;
+					return editorForm.SqlTextBox.Text;
 				}
 				else
 					return value;
@@ -106,7 +105,7 @@ namespace C1.Data.Design
 		private CommandTypeEnum GetCommandType(object instance)
 		{
 			if (instance == null)
-				return CommandTypeEnum.Sql;
+				return CommandTypeEnum.Text;
 
 			IExpressTable express = instance as IExpressTable;
 			if (express != null)
@@ -121,15 +120,15 @@ namespace C1.Data.Design
 					return entity.SelectCommandType;
 				}
 			}
-			return CommandTypeEnum.Sql;
+			return CommandTypeEnum.Text;
 		}
 
 		private C1.Data.SchemaObjects.ConnectionTypeEnum GetConnectionType(object instance)
 		{
-			// With no instance, or no connection, MSAccess is the connection type assumed and the
+			// With no instance, or no connection, OleDb is the connection type assumed and the
 			// connection string is empty.
 			if (instance == null)
-				return ConnectionTypeEnum.MSAccess;
+				return ConnectionTypeEnum.OleDb;
 
 			IExpressTable express = instance as IExpressTable;
 			if (express != null)
@@ -140,7 +139,7 @@ namespace C1.Data.Design
 				if (entity != null && entity.Connection != null)
 					return entity.Connection.ConnectionType;
 			}
-			return ConnectionTypeEnum.MSAccess;
+			return ConnectionTypeEnum.OleDb;
 		}
 
 		private string GetInternalConnectionString(object instance)

@@ -10,10 +10,12 @@ using System.Globalization;
 using ADODB;
 using Microsoft.Win32;
 using System.Reflection;
+#if EXPRESS_COMPONENTS
 using C1.Data.Express;
-using C1.Data.Express.Designers;
+#endif
 using C1.Data.SchemaObjects;
-using Naming.Data;
+using C1.Data;
+using App.Data;
 
 namespace C1.Data.Design
 {
@@ -71,9 +73,9 @@ namespace C1.Data.Design
 			}
 
 			DbTable table = SchemaTable;
-			// Only tables whose data mode is DataAdapter can carry an adapter; the message differs
+			// Only tables whose data mode is SqlBased can carry an adapter; the message differs
 			// for the two component kinds.
-			if (table == null || table.DataMode != DataModeEnum.DataAdapter)
+			if (table == null || table.DataMode != DataModeEnum.SqlBased)
 			{
 				if (m_component is C1TableLogic)
 					throw new C1DataException(DesignStrings.C1TableLogicAdapterNotice);
@@ -169,8 +171,10 @@ namespace C1.Data.Design
 			// component already owns.
 			if (m_component is C1TableLogic)
 				((C1TableLogic)m_component).DataAdapter = adapter;
+#if EXPRESS_COMPONENTS
 			else
 				((C1ExpressTable)m_component).DataAdapter = adapter;
+#endif
 
 			// run the adapter's own configuration wizard
 			IDesigner adapterDesigner = host.GetDesigner((IComponent)adapter);
@@ -194,7 +198,7 @@ namespace C1.Data.Design
 				if (isProcedure != (table.SelectCommandType == CommandTypeEnum.StoredProcedure) ||
 					adapter.SelectCommand.CommandText != table.SelectCommandText)
 				{
-					table.SelectCommandType = isProcedure ? CommandTypeEnum.StoredProcedure : CommandTypeEnum.Sql;
+					table.SelectCommandType = isProcedure ? CommandTypeEnum.StoredProcedure : CommandTypeEnum.Text;
 					table.SelectCommandText = adapter.SelectCommand.CommandText;
 					if (SchemaDef != null)
 						SchemaDef.DirtySchemaXml = true;
@@ -256,9 +260,11 @@ namespace C1.Data.Design
 
 		private void OnComponentChanged(object sender, ComponentChangedEventArgs e)
 		{
+#if EXPRESS_COMPONENTS
 			// Express tables that are not SQL based have no select query to keep in sync.
 			if (m_component is C1ExpressTable && !C1ExpressDesignTimeHelper.IsSqlBased((C1ExpressTable)m_component))
 				return;
+#endif
 
 			if (DataAdapter == null || e.Component == null || e.Component != (object)DataAdapter.SelectCommand)
 				return;
@@ -285,7 +291,7 @@ namespace C1.Data.Design
 			else if (e.Member.Name == "CommandType" && e.NewValue is CommandType)
 			{
 				table.SelectCommandType = (CommandType)e.NewValue == CommandType.StoredProcedure ?
-					CommandTypeEnum.StoredProcedure : CommandTypeEnum.Sql;
+					CommandTypeEnum.StoredProcedure : CommandTypeEnum.Text;
 				if (schemaDef != null)
 					schemaDef.DirtySchemaXml = true;
 			}
@@ -298,9 +304,11 @@ namespace C1.Data.Design
 				C1TableLogic logic = m_component as C1TableLogic;
 				if (logic != null)
 					return logic.DataAdapter;
+#if EXPRESS_COMPONENTS
 				C1ExpressTable express = m_component as C1ExpressTable;
 				if (express != null)
 					return express.DataAdapter;
+#endif
 				return null;
 			}
 		}
@@ -309,8 +317,10 @@ namespace C1.Data.Design
 		{
 			get
 			{
+#if EXPRESS_COMPONENTS
 				if (m_component is C1ExpressTable)
 					return DesignStrings.ProductName;
+#endif
 				return DesignStrings.DataObjectsTitle;
 			}
 		}
@@ -319,8 +329,10 @@ namespace C1.Data.Design
 		{
 			get
 			{
+#if EXPRESS_COMPONENTS
 				if (m_component is C1ExpressTable)
 					return null;
+#endif
 				return ((C1TableLogic)m_component).Schema;
 			}
 		}
@@ -329,6 +341,7 @@ namespace C1.Data.Design
 		{
 			get
 			{
+#if EXPRESS_COMPONENTS
 				if (m_component is C1ExpressTable)
 				{
 					TableView tableView = ((C1ExpressTable)m_component).TableView;
@@ -336,6 +349,7 @@ namespace C1.Data.Design
 						return null;
 					return tableView.Table as DbTable;
 				}
+#endif
 				if (SchemaDef == null)
 					return null;
 				C1.Data.SchemaObjects.Schema schema = SchemaDef.Schema;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-namespace Naming.Data.Design
+namespace C1.Data.Design
 {
 		/// <summary>
 		/// Top-most tool window listing tables and datasets. Choosing an item selects it in the

@@ -2,7 +2,7 @@ using System.Globalization;
 using System.Runtime.Remoting;
 using Microsoft.Win32;
 
-namespace Naming.Data.Design
+namespace C1.Data.Design
 	{
 	public class ClrServices
 	{

@@ -1,10 +1,13 @@
 using System.ComponentModel.Design.Serialization;
 using System.CodeDom;
 using System.ComponentModel;
-using Naming.Data;
-using Naming.Data.Express;
+using C1.Data;
+#if EXPRESS_COMPONENTS
+using C1.Data.Express;
+#endif
+using App.Data;
 
-namespace Naming.Data.Design
+namespace C1.Data.Design
 {
 	/// <summary>
 	/// Serializes schema components, storing their XML data in resources and
@@ -55,6 +58,7 @@ namespace Naming.Data.Design
 				//
 				this.SerializeResource(manager, component.Site.Name + ".SerializedDesignTimeOptionsXML", (component as C1SchemaDef).SerializedDesignTimeOptionsXML);
 			}
+#if EXPRESS_COMPONENTS
 			else if (component is C1ExpressTable)
 			{
 				C1ExpressTable et = (component as C1ExpressTable);
@@ -65,6 +69,7 @@ namespace Naming.Data.Design
 				C1ExpressConnection ec = (component as C1ExpressConnection);
 				this.SerializeResource(manager, component.Site.Name + ".SerializedSchemaXML", ec.SerializedSchemaXML);
 			}
+#endif
 
 			// This emits code like this.table1.SerializedSchemaXML =
 			// table1.GetSchemaFromResources(resources, "table1", this).

@@ -2,9 +2,9 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using Util.Localization;
+using C1.Util.Localization;
 
-namespace Naming.Data.Design
+namespace C1.Data.Design
 {
 	/// <summary>
 	/// Dialog for editing a select statement. OK and Cancel set DialogResult, so ShowDialog reports

@@ -40,7 +40,13 @@ namespace C1.Util.Localization
 				if(tables == null)
 				{
 					tables = new CultureTables();
+#if DESIGN_STRINGS
+					// The designers' assembly has tables of its own, which add keys LocalizationStrings
+					// adds too: the two never fill the same tables.
+					StringTableLoader.LoadJapaneseStrings(tables.Descriptions, tables.Categories, tables.Messages, tables.Forms, cultureName);
+#else
 					LocalizationStrings.FillJapaneseStrings(tables.Descriptions, tables.Categories, tables.Messages, tables.Forms, cultureName);
+#endif
 					tablesByCulture[cultureName] = tables;
 				}
 				return tables;

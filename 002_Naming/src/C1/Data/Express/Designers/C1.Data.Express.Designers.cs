@@ -7,12 +7,13 @@ using System.Drawing.Design;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms.Design;
-using Naming.Data;
+using C1.Data;
 using C1.Data.Design;
 using C1.Data.Express;
 using C1.Data.Express.InternalImpl;
 using C1.Data.SchemaObjects;
 using Interop.Msdasc;
+using App.Data;
 
 
 namespace C1.Data.Express.Designers
@@ -150,14 +151,14 @@ namespace C1.Data.Express.Designers
 					c1ExpressConnection = c1ExpressTable.ExpressConnection;
 				}
 			}
-			bool flag = this.gz(context, provider);
+			bool flag = this.EditValueCanStart(context, provider);
 			if (!flag)
 			{
 				return value;
 			}
 			this.connection = c1ExpressConnection;
 			this.uiService = (System.Windows.Forms.Design.IUIService)provider.GetService(typeof(System.Windows.Forms.Design.IUIService));
-			if (c1ExpressConnection.ConnectionType == C1.Data.SchemaObjects.ConnectionTypeEnum.BraveNewConnection)
+			if (c1ExpressConnection.ConnectionType == C1.Data.SchemaObjects.ConnectionTypeEnum.BorlandDataProvider)
 			{
 				Hashtable connections = BdpServices.GetConnections("");
 				IDictionaryEnumerator enumerator = connections.GetEnumerator();
@@ -174,12 +175,12 @@ namespace C1.Data.Express.Designers
 					{
 						text = stringValue;
 					}
-					this.hd(connStrProperty, stringValue);
+					this.AddItem(connStrProperty, stringValue);
 				}
 				// The entry with a null value is the custom item. Selecting it reaches
 				// OnSelectItem with a null selection, which opens the connection editor form.
-				this.hd(null, C1.Data.Design.DesignStrings.CustomItemText);
-				return this.hb(value, text);
+				this.AddItem(null, C1.Data.Design.DesignStrings.CustomItemText);
+				return this.UpdateValue(value, text);
 			}
 			IComponent ownerComponent = C1ExpressDesignTimeHelper.OwnDBConnection(c1ExpressConnection);
 			// The context is redirected so that the host's own editor sees the owning connection
@@ -213,8 +214,8 @@ namespace C1.Data.Express.Designers
 				}
 			}
 			base.FillListControl();
-			this.hd(null, C1.Data.Design.DesignStrings.EditConnectionItemText);
-			return this.ha(value);
+			this.AddItem(null, C1.Data.Design.DesignStrings.EditConnectionItemText);
+			return this.UpdateValue(value);
 		}
 		/// <summary>
 		/// need to override OnSelectItem
@@ -225,18 +226,18 @@ namespace C1.Data.Express.Designers
 		/// <param name="value">The value is the raw value of the expression property, if any.</param>
 		protected internal override void OnSelectItem(object selection, ref object value)
 		{
-			if (this.connection.ConnectionType == C1.Data.SchemaObjects.ConnectionTypeEnum.BraveNewConnection)
+			if (this.connection.ConnectionType == C1.Data.SchemaObjects.ConnectionTypeEnum.BorlandDataProvider)
 			{
 				if (null == selection)
 				{
 					BdpConnectionEditorForm bdpConnectionEditorForm = new BdpConnectionEditorForm();
-					bdpConnectionEditorForm.N1 = (string)this.EU;
+					bdpConnectionEditorForm.ConnectionString = (string)this.OriginalValue;
 					if (this.uiService.ShowDialog(bdpConnectionEditorForm) == System.Windows.Forms.DialogResult.OK)
 					{
-						value = bdpConnectionEditorForm.N1;
+						value = bdpConnectionEditorForm.ConnectionString;
 						return;
 					}
-					value = this.EU;
+					value = this.OriginalValue;
 					return;
 				}
 			}
@@ -255,9 +256,9 @@ namespace C1.Data.Express.Designers
 					try
 					{
 						this.isEditing = true;
-						obj = new ConnectionClass();
+						obj = new ADODB.ConnectionClass();
 						IConnection connection = (IConnection)obj;
-						string text = (string)this.EU;
+						string text = (string)this.OriginalValue;
 						C1.Data.SchemaObjects.ConnectionTypeEnum connectionType = this.connection.ConnectionType;
 						if (text.Length != 0)
 						{
@@ -268,9 +269,9 @@ namespace C1.Data.Express.Designers
 						else
 						{
 							// With an empty string, the dialog is seeded with a provider chosen by
-							// connection type: Oracle and OracleODBC share one provider, SqlServer
+							// connection type: Oracle and MSOracle share one provider, SqlServer
 							// has its own, and every other type falls back to Jet.
-							if (connectionType == C1.Data.SchemaObjects.ConnectionTypeEnum.Oracle || connectionType == C1.Data.SchemaObjects.ConnectionTypeEnum.OracleODBC)
+							if (connectionType == C1.Data.SchemaObjects.ConnectionTypeEnum.Oracle || connectionType == C1.Data.SchemaObjects.ConnectionTypeEnum.MSOracle)
 							{
 								connection.ConnectionString = CommonConst.strOracleProvider;
 							}
@@ -331,13 +332,13 @@ namespace C1.Data.Express.Designers
 		/// changed, this should return the same object it was passed.</returns>
 		public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
 		{
-			bool flag = this.gz(context, provider);
+			bool flag = this.EditValueCanStart(context, provider);
 			if (!flag)
 			{
 				return value;
 			}
 			this.FillListControl();
-			return this.ha(value);
+			return this.UpdateValue(value);
 		}
 		/// <summary>
 		/// Fill the ListBox content
@@ -349,12 +350,7 @@ namespace C1.Data.Express.Designers
 			IList values = Enum.GetValues(typeof(C1.Data.SchemaObjects.ConnectionTypeEnum));
 			for (int i = 0; i < names.Length; i++)
 			{
-				// The Empty member is left out of the list, so it cannot be chosen as a connection
-				// type.
-				if ((C1.Data.SchemaObjects.ConnectionTypeEnum)values[i] != C1.Data.SchemaObjects.ConnectionTypeEnum.Empty)
-				{
-					this.hd(values[i], names[i]);
-				}
+				this.AddItem(values[i], names[i]);
 			}
 		}
 	}
@@ -685,7 +681,7 @@ namespace C1.Data.Express.Designers
 			base.FillListControl();
 			for (int i = 0; i < this.Types.Count; i++)
 			{
-				this.hc(this.Types.GetTypeNameAt(i));
+				this.AddItem(this.Types.GetTypeNameAt(i));
 			}
 		}
 		/// <summary>
@@ -700,7 +696,7 @@ namespace C1.Data.Express.Designers
 		/// changed, this should return the same object it was passed.</returns>
 		public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
 		{
-			bool flag = this.gz(context, provider);
+			bool flag = this.EditValueCanStart(context, provider);
 			if (!flag)
 			{
 				return value;
@@ -712,7 +708,7 @@ namespace C1.Data.Express.Designers
 				return value;
 			}
 			this.FillListControl();
-			return this.ha(value);
+			return this.UpdateValue(value);
 		}
 	}
 	/// <summary>

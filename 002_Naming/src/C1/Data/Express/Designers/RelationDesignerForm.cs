@@ -208,9 +208,9 @@ namespace C1.Data.Express.Designers
 		}
 
 		/// <summary>
-		/// Builds the join picker with the parent fields in DG and the child fields in DH; returns
-		/// null when either side has no table or its table cannot be found, and preselects the join
-		/// at index unless index is -1.
+		/// Builds the join picker with the parent fields in cboSourceLeft and the child fields in
+		/// cboSourceRight; returns null when either side has no table or its table cannot be found,
+		/// and preselects the join at index unless index is -1.
 		/// </summary>
 		private AddJoinForm DisplayJoin(int index)
 		{
@@ -246,14 +246,14 @@ namespace C1.Data.Express.Designers
 				{
 					foreach(DataColumn f in dbTbl.Columns)
 					{
-						form.DG.Items.Add(f.ColumnName);
+						form.cboSourceLeft.Items.Add(f.ColumnName);
 					}
 				}
 				else
 				{
 					foreach(Field f in table.Fields)
 					{
-						form.DG.Items.Add(f.Name);
+						form.cboSourceLeft.Items.Add(f.Name);
 					}
 				}
 			}
@@ -290,14 +290,14 @@ namespace C1.Data.Express.Designers
 				{
 					foreach(DataColumn f in dbTbl.Columns)
 					{
-						form.DH.Items.Add(f.ColumnName);
+						form.cboSourceRight.Items.Add(f.ColumnName);
 					}
 				}
 				else
 				{
 					foreach(Field f in table.Fields)
 					{
-						form.DH.Items.Add(f.Name);
+						form.cboSourceRight.Items.Add(f.Name);
 					}
 				}
 			}
@@ -309,8 +309,8 @@ namespace C1.Data.Express.Designers
 			{
 				// IndexOf gives -1 for a field no longer present, which leaves that side
 				// unselected.
-				form.DG.SelectedIndex = form.DG.Items.IndexOf(currentRelation.Joins[index].ParentFieldName);
-				form.DH.SelectedIndex = form.DH.Items.IndexOf(currentRelation.Joins[index].ChildFieldName);
+				form.cboSourceLeft.SelectedIndex = form.cboSourceLeft.Items.IndexOf(currentRelation.Joins[index].ParentFieldName);
+				form.cboSourceRight.SelectedIndex = form.cboSourceRight.Items.IndexOf(currentRelation.Joins[index].ChildFieldName);
 			}
 			return form;
 		}
@@ -487,8 +487,8 @@ namespace C1.Data.Express.Designers
 			AddJoinForm addJoinForm = this.DisplayJoin(-1);
 			if (addJoinForm != null && addJoinForm.ShowDialog() == DialogResult.OK)
 			{
-				string parentFieldName = addJoinForm.DG.SelectedItem.ToString();
-				string childFieldName = addJoinForm.DH.SelectedItem.ToString();
+				string parentFieldName = addJoinForm.cboSourceLeft.SelectedItem.ToString();
+				string childFieldName = addJoinForm.cboSourceRight.SelectedItem.ToString();
 				 Table table=null;
 				CompositeTable compositeTable = null;
 				if (C1ExpressDesignTimeHelper.IsComposite(currentRelation.ParentTable) )
@@ -598,8 +598,8 @@ namespace C1.Data.Express.Designers
 			{
 				// The selected index is read before DisplayRelation runs, since it selects the
 				// first join; the saved index restores the selection afterwards.
-				currentRelation.Joins[joinsListBox.SelectedIndex].ParentFieldName = addJoinForm.DG.SelectedItem.ToString();
-				currentRelation.Joins[joinsListBox.SelectedIndex].ChildFieldName = addJoinForm.DH.SelectedItem.ToString();
+				currentRelation.Joins[joinsListBox.SelectedIndex].ParentFieldName = addJoinForm.cboSourceLeft.SelectedItem.ToString();
+				currentRelation.Joins[joinsListBox.SelectedIndex].ChildFieldName = addJoinForm.cboSourceRight.SelectedItem.ToString();
 				DisplayRelation();
 				joinsListBox.SelectedIndex = index;
 			}

@@ -1,6 +1,6 @@
-namespace Naming.Data.Express.Designers
+namespace C1.Data.Express.Designers
 {
-	public class C1ExpressConnectionComponentDesigner : Naming.Data.Design.BaseFormAwareDesigner
+	public class C1ExpressConnectionComponentDesigner : C1.Data.Design.BaseFormAwareDesigner
 	{
 		System.ComponentModel.Design.DesignerVerb editXSDVerb;
 		System.ComponentModel.Design.DesignerVerb relationsVerb;
@@ -19,13 +19,13 @@ namespace Naming.Data.Express.Designers
 
 				// This verb uses the edit-relations text and handler.
 				if (editXSDVerb==null)
-					editXSDVerb = new System.ComponentModel.Design.DesignerVerb(Naming.Data.Design.DesignStrings.EditRelationsMenuText, new System.EventHandler(EditVerbClicked));
+					editXSDVerb = new System.ComponentModel.Design.DesignerVerb(C1.Data.Design.DesignStrings.EditRelationsMenuText, new System.EventHandler(EditVerbClicked));
 				if(verbs.IndexOf(editXSDVerb)==-1)
 					verbs.Add(editXSDVerb);
 
 				// This verb uses the save-schema text and exports the connection's DataSet.
 				if (relationsVerb==null)
-					relationsVerb = new System.ComponentModel.Design.DesignerVerb(Naming.Data.Design.DesignStrings.SaveXmlSchemaMenuText, new System.EventHandler(RelationsVerbClicked));
+					relationsVerb = new System.ComponentModel.Design.DesignerVerb(C1.Data.Design.DesignStrings.SaveXmlSchemaMenuText, new System.EventHandler(RelationsVerbClicked));
 				if(verbs.IndexOf(relationsVerb)==-1)
 					verbs.Add(relationsVerb);
 
@@ -35,13 +35,13 @@ namespace Naming.Data.Express.Designers
 
 		internal void EditVerbClicked(object sender, System.EventArgs e)
 		{
-			Naming.Data.Express.C1ExpressConnection conn=this.Component as Naming.Data.Express.C1ExpressConnection;
+			C1.Data.Express.C1ExpressConnection conn=this.Component as C1.Data.Express.C1ExpressConnection;
 			ExpressDesignActions.EditRelations(conn);
 
 		}
 		internal void RelationsVerbClicked(object sender, System.EventArgs e)
 		{
-			Naming.Data.Design.C1DataSetDesigner.ExportToXml(((Naming.Data.Express.C1ExpressConnection)(this.Component)).DataSet);
+			C1.Data.Design.C1DataSetDesigner.ExportToXml(((C1.Data.Express.C1ExpressConnection)(this.Component)).DataSet);
 		}
 	} // class
 }

@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel.Design;
 
-namespace Naming.Data.Express.Designers
+namespace C1.Data.Express.Designers
 {
 	public class C1ExpressRelationsEditor : System.ComponentModel.Design.CollectionEditor
 	{
@@ -15,13 +15,13 @@ namespace Naming.Data.Express.Designers
 		/// </summary>
 		public override object EditValue(System.ComponentModel.ITypeDescriptorContext context, System.IServiceProvider provider, object value)
 		{
-			Naming.Data.Express.C1ExpressConnection component=context.Instance as Naming.Data.Express.C1ExpressConnection;
+			C1.Data.Express.C1ExpressConnection component=context.Instance as C1.Data.Express.C1ExpressConnection;
 
 			if (component==null)
 			{
 				System.Reflection.PropertyInfo pi=context.Instance.GetType().GetProperty("InternalExpressConnection");
 				if (pi!=null)
-					component=pi.GetValue(context.Instance,new object[]{}) as Naming.Data.Express.C1ExpressConnection;
+					component=pi.GetValue(context.Instance,new object[]{}) as C1.Data.Express.C1ExpressConnection;
 			}
 			if (component!=null)
 			{

@@ -2,10 +2,10 @@ using System;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Windows.Forms;
-using Naming.Data.Express;
-using Naming.Data.Design;
+using C1.Data.Express;
+using C1.Data.Design;
 
-namespace Naming.Data.Express.Designers
+namespace C1.Data.Express.Designers
 {
 	/// <summary>
 	/// Adds menu verbs for editing, refreshing and adapting an express table.

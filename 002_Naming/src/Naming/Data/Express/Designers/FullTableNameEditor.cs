@@ -3,10 +3,10 @@ using System.Collections;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Windows.Forms;
-using Naming.Data.Express;
-using Naming.Data.Design;
+using C1.Data.Express;
+using C1.Data.Design;
 
-namespace Naming.Data.Express.Designers
+namespace C1.Data.Express.Designers
 {
 	/// <summary>
 	/// Lists the names of the express tables found on the open designers.
