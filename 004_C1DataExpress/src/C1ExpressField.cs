@@ -11,7 +11,6 @@ using System.Globalization;
 using C1.Data;
 using C1.Data.SchemaObjects;
 using C1.Data.Design;
-using C1.Util.Localization;
 using C1.Data.Express.InternalImpl;
 
 namespace C1.Data.Express
@@ -109,7 +108,7 @@ namespace C1.Data.Express
 
 			RefField.TableField = null;
 
-			DbTable table = _table.Schema.Tables[dbTableName] as DbTable;
+			DbTable table = _table.OwnerSchema.Tables[dbTableName] as DbTable;
 			TableField tableFieldNew = table.Fields[dbFieldName];
 
 			if (tableFieldNew == null && oldDbField != null)
@@ -136,13 +135,13 @@ namespace C1.Data.Express
 				{
 					oldDbField.Table.Fields.Remove(oldDbField);
 
-					tableFieldNew = C1ExpressServices.RefreshSimpleTable(_table.Schema, dbTableName, dbFieldName);
+					tableFieldNew = C1ExpressServices.RefreshSimpleTable(_table.OwnerSchema, dbTableName, dbFieldName);
 				}
 
 			}
 			else if (tableFieldNew == null)
 			{
-				tableFieldNew = C1ExpressServices.RefreshSimpleTable(_table.Schema, dbTableName, dbFieldName);
+				tableFieldNew = C1ExpressServices.RefreshSimpleTable(_table.OwnerSchema, dbTableName, dbFieldName);
 			}
 			else if (oldDbField != null && !C1DataSchemaManager.IsFieldInUse(oldDbField))
 			{
@@ -229,7 +228,7 @@ namespace C1.Data.Express
 		{
 			get
 			{
-				if (this._table.IsMultiTableView)
+				if (this._table.IsComposite)
 				{
 					return this._dbTableName;
 				}
@@ -243,7 +242,7 @@ namespace C1.Data.Express
 			}
 			set
 			{
-				if (this._table.IsMultiTableView)
+				if (this._table.IsComposite)
 				{
 					bool isFound = false;
 
@@ -268,7 +267,7 @@ namespace C1.Data.Express
 					if (!isFound)
 					{
 						if (!ExpressUtil.IsValidTableName(value))
-							throw new Exception(Localizer.GetString("C1Data", "C1ExpressField.DbTableName.Error.InvalidName"));
+							throw new Exception(ExpressStrings.InvalidDbTableNameMessage);
 
 						this._dbTableName = value;
 						this._dbFieldName = "";
@@ -305,7 +304,7 @@ namespace C1.Data.Express
 
 				if (value.Length == 0)
 				{
-					if (this._table.IsMultiTableView)
+					if (this._table.IsComposite)
 					{
 						// blank out the DbTableName
 						this.DbTableName = null;
@@ -327,10 +326,10 @@ namespace C1.Data.Express
 					return;
 				}
 
-				if (this._table.IsMultiTableView)
+				if (this._table.IsComposite)
 				{
 					// setting in multi tableview
-					CompositeTable compositeTable = (CompositeTable)this._table.Schema.Tables[this._table.SchemaTableName];
+					CompositeTable compositeTable = (CompositeTable)this._table.OwnerSchema.Tables[this._table.SchemaTableName];
 
 					if (compositeTable == null)
 						return;	// not yet setup
@@ -338,10 +337,10 @@ namespace C1.Data.Express
 					TableView tableView = compositeTable.CompositeTableDef.TableViews[this._dbTableName];
 
 					if (tableView == null)
-						throw new Exception(Localizer.GetString("C1Data", "C1ExpressField.DbTableName.Error.UnknownTable"));
+						throw new Exception(ExpressStrings.UnknownDbTableMessage);
 
 					if (tableView.Fields[value] != null && C1DataSchemaManager.IsHiddenRelatedField(tableView.Fields[value]))
-						throw new Exception(Localizer.GetString("C1Data", "C1ExpressField.DbFieldName.Error.NameConflict"));
+						throw new Exception(ExpressStrings.DbFieldNameConflictMessage);
 
 					string tableName = (tableView.Table as DbTable).DbTableName;
 
@@ -387,7 +386,7 @@ namespace C1.Data.Express
 
 					if (RefField.TableField == null && !ExpressUtil.IsValidTableName(value))
 					{
-						throw new Exception(Localizer.GetString("C1Data", "C1ExpressField.DbFieldName.Error.NameConflict"));
+						throw new Exception(ExpressStrings.DbFieldNameConflictMessage);
 					}
 				}
 				else
@@ -420,14 +419,14 @@ namespace C1.Data.Express
 
 				if (value.Trim().Length == 0)
 				{
-					throw new Exception(Localizer.GetString("C1Data", "C1ExpressField.Name.Error.NameEmpty"));
+					throw new Exception(ExpressStrings.EmptyNameMessage);
 				}
 
 				for (int i = 0; i < this._table.Fields.Count; i++)
 				{
 					if (string.Compare(this._table.Fields[i].Name, value.Trim(), true, CultureInfo.InvariantCulture) == 0 && this._table.Fields[i] != this)
 					{
-						throw new Exception(Localizer.GetString("C1Data", "C1ExpressField.Name.Error.NameConflict"));
+						throw new Exception(ExpressStrings.NameConflictMessage);
 					}
 				}
 
@@ -880,7 +879,7 @@ namespace C1.Data.Express
 				if (RefField.TableField == null)
 					return null;
 
-				if (_table.IsMultiTableView && RefField.TableField is CompositeTableField)
+				if (_table.IsComposite && RefField.TableField is CompositeTableField)
 					return (RefField.TableField as CompositeTableField).TableViewField.TableField.Connection;
 
 				return RefField.TableField.Connection;
@@ -954,7 +953,7 @@ namespace C1.Data.Express
 		public new void RemoveAt(int index)
 		{
 			if (C1ExpressServices.IsTheOnlyPrimary(this[index]))
-				throw new Exception(Localizer.GetString("C1Data", "C1ExpressField.RemoveAt.Error.OnlyPrimaryKey"));
+				throw new Exception(ExpressStrings.OnlyPrimaryKeyMessage);
 
 			this.List.RemoveAt(index);
 		}
@@ -971,7 +970,7 @@ namespace C1.Data.Express
 		public void Remove(C1ExpressField field)
 		{
 			if (C1ExpressServices.IsTheOnlyPrimary(field))
-				throw new Exception(Localizer.GetString("C1Data", "C1ExpressField.RemoveAt.Error.OnlyPrimaryKey"));
+				throw new Exception(ExpressStrings.OnlyPrimaryKeyMessage);
 
 			this.List.Remove(field);
 		}

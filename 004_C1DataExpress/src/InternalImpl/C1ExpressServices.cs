@@ -307,9 +307,9 @@ namespace C1.Data.Express.InternalImpl
         if (conn.Schema.Tables[index1] is CompositeTable)
         {
           bool flag = false;
-          for (int index2 = 0; index2 < conn.ExpressTablesArray.Count; ++index2)
+          for (int index2 = 0; index2 < conn.ExpressTables.Count; ++index2)
           {
-            C1ExpressTable express = conn.ExpressTablesArray[index2] as C1ExpressTable;
+            C1ExpressTable express = conn.ExpressTables[index2] as C1ExpressTable;
             if (express.SchemaTableName == conn.Schema.Tables[index1].Name)
             {
               flag = true;
@@ -325,9 +325,9 @@ namespace C1.Data.Express.InternalImpl
         {
           DbTable dbTable = conn.Schema.Tables[index1] as DbTable;
           bool flag = false;
-          for (int index2 = 0; index2 < conn.ExpressTablesArray.Count; ++index2)
+          for (int index2 = 0; index2 < conn.ExpressTables.Count; ++index2)
           {
-            C1ExpressTable express = conn.ExpressTablesArray[index2] as C1ExpressTable;
+            C1ExpressTable express = conn.ExpressTables[index2] as C1ExpressTable;
             // A DbTable stays if a plain express table maps to the same database table name, if a
             // custom SQL express table uses this very object, or if a composite express table has
             // a view over a table with that database name.

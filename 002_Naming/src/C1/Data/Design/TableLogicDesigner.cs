@@ -10,9 +10,7 @@ using System.Globalization;
 using ADODB;
 using Microsoft.Win32;
 using System.Reflection;
-#if EXPRESS_COMPONENTS
 using C1.Data.Express;
-#endif
 using C1.Data.SchemaObjects;
 using C1.Data;
 using App.Data;
@@ -171,10 +169,8 @@ namespace C1.Data.Design
 			// component already owns.
 			if (m_component is C1TableLogic)
 				((C1TableLogic)m_component).DataAdapter = adapter;
-#if EXPRESS_COMPONENTS
 			else
 				((C1ExpressTable)m_component).DataAdapter = adapter;
-#endif
 
 			// run the adapter's own configuration wizard
 			IDesigner adapterDesigner = host.GetDesigner((IComponent)adapter);
@@ -260,11 +256,9 @@ namespace C1.Data.Design
 
 		private void OnComponentChanged(object sender, ComponentChangedEventArgs e)
 		{
-#if EXPRESS_COMPONENTS
 			// Express tables that are not SQL based have no select query to keep in sync.
 			if (m_component is C1ExpressTable && !C1ExpressDesignTimeHelper.IsSqlBased((C1ExpressTable)m_component))
 				return;
-#endif
 
 			if (DataAdapter == null || e.Component == null || e.Component != (object)DataAdapter.SelectCommand)
 				return;
@@ -304,11 +298,9 @@ namespace C1.Data.Design
 				C1TableLogic logic = m_component as C1TableLogic;
 				if (logic != null)
 					return logic.DataAdapter;
-#if EXPRESS_COMPONENTS
 				C1ExpressTable express = m_component as C1ExpressTable;
 				if (express != null)
 					return express.DataAdapter;
-#endif
 				return null;
 			}
 		}
@@ -317,10 +309,8 @@ namespace C1.Data.Design
 		{
 			get
 			{
-#if EXPRESS_COMPONENTS
 				if (m_component is C1ExpressTable)
 					return DesignStrings.ProductName;
-#endif
 				return DesignStrings.DataObjectsTitle;
 			}
 		}
@@ -329,10 +319,8 @@ namespace C1.Data.Design
 		{
 			get
 			{
-#if EXPRESS_COMPONENTS
 				if (m_component is C1ExpressTable)
 					return null;
-#endif
 				return ((C1TableLogic)m_component).Schema;
 			}
 		}
@@ -341,7 +329,6 @@ namespace C1.Data.Design
 		{
 			get
 			{
-#if EXPRESS_COMPONENTS
 				if (m_component is C1ExpressTable)
 				{
 					TableView tableView = ((C1ExpressTable)m_component).TableView;
@@ -349,7 +336,6 @@ namespace C1.Data.Design
 						return null;
 					return tableView.Table as DbTable;
 				}
-#endif
 				if (SchemaDef == null)
 					return null;
 				C1.Data.SchemaObjects.Schema schema = SchemaDef.Schema;

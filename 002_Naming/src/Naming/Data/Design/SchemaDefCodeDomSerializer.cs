@@ -2,9 +2,7 @@ using System.ComponentModel.Design.Serialization;
 using System.CodeDom;
 using System.ComponentModel;
 using C1.Data;
-#if EXPRESS_COMPONENTS
 using C1.Data.Express;
-#endif
 using App.Data;
 
 namespace C1.Data.Design
@@ -58,7 +56,6 @@ namespace C1.Data.Design
 				//
 				this.SerializeResource(manager, component.Site.Name + ".SerializedDesignTimeOptionsXML", (component as C1SchemaDef).SerializedDesignTimeOptionsXML);
 			}
-#if EXPRESS_COMPONENTS
 			else if (component is C1ExpressTable)
 			{
 				C1ExpressTable et = (component as C1ExpressTable);
@@ -69,7 +66,6 @@ namespace C1.Data.Design
 				C1ExpressConnection ec = (component as C1ExpressConnection);
 				this.SerializeResource(manager, component.Site.Name + ".SerializedSchemaXML", ec.SerializedSchemaXML);
 			}
-#endif
 
 			// This emits code like this.table1.SerializedSchemaXML =
 			// table1.GetSchemaFromResources(resources, "table1", this).
