@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.Windows.Forms;
 using App.Data;
 using C1.Data.SchemaObjects;
@@ -118,47 +117,12 @@ namespace C1.Data.Designer.Gui
 		/// </summary>
 		private void buttonOK_Click(object sender, EventArgs e)
 		{
-			if (dbConnectionCtrl.ConnectionType == ConnectionTypeEnum.Custom)
-			{
-				MessageBox.Show(Consts.ConnectCustomNotSupportedMessage, Consts.AppTitle, MessageBoxButtons.OK, MessageBoxIcon.Information);
+			SchemaImporter importer = dbConnectionCtrl.OpenImporter(Consts.ConnectCustomNotSupportedMessage);
+			if (importer == null)
 				return;
-			}
-			if (dbConnectionCtrl.ConnectionString.Length == 0)
-			{
-				MessageBox.Show(Consts.ConnectionStringMissingMessage, Consts.AppTitle, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-				return;
-			}
-			// Read once: each read with "Save connection in schema" checked makes a new connection.
-			Connection conn = dbConnectionCtrl.SelectedConnection;
-			if (conn == null)
-				return;
-			try
-			{
-				Cursor = Cursors.WaitCursor;
-				SchemaImporter importer = new SchemaImporter(MainForm.ActiveSchema, conn.ConnectionType);
-				importer.TableTypes.UpdateFromCheckedList(dbConnectionCtrl.ObjectsCheckedList);
-				importer.UserId = dbConnectionCtrl.UserNameTextBox.Text;
-				importer.Password = dbConnectionCtrl.PasswordTextBox.Text;
-				int timeout = -1;
-				if (dbConnectionCtrl.TimeoutTextBox.Text.Length > 0)
-					timeout = int.Parse(dbConnectionCtrl.TimeoutTextBox.Text, CultureInfo.CurrentCulture);
-				string connStr = conn.ConnectionString;
-				importer.Open(ref connStr, timeout);
-
-				MainForm.SchemaController.RefreshDataSetTree(importer.InternalDataSet);
-				MainForm.SchemaController.ActiveConnection = conn;
-				dbConnectionCtrl.RegisterConnection(conn);
-				_chosenConnection = conn;
-			}
-			catch (Exception ex)
-			{
-				MessageBox.Show(Consts.DatabaseConnectionErrorMessage + "\n" + ex.Message, Consts.AppTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
-				return;
-			}
-			finally
-			{
-				Cursor = Cursors.Default;
-			}
+			MainForm.SchemaController.RefreshDataSetTree(importer.InternalDataSet);
+			MainForm.SchemaController.ActiveConnection = importer.Connection;
+			_chosenConnection = importer.Connection;
 			DialogResult = DialogResult.OK;
 		}
 	}

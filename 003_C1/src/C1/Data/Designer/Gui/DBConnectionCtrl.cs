@@ -671,6 +671,55 @@ namespace C1.Data.Designer.Gui
 			}				
 		}
 
+		/// <summary>
+		/// Reads the catalog of the chosen connection with the checked object types and adds the
+		/// connection to the recent ones. A Custom connection is refused with the given message; a
+		/// missing connection string or a failure is shown. Returns the opened importer, whose
+		/// Connection is the one read, or null.
+		/// </summary>
+		internal SchemaImporter OpenImporter(string customNotSupportedMessage)
+		{
+			if (ConnectionType == ConnectionTypeEnum.Custom)
+			{
+				MessageBox.Show(customNotSupportedMessage, Consts.AppTitle, MessageBoxButtons.OK, MessageBoxIcon.Information);
+				return null;
+			}
+			if (ConnectionString.Length == 0)
+			{
+				MessageBox.Show(Consts.ConnectionStringMissingMessage, Consts.AppTitle, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+				return null;
+			}
+			// Read once: each read with "Save connection in schema" checked makes a new connection.
+			Connection conn = SelectedConnection;
+			if (conn == null)
+				return null;
+			try
+			{
+				ParentForm.Cursor = Cursors.WaitCursor;
+				SchemaImporter importer = new SchemaImporter(MainForm.ActiveSchema, conn.ConnectionType);
+				importer.TableTypes.UpdateFromCheckedList(ObjectsCheckedList);
+				importer.UserId = UserNameTextBox.Text;
+				importer.Password = PasswordTextBox.Text;
+				int timeout = -1;
+				if (TimeoutTextBox.Text.Length > 0)
+					timeout = int.Parse(TimeoutTextBox.Text, System.Globalization.CultureInfo.CurrentCulture);
+				string connStr = conn.ConnectionString;
+				importer.Open(ref connStr, timeout);
+				importer.Connection = conn;
+				RegisterConnection(conn);
+				return importer;
+			}
+			catch (Exception ex)
+			{
+				MessageBox.Show(Consts.DatabaseConnectionErrorMessage + "\n" + ex.Message, Consts.AppTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
+				return null;
+			}
+			finally
+			{
+				ParentForm.Cursor = Cursors.Default;
+			}
+		}
+
 		internal void LoadConnections()
 		{
 			// Nothing is loaded when there is no main form.

@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.Windows.Forms;
 using App.Data;
 using C1.Data.SchemaObjects;
@@ -286,44 +285,9 @@ namespace C1.Data.Designer.Gui
 		/// </summary>
 		private bool ReadTables()
 		{
-			if (dbConnectionCtrl.ConnectionType == ConnectionTypeEnum.Custom)
-			{
-				MessageBox.Show(Consts.ImportCustomNotSupportedMessage, Consts.AppTitle, MessageBoxButtons.OK, MessageBoxIcon.Information);
+			_importer = dbConnectionCtrl.OpenImporter(Consts.ImportCustomNotSupportedMessage);
+			if (_importer == null)
 				return false;
-			}
-			if (dbConnectionCtrl.ConnectionString.Length == 0)
-			{
-				MessageBox.Show(Consts.ConnectionStringMissingMessage, Consts.AppTitle, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-				return false;
-			}
-			// Read once: each read with "Save connection in schema" checked makes a new connection.
-			Connection conn = dbConnectionCtrl.SelectedConnection;
-			if (conn == null)
-				return false;
-			try
-			{
-				Cursor = Cursors.WaitCursor;
-				_importer = new SchemaImporter(MainForm.ActiveSchema, conn.ConnectionType);
-				_importer.TableTypes.UpdateFromCheckedList(dbConnectionCtrl.ObjectsCheckedList);
-				_importer.UserId = dbConnectionCtrl.UserNameTextBox.Text;
-				_importer.Password = dbConnectionCtrl.PasswordTextBox.Text;
-				int timeout = -1;
-				if (dbConnectionCtrl.TimeoutTextBox.Text.Length > 0)
-					timeout = int.Parse(dbConnectionCtrl.TimeoutTextBox.Text, CultureInfo.CurrentCulture);
-				string connStr = conn.ConnectionString;
-				_importer.Open(ref connStr, timeout);
-				_importer.Connection = conn;
-				dbConnectionCtrl.RegisterConnection(conn);
-			}
-			catch (Exception ex)
-			{
-				MessageBox.Show(Consts.DatabaseConnectionErrorMessage + "\n" + ex.Message, Consts.AppTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
-				return false;
-			}
-			finally
-			{
-				Cursor = Cursors.Default;
-			}
 			FillTables();
 			if (listAvailable.Items.Count == 0)
 			{

@@ -12,34 +12,43 @@ namespace C1.Data.Designer.Gui
 	public class TablePreviewCtrl : PreviewDataCtrl
 	{
 		#region Fields
-		private System.Windows.Forms.Panel panelTop;
-		private System.Windows.Forms.GroupBox groupFilter;
+		protected System.Windows.Forms.Panel panelTop;
+		protected System.Windows.Forms.GroupBox groupFilter;
 		private System.Windows.Forms.Label labelFilter;
 		private System.Windows.Forms.DataGrid filterGrid;
-		private System.Windows.Forms.DataGridTableStyle filterStyle;
-		private System.Windows.Forms.DataGridTextBoxColumn conditionColumn;
-		private System.Windows.Forms.Button buttonFill;
-		private System.Windows.Forms.Button buttonCommit;
-		private System.Windows.Forms.Label labelFillHint;
-		private System.Windows.Forms.Label labelCommitHint;
+		protected System.Windows.Forms.DataGridTableStyle filterStyle;
+		protected System.Windows.Forms.DataGridTextBoxColumn conditionColumn;
+		protected System.Windows.Forms.Button buttonFill;
+		protected System.Windows.Forms.Button buttonCommit;
+		protected System.Windows.Forms.Label labelFillHint;
+		protected System.Windows.Forms.Label labelCommitHint;
 		private System.Windows.Forms.DataGrid resultGrid;
 		private System.ComponentModel.Container components = null;
 
 		/// <summary>
 		/// One condition per row; each row becomes a filter condition on the previewed table.
 		/// </summary>
-		private DataTable _filterTable;
+		protected DataTable _filterTable;
 		#endregion
 
 		public TablePreviewCtrl()
 		{
 			InitializeComponent();
+			InitializeFilter();
 
 			C1.Util.Localization.Localizer.Localize(this, components);
 
+			filterGrid.SetDataBinding(_filterTable, "");
+		}
+
+		/// <summary>
+		/// Makes the filter table. The data set preview adds its table view column here, before the
+		/// texts are translated under its name.
+		/// </summary>
+		protected virtual void InitializeFilter()
+		{
 			_filterTable = new DataTable("Filter");
 			_filterTable.Columns.Add("Condition", typeof(string));
-			filterGrid.SetDataBinding(_filterTable, "");
 		}
 
 		protected override void Dispose( bool disposing )
@@ -206,7 +215,7 @@ namespace C1.Data.Designer.Gui
 			DoPreview();
 			if (previewCompleted)
 			{
-				resultGrid.SetDataBinding(DataSet, ((Table)SchemaObject).Name);
+				resultGrid.SetDataBinding(DataSet, ResultMember);
 				AllowKeyDownWork(resultGrid);
 			}
 		}
@@ -216,6 +225,14 @@ namespace C1.Data.Designer.Gui
 			if (resultGrid.DataSource != null)
 				this.BindingContext[resultGrid.DataSource, resultGrid.DataMember].EndCurrentEdit();
 			DoUpdate();
+		}
+
+		/// <summary>
+		/// The table of the preview data set shown in the result grid.
+		/// </summary>
+		protected virtual string ResultMember
+		{
+			get { return ((Table)SchemaObject).Name; }
 		}
 	}
 }
