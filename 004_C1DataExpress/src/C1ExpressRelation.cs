@@ -497,6 +497,19 @@ namespace C1.Data.Express
 			object relation = InnerList[index1];
 			InnerList[index1] = InnerList[index2];
 			InnerList[index2] = relation;
+
+			// The relations are read back in the order of their view relations (ReadFromSchema),
+			// so these take the new order too.
+			ViewRelationCollection viewRelations = _connection.Schema.DataSetDefs[0].ViewRelations;
+			foreach (C1ExpressRelation expressRelation in InnerList)
+			{
+				ViewRelation viewRelation = viewRelations[expressRelation.SchemaRelationName];
+				if (viewRelation != null)
+				{
+					viewRelations.Remove(viewRelation);
+					viewRelations.Add(viewRelation);
+				}
+			}
 		}
 
 		/// <summary>

@@ -32,7 +32,7 @@ namespace C1.Data.Design.Tests
             C1SchemaDef def = host.Drop<C1SchemaDef>("schemaDef1");
 
             Assert.Equal(DataObjectsAssemblyFlags.DataSetNamespaces | DataObjectsAssemblyFlags.StaticNameFields, def.DataObjectsAssemblyFlags);
-            Assert.Equal(new[] { String.Format(DesignStrings.AboutMenuText, "C1SchemaDef"), DesignStrings.SchemaDesignerTitle, DesignStrings.CreateBusinessLogicComponentsText, DesignStrings.BusinessLogicEventsTitle },
+            Assert.Equal(new[] { String.Format(DesignStrings.AboutMenuText, "C1SchemaDef"), DesignStrings.SchemaDesignerTitle, DesignStrings.CreateBusinessLogicComponentsText, DesignStrings.BusinessLogicEventsTitle, DesignStrings.ConversionWizardMenuText },
                 host.Verbs(def));
         }
 

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Drawing.Design;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using App.Data;
@@ -77,10 +78,12 @@ namespace C1.Data.Design.Tests
             return def;
         }
 
-        // This surface is the only open designer.
+        /// <summary>The open designers (forms) the designer event service lists; this surface alone unless set.</summary>
+        public IDesignerHost[] OpenDesigners;
+
         DesignerCollection IDesignerEventService.Designers
         {
-            get { return new DesignerCollection(new[] { Designer }); }
+            get { return new DesignerCollection(OpenDesigners ?? new[] { Designer }); }
         }
 
         IDesignerHost IDesignerEventService.ActiveDesigner
@@ -145,12 +148,17 @@ namespace C1.Data.Design.Tests
             return Editor.EditValue(this, this, value);
         }
 
+        // The express editors drop down a control holding the list box; an item is chosen by a
+        // click on it.
         void IWindowsFormsEditorService.DropDownControl(Control control)
         {
-            var box = (ListBox)control;
+            var box = control as ListBox ?? control.Controls.OfType<ListBox>().Single();
             Shown = box.Items.Cast<object>().Select(i => i.ToString()).ToList();
             if (Choose != null)
+            {
                 box.SelectedItem = box.Items.Cast<object>().Single(i => i.ToString() == Choose);
+                typeof(ListBox).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(box, new object[] { EventArgs.Empty });
+            }
         }
 
         void IWindowsFormsEditorService.CloseDropDown()
@@ -280,7 +288,10 @@ namespace C1.Data.Design.Tests
             {
                 timer.Tick += (s, e) =>
                 {
-                    Form top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal);
+                    // Mono's list of open forms is not always in the order they were shown: the
+                    // window is looked for by name first.
+                    Form top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal && (f.Name == window || f.Text == window))
+                        ?? Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal);
                     if (top == null || done)
                         return;
                     if (top.Name != window && top.Text != window && DateTime.Now < deadline)

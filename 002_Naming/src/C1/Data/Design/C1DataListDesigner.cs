@@ -369,7 +369,6 @@ namespace C1.Data.Design
 		{
 		}
 
-#if CONVERSION_WIZARD
 		internal void ShowConversionWizard(object sender, EventArgs e)
 		{
 			IWindowsFormsEditorService edSvc =
@@ -385,7 +384,6 @@ namespace C1.Data.Design
 				f.ShowDialog();
 			}
 		}
-#endif
 
 		public override System.Collections.ICollection AssociatedComponents
 		{
@@ -689,10 +687,8 @@ namespace C1.Data.Design
 				if(verbReadFromCode == null)
 					verbReadFromCode = new DesignerVerb(DesignStrings.CreateBusinessLogicComponentsText, new EventHandler(GenerateComponents));
 
-#if CONVERSION_WIZARD
 				if(verbWizard == null)
 					verbWizard = new DesignerVerb(DesignStrings.ConversionWizardMenuText, new EventHandler(ShowConversionWizard));
-#endif
 
 				// Verbs are inserted at fixed positions after the base verbs so the menu keeps its
 				// order; when the list is shorter they are appended instead.
@@ -714,12 +710,10 @@ namespace C1.Data.Design
 					else dvs.Add(ConversionVerb);
 				}
 
-#if CONVERSION_WIZARD
 				if(dvs.IndexOf(verbWizard) == -1)
 				{
 					dvs.Add(verbWizard);
 				}
-#endif
 				return dvs;
 			}
 		}//end_of_Verb
@@ -899,13 +893,11 @@ namespace C1.Data.Design
 					oldName = Path.GetFileName(newOptions.FullPathName);
 					// Rebuild happens only when the options name a folder and ask to recreate on
 					// save.
-#if SCHEMA_FILE_WRITER
 					if(oldPath != null && oldPath.Length > 0 && newOptions.RecreateOnSave)
 					{
 						SchemaFileWriter g = new SchemaFileWriter(((SchemaBase)this.SchemaDef).Schema, this.SchemaDef, oldGuidName, oldPath, oldName, newOptions);
 						g.GenerateAndCompileCodeFile();
 					}//end_of_if_Recreate
-#endif
 				}
 				catch(System.Exception e)
 				{

@@ -393,6 +393,8 @@ namespace C1.Data.Express.Designers
 				compositeTable = (CompositeTable)C1ExpressDesignTimeHelper.Schema(expressTable).Tables[expressTable.SchemaTableName];
 			}
 			SchemaImporter schemaImporter = new SchemaImporter(C1ExpressDesignTimeHelper.Schema(expressTable), expressTable.ConnectionType);
+			// A Custom connection opens with the provider its schema connection names.
+			schemaImporter.Connection = C1ExpressDesignTimeHelper.Schema(expressTable).Connections[0];
 			string text = "";
 			try
 			{

@@ -66,6 +66,8 @@ namespace C1.Data.Express.Designers
 			// The importer is rebuilt on each fill, so the list always reflects the component's
 			// current schema and connection.
 			_si = new SchemaImporter(C1ExpressDesignTimeHelper.Schema(_expressTable), _expressTable.ConnectionType);
+			// A Custom connection opens with the provider its schema connection names.
+			_si.Connection = C1ExpressDesignTimeHelper.Schema(_expressTable).Connections[0];
 			_si.Open(C1ExpressDesignTimeHelper.InternalConnectionString(_expressTable), true , null);
 
 			// none
