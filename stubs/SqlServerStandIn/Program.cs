@@ -16,6 +16,7 @@
 
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Globalization;
 using System.IO;
 using System.Net;
@@ -39,6 +40,7 @@ namespace SqlServerStandIn
 				Console.Error.WriteLine("usage: SqlServerStandIn <port> <folder> [--seed <dir>] [--log <file>]");
 				return 2;
 			}
+			Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);    // the code page of VARCHAR values, 1252
 			Folder = Path.GetFullPath(args[1]);
 			Directory.CreateDirectory(Folder);
 			for (int i = 2; i < args.Length; i += 2)
@@ -69,13 +71,14 @@ namespace SqlServerStandIn
 	// One client connection: reads TDS messages, answers them, keeps the SQLite connection of its catalog.
 	class Session
 	{
-		const byte PreLogin = 0x12, Login7 = 0x10, SqlBatch = 0x01, Attention = 0x06, Reply = 0x04;
+		const byte PreLogin = 0x12, Login7 = 0x10, SqlBatch = 0x01, Rpc = 0x03, Transaction = 0x0E, Attention = 0x06, Reply = 0x04;
 		const ushort DoneMore = 0x01, DoneError = 0x02, DoneCount = 0x10, DoneAttn = 0x20;
 		// SQL_Latin1_General_CP1_CI_AS, sent for the connection and for every NVARCHAR column
 		static readonly byte[] Collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 };
 
 		readonly TcpClient client;
 		readonly NetworkStream net;
+		readonly List<string> prepared = new List<string>();    // the statements of sp_prepexec, by handle - 1
 		int packetSize = 4096;
 		string catalog;
 		SqliteConnection db;
@@ -103,15 +106,18 @@ namespace SqlServerStandIn
 						if (!Login(msg))
 							break;
 					}
-					else if (type == SqlBatch)
+					else if (type == SqlBatch || type == Rpc)
 					{
 						// Pooling reuses a connection with a reset flag (0x08, or 0x10 keeping the transaction). A batch
-						// can change no session state here (no USE, no SET), so the reset only needs its acknowledgement.
-						byte[] answer = Batch(msg);
+						// can change no session state here (no USE; SET FMTONLY lasts one batch), so the reset only needs
+						// its acknowledgement.
+						byte[] answer = type == SqlBatch ? Batch(msg) : Call(msg);
 						if ((status & 0x18) != 0)
 							answer = Concat(Tokens(w => Token(w, 0xE3, b => { b.Write((byte)18); b.Write((byte)0); b.Write((byte)0); })), answer);
 						Send(answer);
 					}
+					else if (type == Transaction)
+						Send(Transact(msg));
 					else if (type == Attention)
 						Send(Tokens(w => Done(w, DoneAttn, 0, 0)));
 					else
@@ -175,17 +181,201 @@ namespace SqlServerStandIn
 		byte[] Batch(byte[] m)
 		{
 			int headers = BitConverter.ToInt32(m, 0);    // ALL_HEADERS (transaction descriptor), skipped
-			string sql = Encoding.Unicode.GetString(m, headers, m.Length - headers);
+			return Execute(Encoding.Unicode.GetString(m, headers, m.Length - headers), null);
+		}
+
+		// An RPC request: a parameterised statement as sp_executesql (the statement, the parameter definitions, the
+		// values by name), or as sp_prepexec (a handle for the statement, then as sp_executesql) and sp_execute (the
+		// handle and the values) for a prepared command. The values are bound as SQLite parameters.
+		byte[] Call(byte[] m)
+		{
+			int pos = BitConverter.ToInt32(m, 0);        // ALL_HEADERS, skipped
+			int proc = BitConverter.ToUInt16(m, pos);
+			pos += 2;
+			if (proc == 0xFFFF)
+				proc = BitConverter.ToUInt16(m, pos);    // the procedure by its number
+			else
+				proc = -1;                               // (or by name, which no caller sends)
+			pos += 4;                                    // the number, the option flags
+			var values = new List<KeyValuePair<string, object>>();
+			try
+			{
+				while (pos < m.Length)
+				{
+					string name = Encoding.Unicode.GetString(m, pos + 1, 2 * m[pos]);
+					pos += 2 + 2 * m[pos];               // the name, the status flags
+					values.Add(new KeyValuePair<string, object>(name, Value(m, ref pos)));
+				}
+			}
+			catch (NotSupportedException e)
+			{
+				return Tokens(w => { Error(w, 50000, 16, e.Message); Done(w, DoneError, 0, 0); });
+			}
+			int first;
+			string sql;
+			byte[] handle = null;
+			if (proc == 10)                              // sp_executesql @stmt, @params, values
+			{
+				sql = (string)values[0].Value;
+				first = 2;
+			}
+			else if (proc == 13)                         // sp_prepexec @handle OUTPUT, @params, @stmt, values
+			{
+				prepared.Add(sql = (string)values[2].Value);
+				int h = prepared.Count;
+				handle = Tokens(b =>
+				{
+					b.Write((byte)0xAC);                 // RETURNVALUE, the handle
+					b.Write((ushort)0);                  // ordinal
+					BVarChar(b, values[0].Key);
+					b.Write((byte)1);                    // an output parameter
+					b.Write(0);                          // user type
+					b.Write((ushort)1);                  // flags: nullable
+					b.Write((byte)0x26); b.Write((byte)4); b.Write((byte)4); b.Write(h);    // INTN(4)
+				});
+				first = 3;
+			}
+			else if (proc == 12)                         // sp_execute @handle, values
+			{
+				sql = prepared[Convert.ToInt32(values[0].Value) - 1];
+				first = 1;
+			}
+			else
+				return Tokens(w => { Error(w, 2812, 16, "The stand-in does not take stored procedure " + proc + "."); Done(w, DoneError, 0, 0); });
+			byte[] answer = Execute(sql, values.GetRange(first, values.Count - first));
+			return handle == null ? answer : Concat(handle, answer);
+		}
+
+		// A transaction manager request (SqlClient's BeginTransaction, Commit, Rollback): the same in SQLite, answered
+		// with the change of the transaction descriptor (8 bytes, new on begin, old on the end).
+		byte[] Transact(byte[] m)
+		{
+			int request = BitConverter.ToUInt16(m, BitConverter.ToInt32(m, 0));
+			string sql = request == 5 ? "BEGIN" : request == 7 ? "COMMIT" : request == 8 ? "ROLLBACK" : null;
+			try
+			{
+				if (sql == null)
+					throw new NotSupportedException("The stand-in does not take transaction request " + request + ".");
+				using (SqliteCommand cmd = db.CreateCommand())
+				{
+					cmd.CommandText = sql;
+					cmd.ExecuteNonQuery();
+				}
+			}
+			catch (Exception e)
+			{
+				return Tokens(w => { Error(w, 3902, 16, e.Message); Done(w, DoneError, 0, 0); });
+			}
+			return Tokens(w =>
+			{
+				Token(w, 0xE3, b =>
+				{
+					b.Write((byte)(request == 5 ? 8 : request == 7 ? 9 : 10));
+					b.Write((byte)(request == 5 ? 8 : 0));
+					b.Write(new byte[request == 5 ? 8 : 0]);    // this session's one descriptor, 0
+					b.Write((byte)(request == 5 ? 0 : 8));
+					b.Write(new byte[request == 5 ? 0 : 8]);
+				});
+				Done(w, 0, 0, 0);
+			});
+		}
+
+		// Reads one RPC parameter value (TYPE_INFO, then the value) of the types SqlClient sends.
+		static object Value(byte[] m, ref int pos)
+		{
+			byte type = m[pos++];
+			int length;
+			switch (type)
+			{
+				case 0x26:    // INTN
+				case 0x68:    // BITN
+				case 0x6D:    // FLTN
+				case 0x6F:    // DATETIMN
+					length = m[pos + 1];
+					pos += 2;
+					if (length == 0)
+						return DBNull.Value;
+					pos += length;
+					if (type == 0x68)
+						return m[pos - 1] != 0;
+					if (type == 0x6D)
+						return length == 4 ? BitConverter.ToSingle(m, pos - 4) : BitConverter.ToDouble(m, pos - 8);
+					if (type == 0x6F)    // days since 1900 and 300ths of a second (or, in 4 bytes, days and minutes)
+						return length == 4 ? new DateTime(1900, 1, 1).AddDays(BitConverter.ToUInt16(m, pos - 4)).AddMinutes(BitConverter.ToUInt16(m, pos - 2))
+							: new DateTime(1900, 1, 1).AddDays(BitConverter.ToInt32(m, pos - 8)).AddTicks(BitConverter.ToUInt32(m, pos - 4) * 100000L / 3);
+					return length == 1 ? m[pos - 1] : length == 2 ? BitConverter.ToInt16(m, pos - 2) : length == 4 ? BitConverter.ToInt32(m, pos - 4) : (object)BitConverter.ToInt64(m, pos - 8);
+				case 0x6A:    // DECIMALN
+				case 0x6C:    // NUMERICN: precision, scale, then the sign and the magnitude in 4 to 16 bytes
+					byte scale = m[pos + 2];
+					length = m[pos + 3];
+					pos += 4;
+					if (length == 0)
+						return DBNull.Value;
+					var bits = new int[4];
+					Buffer.BlockCopy(m, pos + 1, bits, 0, Math.Min(length - 1, 12));
+					pos += length;
+					return new decimal(bits[0], bits[1], bits[2], m[pos - length] == 0, scale);
+				case 0xE7:    // NVARCHAR
+				case 0xEF:    // NCHAR
+				case 0xA7:    // VARCHAR
+				case 0xAF:    // CHAR
+				case 0xA5:    // VARBINARY
+				case 0xAD:    // BINARY
+					bool max = BitConverter.ToUInt16(m, pos) == 0xFFFF;
+					pos += type == 0xA5 || type == 0xAD ? 2 : 7;    // the maximum length (and the collation)
+					byte[] bytes;
+					if (!max)
+					{
+						length = BitConverter.ToUInt16(m, pos);
+						pos += 2;
+						if (length == 0xFFFF)
+							return DBNull.Value;
+						bytes = new byte[length];
+						Buffer.BlockCopy(m, pos, bytes, 0, length);
+						pos += length;
+					}
+					else
+					{
+						// (MAX) types come as PLP: the total length (all ones for NULL), then chunks up to an empty one
+						if (BitConverter.ToUInt64(m, pos) == ulong.MaxValue)
+						{
+							pos += 8;
+							return DBNull.Value;
+						}
+						var chunks = new MemoryStream();
+						for (pos += 8; (length = BitConverter.ToInt32(m, pos)) != 0; pos += 4 + length)
+							chunks.Write(m, pos + 4, length);
+						pos += 4;
+						bytes = chunks.ToArray();
+					}
+					return type == 0xE7 || type == 0xEF ? Encoding.Unicode.GetString(bytes)
+						: type == 0xA7 || type == 0xAF ? Encoding.GetEncoding(1252).GetString(bytes) : (object)bytes;
+				default:
+					throw new NotSupportedException("The stand-in does not take parameters of TDS type 0x" + type.ToString("X2", CultureInfo.InvariantCulture) + ".");
+			}
+		}
+
+		// Runs a batch, or the statement of an RPC request with its values, and answers with its results.
+		byte[] Execute(string sql, List<KeyValuePair<string, object>> values)
+		{
 			Log(sql);
 			sql = Regex.Replace(sql, @"\bisnull\s*\(", "ifnull(", RegexOptions.IgnoreCase);
+			// SchemaOnly readers wrap their SELECT in SET FMTONLY ON ... OFF: only the columns' metadata is answered
+			bool fmtOnly = Regex.IsMatch(sql, @"\bSET\s+FMTONLY\s+ON\b", RegexOptions.IgnoreCase);
+			sql = Regex.Replace(sql, @"\bSET\s+FMTONLY\s+(ON|OFF)\s*;?", " ", RegexOptions.IgnoreCase);
 			try
 			{
 				// SQLite reads an empty list "in ()" as false; SQL Server refuses it, and so does the stand-in
 				if (Regex.IsMatch(sql, @"\bin\s*\(\s*\)", RegexOptions.IgnoreCase))
 					throw new InvalidOperationException("Incorrect syntax near ')'.");
+				if (sql.IndexOf("INFORMATION_SCHEMA", StringComparison.OrdinalIgnoreCase) >= 0)
+					InformationSchema();
 				using (SqliteCommand cmd = db.CreateCommand())
 				{
 					cmd.CommandText = sql;
+					if (values != null)
+						foreach (KeyValuePair<string, object> v in values)
+							cmd.Parameters.AddWithValue(v.Key, v.Value);
 					using (SqliteDataReader r = cmd.ExecuteReader())
 					{
 						var ms = new MemoryStream();
@@ -194,7 +384,7 @@ namespace SqlServerStandIn
 						do
 						{
 							if (r.FieldCount > 0)
-								lastDone = Result(w, r);
+								lastDone = Result(w, r, fmtOnly);
 						} while (r.NextResult());
 						w.Flush();
 						if (r.RecordsAffected >= 0)
@@ -218,7 +408,7 @@ namespace SqlServerStandIn
 		// Writes one result set (COLMETADATA, ROWs, DONE) and returns where its DONE token starts.
 		// SQLite types each value rather than each column, so a column's TDS type follows its values:
 		// i = int, l = bigint, f = float, s = nvarchar, b = varbinary; all nullable, so NULL reads back as DBNull.
-		static long Result(BinaryWriter w, SqliteDataReader r)
+		static long Result(BinaryWriter w, SqliteDataReader r, bool fmtOnly)
 		{
 			int n = r.FieldCount;
 			var declared = new string[n];
@@ -227,8 +417,23 @@ namespace SqlServerStandIn
 				try { declared[c] = r.GetDataTypeName(c).ToUpperInvariant(); }
 				catch (InvalidOperationException) { declared[c] = ""; }
 			}
+			// A column of a table is nullable unless NOT NULL, an identity when AUTOINCREMENT (SQLite's IDENTITY) and
+			// else of unknown updatability (2, as SQL Server says outside browse mode); an expression is nullable and
+			// read-only.
+			var flags = new ushort[n];
+			DataTable columns = r.GetSchemaTable();
+			for (int c = 0; c < n; c++)
+			{
+				DataRow column = columns.Rows[c];
+				bool identity = true.Equals(column["IsAutoIncrement"]);
+				flags[c] = (ushort)(false.Equals(column["AllowDBNull"]) ? 0 : 0x01);
+				if (identity)
+					flags[c] |= 0x10;
+				else if (!(column["BaseColumnName"] is DBNull))
+					flags[c] |= 0x08;
+			}
 			var rows = new List<object[]>();
-			while (r.Read())
+			while (!fmtOnly && r.Read())
 			{
 				var v = new object[n];
 				r.GetValues(v);
@@ -264,6 +469,8 @@ namespace SqlServerStandIn
 				foreach (object[] row in rows)
 					if (!(row[c] is DBNull))
 						sizes[c] = Math.Max(sizes[c], k == 'b' ? ((byte[])row[c]).Length : k == 's' ? 2 * Text(row[c]).Length : 0);
+					else
+						flags[c] |= 0x01;    // (a NOT NULL column on the open side of an outer join)
 			}
 
 			Token(w, 0x81, n, b =>
@@ -271,13 +478,17 @@ namespace SqlServerStandIn
 				for (int c = 0; c < n; c++)
 				{
 					b.Write(0);                  // user type
-					b.Write((ushort)1);          // flags: nullable
-					switch (kinds[c])
+					b.Write(flags[c]);
+					// a number column that is not nullable has the fixed-length type (INT4, INT8, FLT8: no length byte)
+					switch ("ilf".IndexOf(kinds[c]) >= 0 && (flags[c] & 0x01) == 0 ? kinds[c] + "!" : kinds[c].ToString())
 					{
-						case 'i': b.Write((byte)0x26); b.Write((byte)4); break;     // INTN(4)
-						case 'l': b.Write((byte)0x26); b.Write((byte)8); break;     // INTN(8)
-						case 'f': b.Write((byte)0x6D); b.Write((byte)8); break;     // FLTN(8)
-						case 'b': b.Write((byte)0xA5); b.Write((ushort)(sizes[c] <= 8000 ? 8000 : 0xFFFF)); break;
+						case "i": b.Write((byte)0x26); b.Write((byte)4); break;     // INTN(4)
+						case "l": b.Write((byte)0x26); b.Write((byte)8); break;     // INTN(8)
+						case "f": b.Write((byte)0x6D); b.Write((byte)8); break;     // FLTN(8)
+						case "i!": b.Write((byte)0x38); break;
+						case "l!": b.Write((byte)0x7F); break;
+						case "f!": b.Write((byte)0x3E); break;
+						case "b": b.Write((byte)0xA5); b.Write((ushort)(sizes[c] <= 8000 ? 8000 : 0xFFFF)); break;
 						default: b.Write((byte)0xE7); b.Write((ushort)(sizes[c] <= 8000 ? 8000 : 0xFFFF)); b.Write(Collation); break;
 					}
 					string name = r.GetName(c);
@@ -291,11 +502,13 @@ namespace SqlServerStandIn
 				{
 					object v = row[c];
 					bool isNull = v is DBNull;
+					if ((flags[c] & 0x01) != 0 && "ilf".IndexOf(kinds[c]) >= 0)
+						w.Write((byte)(isNull ? 0 : kinds[c] == 'i' ? 4 : 8));
 					switch (kinds[c])
 					{
-						case 'i': w.Write((byte)(isNull ? 0 : 4)); if (!isNull) w.Write(Convert.ToInt32(v)); break;
-						case 'l': w.Write((byte)(isNull ? 0 : 8)); if (!isNull) w.Write(Convert.ToInt64(v)); break;
-						case 'f': w.Write((byte)(isNull ? 0 : 8)); if (!isNull) w.Write(Convert.ToDouble(v, CultureInfo.InvariantCulture)); break;
+						case 'i': if (!isNull) w.Write(Convert.ToInt32(v)); break;
+						case 'l': if (!isNull) w.Write(Convert.ToInt64(v)); break;
+						case 'f': if (!isNull) w.Write(Convert.ToDouble(v, CultureInfo.InvariantCulture)); break;
 						default:
 							byte[] bytes = isNull ? null : kinds[c] == 'b' ? (byte[])v : Encoding.Unicode.GetBytes(Text(v));
 							if (sizes[c] <= 8000)
@@ -387,8 +600,56 @@ namespace SqlServerStandIn
 				db.Dispose();
 			db = new SqliteConnection("Data Source=" + file);
 			db.Open();
+			// Every login is the catalog's owner, dbo; SCOPE_IDENTITY is the rowid of the session's last insert.
+			db.CreateFunction("USER_NAME", () => "dbo");
+			SqliteConnection session = db;
+			db.CreateFunction("SCOPE_IDENTITY", () => SQLitePCL.raw.sqlite3_last_insert_rowid(session.Handle), false);
 			catalog = name;
 			return true;
+		}
+
+		// The INFORMATION_SCHEMA views the schema importer reads, made anew from SQLite's catalog in an attached
+		// in-memory database whenever a statement names them. Key constraints take made names: PK_<table>,
+		// FK_<table>_<n>, and SQLite's name for the index of a UNIQUE constraint.
+		void InformationSchema()
+		{
+			using (SqliteCommand cmd = db.CreateCommand())
+			{
+				cmd.CommandText = @"
+SELECT 1 FROM pragma_database_list WHERE name = 'INFORMATION_SCHEMA' COLLATE NOCASE;";
+				if (cmd.ExecuteScalar() == null)
+				{
+					cmd.CommandText = "ATTACH DATABASE ':memory:' AS INFORMATION_SCHEMA";
+					cmd.ExecuteNonQuery();
+				}
+				cmd.CommandText = @"
+DROP TABLE IF EXISTS INFORMATION_SCHEMA.TABLES;
+DROP TABLE IF EXISTS INFORMATION_SCHEMA.TABLE_CONSTRAINTS;
+DROP TABLE IF EXISTS INFORMATION_SCHEMA.KEY_COLUMN_USAGE;
+DROP TABLE IF EXISTS INFORMATION_SCHEMA.REFERENTIAL_CONSTRAINTS;
+CREATE TABLE INFORMATION_SCHEMA.TABLES AS
+	SELECT USER_NAME() AS TABLE_SCHEMA, name AS TABLE_NAME, CASE type WHEN 'view' THEN 'VIEW' ELSE 'BASE TABLE' END AS TABLE_TYPE
+	FROM main.sqlite_master WHERE type IN ('table', 'view') AND name NOT LIKE 'sqlite!_%' ESCAPE '!';
+CREATE TABLE INFORMATION_SCHEMA.KEY_COLUMN_USAGE AS
+	SELECT 'PK_' || t.TABLE_NAME AS CONSTRAINT_NAME, t.TABLE_NAME, c.name AS COLUMN_NAME, c.pk AS ORDINAL_POSITION
+	FROM INFORMATION_SCHEMA.TABLES t, pragma_table_info(t.TABLE_NAME, 'main') c WHERE c.pk > 0
+	UNION ALL SELECT i.name, t.TABLE_NAME, c.name, c.seqno + 1
+	FROM INFORMATION_SCHEMA.TABLES t, pragma_index_list(t.TABLE_NAME, 'main') i, pragma_index_info(i.name, 'main') c WHERE i.origin = 'u'
+	UNION ALL SELECT 'FK_' || t.TABLE_NAME || '_' || f.id, t.TABLE_NAME, f.""from"", f.seq + 1
+	FROM INFORMATION_SCHEMA.TABLES t, pragma_foreign_key_list(t.TABLE_NAME, 'main') f;
+CREATE TABLE INFORMATION_SCHEMA.TABLE_CONSTRAINTS AS
+	SELECT DISTINCT CONSTRAINT_NAME, TABLE_NAME, CASE substr(CONSTRAINT_NAME, 1, 3) WHEN 'PK_' THEN 'PRIMARY KEY' WHEN 'FK_' THEN 'FOREIGN KEY' ELSE 'UNIQUE' END AS CONSTRAINT_TYPE
+	FROM INFORMATION_SCHEMA.KEY_COLUMN_USAGE;
+-- a foreign key refers to its parent's primary key, or to the UNIQUE constraint of the columns it names
+CREATE TABLE INFORMATION_SCHEMA.REFERENTIAL_CONSTRAINTS AS
+	SELECT 'FK_' || t.TABLE_NAME || '_' || f.id AS CONSTRAINT_NAME, coalesce(
+		(SELECT 'PK_' || p.TABLE_NAME FROM INFORMATION_SCHEMA.TABLES p, pragma_table_info(p.TABLE_NAME, 'main') c
+			WHERE p.TABLE_NAME = f.""table"" COLLATE NOCASE AND c.pk > 0 AND (f.""to"" IS NULL OR c.name = f.""to"" COLLATE NOCASE)),
+		(SELECT k.CONSTRAINT_NAME FROM INFORMATION_SCHEMA.KEY_COLUMN_USAGE k
+			WHERE k.TABLE_NAME = f.""table"" COLLATE NOCASE AND k.COLUMN_NAME = f.""to"" COLLATE NOCASE AND k.CONSTRAINT_NAME NOT LIKE 'FK!_%' ESCAPE '!')) AS UNIQUE_CONSTRAINT_NAME
+	FROM INFORMATION_SCHEMA.TABLES t, pragma_foreign_key_list(t.TABLE_NAME, 'main') f WHERE f.seq = 0;";
+				cmd.ExecuteNonQuery();
+			}
 		}
 
 		void Log(string sql)

@@ -104,6 +104,43 @@ namespace C1.Data.Tests
         }
 
         [Fact]
+        public void UpdateThroughASqlServerConnectionWritesWithParametersAndReadsTheIdentityBack()
+        {
+            using (var server = new Shared.SqlServer())
+            {
+                var schema = new Schema();
+                var connection = new C1SqlServerConnection(schema) { Name = "shop", ConnectionString = server.ConnectionString };
+                var customers = new DbTable(schema) { Name = "Customers", DbTableName = "Customers", Connection = connection };
+                Field(customers, "CustomerID", "Int32", true);
+                Field(customers, "Name", "String", false);
+                var orders = new DbTable(schema) { Name = "Orders", DbTableName = "Orders", Connection = connection };
+                var id = Field(orders, "OrderID", "Int32", true);
+                id.AutoIncrement = AutoIncrementEnum.ClientAndServer;
+                id.AutoIncrementSeed = -1;
+                id.AutoIncrementStep = -1;
+                Field(orders, "CustomerID", "Int32", false);
+                Field(orders, "Amount", "Double", false);
+                var def = new DataSetDef(schema) { Name = "DS" };
+                new TableView(def, customers) { Name = "Customers" }.RetrieveFields();
+                new TableView(def, orders) { Name = "Orders" }.RetrieveFields();
+                var ds = Filled(SchemaDef(schema));
+                Assert.Equal(3, ds.TableViews["Customers"].Rows.Count);
+                var t = ds.TableViews["Orders"];
+                Assert.Equal(4, t.Rows.Count);
+                Set(t.Rows[1], "Amount", 25.0);
+                t.Rows[3].Delete();
+                var added = t.AddNew();
+                added["CustomerID"] = 2;
+                Set(added, "Amount", 7.5);
+
+                ds.Update();
+
+                Assert.Equal(5, added["OrderID"]);
+                Assert.Equal(new[] { "1|1|100.5", "2|1|25", "3|2|55", "5|2|7.5" }, server.Query("SELECT OrderID, CustomerID, Amount FROM Orders ORDER BY OrderID"));
+            }
+        }
+
+        [Fact]
         public void ChangesTakenByGetChangesAreUpdatedAndMergedBack()
         {
             var db = new TestDb(Customers);
