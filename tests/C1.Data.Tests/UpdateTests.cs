@@ -1,8 +1,10 @@
 using System;
+using System.Data;
 using System.IO;
 using System.Text;
 using App.Data;
 using C1.Data.SchemaObjects;
+using Mono.Data.Sqlite;
 using Xunit;
 
 namespace C1.Data.Tests
@@ -278,10 +280,19 @@ namespace C1.Data.Tests
         [Fact]
         public void VirtualViewHoldsOneSegmentAndFetchesTheEndsOnDemand()
         {
-            var script = new StringBuilder("CREATE TABLE Customers (Id INTEGER PRIMARY KEY AUTOINCREMENT, Name TEXT NOT NULL UNIQUE, City TEXT);");
-            for (int i = 1; i <= 100; i++)
-                script.Append("INSERT INTO Customers (Name) VALUES ('Cust" + i.ToString("000") + "');");
-            var ds = UpdateTests.Filled(UpdateTests.CustomerSchema(new TestDb(script.ToString()), DataAccessModeEnum.Virtual));
+            var db = new TestDb("CREATE TABLE Customers (Id INTEGER PRIMARY KEY AUTOINCREMENT, Name TEXT NOT NULL UNIQUE, City TEXT);");
+            using (var connection = new SqliteConnection("Data Source=" + db.File))
+            using (var insert = new SqliteCommand("INSERT INTO Customers (Name) VALUES (@Name)", connection))
+            {
+                connection.Open();
+                var name = insert.Parameters.Add("@Name", DbType.String);
+                for (int i = 1; i <= 100; i++)
+                {
+                    name.Value = "Cust" + i.ToString("000");
+                    insert.ExecuteNonQuery();
+                }
+            }
+            var ds = UpdateTests.Filled(UpdateTests.CustomerSchema(db, DataAccessModeEnum.Virtual));
             var t = ds.TableViews["Customers"];
             Assert.Equal(10, t.Rows.Count);
             Assert.Equal("Cust001", t.Rows[0]["Name"]);
