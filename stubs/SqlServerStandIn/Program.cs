@@ -1,10 +1,18 @@
-// Stand-in for Microsoft SQL Server, for the ERP's login form (009_StandardERP, loginfm.cs), which reaches it
-// through Mono's System.Data.SqlClient (the managed TDS client). It speaks the part of TDS 7.4 that client uses:
-// PRELOGIN (answered "encryption not supported"), LOGIN7, SQL batches, ATTENTION and the reset-connection flag
-// that connection pooling sets. Every batch is run by SQLite, one database file per catalog. The only rewrite
-// is isnull( -> ifnull(, which SQLite cannot read; SQLite already takes [bracket] names and case-insensitive
-// table names. An empty list "in ()", which SQLite would take, is refused as SQL Server does. User name and
-// password are not checked.
+// Stand-in for Microsoft SQL Server, for the ERP's login form (009_StandardERP, loginfm.cs) and for the data
+// framework's SQL Server connections (C1.Data's fill and update writers, the schema importer that the designers
+// read a catalog with), which reach it through Mono's System.Data.SqlClient (the managed TDS client). It speaks the
+// part of TDS 7.4 that client uses: PRELOGIN (answered "encryption not supported"), LOGIN7, SQL batches, RPC
+// requests (sp_executesql, and sp_prepexec / sp_execute for a prepared command: the values are bound as SQLite
+// parameters), transaction requests (begin, commit, rollback), ATTENTION and the reset-connection flag that
+// connection pooling sets. Every statement is run by SQLite, one database file per catalog. The only rewrite is
+// isnull( -> ifnull(, which SQLite cannot read; SQLite already takes [bracket] names and case-insensitive table
+// names. An empty list "in ()", which SQLite would take, is refused as SQL Server does. User name and password
+// are not checked: every login is the owner, dbo.
+// What the schema importer asks of SQL Server is answered from SQLite's own catalog: USER_NAME() (dbo), the
+// INFORMATION_SCHEMA views TABLES, TABLE_CONSTRAINTS, KEY_COLUMN_USAGE and REFERENTIAL_CONSTRAINTS, and SET FMTONLY
+// ON (a SchemaOnly reader: the columns with the types of their declarations, nullability, and identity for an
+// AUTOINCREMENT column, and no rows). SCOPE_IDENTITY() is SQLite's last_insert_rowid(). Not answered: the system
+// tables (sysobjects, sysprotects ...) and stored procedures.
 //
 // Usage: SqlServerStandIn <port> <folder> [--seed <dir>] [--log <file>]
 //   Listens on 127.0.0.1:<port> only (0 picks a free port) and prints "listening 127.0.0.1:<port>" when ready.
@@ -12,7 +20,7 @@
 //   does not exist yet and <dir>/X.sql does, a new file is made and the script run on it. A login to any other
 //   missing catalog fails like SQL Server's (errors 4060 and 18456); "master" (the catalog of a login that
 //   names none) is made empty.
-//   --log appends every batch received, as one line "<CATALOG><tab><sql>".
+//   --log appends every batch and RPC statement received, as one line "<CATALOG><tab><sql>".
 
 using System;
 using System.Collections.Generic;
@@ -300,9 +308,8 @@ namespace SqlServerStandIn
 						return m[pos - 1] != 0;
 					if (type == 0x6D)
 						return length == 4 ? BitConverter.ToSingle(m, pos - 4) : BitConverter.ToDouble(m, pos - 8);
-					if (type == 0x6F)    // days since 1900 and 300ths of a second (or, in 4 bytes, days and minutes)
-						return length == 4 ? new DateTime(1900, 1, 1).AddDays(BitConverter.ToUInt16(m, pos - 4)).AddMinutes(BitConverter.ToUInt16(m, pos - 2))
-							: new DateTime(1900, 1, 1).AddDays(BitConverter.ToInt32(m, pos - 8)).AddTicks(BitConverter.ToUInt32(m, pos - 4) * 100000L / 3);
+					if (type == 0x6F)    // DATETIME: days since 1900 and 300ths of a second
+						return new DateTime(1900, 1, 1).AddDays(BitConverter.ToInt32(m, pos - 8)).AddTicks(BitConverter.ToUInt32(m, pos - 4) * 100000L / 3);
 					return length == 1 ? m[pos - 1] : length == 2 ? BitConverter.ToInt16(m, pos - 2) : length == 4 ? BitConverter.ToInt32(m, pos - 4) : (object)BitConverter.ToInt64(m, pos - 8);
 				case 0x6A:    // DECIMALN
 				case 0x6C:    // NUMERICN: precision, scale, then the sign and the magnitude in 4 to 16 bytes
