@@ -368,7 +368,7 @@ namespace SqlServerStandIn
 				// SQLite reads an empty list "in ()" as false; SQL Server refuses it, and so does the stand-in
 				if (Regex.IsMatch(sql, @"\bin\s*\(\s*\)", RegexOptions.IgnoreCase))
 					throw new InvalidOperationException("Incorrect syntax near ')'.");
-				if (sql.IndexOf("INFORMATION_SCHEMA", StringComparison.OrdinalIgnoreCase) >= 0)
+				if (Regex.IsMatch(sql, @"INFORMATION_SCHEMA|\bsys(users|members|objects|columns|indexes|indexkeys)\b", RegexOptions.IgnoreCase))
 					InformationSchema();
 				using (SqliteCommand cmd = db.CreateCommand())
 				{
@@ -407,7 +407,8 @@ namespace SqlServerStandIn
 
 		// Writes one result set (COLMETADATA, ROWs, DONE) and returns where its DONE token starts.
 		// SQLite types each value rather than each column, so a column's TDS type follows its values:
-		// i = int, l = bigint, f = float, s = nvarchar, b = varbinary; all nullable, so NULL reads back as DBNull.
+		// i = int, l = bigint, f = float, s = nvarchar, b = varbinary (and h = smallint, by the declared type); all nullable,
+		// so NULL reads back as DBNull.
 		static long Result(BinaryWriter w, SqliteDataReader r, bool fmtOnly)
 		{
 			int n = r.FieldCount;
@@ -465,6 +466,8 @@ namespace SqlServerStandIn
 					k = d.Contains("INT") ? (d.Contains("BIGINT") ? 'l' : 'i')
 						: d.Contains("REAL") || d.Contains("FLOA") || d.Contains("DOUB") || d.Contains("DEC") || d.Contains("NUM") ? 'f'
 						: d.Contains("BINARY") || d == "IMAGE" ? 'b' : 's';    // ("BLOB" is also what a value-less expression gives)
+				if (k == 'i' && d == "SMALLINT")
+					k = 'h';
 				kinds[c] = k;
 				foreach (object[] row in rows)
 					if (!(row[c] is DBNull))
@@ -479,12 +482,14 @@ namespace SqlServerStandIn
 				{
 					b.Write(0);                  // user type
 					b.Write(flags[c]);
-					// a number column that is not nullable has the fixed-length type (INT4, INT8, FLT8: no length byte)
-					switch ("ilf".IndexOf(kinds[c]) >= 0 && (flags[c] & 0x01) == 0 ? kinds[c] + "!" : kinds[c].ToString())
+					// a number column that is not nullable has the fixed-length type (INT2, INT4, INT8, FLT8: no length byte)
+					switch ("hilf".IndexOf(kinds[c]) >= 0 && (flags[c] & 0x01) == 0 ? kinds[c] + "!" : kinds[c].ToString())
 					{
+						case "h": b.Write((byte)0x26); b.Write((byte)2); break;     // INTN(2)
 						case "i": b.Write((byte)0x26); b.Write((byte)4); break;     // INTN(4)
 						case "l": b.Write((byte)0x26); b.Write((byte)8); break;     // INTN(8)
 						case "f": b.Write((byte)0x6D); b.Write((byte)8); break;     // FLTN(8)
+						case "h!": b.Write((byte)0x34); break;
 						case "i!": b.Write((byte)0x38); break;
 						case "l!": b.Write((byte)0x7F); break;
 						case "f!": b.Write((byte)0x3E); break;
@@ -502,10 +507,11 @@ namespace SqlServerStandIn
 				{
 					object v = row[c];
 					bool isNull = v is DBNull;
-					if ((flags[c] & 0x01) != 0 && "ilf".IndexOf(kinds[c]) >= 0)
-						w.Write((byte)(isNull ? 0 : kinds[c] == 'i' ? 4 : 8));
+					if ((flags[c] & 0x01) != 0 && "hilf".IndexOf(kinds[c]) >= 0)
+						w.Write((byte)(isNull ? 0 : kinds[c] == 'h' ? 2 : kinds[c] == 'i' ? 4 : 8));
 					switch (kinds[c])
 					{
+						case 'h': if (!isNull) w.Write(Convert.ToInt16(v)); break;
 						case 'i': if (!isNull) w.Write(Convert.ToInt32(v)); break;
 						case 'l': if (!isNull) w.Write(Convert.ToInt64(v)); break;
 						case 'f': if (!isNull) w.Write(Convert.ToDouble(v, CultureInfo.InvariantCulture)); break;
@@ -610,7 +616,10 @@ namespace SqlServerStandIn
 
 		// The INFORMATION_SCHEMA views the schema importer reads, made anew from SQLite's catalog in an attached
 		// in-memory database whenever a statement names them. Key constraints take made names: PK_<table>,
-		// FK_<table>_<n>, and SQLite's name for the index of a UNIQUE constraint.
+		// FK_<table>_<n>, and SQLite's name for the index of a UNIQUE constraint. Beside them, found by their bare
+		// names, the compatibility views of the importer's "tables accessed by user" read: the one user dbo (uid 1),
+		// who owns every object (a table or view numbered 2 * its rowid, its primary key constraint the next number),
+		// with no roles, so no grants to read (sysprotects).
 		void InformationSchema()
 		{
 			using (SqliteCommand cmd = db.CreateCommand())
@@ -647,7 +656,28 @@ CREATE TABLE INFORMATION_SCHEMA.REFERENTIAL_CONSTRAINTS AS
 			WHERE p.TABLE_NAME = f.""table"" COLLATE NOCASE AND c.pk > 0 AND (f.""to"" IS NULL OR c.name = f.""to"" COLLATE NOCASE)),
 		(SELECT k.CONSTRAINT_NAME FROM INFORMATION_SCHEMA.KEY_COLUMN_USAGE k
 			WHERE k.TABLE_NAME = f.""table"" COLLATE NOCASE AND k.COLUMN_NAME = f.""to"" COLLATE NOCASE AND k.CONSTRAINT_NAME NOT LIKE 'FK!_%' ESCAPE '!')) AS UNIQUE_CONSTRAINT_NAME
-	FROM INFORMATION_SCHEMA.TABLES t, pragma_foreign_key_list(t.TABLE_NAME, 'main') f WHERE f.seq = 0;";
+	FROM INFORMATION_SCHEMA.TABLES t, pragma_foreign_key_list(t.TABLE_NAME, 'main') f WHERE f.seq = 0;
+DROP TABLE IF EXISTS INFORMATION_SCHEMA.sysusers;
+DROP TABLE IF EXISTS INFORMATION_SCHEMA.sysmembers;
+DROP TABLE IF EXISTS INFORMATION_SCHEMA.sysobjects;
+DROP TABLE IF EXISTS INFORMATION_SCHEMA.syscolumns;
+DROP TABLE IF EXISTS INFORMATION_SCHEMA.sysindexes;
+DROP TABLE IF EXISTS INFORMATION_SCHEMA.sysindexkeys;
+CREATE TABLE INFORMATION_SCHEMA.sysusers (uid smallint, gid smallint, name nvarchar);
+INSERT INTO INFORMATION_SCHEMA.sysusers VALUES (1, 0, USER_NAME());
+CREATE TABLE INFORMATION_SCHEMA.sysmembers (memberuid smallint, groupuid smallint);
+CREATE TABLE INFORMATION_SCHEMA.sysobjects (name nvarchar, id int, xtype nchar, type nchar, uid smallint, parent_obj int);
+INSERT INTO INFORMATION_SCHEMA.sysobjects
+	SELECT name, 2 * rowid, CASE type WHEN 'view' THEN 'V ' ELSE 'U ' END, CASE type WHEN 'view' THEN 'V ' ELSE 'U ' END, 1, 0
+	FROM main.sqlite_master WHERE type IN ('table', 'view') AND name NOT LIKE 'sqlite!_%' ESCAPE '!'
+	UNION ALL SELECT 'PK_' || m.name, 2 * m.rowid + 1, 'PK', 'K ', 1, 2 * m.rowid
+	FROM main.sqlite_master m WHERE m.type = 'table' AND EXISTS (SELECT 1 FROM pragma_table_info(m.name, 'main') WHERE pk > 0);
+CREATE TABLE INFORMATION_SCHEMA.syscolumns (id int, colid smallint, name nvarchar);
+INSERT INTO INFORMATION_SCHEMA.syscolumns SELECT o.id, c.cid + 1, c.name FROM INFORMATION_SCHEMA.sysobjects o, pragma_table_info(o.name, 'main') c WHERE o.parent_obj = 0;
+CREATE TABLE INFORMATION_SCHEMA.sysindexes (id int, indid smallint, name nvarchar);
+INSERT INTO INFORMATION_SCHEMA.sysindexes SELECT parent_obj, 1, name FROM INFORMATION_SCHEMA.sysobjects WHERE xtype = 'PK';
+CREATE TABLE INFORMATION_SCHEMA.sysindexkeys (id int, indid smallint, colid smallint, keyno smallint);
+INSERT INTO INFORMATION_SCHEMA.sysindexkeys SELECT o.id, 1, c.cid + 1, c.pk FROM INFORMATION_SCHEMA.sysobjects o, pragma_table_info(o.name, 'main') c WHERE o.type = 'U ' AND c.pk > 0;";
 				cmd.ExecuteNonQuery();
 			}
 		}

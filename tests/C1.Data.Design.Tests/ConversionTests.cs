@@ -125,6 +125,46 @@ namespace C1.Data.Design.Tests
             Assert.Same(relation, shop.ViewRelations[0].Relation);
         }
 
+        // The file names the tables only: a SQL Server connection reads their columns, keys and identity
+        // from the catalog. (The importer reads no foreign keys for a list of tables: no relation is made.)
+        [Fact]
+        public void XsdTablesAreReadFromASqlServerCatalog()
+        {
+            string xsd = Path.Combine(folder, "names.xsd");
+            var names = new DataSet("Shop");
+            names.Tables.Add("Customers");
+            names.Tables.Add("Orders");
+            names.WriteXmlSchema(xsd);
+            C1SchemaDef def = host.Drop<C1SchemaDef>("schemaDef1");
+
+            using (var server = new Shared.SqlServer())
+                Wizard(def, wizard =>
+                {
+                    wizard.welcomePage.radioXsd.Checked = true;
+                    Next(wizard);
+                    wizard.xsdPage.textFile.Text = xsd;
+                    Next(wizard);
+                    wizard.adoNetPage.comboConnection.SelectedItem = "SqlServer";
+                    wizard.adoNetPage.textConnectionString.Text = server.ConnectionString;
+                    Next(wizard);
+                    Assert.Equal(new[] { "Customers", "Orders" }, wizard.tablesPage.listAvailable.Items.Cast<ListViewItem>().Select(i => i.Text));
+                    wizard.tablesPage.buttonAddAll.PerformClick();
+                    Next(wizard);
+                    Next(wizard);
+                });
+
+            Schema schema = def.Schema;
+            var orders = (DbTable)schema.Tables["Orders"];
+            Assert.Equal(new[] { "OrderID", "CustomerID", "Amount" }, orders.Fields.Cast<TableField>().Select(f => f.Name));
+            DbTableField id = (DbTableField)orders.Fields["OrderID"];
+            Assert.True(id.PrimaryKey);
+            Assert.Equal(AutoIncrementEnum.ClientAndServer, id.AutoIncrement);
+            Assert.Equal(typeof(double), orders.Fields["Amount"].Type);
+            Assert.Equal(ConnectionTypeEnum.SqlServer, orders.Connection.ConnectionType);
+            Assert.Equal(new[] { "CustomerID", "Name", "City" }, schema.Tables["Customers"].Fields.Cast<TableField>().Select(f => f.Name));
+            Assert.Equal(new[] { "Customers", "Orders" }, schema.DataSetDefs["Shop"].TableViews.Cast<TableView>().Select(v => v.Name));
+        }
+
         // The data set on the form, and the ADO.NET connection beside it made a Custom connection
         // naming its provider's types.
         [Fact]

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Data;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -14,7 +13,8 @@ using Xunit;
 namespace C1.Data.Design.Tests
 {
     // The designers and editors of the express components as the design surface runs them, on a
-    // SQLite database through a Custom connection.
+    // SQLite database through a Custom connection, or, where they read the catalog, on the SQL
+    // Server stand-in.
     public class ExpressDesignerTests : IDisposable
     {
         readonly Host host = new Host();
@@ -33,49 +33,52 @@ namespace C1.Data.Design.Tests
             File.Delete(db);
         }
 
-        // A table with no fields opens the editor at once. The editor's importer reads no catalog
-        // of a Custom connection, which leaves that to its caller: the test gives it.
+        // A table with no fields opens the editor at once, which lists the tables of the SQL Server
+        // catalog, Items made by the test among them.
         [Fact]
-        public void CompositeTableEditorJoinsTableViewsKeepsThemOnOkAndPutsTheSchemaBackOnCancel()
+        public void CompositeTableEditorJoinsTheCatalogsTablesKeepsThemOnOkAndPutsTheSchemaBackOnCancel()
         {
-            C1ExpressConnection connection = Connection();
-            C1ExpressTable orders = Table(connection, "orders", "");
-
-            Dialog.Run(() => host.Invoke(orders, DesignStrings.CompositeTableEditorMenuText), "TableDesignerForm", f =>
+            using (var server = new Shared.SqlServer())
             {
-                ((TableDesignerForm)f).Importer.InternalDataSet = Catalog("Orders", "Customers", "Items");
-                var tree = Dialog.Find<TreeView>(f, "tvTables");
-                AddTable(f, "Orders", null);
-                tree.SelectedNode = tree.Nodes[0];
-                AddTable(f, "Customers", false);
-                // a relation without joins is refused, and the editor stays open
-                Dialog.Run(() => Dialog.Find<Button>(f, "MeBtOK").PerformClick(), DesignStrings.ProductName, box => box.AcceptButton.PerformClick());
-                Assert.True(f.Visible);
-                AddJoin(f, "btnAddJoin", "CustomerID", "CustomerID");
-                tree.SelectedNode = tree.Nodes[0];
-                AddTable(f, "Items", true);
-                AddJoin(f, "btnAddJoin", "OrderID", "OrderID");
-                Dialog.Find<Button>(f, "MeBtOK").PerformClick();
-            });
+                server.Exec("CREATE TABLE Items (ItemID int NOT NULL PRIMARY KEY, OrderID int, Qty int)");
+                C1ExpressConnection connection = SqlServerConnection(server);
+                C1ExpressTable orders = Table(connection, "orders", "");
 
-            var composite = (CompositeTable)connection.Schema.Tables[orders.SchemaTableName];
-            Assert.Equal(DesignStrings.CompositeItemText, orders.TableName);
-            Assert.Equal(new[] { "Orders", "Customers", "Items" }, composite.CompositeTableDef.TableViews.Cast<TableView>().Select(v => v.Name));
-            Assert.Equal(new[] { "Customers-Orders:CustomerID=CustomerID", "Orders-Items:OrderID=OrderID" }, composite.CompositeTableDef.ViewRelations.Cast<ViewRelation>()
-                .Select(r => (SimpleRelation)r.Relation).Select(r => r.Parent.Name + "-" + r.Child.Name + ":" + r.Joins[0].ParentField.Name + "=" + r.Joins[0].ChildField.Name));
-            Assert.Equal(new[] { "OrderID", "ItemID" }, orders.Fields.Cast<C1ExpressField>().Select(x => x.Name));
+                Dialog.Run(() => host.Invoke(orders, DesignStrings.CompositeTableEditorMenuText), "TableDesignerForm", f =>
+                {
+                    var tree = Dialog.Find<TreeView>(f, "tvTables");
+                    AddTable(f, "Orders", null);
+                    tree.SelectedNode = tree.Nodes[0];
+                    AddTable(f, "Customers", false);
+                    // a relation without joins is refused, and the editor stays open
+                    Dialog.Run(() => Dialog.Find<Button>(f, "MeBtOK").PerformClick(), DesignStrings.ProductName, box => box.AcceptButton.PerformClick());
+                    Assert.True(f.Visible);
+                    AddJoin(f, "btnAddJoin", "CustomerID", "CustomerID");
+                    tree.SelectedNode = tree.Nodes[0];
+                    AddTable(f, "Items", true);
+                    AddJoin(f, "btnAddJoin", "OrderID", "OrderID");
+                    Dialog.Find<Button>(f, "MeBtOK").PerformClick();
+                });
 
-            Dialog.Run(() => host.Invoke(orders, DesignStrings.CompositeTableEditorMenuText), "TableDesignerForm", f =>
-            {
-                var tree = Dialog.Find<TreeView>(f, "tvTables");
-                Assert.Equal(new[] { "Customers", "Items" }, tree.Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text));
-                tree.SelectedNode = tree.Nodes[0].Nodes[1];
-                Dialog.Find<Button>(f, "btnDeleteTable").PerformClick();
-                Dialog.Find<Button>(f, "btnCancel").PerformClick();
-            });
-            composite = (CompositeTable)connection.Schema.Tables[orders.SchemaTableName];
-            Assert.Equal(3, composite.CompositeTableDef.TableViews.Count);
-            Assert.Equal(2, composite.CompositeTableDef.ViewRelations.Count);
+                var composite = (CompositeTable)connection.Schema.Tables[orders.SchemaTableName];
+                Assert.Equal(DesignStrings.CompositeItemText, orders.TableName);
+                Assert.Equal(new[] { "Orders", "Customers", "Items" }, composite.CompositeTableDef.TableViews.Cast<TableView>().Select(v => v.Name));
+                Assert.Equal(new[] { "Customers-Orders:CustomerID=CustomerID", "Orders-Items:OrderID=OrderID" }, composite.CompositeTableDef.ViewRelations.Cast<ViewRelation>()
+                    .Select(r => (SimpleRelation)r.Relation).Select(r => r.Parent.Name + "-" + r.Child.Name + ":" + r.Joins[0].ParentField.Name + "=" + r.Joins[0].ChildField.Name));
+                Assert.Equal(new[] { "OrderID", "ItemID" }, orders.Fields.Cast<C1ExpressField>().Select(x => x.Name));
+
+                Dialog.Run(() => host.Invoke(orders, DesignStrings.CompositeTableEditorMenuText), "TableDesignerForm", f =>
+                {
+                    var tree = Dialog.Find<TreeView>(f, "tvTables");
+                    Assert.Equal(new[] { "Customers", "Items" }, tree.Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text));
+                    tree.SelectedNode = tree.Nodes[0].Nodes[1];
+                    Dialog.Find<Button>(f, "btnDeleteTable").PerformClick();
+                    Dialog.Find<Button>(f, "btnCancel").PerformClick();
+                });
+                composite = (CompositeTable)connection.Schema.Tables[orders.SchemaTableName];
+                Assert.Equal(3, composite.CompositeTableDef.TableViews.Count);
+                Assert.Equal(2, composite.CompositeTableDef.ViewRelations.Count);
+            }
         }
 
         // The table of the selected node relates to the added one: one-to-many adds it as the
@@ -187,19 +190,26 @@ namespace C1.Data.Design.Tests
             Assert.Equal(Enum.GetNames(typeof(ConnectionTypeEnum)), type.Shown);
         }
 
-        // A Custom connection's importer lists no database tables: none and the composite table
-        // are offered.
+        // The drop-down lists the SQL Server catalog's tables between none and the composite table; a
+        // table chosen brings its columns, none unmaps it.
         [Fact]
-        public void TableNamePickerOffersNoneAndTheCompositeTableAndNoneUnmapsTheTable()
+        public void TableNamePickerOffersTheCatalogsTablesAndNoneUnmapsTheTable()
         {
-            C1ExpressTable customers = Table(Connection(), "customers", "Customers");
+            using (var server = new Shared.SqlServer())
+            {
+                C1ExpressTable table = Table(SqlServerConnection(server), "table1", "");
 
-            var tableName = new PropertyEdit(host, customers, "TableName") { Choose = DesignStrings.NoneItemText };
-            customers.TableName = (string)tableName.Edit(customers.TableName);
+                var tableName = new PropertyEdit(host, table, "TableName") { Choose = "Orders" };
+                table.TableName = (string)tableName.Edit(table.TableName);
+                Assert.Equal(new[] { DesignStrings.NoneItemText, "Customers", "Orders", DesignStrings.CompositeItemText }, tableName.Shown);
+                Assert.Equal(new[] { "OrderID", "CustomerID", "Amount" }, table.Fields.Cast<C1ExpressField>().Select(x => x.Name));
+                Assert.True(table.OwnerSchema.Tables["Orders"].Fields["OrderID"].PrimaryKey);
 
-            Assert.Equal(new[] { DesignStrings.NoneItemText, DesignStrings.CompositeItemText }, tableName.Shown);
-            Assert.Equal("", customers.TableName);
-            Assert.Empty(customers.Fields);
+                tableName.Choose = DesignStrings.NoneItemText;
+                table.TableName = (string)tableName.Edit(table.TableName);
+                Assert.Equal("", table.TableName);
+                Assert.Empty(table.Fields);
+            }
         }
 
         [Fact]
@@ -245,16 +255,24 @@ namespace C1.Data.Design.Tests
             Assert.Null(bound.Shown);
         }
 
+        // A table mapped by name through the catalog, and one by a statement.
         [Fact]
-        public void RetrieveFieldsReadsTheColumnsOfTheStatementAgain()
+        public void RetrieveFieldsReadsTheColumnsOfTheSqlServerTableAndStatementAgain()
         {
-            C1ExpressTable names = Table(Connection(), "names", "");
-            names.SelectCommandText = "SELECT * FROM Customers";
-            Exec("ALTER TABLE Customers ADD COLUMN Phone TEXT");
+            using (var server = new Shared.SqlServer())
+            {
+                C1ExpressConnection connection = SqlServerConnection(server);
+                C1ExpressTable customers = Table(connection, "customers", "Customers");
+                C1ExpressTable names = Table(connection, "names", "");
+                names.SelectCommandText = "SELECT * FROM Customers";
+                server.Exec("ALTER TABLE Customers ADD Phone nvarchar(20)");
 
-            Dialog.Run(() => host.Invoke(names, DesignStrings.RetrieveFieldsText), DesignStrings.ProductName, box => Dialog.Find<Button>(box, b => b.Text == "Yes").PerformClick());
-
-            Assert.Equal(new[] { "CustomerID", "Name", "City", "Phone" }, names.Fields.Cast<C1ExpressField>().Select(x => x.Name));
+                foreach (C1ExpressTable table in new[] { customers, names })
+                {
+                    Dialog.Run(() => host.Invoke(table, DesignStrings.RetrieveFieldsText), DesignStrings.ProductName, box => Dialog.Find<Button>(box, b => b.Text == "Yes").PerformClick());
+                    Assert.Equal(new[] { "CustomerID", "Name", "City", "Phone" }, table.Fields.Cast<C1ExpressField>().Select(x => x.Name));
+                }
+            }
         }
 
         // Nothing registers the editor: no property of the components names an express table.
@@ -291,6 +309,15 @@ namespace C1.Data.Design.Tests
             return connection;
         }
 
+        /// <summary>An express connection dropped on the form, to the stand-in's SQL Server catalog.</summary>
+        C1ExpressConnection SqlServerConnection(Shared.SqlServer server)
+        {
+            var connection = host.Drop<C1ExpressConnection>("connection1");
+            connection.ConnectionType = ConnectionTypeEnum.SqlServer;
+            connection.ConnectionString = server.ConnectionString;
+            return connection;
+        }
+
         /// <summary>An express table dropped on the form, mapping the database table (none when empty).</summary>
         C1ExpressTable Table(C1ExpressConnection connection, string name, string tableName)
         {
@@ -298,22 +325,6 @@ namespace C1.Data.Design.Tests
             table.ExpressConnection = connection;
             table.TableName = tableName;
             return table;
-        }
-
-        /// <summary>
-        /// The catalog of database tables a schema importer holds: each table's columns and key,
-        /// read from the database.
-        /// </summary>
-        DataSet Catalog(params string[] tables)
-        {
-            var catalog = new DataSet();
-            using (var connection = new SqliteConnection("Data Source=" + db))
-            {
-                connection.Open();
-                foreach (string table in tables)
-                    new SqliteDataAdapter("SELECT * FROM " + table, connection).FillSchema(catalog, SchemaType.Source, table);
-            }
-            return catalog;
         }
 
         void Exec(string sql)
