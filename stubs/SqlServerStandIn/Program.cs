@@ -11,8 +11,10 @@
 // What the schema importer asks of SQL Server is answered from SQLite's own catalog: USER_NAME() (dbo), the
 // INFORMATION_SCHEMA views TABLES, TABLE_CONSTRAINTS, KEY_COLUMN_USAGE and REFERENTIAL_CONSTRAINTS, and SET FMTONLY
 // ON (a SchemaOnly reader: the columns with the types of their declarations, nullability, and identity for an
-// AUTOINCREMENT column, and no rows). SCOPE_IDENTITY() is SQLite's last_insert_rowid(). Not answered: the system
-// tables (sysobjects, sysprotects ...) and stored procedures.
+// AUTOINCREMENT column, and no rows), and the system tables of its "tables accessed by user" read, which finding a
+// bound table's fields takes (sysusers, sysmembers, sysobjects, syscolumns, sysindexes, sysindexkeys: dbo owns
+// everything). SCOPE_IDENTITY() is SQLite's last_insert_rowid(). Not answered: sysprotects and sysreferences (read
+// only for another owner's tables, and for relations in that read) and stored procedures.
 //
 // Usage: SqlServerStandIn <port> <folder> [--seed <dir>] [--log <file>]
 //   Listens on 127.0.0.1:<port> only (0 picks a free port) and prints "listening 127.0.0.1:<port>" when ready.
@@ -613,6 +615,11 @@ namespace SqlServerStandIn
 				db.Dispose();
 			db = new SqliteConnection("Data Source=" + file);
 			db.Open();
+			using (SqliteCommand cmd = db.CreateCommand())
+			{
+				cmd.CommandText = "ATTACH DATABASE ':memory:' AS INFORMATION_SCHEMA";    // (no ATTACH inside a transaction)
+				cmd.ExecuteNonQuery();
+			}
 			// Every login is the catalog's owner, dbo; SCOPE_IDENTITY is the rowid of the session's last insert.
 			db.CreateFunction("USER_NAME", () => "dbo");
 			SqliteConnection session = db;
@@ -631,13 +638,6 @@ namespace SqlServerStandIn
 		{
 			using (SqliteCommand cmd = db.CreateCommand())
 			{
-				cmd.CommandText = @"
-SELECT 1 FROM pragma_database_list WHERE name = 'INFORMATION_SCHEMA' COLLATE NOCASE;";
-				if (cmd.ExecuteScalar() == null)
-				{
-					cmd.CommandText = "ATTACH DATABASE ':memory:' AS INFORMATION_SCHEMA";
-					cmd.ExecuteNonQuery();
-				}
 				cmd.CommandText = @"
 DROP TABLE IF EXISTS INFORMATION_SCHEMA.TABLES;
 DROP TABLE IF EXISTS INFORMATION_SCHEMA.TABLE_CONSTRAINTS;
