@@ -613,7 +613,7 @@ namespace SqlServerStandIn
 			}
 			if (db != null)
 				db.Dispose();
-			db = new SqliteConnection("Data Source=" + file);
+			db = new SqliteConnection("Data Source=" + file + ";Pooling=False");    // (a pooled handle would come back with INFORMATION_SCHEMA attached)
 			db.Open();
 			using (SqliteCommand cmd = db.CreateCommand())
 			{

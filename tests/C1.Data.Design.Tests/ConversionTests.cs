@@ -125,8 +125,8 @@ namespace C1.Data.Design.Tests
             Assert.Same(relation, shop.ViewRelations[0].Relation);
         }
 
-        // The file names the tables only: a SQL Server connection reads their columns, keys and identity
-        // from the catalog. (The importer reads no foreign keys for a list of tables: no relation is made.)
+        // The file names the tables only: a SQL Server connection reads their columns, keys, identity and
+        // foreign keys from the catalog, and offers no table the file does not name.
         [Fact]
         public void XsdTablesAreReadFromASqlServerCatalog()
         {
@@ -138,6 +138,8 @@ namespace C1.Data.Design.Tests
             C1SchemaDef def = host.Drop<C1SchemaDef>("schemaDef1");
 
             using (var server = new Shared.SqlServer())
+            {
+                server.Exec("CREATE TABLE Items (ItemID int NOT NULL PRIMARY KEY, OrderID int REFERENCES Orders (OrderID))");
                 Wizard(def, wizard =>
                 {
                     wizard.welcomePage.radioXsd.Checked = true;
@@ -152,8 +154,10 @@ namespace C1.Data.Design.Tests
                     Next(wizard);
                     Next(wizard);
                 });
+            }
 
             Schema schema = def.Schema;
+            Assert.Equal("Customers - Orders: CustomerID=CustomerID", string.Join(", ", schema.Relations.Cast<Relation>().Select(r => r.Parent.Name + " - " + r.Child.Name + ": " + Joins(r))));
             var orders = (DbTable)schema.Tables["Orders"];
             Assert.Equal(new[] { "OrderID", "CustomerID", "Amount" }, orders.Fields.Cast<TableField>().Select(f => f.Name));
             DbTableField id = (DbTableField)orders.Fields["OrderID"];
@@ -163,6 +167,7 @@ namespace C1.Data.Design.Tests
             Assert.Equal(ConnectionTypeEnum.SqlServer, orders.Connection.ConnectionType);
             Assert.Equal(new[] { "CustomerID", "Name", "City" }, schema.Tables["Customers"].Fields.Cast<TableField>().Select(f => f.Name));
             Assert.Equal(new[] { "Customers", "Orders" }, schema.DataSetDefs["Shop"].TableViews.Cast<TableView>().Select(v => v.Name));
+            Assert.Single(schema.DataSetDefs["Shop"].ViewRelations);
         }
 
         // The data set on the form, and the ADO.NET connection beside it made a Custom connection

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using App.Data;
 using C1.Data.Express;
@@ -273,6 +274,39 @@ namespace C1.Data.Design.Tests
                     Assert.Equal(new[] { "CustomerID", "Name", "City", "Phone" }, table.Fields.Cast<C1ExpressField>().Select(x => x.Name));
                 }
             }
+        }
+
+        // A table that maps nothing has no fields to retrieve: after the confirmation the user is told so.
+        [Fact]
+        public void RetrieveFieldsOnATableThatMapsNothingSaysTheTableNameIsInvalid()
+        {
+            C1ExpressTable table = Table(Connection(), "table1", "");
+
+            Assert.Equal(new[] { DesignStrings.DeleteFieldsConfirmA, DesignStrings.InvalidTableNameMessage },
+                Answer(() => host.Invoke(table, DesignStrings.RetrieveFieldsText), "Yes", "OK"));
+            Assert.Empty(table.Fields);
+        }
+
+        // The message boxes that show in turn, each answered with the next button: their texts.
+        static List<string> Answer(Action show, params string[] buttons)
+        {
+            var told = new List<string>();
+            Form last = null;
+            using (var timer = new Timer { Interval = 50 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    Form box = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal && f.Text == DesignStrings.ProductName);
+                    if (box == null || box == last || told.Count == buttons.Length)
+                        return;
+                    last = box;
+                    told.Add((string)box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box));
+                    Dialog.Find<Button>(box, b => b.Text == buttons[told.Count - 1]).PerformClick();
+                };
+                timer.Start();
+                show();
+            }
+            return told;
         }
 
         // Nothing registers the editor: no property of the components names an express table.

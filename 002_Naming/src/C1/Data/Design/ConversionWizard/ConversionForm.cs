@@ -323,17 +323,19 @@ namespace C1.Data.Design.ConversionWizard
 			_importer = new SchemaImporter(_schema, type);
 			if (type != ConnectionTypeEnum.Custom && connectionString.Length > 0)
 			{
-				ArrayList tables = new ArrayList();
-				foreach (DataTable table in _dataSet.Tables)
-					tables.Add(table.TableName);
 				try
 				{
-					_importer.Open(connectionString, false, tables);
+					// The whole catalog is read, as the importer reads foreign keys only then; the
+					// tables the data set does not name are dropped.
+					_importer.Open(connectionString);
 				}
 				catch (Exception e)
 				{
 					return Refuse(Consts.DatabaseConnectionErrorMessage + "\n" + e.Message);
 				}
+				foreach (string table in _importer.Tables)
+					if (!_dataSet.Tables.Contains(table))
+						_importer.InternalDataSet.Tables.Remove(table);
 			}
 			else
 				_importer.InternalDataSet = _dataSet.Clone();

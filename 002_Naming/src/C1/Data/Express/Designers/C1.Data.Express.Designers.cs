@@ -479,7 +479,9 @@ namespace C1.Data.Express.Designers
 					return;
 				}
 			}
-			C1.Data.SchemaObjects.Table table = expressTable.TableView.Table;
+			// A table that maps nothing has no table view yet.
+			TableView view = expressTable.TableView;
+			C1.Data.SchemaObjects.Table table = null == view ? null : view.Table;
 			if (null == table)
 			{
 				System.Windows.Forms.MessageBox.Show(C1.Data.Design.DesignStrings.InvalidTableNameMessage, C1.Data.Design.DesignStrings.ProductName, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
