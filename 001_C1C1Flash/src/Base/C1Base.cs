@@ -154,7 +154,7 @@ namespace C1.C1Flash.Base
 		internal bool hasAdd;
 		internal bool hasMult;
 		/// <summary>
-		/// Bit width shared by every written term, worked out once in the constructor.
+		/// Bit width shared by every written term, worked out in the constructor and again before each write.
 		/// </summary>
 		private uint nbits;
 		internal int redMult;
@@ -284,8 +284,8 @@ namespace C1.C1Flash.Base
 			if (colorTransform == null)
 				return;
 
-			// Add terms are summed and multiply terms are multiplied as the integers they hold.
-			// The flags are turned on when the other transform uses them.
+			// Add terms are summed and multiply terms are multiplied as fixed-point values where
+			// 256 means 1.0. The flags are turned on when the other transform uses them.
 			if (colorTransform.hasAdd)
 			{
 				hasAdd = true;
@@ -297,9 +297,9 @@ namespace C1.C1Flash.Base
 			if (colorTransform.hasMult)
 			{
 				hasMult = true;
-				redMult *= colorTransform.redMult;
-				greenMult *= colorTransform.greenMult;
-				blueMult *= colorTransform.blueMult;
+				redMult = redMult * colorTransform.redMult / 256;
+				greenMult = greenMult * colorTransform.greenMult / 256;
+				blueMult = blueMult * colorTransform.blueMult / 256;
 			}
 		}
 
@@ -309,6 +309,7 @@ namespace C1.C1Flash.Base
 		/// <param name="stream">FSWFStream to write.</param>
 		public override void WriteToSWFStream(FSWFStream stream)
 		{
+			this.nbits = this._getTransformInfo();
 			// Layout: add flag, multiply flag, 4-bit width, then the multiply terms before the add
 			// terms.
 			stream.WriteBits((uint)(hasAdd ? 1 : 0), 1);
@@ -501,10 +502,10 @@ namespace C1.C1Flash.Base
             if (colorTransform.hasMult)
             {
                 hasMult = true;
-                RedMultTerm *= colorTransform.RedMultTerm;
-                GreenMultTerm *= colorTransform.GreenMultTerm;
-                BlueMultTerm *= colorTransform.BlueMultTerm;
-                AlphaMultTerm *= colorTransform.AlphaMultTerm;
+                RedMultTerm = RedMultTerm * colorTransform.RedMultTerm / 256;
+                GreenMultTerm = GreenMultTerm * colorTransform.GreenMultTerm / 256;
+                BlueMultTerm = BlueMultTerm * colorTransform.BlueMultTerm / 256;
+                AlphaMultTerm = AlphaMultTerm * colorTransform.AlphaMultTerm / 256;
             }
         }
 
@@ -529,9 +530,9 @@ namespace C1.C1Flash.Base
             if (colorTransform.hasMult)
             {
                 hasMult = true;
-                RedMultTerm *= colorTransform.redMult;
-                GreenMultTerm *= colorTransform.greenMult;
-                BlueMultTerm *= colorTransform.blueMult;
+                RedMultTerm = RedMultTerm * colorTransform.redMult / 256;
+                GreenMultTerm = GreenMultTerm * colorTransform.greenMult / 256;
+                BlueMultTerm = BlueMultTerm * colorTransform.blueMult / 256;
             }
         }
 
@@ -541,7 +542,7 @@ namespace C1.C1Flash.Base
 		/// <param name="stream">FSWFStream to write.</param>
 		public override void WriteToSWFStream(FSWFStream stream)
 		{
-
+			this.nbits = this._getTransformInfo();
 			// Same layout as ColorTransform, with alpha written fourth in each group.
 			stream.WriteBits((uint)(hasAdd ? 1 : 0), 1);
 			stream.WriteBits((uint)(hasMult ? 1 : 0), 1);
@@ -938,7 +939,8 @@ namespace C1.C1Flash.Base
 		/// <param name="fillmatrix"></param>
 		public void Multiply(MatrixRecord fillmatrix)
 		{
-			Matrix m = _getTransformMatrix(this);
+			// Scale and rotate of this matrix as real values, so the product stays 16.16.
+			Matrix m = new Matrix(scaleX / 65536f, rotateSkew0 / 65536f, rotateSkew1 / 65536f, scaleY / 65536f, translateX, translateY);
 			Matrix m2 = _getTransformMatrix(fillmatrix);
 			// Prepends fillmatrix, the System.Drawing default order.
 			m.Multiply(m2);
