@@ -377,16 +377,19 @@ namespace C1.C1Flash
 					format = ImageFormatKind.Colormapped8;
 					bits = GetRawBits(bmd);
 					break;
-				// The 16-bit formats set a format but leave bits null, so no pixel data is read
-				// for them here.
+				// The 16-bit formats are expanded to the same four-byte layout as the 32-bit
+				// formats.
 				case PixelFormat.Format16bppArgb1555:
-					format = ImageFormatKind.Rgb15;
+					format = ImageFormatKind.Rgb24;
+					bits = GetRGB24BitsFrom16Bit(bmd, bmp.PixelFormat);
 					break;
 				case PixelFormat.Format16bppRgb555:
-					format = ImageFormatKind.Rgb15;
+					format = ImageFormatKind.Rgb24;
+					bits = GetRGB24BitsFrom16Bit(bmd, bmp.PixelFormat);
 					break;
 				case PixelFormat.Format16bppRgb565:
-					format = ImageFormatKind.Rgb15;
+					format = ImageFormatKind.Rgb24;
+					bits = GetRGB24BitsFrom16Bit(bmd, bmp.PixelFormat);
 					break;
 				case PixelFormat.Format24bppRgb:
 					format = ImageFormatKind.Rgb24;
@@ -433,6 +436,46 @@ namespace C1.C1Flash
 					ms.WriteByte((pp + offset)[2]);
 					ms.WriteByte((pp + offset)[1]);
 					ms.WriteByte(*(pp + offset));
+				}
+			}
+			ms.Close();
+			return ms.ToArray();
+		}
+
+		private unsafe byte[] GetRGB24BitsFrom16Bit(BitmapData bmd, PixelFormat pixelFormat)
+		{
+			MemoryStream ms = new MemoryStream();
+			byte* pp = (byte*)(void*)bmd.Scan0;
+			for (int j=0; j<bmd.Height; j++)
+			{
+				for (int i=0; i<bmd.Width; i++)
+				{
+					byte* p = pp + j*bmd.Stride + i*2;
+					int v = p[0] | (p[1] << 8);
+					int r, g, b;
+					if (pixelFormat == PixelFormat.Format16bppRgb565)
+					{
+						r = (v >> 11) & 0x1F;
+						g = (v >> 5) & 0x3F;
+						b = v & 0x1F;
+						g = (g << 2) | (g >> 4);
+					}
+					else
+					{
+						r = (v >> 10) & 0x1F;
+						g = (v >> 5) & 0x1F;
+						b = v & 0x1F;
+						g = (g << 3) | (g >> 2);
+					}
+					r = (r << 3) | (r >> 2);
+					b = (b << 3) | (b >> 2);
+					if (pixelFormat == PixelFormat.Format16bppArgb1555)
+						ms.WriteByte((byte)((v & 0x8000) != 0 ? 255 : 0));
+					else
+						ms.WriteByte(0);
+					ms.WriteByte((byte)r);
+					ms.WriteByte((byte)g);
+					ms.WriteByte((byte)b);
 				}
 			}
 			ms.Close();
