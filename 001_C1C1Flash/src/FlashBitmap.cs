@@ -165,10 +165,10 @@ internal class FlashBitmap
 
 		maskBits = mask;
 
-		// The flags are set on the mask object, not on this bitmap. IsSameImage compares hasMask,
-		// so a mask never matches a plain bitmap.
-		mask.hasMask = true;
-		mask.notMask = notMask;
+		// The flags are set on this bitmap. IsSameImage compares hasMask,
+		// so a masked bitmap never matches a plain bitmap.
+		this.hasMask = true;
+		this.notMask = notMask;
 	}
 
 	/// <summary>
