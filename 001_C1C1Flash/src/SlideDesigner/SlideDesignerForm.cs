@@ -649,7 +649,7 @@ namespace C1.C1Flash.SlideDesigner
             UpdateCustomStyleItem();
             // styleIndex comes from the slide unchecked; it must be below the item count (5 only
             // when all custom images exist) or the assignment throws.
-            listButtons.SelectedIndex = (listButtons.Items.Count > 0) ? styleIndex : -1;
+            listButtons.SelectedIndex = (styleIndex < listButtons.Items.Count) ? styleIndex : -1;
             // true keeps the stored positions and sizes and skips the replace prompt on first
             // load.
             ApplyButtonStyle(styleIndex, true);
