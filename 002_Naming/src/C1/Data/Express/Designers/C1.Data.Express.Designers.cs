@@ -204,7 +204,8 @@ namespace C1.Data.Express.Designers
 							UITypeEditor uITypeEditor = null;
 							// Type.GetType is called with throwOnError set to false, so an editor
 							// type that cannot be resolved yields null.
-							uITypeEditor = (Activator.CreateInstance(Type.GetType(editorAttribute.EditorTypeName, false)) as UITypeEditor);
+							Type editorType = Type.GetType(editorAttribute.EditorTypeName, false);
+							uITypeEditor = (null != editorType) ? (Activator.CreateInstance(editorType) as UITypeEditor) : null;
 							if (null != uITypeEditor)
 							{
 								return uITypeEditor.EditValue(origCtxt, provider, value);
