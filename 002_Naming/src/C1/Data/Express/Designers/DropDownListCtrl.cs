@@ -111,10 +111,11 @@ namespace C1.Data.Express.Designers
 
 		private void listItems_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
 		{
-			// Any key closes the dropdown, but only Enter with one selected item commits a choice.
+			// Enter or Escape closes the dropdown, but only Enter with one selected item commits a choice.
 			if(e.KeyCode == Keys.Enter && itemList.SelectedItems.Count == 1)
 				_editor.OnSelectItem(((ListPair)itemList.SelectedItems[0]).Value, ref _editor._value);
-			CloseDropDown ();
+			if(e.KeyCode == Keys.Enter || e.KeyCode == Keys.Escape)
+				CloseDropDown ();
 		}
 	}
 }
