@@ -429,7 +429,7 @@ namespace C1.Data.Express.Designers
 			for (int i = 0; i < C1ExpressDesignTimeHelper.ExpressTablesArray(currentConnection).Count; i ++)
 			{
 				C1ExpressTable expressTable = C1ExpressDesignTimeHelper.ExpressTablesArray(currentConnection)[i] as C1ExpressTable;
-				if (expressTable.TableName == this.childTableComboBox.SelectedItem.ToString())
+				if (expressTable != null && expressTable.TableName == this.childTableComboBox.SelectedItem.ToString())
 				{
 					currentRelation.ChildTable = expressTable;
 					break;
