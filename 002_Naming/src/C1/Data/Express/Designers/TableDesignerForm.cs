@@ -169,7 +169,7 @@ namespace C1.Data.Express.Designers
 			}
 			if (newNode != null)
 				UpdateBrunch(newNode);
-			// BeforeExpand always cancels, so this is the only place where the tree gets expanded.
+			// The whole tree is expanded so every view is visible.
 			tvTables.ExpandAll();
 		}
 
@@ -622,8 +622,8 @@ namespace C1.Data.Express.Designers
 
 		private void tvTables_BeforeExpand(object sender, System.Windows.Forms.TreeViewCancelEventArgs e)
 		{
-			// Collapse and expand are blocked so the whole tree always stays visible.
-			e.Cancel = true;
+			// Expanding is never blocked so the whole tree can stay visible.
+			e.Cancel = false;
 		}
 
 		private void TableDesignerForm_Activated(object sender, System.EventArgs e)
