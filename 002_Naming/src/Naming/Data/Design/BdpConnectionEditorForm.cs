@@ -295,7 +295,7 @@ namespace Naming.Data.Design
 			private void AddConnection()
 			{
 				System.Windows.Forms.TreeNode node=treeConnections.SelectedNode;
-				if (node==null)
+				if (node==null || (node.Tag!=null && node.Parent==null))
 					return;
 				string provider="MSSQL";
 				System.Windows.Forms.TreeNode provNode=node;
@@ -473,6 +473,8 @@ namespace Naming.Data.Design
 
 			private void treeConnections_AfterLabelEdit(object sender, System.Windows.Forms.NodeLabelEditEventArgs e)
 			{
+				if (e.Label==null)
+					return;
 				Naming.Data.BdpServices.SetConnStrProperty(e.Node.Tag,"Name",e.Label);
 				ConnectionProperties.Refresh();
 			}
