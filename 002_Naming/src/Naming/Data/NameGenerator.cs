@@ -136,9 +136,9 @@ namespace C1.Data
 			if (text == null || text.Length == 0)
 				return "";
 			int depth = 0;
-			// The last character of text is never examined, so a closing parenthesis there is not
-			// found and "" is returned.
-			for (int i = pos + 1; i < text.Length - 1; i++)
+			// Every character after pos is examined; if no matching closing parenthesis is found,
+			// "" is returned.
+			for (int i = pos + 1; i < text.Length; i++)
 			{
 				if (text[i] == '(')
 				{
@@ -222,7 +222,7 @@ namespace C1.Data
 					}
 				}
 			}
-			else if (start != wordStart)
+			else if (wordStart != -1 && start != wordStart)
 			{
 				// Only taken when more than one word was read; a single word is the item itself,
 				// not a direction.
