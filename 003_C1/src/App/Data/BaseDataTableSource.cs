@@ -1031,6 +1031,8 @@ namespace App.Data
 			restorePositionTimer.Enabled = false;
 			if (CurrencyManager == null)
 			{
+				restorePositionTimer.Dispose();
+				restorePositionTimer = null;
 				return ;
 			}
 			C1DataTable dt = DataTable;
@@ -1038,6 +1040,8 @@ namespace App.Data
 			// positions are dropped rather than assigned.
 			if (dt == null || pendingPosition < 0 || pendingPosition >= dt.Rows.Count)
 			{
+				restorePositionTimer.Dispose();
+				restorePositionTimer = null;
 				return ;
 			}
 			// SuspendCount is raised while the position is assigned. The finally block restores it
