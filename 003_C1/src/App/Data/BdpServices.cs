@@ -405,8 +405,10 @@ namespace App.Data
 				// The provider-specific connection string types are passed as extra types so the
 				// serializer can read subclasses of the collection's items.
 				XmlSerializer serializer = new XmlSerializer(ictype, connectionStringTypes);
-				TextReader reader = new StreamReader(path);
-				connections = serializer.Deserialize(reader);
+				using(TextReader reader = new StreamReader(path))
+				{
+					connections = serializer.Deserialize(reader);
+				}
 			}
 			IList l = connections as IList;
 			for(int i = 0; i < l.Count; i++)
