@@ -83,7 +83,8 @@ namespace App.Data
 						rows.Add(childRow);
 					}
 				}
-				__AppendChildRows(children, rows, relTable);
+				if (rows.Count > 0)
+					__AppendChildRows(children, rows, relTable);
 			}
 		}
 	}
