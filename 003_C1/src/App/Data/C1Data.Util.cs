@@ -267,7 +267,7 @@ internal class DataExpression : ExpressionBase
                             string colName = "";
                             // A level may have no argument, as in "Parent.Col"; a blank relation
                             // name is stored for that level.
-                            if (mText[i] == '(')
+                            if (i < mText.Length && mText[i] == '(')
                             {
                                 ++i;
                                 i = NameHelper.SkipWhitespace(mText, i);
@@ -294,7 +294,7 @@ internal class DataExpression : ExpressionBase
                             ncn[level-1] = colName;
                             parentColNames = ncn;
 
-                            if (mText[i] != '.')
+                            if (i >= mText.Length || mText[i] != '.')
                             {
                                 // error
                                 i = beg;
