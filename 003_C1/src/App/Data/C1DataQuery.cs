@@ -188,11 +188,11 @@ namespace App.Data
 				return "";
 			string s = value.Substring(position);
 			int depth = 0;
-			// The scan starts after the opening parenthesis and stops one character before the end
+			// The scan starts after the opening parenthesis and runs to the end
 			// of the string. It returns the text from the open paren up to, but not including, the
 			// matching close paren, and leaves position on that close paren. If no match is found
 			// it returns "".
-			for(int i=position+1; i<(value.Length-1); i++)
+			for(int i=position+1; i<value.Length; i++)
 			{
 				if(value[i] == '(')
 					depth++;
