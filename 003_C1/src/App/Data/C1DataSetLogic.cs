@@ -116,7 +116,7 @@ namespace App.Data
 				command = e.Command;
 				sql = e.Sql;
 
-				return status;
+				return e.Status;
 			}
 			return DataSetEventStatusEnum.Continue;
 		}
