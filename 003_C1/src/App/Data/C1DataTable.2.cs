@@ -363,27 +363,18 @@ namespace App.Data
 				{
 					return;
 				}
-				// This builds the table views ordered by FetchOrder 0, 1, 2, and so on. It assumes
-				// the orders form a complete sequence with no gaps; a missing order keeps this
-				// loop running.
-				ArrayList ar = new ArrayList();
-				int temp = -1;
-				while (ar.Count < this.Rowset.Session.DataSet.TableViews.Count)
+				// This swaps positions with the view that currently holds the requested order. For
+				// example, moving this view from 3 to 1 gives the view at 1 order 3. With a gap no
+				// view holds it and nothing is swapped.
+				for (int y=0; y < this.Rowset.Session.DataSet.TableViews.Count; y++)
 				{
-					temp++;
-					for (int y=0; y < this.Rowset.Session.DataSet.TableViews.Count; y++)
+					C1DataTable t = this.Rowset.Session.DataSet.TableViews[y];
+					if (t.FetchOrder == value)
 					{
-						if (this.Rowset.Session.DataSet.TableViews[y].FetchOrder == temp)
-						{
-							ar.Add(this.Rowset.Session.DataSet.TableViews[y]);
-							break;
-						}
+						t.FetchOrder = this.fetchIndex;
+						break;
 					}
 				}
-				// This swaps positions with the view that currently holds the requested order. For
-				// example, moving this view from 3 to 1 gives the view at 1 order 3.
-				C1DataTable t = ar[value] as C1DataTable;
-				t.FetchOrder = this.fetchIndex;
 				this.fetchIndex = value;
 			}
 		}
