@@ -398,6 +398,8 @@ namespace App.Data
 		{
 			if (this._internalView == null)
 				this.RefreshView(false, false);
+			if (this._internalView == null)
+				return new object[0].GetEnumerator();
 			return this._internalView.GetEnumerator();
 		}
 		
