@@ -217,6 +217,16 @@ namespace C1.Data.Tests
         }
 
         [Fact]
+        public void NullClearsAStringField()
+        {
+            var customer = shop.Filled().TableViews["Customers"].Rows[0];
+
+            customer["City"] = null;
+
+            Assert.True(customer.IsNull("City"));
+        }
+
+        [Fact]
         public void AcceptAndRejectChangesOfTheDataSetAndOfARow()
         {
             var schemaDef = shop.SchemaDef();

@@ -491,7 +491,7 @@ namespace App.Data
 			}
 			FieldBase field = this.rowset.Fields[fieldNo];
 			// Trailing NUL characters are trimmed from strings, so "ab\0\0" is stored as "ab".
-			if (field.FieldType == typeof(string) && value.GetType() == typeof(string))
+			if (field.FieldType == typeof(string) && value is string)
 			{
 				string text = (string)value;
 				if (text.Length != 0 && text[text.Length - 1] == '\0')
