@@ -260,10 +260,11 @@ namespace C1.Data.Designer.Common
 			RegistryKey reg=ApplicationServices._regRoot.CreateSubKey(sectionName);
 			if(reg!=null)
 			{
+				foreach(string name in reg.GetValueNames()) reg.DeleteValue(name,false);
 				for(int i=0; i<_mru.Count; i++)
 				{
-					// Values are named by index, so a shorter list saved over a longer one leaves
-					// the old higher-numbered values in the key.
+					// Values are named by index; existing values are cleared first, so a shorter
+					// list leaves no higher-numbered values in the key.
 					reg.SetValue(i.ToString(CultureInfo.InvariantCulture),_mru[i]);
 				}
 			}
