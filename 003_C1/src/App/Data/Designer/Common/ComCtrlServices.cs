@@ -236,7 +236,11 @@ namespace C1.Data.Designer.Common
 			{
 				// Children are matched by Tag reference; missing ones are copied with text, images
 				// and tag, and matched ones merge their subtrees further down.
-				System.Windows.Forms.TreeNode testNode=FindTreeNodeByTag(dest.Nodes,src.Nodes[i].Tag);
+				System.Windows.Forms.TreeNode testNode=null;
+				foreach(System.Windows.Forms.TreeNode child in dest.Nodes)
+				{
+					if(child.Tag==src.Nodes[i].Tag) { testNode=child; break; }
+				}
 				if(testNode==null)
 				{
 					testNode=new System.Windows.Forms.TreeNode(src.Nodes[i].Text, src.Nodes[i].ImageIndex, src.Nodes[i].SelectedImageIndex);
