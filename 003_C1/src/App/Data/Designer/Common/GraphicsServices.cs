@@ -92,8 +92,8 @@ namespace C1.Data.Designer.Common
 
 			// (xx,yy) is the base of the head, set back by size from the tip along the line. For a
 			// horizontal line from (0,0) to (100,0) at End with size 10, it is (90,0).
-			double xx = x2 > x1 ? x2 - (x2 - x1) * (1 - position.Position) - sideX : x2 +( x1- x2) * position.Position + sideX;
-			double yy = y2 < y1 ? y2 + (y1 - y2) * (1 - position.Position) + sideY : y2 - (y2 - y1) * position.Position - sideY;
+			double xx = x2 > x1 ? x2 - (x2 - x1) * (1 - position.Position) - sideX : x2 +( x1- x2) * (1 - position.Position) + sideX;
+			double yy = y2 < y1 ? y2 + (y1 - y2) * (1 - position.Position) + sideY : y2 - (y2 - y1) * (1 - position.Position) - sideY;
 
 			// Equals sin of the line angle while k is its cosine, so the base is spread
 			// perpendicular to the line.
