@@ -329,6 +329,8 @@ namespace App.Data
 						BitArray bitArray = new BitArray(sortedConnections.Count, false);
 						try
 						{
+							try
+							{
 							foreach (Connection c in sortedConnections)
 							{
 								c.Open();
@@ -340,6 +342,24 @@ namespace App.Data
 									bitArray[conArray.Count] = true;
 								}
 								conArray.Add(c);
+							}
+							}
+							catch (Exception e)
+							{
+								// roll back the transactions already started before the failure
+								for (int i = 0; i < sortedConnections.Count; i++)
+									if (bitArray[i])
+										try
+										{
+											((Connection) sortedConnections[i]).
+												RollbackTransaction();
+										}
+										catch
+										{
+											// Eat exception here
+										}
+								initEx = e;
+								throw;
 							}
 						    try
 						    {
@@ -932,13 +952,15 @@ namespace App.Data
 				throw new SchemaException(
 					DataObjectsResources.NoTableViewsInCompositeMessage + ct.Name,
 					ct.Name, typeof(CompositeTable));
-			// The walk follows first parents upward. Returning to the start means a cycle, which
-			// leaves the root with parents and triggers the exception.
+			// The walk follows first parents upward. Returning to any visited view means a cycle,
+			// which leaves the root with parents and triggers the exception.
 			TableView root = ctDef.TableViews[0];
+			ArrayList visitedViews = new ArrayList();
 			while (root.Parents.Count != 0)
 			{
+				visitedViews.Add(root);
 				root = root.Parents[0].Parent;
-				if (root == ctDef.TableViews[0]) break;
+				if (visitedViews.Contains(root)) break;
 			}
 			if (root.Parents.Count != 0)
 				throw new SchemaException(
