@@ -771,7 +771,7 @@ namespace App.Data
 							{
 								baseAlias = baseAlias.Substring(1, baseAlias.Length - 2);
 							}
-							tableViewNode.Alias = baseAlias + "_" + suffix.ToString(System.Globalization.CultureInfo.InvariantCulture);
+							tableViewNode.Alias = (isQuoted ? LeftNameQuotationMark : "") + baseAlias + "_" + suffix.ToString(System.Globalization.CultureInfo.InvariantCulture) + (isQuoted ? RightNameQuotationMark : "");
 							if (isQuoted)
 							{
 								baseAlias = LeftNameQuotationMark + baseAlias + RightNameQuotationMark;
