@@ -267,6 +267,35 @@ namespace C1.Data.Tests
             Assert.False(ds.HasChanges());
         }
 
+        [Fact]
+        public void UpdateInsertsARowWhoseFieldIsWrittenOnlyIfChanged()
+        {
+            var db = new TestDb(Customers);
+            var schemaDef = CustomerSchema(db);
+            ((DbTableField)schemaDef.Schema.Tables["Customers"].Fields["City"]).UpdateSet = FieldUpdateSetModeEnum.IfChanged;
+            var ds = Filled(schemaDef);
+            Add(ds.TableViews["Customers"], "Dan", "Kiev");
+
+            ds.Update();
+
+            Assert.Equal(new[] { "4|Dan|Kiev" }, db.Query("SELECT Id, Name, City FROM Customers WHERE Id = 4"));
+        }
+
+        [Fact]
+        public void UpdateDeletesTheOrdersOfADeletedCustomerBeforeTheCustomer()
+        {
+            var shop = new Shop();
+            shop.Db.Exec("CREATE TRIGGER KeepOrders BEFORE DELETE ON Customers WHEN EXISTS (SELECT 1 FROM Orders WHERE CustomerID = OLD.CustomerID)"
+                + " BEGIN SELECT RAISE(ABORT, 'orders left'); END;");
+            var ds = shop.Filled();
+            ds.TableViews["Customers"].Rows[0].Delete();
+
+            ds.Update();
+
+            Assert.Equal(new[] { "2", "3" }, shop.Db.Query("SELECT CustomerID FROM Customers ORDER BY CustomerID"));
+            Assert.Equal(new[] { "12", "13", "14" }, shop.Db.Query("SELECT OrderID FROM Orders ORDER BY OrderID"));
+        }
+
         static void Relate(Schema schema, string name, DbTable parent, DbTable child, string field)
         {
             var relation = new SimpleRelation(schema) { Name = name, Parent = parent, Child = child };

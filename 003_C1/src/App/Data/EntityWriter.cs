@@ -324,7 +324,7 @@ namespace App.Data
                                     }
                                     // Relations without server cascade update are reversed, so the
                                     // referenced table is written first.
-                                    if (!relation.UpdateCascadeServer || cur_pass == 1)
+                                    if (!relation.UpdateCascadeServer != (cur_pass == 1))
                                     {
                                         Table dummy = primaryTable;
                                         primaryTable = foreignTable;
@@ -466,6 +466,8 @@ namespace App.Data
                     return false;
                 case FieldUpdateSetModeEnum.IfChanged:
                     if (!row.HasVersion(DataRowVersion.Current))
+                        return true;
+                    if (!row.HasVersion(DataRowVersion.Original))
                         return true;
                     return (!row[storageOrdinal, DataRowVersion.Original].Equals(
                         row[storageOrdinal, DataRowVersion.Current]));
