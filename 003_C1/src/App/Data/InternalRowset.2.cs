@@ -655,6 +655,10 @@ namespace App.Data
                 // The view is sorted on the parent row-number column, so Find takes the storage
                 // row number and gives the view position of the parent row that maps to it.
                 int index = m_parentView.Find(rNo);
+                if (index < 0)
+                {
+                    return -1;
+                }
 
                 StorageRow diRowNo = (StorageRow)m_parentView[index].Row;
                 return diRowNo.RowNumber;
@@ -738,6 +742,11 @@ namespace App.Data
                         else
                         {
                             int index = m_parentView.Find(rNo);
+                            if (index < 0)
+                            {
+                                intSub[i] = -1;
+                                continue;
+                            }
 
                             StorageRow ddi = (StorageRow)m_parentView[index].Row;
                             intSub[i] = ddi.RowNumber;
