@@ -196,7 +196,7 @@ namespace App.Data
 
         internal override bool ShouldProcess(RowsetReference evt)
         {
-            return evt.IsReadOnly;
+            return !evt.IsReadOnly;
         }
 
         /// <summary>
