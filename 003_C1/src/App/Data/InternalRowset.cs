@@ -417,13 +417,15 @@ namespace App.Data
 			if (finalRemove)
 			{
 				//Do the row removal only if it exists in the collection on the position it's expected to exist
-                if (rowNo < this._storage.Rows.Count && _storage.Rows[rowNo] == user.StorageRow)
+                int storageRowNo = _storage.Rows.IndexOf(user.StorageRow);
+                if (storageRowNo >= 0)
 				{
 					if (finalWithFixUp && curOperation != null)
 						curOperation.PushFrame(this);
 					try
 					{
-						_storage.Rows.RemoveAt(rowNo);
+						_storage.Rows.RemoveAt(storageRowNo);
+						RefreshStorageRowNos(storageRowNo);
 					}
 					finally
 					{
