@@ -294,6 +294,19 @@ namespace C1.Data.Tests
         }
 
         [Fact]
+        public void DataViewOfDeletedRowsShowsEachDeletedRowOnce()
+        {
+            var ds = shop.Filled();
+            var orders = ds.TableViews["Orders"];
+            var deleted = new C1DataView { DataSet = ds, TableName = "Orders", RowStateFilter = DataViewRowStateEnum.Deleted };
+            Assert.Equal(0, deleted.Count);
+            orders.Rows[3].Delete();
+            Assert.Equal(1, deleted.Count);
+            orders.Rows[3].Delete();
+            Assert.Equal(2, deleted.Count);
+        }
+
+        [Fact]
         public void CompositeTableHasOneRowPerJoinAndWritesEditsToItsTables()
         {
             var ds = shop.Filled("Joined");

@@ -581,6 +581,7 @@ namespace App.Data {
 			// Deleted rows are kept apart from the list and appended after the pending rows, so
 			// they are never filtered or sorted.
 			if (_deletedRows != null) {
+				_deletedRows.Clear();
 				foreach (StorageRow fakeRow in _rowset.Storage.Rows) {
 					if (fakeRow.RowState != DataRowState.Deleted) continue;
 
