@@ -78,14 +78,14 @@ namespace App.Data
 			}
 		}
 		/// <summary>
-		/// Reads the current version of each key field; caseSensitive keeps its default false here,
-		/// so string parts compare ignoring case.
+		/// Reads the current version of each key field; caseSensitive is taken from the row's rowset.
 		/// </summary>
 		internal KeyValue(DataItem row, FieldBase[] keyFields)
         {
 			this.bof = false;
 			this.eof = false;
 			this.locale = row.Rowset.Locale;
+			this.caseSensitive = row.Rowset.CaseSensitive;
 
 			this.values = new object[keyFields.Length];
 			for (int i = 0; i < keyFields.Length; i++)
