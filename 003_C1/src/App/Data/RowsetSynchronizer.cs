@@ -302,7 +302,7 @@ namespace App.Data
                                             if (otherRowset != rowset && otherRowset.VirtualCache != null)
                                             {
                                                 System.Collections.ArrayList al = new System.Collections.ArrayList();
-                                                rowset.GetIndirectReferences(al, true);
+                                                otherRowset.GetIndirectReferences(al, true);
                                                 RowsetReference dr = null;
                                                 foreach (RowsetReference r in al)
                                                 {
