@@ -228,7 +228,7 @@ namespace App.Data
 
 				// Entity pastes into schema.Tables keep their copied positions; the schema target
 				// below places each one at (x, y).
-				CompletePaste(schema, checkMode);
+				return CompletePaste(schema, checkMode);
 			}
 
 			if (destObj == schema && 
@@ -255,7 +255,7 @@ namespace App.Data
 					((SchemaObjects.Table)copy).AfterDeserialize(schema);
 				}
 
-				CompletePaste(schema, checkMode);
+				return CompletePaste(schema, checkMode);
 			}
 
 			if (destObj is SchemaObjects.Diagram && 
@@ -338,7 +338,7 @@ namespace App.Data
 					return false;
 				}
 
-				CompletePaste(schema, checkMode);
+				return CompletePaste(schema, checkMode);
 			}
 
 			if (destObj is SchemaObjects.TableView && 
@@ -363,7 +363,7 @@ namespace App.Data
 
 				tableView.RetrieveFields();
 
-				CompletePaste(schema, checkMode);
+				return CompletePaste(schema, checkMode);
 			}
 
 			if (destObj is SchemaObjects.Diagram && 
@@ -506,7 +506,7 @@ namespace App.Data
 						}
 					}
 				}
-				CompletePaste(schema, checkMode);
+				return CompletePaste(schema, checkMode);
 			}
 
 			if ((destObj is SchemaObjects.TableFieldCollection || 
@@ -543,7 +543,7 @@ namespace App.Data
 					entity.Fields.Add(field);
 				}
 
-				CompletePaste(schema, checkMode);
+				return CompletePaste(schema, checkMode);
 			}
 
 
@@ -607,7 +607,7 @@ namespace App.Data
 					dgmEntity.Fields.Add(dgmField);
 				}
 								
-				CompletePaste(schema, checkMode);			
+				return CompletePaste(schema, checkMode);			
 			}
 
 
@@ -657,7 +657,7 @@ namespace App.Data
 					}
 				}
 								
-				CompletePaste(schema, checkMode);
+				return CompletePaste(schema, checkMode);
 			}
 
 
@@ -684,7 +684,7 @@ namespace App.Data
 					schema.Relations.Add(relationship);
 				}
 
-				CompletePaste(schema, checkMode);
+				return CompletePaste(schema, checkMode);
 			}
 
 
@@ -711,7 +711,7 @@ namespace App.Data
 					schema.Connections.Add(connection);
 				}
 
-				CompletePaste(schema, checkMode);
+				return CompletePaste(schema, checkMode);
 			}
 
 
@@ -764,7 +764,7 @@ namespace App.Data
 					schema.Tables.Add(Table);
 				}
 
-				CompletePaste(schema, checkMode);
+				return CompletePaste(schema, checkMode);
 			}
 
 
@@ -790,6 +790,7 @@ namespace App.Data
 						field.Name = Schema.GetUniqueName(Table.Fields, m_DataSet.Tables[0].Columns[j].ColumnName + "_", m_DataSet.Tables[0].Columns[j].ColumnName);
 						field.DbFieldName = m_DataSet.Tables[0].Columns[j].ColumnName;
 					}
+					return CompletePaste(schema, checkMode);
 				}
 
 				CompletePaste(schema, checkMode);
@@ -819,7 +820,7 @@ namespace App.Data
 					schema.DataSetDefs.Add(diagram);
 				}
 
-				CompletePaste(schema, checkMode);
+				return CompletePaste(schema, checkMode);
 			}
 
 			if (!checkMode && 
