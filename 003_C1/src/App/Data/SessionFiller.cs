@@ -190,6 +190,7 @@ namespace App.Data
 						if (!_oprtWalkFamily[i].MoveToFirstRow())
 						{
 							isComplete = false;
+							_afiledCSR = i - 1;
 							break;
 						}
 					}
