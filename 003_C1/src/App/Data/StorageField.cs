@@ -80,8 +80,8 @@ namespace App.Data
 		{
 			DataItem itemTemp = (DataItem)ownerRowset.Rows[rowPos];
 			// Writing the value already stored does nothing. It does not bump the timestamp or
-			// raise a notification; a null value throws here.
-			if (value.Equals(itemTemp.StorageRow[storageOrdinal]))
+			// raise a notification.
+			if (object.Equals(value, itemTemp.StorageRow[storageOrdinal]))
 			{
 				return;
 			}
