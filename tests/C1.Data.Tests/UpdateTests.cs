@@ -228,6 +228,21 @@ namespace C1.Data.Tests
         }
 
         [Fact]
+        public void DeleteOfARowGoneFromTheDatabaseIsIgnoredWhereTheTableSaysSo()
+        {
+            var db = new TestDb(Customers);
+            var schemaDef = CustomerSchema(db);
+            schemaDef.Schema.Tables["Customers"].IgnoreDeleteError = true;
+            var ds = Filled(schemaDef);
+            db.Exec("DELETE FROM Customers WHERE Id = 2");
+            ds.TableViews["Customers"].Rows[1].Delete();
+
+            ds.Update();
+
+            Assert.False(ds.HasChanges());
+        }
+
+        [Fact]
         public void ParentAndChildEditedInOneUpdateKeepTheirRows()
         {
             var db = new TestDb("CREATE TABLE Customers (CustomerID INTEGER PRIMARY KEY, Name TEXT);"

@@ -525,7 +525,11 @@ namespace App.Data
 									if(value == null || Convert.ToInt32(value, CultureInfo.InvariantCulture) == 0)
 									{
 										if(row.RowState == DataRowState.Deleted && table.IgnoreDeleteError)
+										{
 											succeeded = true;
+											result = SqlResultStatusEnum.Succeeded;
+											markCheck.succeeded = true;
+										}
 										else
 										{
 											result = SqlResultStatusEnum.ConcurrencyConflict;
