@@ -153,6 +153,8 @@ namespace App.Data
 				case TypeCode.Object:
 					// Types that are not primitives get DBNull, except Guid and TimeSpan, which
 					// take the default branch below.
+					if(type == typeof(Guid) || type == typeof(TimeSpan))
+						goto default;
 					return DBNull.Value;
 				case TypeCode.SByte:
 					return new DefaultValueHolder().SByteValue;
