@@ -315,6 +315,8 @@ namespace C1.Data.Design
             // provider; otherwise the selected node is the provider itself.
             if(tn.Tag != null)
             {
+                if(tn.Parent == null)
+                    return;
                 currentProvider = tn.Parent.Text;
                 pn = tn.Parent;
             }
