@@ -523,6 +523,19 @@ namespace C1.Data.Tests
         }
 
         [Fact]
+        public void OptionsXmlReplacesTheVersionInfoTheOptionsHold()
+        {
+            var options = new C1.Data.Design.DataLibraryOptions { IncludeVersion = true };
+            options.VersionInfo["CompanyName"] = "Shop";
+            string xml = options.Xml;
+            options.VersionInfo["CompanyName"] = "Other";
+
+            options.Xml = xml;
+
+            Assert.Equal("Shop", options.VersionInfo["CompanyName"]);
+        }
+
+        [Fact]
         public void TableOfAnUnknownConnectionLoadsWithoutItAndTheCheckerReportsIt()
         {
             // A schema file as the designer writes it, with one table naming a connection that is not there.
@@ -543,6 +556,17 @@ namespace C1.Data.Tests
             Assert.Equal(1, checker.ErrorCount);
             int at = checker.CodeDetails.IndexOf(SchemaCodes.Code102);
             Assert.Same(orders, checker.SourceDetails[at]);
+        }
+
+        [Fact]
+        public void AutoincrementedFileVersionOfTwoPartsGetsABuildAndARevision()
+        {
+            var options = new C1.Data.Design.DataLibraryOptions { IncludeVersion = true, AutoincrementBuild = true };
+            options.VersionInfo["AssemblyFileVersion"] = "2.1";
+
+            options.IncrementFileVersionRevision();
+
+            Assert.Equal("2.1.0.0", options.VersionInfo["AssemblyFileVersion"]);
         }
     }
 }

@@ -121,11 +121,14 @@ namespace C1.Data.Design
 		{
 			if(this.mAutoincrementBuild&&this.mIncludeVersion)
 			{
-				Version newVer = new Version(mVersionInfo["AssemblyFileVersion"].ToString());
+				object fileVer = mVersionInfo["AssemblyFileVersion"];
+				if (fileVer == null || fileVer.ToString().Trim().Length == 0)
+					return;
+				Version newVer = new Version(fileVer.ToString());
 				int i = newVer.Revision;
 				i++;
 
-				Version myVersion = new Version(newVer.Major, newVer.Minor, newVer.Build, i);
+				Version myVersion = new Version(newVer.Major, newVer.Minor, Math.Max(newVer.Build, 0), i);
 				this.mVersionInfo["AssemblyFileVersion"] = myVersion.ToString();
 			}
 		}
@@ -219,14 +222,14 @@ namespace C1.Data.Design
 				if (this.mIncludeVersion && xRoot.GetElementsByTagName("VERSIONINFO").Count>0)
 				{
 					XmlElement xVersion = xRoot["VERSIONINFO"];
+					this.mVersionInfo.Clear();
 					try
 					{
 						System.Xml.XmlAttributeCollection xmlAttrCol = xVersion.Attributes;
 						for (int i  = 0; i < xmlAttrCol.Count; i ++)
 						{
-							// Entries are added to the existing table without clearing it, so a
-							// duplicate key throws, and the empty catch drops that attribute and
-							// any after it.
+							// The table is cleared first, so each attribute is added as a fresh
+							// entry.
 							this.mVersionInfo.Add(xmlAttrCol[i].Name, xmlAttrCol[i].Value);
 						}
 					}
