@@ -1240,11 +1240,11 @@ namespace C1.Data.Design
 
                                     // If filtering by the current database returns no parameter
                                     // rows, the catalog is queried again without restrictions. In
-                                    // that fallback, tb comes from the Procedures rowset.
+                                    // that fallback, tb still comes from the Procedure_Parameters rowset.
                                     if (tb.Rows.Count == 0)
                                     {
-                                        tb = oleDbConnection.GetOleDbSchemaTable(OleDbSchemaGuid.Procedures,
-                                            new object[C1OleDbConnection.GetOleDbSchemaTableColumnCount(OleDbSchemaGuid.Procedures)]);
+                                        tb = oleDbConnection.GetOleDbSchemaTable(OleDbSchemaGuid.Procedure_Parameters,
+                                            new object[C1OleDbConnection.GetOleDbSchemaTableColumnCount(OleDbSchemaGuid.Procedure_Parameters)]);
                                     }
                                     foreach (System.Data.DataRow tbrow in tb.Rows)
                                     {
@@ -3502,16 +3502,16 @@ namespace C1.Data.Design
                     oChk = colrow["ColumnScale"];
                     if ((oChk != System.DBNull.Value) && (oChk != null))
                     {
-                        oChk = System.Convert.ChangeType(oChk, typeof(Int32), CultureInfo.InvariantCulture);
+                        oChk = System.Convert.ChangeType(oChk, typeof(byte), CultureInfo.InvariantCulture);
                         if (oChk != null)
-                            dc.ExtendedProperties["NumericScale"] = oChk;
+                            dc.ExtendedProperties["Scale"] = oChk;
                     }
                     oChk = colrow["ColumnPrecision"];
-                    if ((oChk != System.DBNull.Value) && (oChk != null))
+                    if ((oChk != System.DBNull.Value) && (oChk != null) && System.Convert.ToInt32(oChk, CultureInfo.InvariantCulture) <= byte.MaxValue)
                     {
-                        oChk = System.Convert.ChangeType(oChk, typeof(Int32), CultureInfo.InvariantCulture);
+                        oChk = System.Convert.ChangeType(oChk, typeof(byte), CultureInfo.InvariantCulture);
                         if (oChk != null)
-                            dc.ExtendedProperties["NumericPrecision"] = oChk;
+                            dc.ExtendedProperties["Precision"] = oChk;
                     }
                 }
 
