@@ -325,7 +325,9 @@ namespace C1.Data.Designer
 										System.Data.DataRow schemaRow = schemaDataTable.Rows [j];
 										string fieldName = (string) schemaRow ["ColumnName"];
 										DbTableField fld = (DbTableField) t1.Fields [fieldName];
-										if (fld != null && CheckColumnProperties)
+										if (fld != null && !CheckColumnProperties)
+											importedFields.Add (fld);
+										else if (fld != null && CheckColumnProperties)
 										{
 											importedFields.Add (fld);
 											for (int k = 0; k < safeAppendedProps.Count; k ++)
