@@ -599,7 +599,7 @@ namespace C1.Data.Designer.Gui
 				}
 			}
 			else
-				this.listFields.Items.Remove(selectField);
+				listFields.Items.Remove(selectField);
 			this._bUpdatingFieldsList = false;
 		}
 
