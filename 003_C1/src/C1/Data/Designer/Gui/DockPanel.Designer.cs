@@ -224,6 +224,11 @@ namespace C1.Data.Designer.Gui
                     else
                         childWrapper.Width = (this.ClientSize.Width / 2) - 2;
                 }
+                else
+                {
+                    this.Controls.AddRange(new Control[] { childWrapper, splitter, existing });
+                    childWrapper.Dock = DockStyle.Fill;
+                }
             }
 
             // Insert splitter in current DockPanel, nested-docked vertically.
@@ -257,11 +262,18 @@ namespace C1.Data.Designer.Gui
                     else
                         childWrapper.Height = (this.ClientSize.Height / 2) - 2;
                 }
+                else
+                {
+                    this.Controls.AddRange(new Control[] { childWrapper, splitter, existing });
+                    childWrapper.Dock = DockStyle.Fill;
+                }
             }
 
             ctrl1 = existing; // save first child reference.
             ctrl2 = childWrapper; // save second child reference.
-            if (height > -1)
+            if ((reverse == DockStyle.Left || reverse == DockStyle.Right) && width > -1)
+                this.splitterPosInt = (double)width / this.ClientSize.Width;
+            else if (height > -1)
                 this.splitterPosInt = (double)height / this.ClientSize.Height;
             else
                 splitterPosInt = 0.5;
@@ -462,6 +474,8 @@ namespace C1.Data.Designer.Gui
                     }
                 }
             }
+            if (parentDockPanel.dockSider == DockStyle.Left || parentDockPanel.dockSider == DockStyle.Right)
+                parentDockPanel.DockPanel_Resize(parentDockPanel, EventArgs.Empty);
         }
         public void SaveClientDimentions(String regKey)
         {
@@ -540,8 +554,8 @@ namespace C1.Data.Designer.Gui
             }
             if (ctrl1 != null && ctrl2 != null)
             {
-                bool vis1 = bool.Parse(ctrl1Key.GetValue("Visible", true).ToString());
-                bool vis2 = bool.Parse(ctrl2Key.GetValue("Visible", true).ToString());
+                bool vis1 = ctrl1Key == null || bool.Parse(ctrl1Key.GetValue("Visible", true).ToString());
+                bool vis2 = ctrl2Key == null || bool.Parse(ctrl2Key.GetValue("Visible", true).ToString());
                 ShowToolWindow(ctrl1, vis1);
                 ShowToolWindow(ctrl2, vis2);
                 if (vis1 && vis2)
