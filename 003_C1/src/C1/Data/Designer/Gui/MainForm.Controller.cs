@@ -985,7 +985,11 @@ namespace C1.Data.Designer.Gui
 		internal override void OnSchemaObjectChanged(object sender)
 		{
 			if (_changingObject != null)
-				RefreshForChange(_changingObject);
+			{
+				object previous = _changingObject;
+				_changingObject = null;
+				RefreshForChange(previous);
+			}
 			_changingObject = sender;
 			// A CompositeTableDef, or a TableView or ViewRelation inside one, is tracked as its
 			// owning CompositeTable. A TableView or ViewRelation in a DataSetDef is tracked as
