@@ -72,6 +72,11 @@ namespace C1.Data.Designer.Gui
 			// before or after that the call does nothing.
 			if (progressForm != null && progressForm.Modal)
 			{
+				if (progressForm.InvokeRequired)
+				{
+					progressForm.BeginInvoke(new DiffProgressStatusEventHandler(SetProgressStatus), new object[]{sender, e});
+					return;
+				}
 				progressForm.labelStatus.Text = e.StatusText;
 			}
 		}
@@ -80,6 +85,11 @@ namespace C1.Data.Designer.Gui
 		{
 			if (progressForm != null && progressForm.Modal)
 			{
+				if (progressForm.InvokeRequired)
+				{
+					progressForm.BeginInvoke(new DiffProgressStatusEventHandler(ShowPreviewFailure), new object[]{source, e});
+					return;
+				}
 				progressForm.labelStatus.Text = Consts.ErrorCaption;
 				progressForm.button1.Text = Consts.CloseCaption;
 				progressForm.label1.Text = Consts.PressCloseMessage;
