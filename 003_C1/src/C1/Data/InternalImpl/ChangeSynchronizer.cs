@@ -73,7 +73,7 @@ namespace C1.Data.InternalImpl
 						// tables reference it.
 						if (copiedEntities[relRowset] != cachedDataSet)
 						{
-							copiedEntities.Add(relRowset,cachedDataSet);
+							copiedEntities[relRowset] = cachedDataSet;
 							DataTable newRelTable		= relRowset.Storage;
 							DataTable newRelTableActual	= cachedDataSet.ExposedDataSet.Tables[newRelTable.TableName];
 
@@ -107,7 +107,7 @@ namespace C1.Data.InternalImpl
 										// rowset.
 										newRelRow.RowNumber = relRowset.Rows.Count;
 										newRelRow.BackupRowNo = newRelRow.RowNumber;
-										newRelRow.ProposedRowNo = newRels.Count;
+										newRelRow.ProposedRowNo = newRels.Count - 1;
 										relRowset.AddRowObj(newRelRow);
 
 									}
@@ -179,10 +179,12 @@ namespace C1.Data.InternalImpl
 					bool bAggRelSoAddNewRow = true;		// is newly added row relevant to dataset's view
 					for(int j = 0; j < refRowsets.Count;j ++)
 					{
-						// The slot is reset by reference index j, while the value is later written
-						// at RowNoOrdinal; both arrays are also cleared up front.
-						rowValsNew[j] = System.Convert.DBNull;	// initially set it to dbnull
+						// The slot at RowNoOrdinal is reset in both arrays, where the value is
+						// later written; both arrays are also cleared up front.
 						RowNumberBinding eR = (RowNumberBinding)refRowsets[j];
+						rowValsNew[eR.RowNoOrdinal] = System.Convert.DBNull;	// initially set it to dbnull
+						if (rowValsUpd != null)
+							rowValsUpd[eR.RowNoOrdinal] = System.Convert.DBNull;
 						InternalRowset relRowset = eR.ReferencedRowset;
 						DataRowCollection relRowsActual = relRowset.Storage.Rows;
 
@@ -574,9 +576,9 @@ namespace C1.Data.InternalImpl
 							}
 							else	// found
 							{
-								// The reference row number goes in at position i, so this relies
-								// on the row-number columns coming first and in reference order.
-								rowData[i] = erow.RowNumber;
+								// The reference row number goes in at the column given by
+								// RowNoOrdinal.
+								rowData[entityRel.RowNoOrdinal] = erow.RowNumber;
 							}
 						}
 
