@@ -444,7 +444,7 @@ namespace C1.Data.SchemaObjects
 										break;
 									}
 								}
-								if (!bExists && IsFreePrimaryKeyField(fld))
+								if (!bExists && fld != null && IsFreePrimaryKeyField(fld))
 								{
 									// Example: a field "ID" gets the name "ID" if that is free.
 									// Otherwise GetUniqueName picks a name built on the prefix
@@ -1469,9 +1469,9 @@ namespace C1.Data.SchemaObjects
 							vr.Parent=vt1;
 							vr.Child=vt2;
 							string strname = rel.Parent.Name + " - " + rel.Child.Name;
-							// The generated "Parent - Child" name is assigned to the schema
-							// relation rel, not to the new view relation vr.
-							rel.Name = Schema.GetUniqueName(def.ViewRelations, strname + "_", strname);
+							// The generated "Parent - Child" name is assigned to the new view
+							// relation vr.
+							vr.Name = Schema.GetUniqueName(def.ViewRelations, strname + "_", strname);
 						}
 					}
 				}
