@@ -202,6 +202,7 @@ namespace C1.Data.SchemaObjects {
 			try
 			{
 				// The match ignores case, and names that OracleDbType lacks give -1.
+				LoadTypes();
 				return (int)Enum.Parse(oracleNativeTypeEnum, typeName, true);
 			}
 			catch
