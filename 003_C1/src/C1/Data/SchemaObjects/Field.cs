@@ -650,7 +650,7 @@ namespace C1.Data.SchemaObjects
 		/// </summary>
 		private void SetDefaultValue(object value, System.Globalization.CultureInfo culture)
 		{
-			if (allowSetRefField && refField != null) refField.DefaultValue = value;
+			if (allowSetRefField && refField != null) refField.SetDefaultValue(value, culture);
 			defaultValue = value;
 			if (type != null && defaultValue != null && defaultValue.GetType() != type)
 			{
