@@ -805,28 +805,18 @@ namespace C1.Data.SchemaObjects
 				if (value > this.Diagram.TableViews.Count - 1)
 					return;
 
-				// Collects views ordered by fetch index 0, 1, 2, and so on. The loop ends only
-				// when every index up to Count - 1 is found, so the indexes must be exactly 0 to
-				// Count - 1 with no gap or duplicate or it never stops.
-				ArrayList indexes = new ArrayList();
-				int indexer = -1;
-				while (indexes.Count < this.Diagram.TableViews.Count)
+				// Swaps with the view that holds the requested index, so indexes stay a
+				// permutation; for example moving from 3 to 1 gives the view at 1 index 3. With a
+				// gap no view holds it and nothing is swapped.
+				for (int i = 0; i < this.Diagram.TableViews.Count; i++)
 				{
-					indexer++;
-					for (int i = 0; i < this.Diagram.TableViews.Count; i++)
+					TableView tv = this.Diagram.TableViews[i];
+					if (tv.InternalFetchIndex == value)
 					{
-						if (this.Diagram.TableViews[i].InternalFetchIndex == indexer)
-						{
-							indexes.Add(this.Diagram.TableViews[i]);
-							break;
-						}
+						tv.InternalFetchIndex = this._fetchIndex;
+						break;
 					}
 				}
-
-				// Swaps positions with the view now at the requested index, so indexes stay a
-				// permutation; for example moving from 3 to 1 gives the view at 1 index 3.
-				TableView tv = (TableView)indexes[value];
-				tv.InternalFetchIndex = this._fetchIndex;
 				_fetchIndex = value;
 
 
