@@ -236,6 +236,20 @@ namespace C1.Data.Tests
         }
 
         [Fact]
+        public void InsertedTableViewTakesItsPositionInTheFetchOrder()
+        {
+            var schema = new Schema();
+            var table = new DbTable(schema) { Name = "T", DbTableName = "T" };
+            var main = new DataSetDef(schema) { Name = "Main" };
+            new TableView(main, table) { Name = "A" };
+            new TableView(main, table) { Name = "B" };
+
+            main.TableViews.Insert(1, new TableView { Name = "N" });
+
+            Assert.Equal(new[] { "A=0", "N=1", "B=2" }, main.TableViews.Cast<TableView>().Select(v => v.Name + "=" + v.FetchIndex).ToArray());
+        }
+
+        [Fact]
         public void CustomConnectionRunsCommandsInTransactionsOfTheNamedProvider()
         {
             var db = new TestDb("CREATE TABLE T (Id INTEGER PRIMARY KEY, Name TEXT);");

@@ -100,12 +100,13 @@ namespace C1.Data.SchemaObjects
 		/// <param name="obj">The view to insert.</param>
 		public void Insert( int index, TableView obj )
 		{
-			// Unlike Add, Insert does not call SetDiagram on the view.
+			// Like Add, Insert binds the view to the diagram before inserting it.
+			obj.SetDiagram( _diagram );
 			List.Insert( index, obj );
 
 			// Later views are shifted up by one to keep fetch indexes matching their new
 			// positions; inserting at 1 into three views moves the old 1 and 2 to 2 and 3.
-			obj.FetchIndex = index;
+			obj.InternalFetchIndex = index;
 			for( int i = index + 1; i < _diagram.TableViews.Count; i++ )
 			{
 				_diagram.TableViews[i].InternalFetchIndex++;
