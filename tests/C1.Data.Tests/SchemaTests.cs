@@ -303,6 +303,21 @@ namespace C1.Data.Tests
         }
 
         [Fact]
+        public void OpenAfterAFailedOpenOpensTheDatabase()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "c1data-" + Guid.NewGuid().ToString("N"));
+            var connection = new TestDb("CREATE TABLE T (Id INTEGER PRIMARY KEY);").Connect(new Schema());
+            connection.ConnectionString = "Data Source=" + Path.Combine(folder, "t.db");
+            Assert.ThrowsAny<Exception>(() => connection.Open());
+
+            Directory.CreateDirectory(folder);
+            connection.Open();
+            Assert.Equal(ConnectionState.Open, connection.DbConnection.State);
+            connection.Close();
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
         public void DialectOfTheConnectionQuotesTheNamesOfReadAndWrittenSql()
         {
             var db = new TestDb("CREATE TABLE \"Order Lines\" (Id INTEGER PRIMARY KEY, \"Unit Price\" REAL);" +

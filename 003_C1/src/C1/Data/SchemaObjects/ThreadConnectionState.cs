@@ -58,9 +58,21 @@ namespace C1.Data.SchemaObjects
 
 			if(refCount == 1)
 			{
-				dbConnection = conn.InternalOpen();
-				dbConnection.ConnectionString = conn.ConnectionString;
-				dbConnection.Open();
+				try
+				{
+					dbConnection = conn.InternalOpen();
+					dbConnection.ConnectionString = conn.ConnectionString;
+					dbConnection.Open();
+				}
+				catch
+				{
+					refCount--;
+					IDbConnection tmp = dbConnection;
+					dbConnection = null;
+					if(tmp != null)
+						tmp.Dispose();
+					throw;
+				}
 			}
 		}
 
