@@ -230,11 +230,13 @@ namespace C1.Data.SchemaObjects
 		{
 			set
 			{
-				// Unlike Parent, this setter does not mark the schema dirty after notifying.
+				// Like Parent, this setter marks the schema dirty after notifying.
 				_child = value;
 				if (_diagram != null)
 					_diagram.EnsureUniqueTableViewOrder();
 				SchemaManager.NotifyViewRelationChildChangeComplete(this);
+				if (_diagram != null)
+					SchemaManager.NotifyDirty(_diagram.Schema);
 			}
 			get{return _child;}
 		}
