@@ -1770,7 +1770,7 @@ namespace C1.Util.Localization
                     , "自分自身にデータセットをアサインすることはできません。"
                     );
                 messages.Add(
-                    "Can't create data objects assembly. File: {0} Directory: {1} Error: "
+                    "Can't create data objects assembly. File: {0} Directory: {1} Error: {2}"
                     , "データオブジェクトアセンブリを生成できません。ファイル：{0}　ディレクトリ：{1}　エラー：{2}"
                     );
                 messages.Add(
