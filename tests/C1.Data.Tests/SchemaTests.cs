@@ -138,6 +138,14 @@ namespace C1.Data.Tests
         }
 
         [Fact]
+        public void LoadSkipsUnknownEmptyElementsAndReadsWhatFollows()
+        {
+            Schema schema = Load("<?xml version=\"1.0\"?><Schema><Extra /><Old><Item /></Old><Tables><dbtable Name=\"T\" DbTableName=\"T\" /></Tables></Schema>");
+
+            Assert.Equal("T", schema.Tables[0].Name);
+        }
+
+        [Fact]
         public void ClipboardAndMergeCopyObjectsThatResolveInTheTargetSchema()
         {
             Schema source = Sales(new TestDb(Script));

@@ -256,10 +256,13 @@ namespace C1.Util.Xml.Serialization
 			{
 				XmlQualifiedName[] ns = namespaces.ToArray();
 				for( int c = 0; c<ns.Length; c++)
-					writer.WriteAttributeString("xmlns", 
-						ns[c].Name.Remove(0,6),
-						null,
-						ns[c].Namespace);
+					if(ns[c].Name.Length == 0)
+						writer.WriteAttributeString("xmlns", ns[c].Namespace);
+					else
+						writer.WriteAttributeString("xmlns", 
+							ns[c].Name,
+							null,
+							ns[c].Namespace);
 			}
 		}
 
@@ -570,7 +573,7 @@ namespace C1.Util.Xml.Serialization
 					// get no member attributes apart from the inherited TypeSerialization.
 					foreach(object oi in((ICollection)o))
 						Serialize(writer, oi, 
-							(_mte != null) ? _mte.TypeToString(oi): oi.GetType().Name,
+							((_mte != null) ? _mte.TypeToString(oi): null) ?? oi.GetType().Name,
 							_ca, null);
 
 					writer.WriteEndElement();
@@ -770,13 +773,14 @@ namespace C1.Util.Xml.Serialization
 						{
 							// Skips an unknown element and its subtree by counting nested start
 							// and end tags until the depth returns to 0.
-							int nest = 1;
-							while(reader.Read())
+							int nest = reader.IsEmptyElement ? 0 : 1;
+							while(nest > 0 && reader.Read())
 							{
 								switch(reader.NodeType)
 								{
 									case XmlNodeType.Element:
-										nest++;
+										if(!reader.IsEmptyElement)
+											nest++;
 										break;
 									case XmlNodeType.EndElement:
 										nest--;
