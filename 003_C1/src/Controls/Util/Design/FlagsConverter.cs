@@ -218,6 +218,8 @@ namespace Controls.Util.Design
 							mapIdToValInfo[i] = mapIdToValInfo[j];
 							standardValues[j] = tmpAry;
 							mapIdToValInfo[j] = tmpInt;
+							if ( gap == 1 )
+								gap = 2;
 						}
 					}
 				}
