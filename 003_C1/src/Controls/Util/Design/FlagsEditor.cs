@@ -409,6 +409,7 @@ namespace Controls.Util.Design
 			for (int interval = (sortArraySize >> 1); (0 < interval); interval--)
 			{
 				int j = 0;
+				bool swapped = false;
 				for (int k = interval; (k < sortArraySize); k++)
 				{
 					if (((!isNewVal[j]
@@ -427,9 +428,13 @@ namespace Controls.Util.Design
 						isNewVal[k] = tempbool;
 						oldIndex[k] = tempint;
 						names[k] = tempstring;
+						swapped = true;
 					}
 					j++;
 				}
+				// Repeat the same interval until a pass makes no swap.
+				if (swapped)
+					interval++;
 			}
 
 			Descriptors = new PropertyDescriptorCollection(sortArray).Sort(names);
