@@ -188,6 +188,19 @@ namespace C1.Data.Tests
         }
 
         [Fact]
+        public void KeyFieldsRefreshOfATableFoundByItsDbTableName()
+        {
+            var schema = Connect().Schema;
+            var catalog = new DataSet();
+            var products = catalog.Tables.Add("dbo.Products");
+            products.ExtendedProperties["DbTableName"] = "Products";
+            products.PrimaryKey = new[] { products.Columns.Add("ProductID", typeof(int)) };
+            var importer = new SchemaImporter(schema, ConnectionTypeEnum.Custom) { InternalDataSet = catalog };
+            var table = C1ExpressServices.RefreshSimpleTable(schema, importer, "Products", true);
+            Assert.Equal(new[] { "ProductID" }, table.Fields.Cast<TableField>().Select(f => f.Name));
+        }
+
+        [Fact]
         public void SchemaStoredWithTheFormLoadsBackTablesFieldsAndRelations()
         {
             var first = Connect();

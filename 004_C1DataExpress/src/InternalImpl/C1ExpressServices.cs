@@ -174,7 +174,13 @@ namespace C1.Data.Express.InternalImpl
         // Only the primary key columns are refreshed here; the cleanup loop below still drops any
         // existing field without a matching column.
         for (int index = 0; index < dataTable1.PrimaryKey.Length; ++index)
-          C1ExpressServices.RefreshSimpleTable(schema, importer, dataTable1.PrimaryKey[index]);
+        {
+          DataColumn column = dataTable1.PrimaryKey[index];
+          DbTableField dbTableField = (object) ((Table) obj1).Fields[column.ColumnName] as DbTableField;
+          if (dbTableField == null)
+            dbTableField = new DbTableField((Table) obj1);
+          SchemaImporter.AssignFieldProperties(dbTableField, column);
+        }
       }
       else
       {
@@ -349,7 +355,7 @@ namespace C1.Data.Express.InternalImpl
               for (int index3 = 0; index3 < ((Diagram) compositeTable.CompositeTableDef).TableViews.Count; ++index3)
               {
                 DbTable table = ((Diagram) compositeTable.CompositeTableDef).TableViews[index3].Table as DbTable;
-                if (table.DbTableName == dbTable.DbTableName)
+                if (table != null && table.DbTableName == dbTable.DbTableName)
                 {
                   flag = true;
                   break;
