@@ -691,9 +691,10 @@ namespace C1.Win.C1Spell
 				throw new Exception("StreamReader is not initialized.");
 			}
 
-			// The StreamReader keeps its internal buffer after a base-stream seek, so the line
-			// returned may come from buffered data rather than from offset 0.
+			// The StreamReader keeps its internal buffer after a base-stream seek, so that buffer
+			// is discarded to make the line come from offset 0.
 			streamReader.BaseStream.Seek(0, SeekOrigin.Begin);
+			streamReader.DiscardBufferedData();
 
 			return streamReader.ReadLine();
 		}
@@ -827,10 +828,10 @@ namespace C1.Win.C1Spell
 		// Dispose
 		public void Close2()
 		{
-			CloseStreamReader();
-			CloseBinaryReader();
 			CloseStreamWriter();
 			CloseBinaryWriter();
+			CloseStreamReader();
+			CloseBinaryReader();
 
 			if(fileStream != null)
 			{
