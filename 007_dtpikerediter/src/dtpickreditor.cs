@@ -43,17 +43,24 @@ namespace dtpikerediter
             cnt = 0;
         }
 
+        private bool sendingRight;
+
         private void DateTimePicker1_KeyDown(object sender, KeyEventArgs e)
         {
             // Checked arithmetic throws OverflowException rather than wrapping negative.
             cnt = checked(cnt + 1);
 
             // Arrow keys change the date part by hand, so counting restarts from zero.
-            if (e.KeyCode == Keys.Left | e.KeyCode == Keys.Right) cnt = 0;
+            if (sendingRight && e.KeyCode == Keys.Right) sendingRight = false;
+            else if (e.KeyCode == Keys.Left | e.KeyCode == Keys.Right) cnt = 0;
 
             // On the second and fifth key press since the last reset, a Right arrow is sent to
             // move to the next date part.
-            if (cnt == 2 | cnt == 5) SendKeys.Send("{RIGHT}");
+            if (cnt == 2 | cnt == 5)
+            {
+                sendingRight = true;
+                SendKeys.Send("{RIGHT}");
+            }
         }
     }
 }

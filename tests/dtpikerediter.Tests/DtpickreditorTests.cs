@@ -30,7 +30,7 @@ namespace dtpikerediter.Tests
                 form.Activate();
                 picker.Focus();
                 // Mono selects no date part on focus: an arrow key selects the day first.
-                foreach (var key in new[] { "{RIGHT}", "1", "5", "0", "7", "2", "0" })
+                foreach (var key in new[] { "{RIGHT}", "1", "5", "0", "7", "2", "0", "2", "0" })
                 {
                     SendKeys.SendWait(key);
                     Pump();
