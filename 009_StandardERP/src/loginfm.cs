@@ -204,6 +204,8 @@ namespace StandardERP
                 ProjectData.SetProjectError(ex);
                 var ex2 = ex;
                 MessageBox.Show(ex2.ToString(),mainform.STANDARDERPMessage, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                DS = new DataSet();
+                DS.Tables.Add("REPSET");
                 ProjectData.ClearProjectError();
             }
             finally

@@ -66,6 +66,19 @@ namespace StandardERP.Tests
         }
 
         [Fact]
+        public void CmTxtWithoutNumbersShowsTheErrorAndAnEmptyCompanyList()
+        {
+            using (var run = new ErpRun())
+            {
+                File.WriteAllText(Path.Combine(run.Folder, "cm.txt"), "none\n");
+                var output = run.Start("show", "close").Item1;
+                Assert.Contains("dialog STANDARD ERP|System.Data.SqlClient.SqlException", output);
+                Assert.Contains("cmbCompany=\n", output);
+                Assert.DoesNotContain("IndexOutOfRangeException", output);
+            }
+        }
+
+        [Fact]
         public void MarkerFilePicksTheCompanyCatalog()
         {
             using (var run = new ErpRun())
