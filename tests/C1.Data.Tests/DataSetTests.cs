@@ -217,6 +217,16 @@ namespace C1.Data.Tests
         }
 
         [Fact]
+        public void NullClearsAStringField()
+        {
+            var customer = shop.Filled().TableViews["Customers"].Rows[0];
+
+            customer["City"] = null;
+
+            Assert.True(customer.IsNull("City"));
+        }
+
+        [Fact]
         public void AcceptAndRejectChangesOfTheDataSetAndOfARow()
         {
             var schemaDef = shop.SchemaDef();
@@ -281,6 +291,19 @@ namespace C1.Data.Tests
             added["Qty"] = 1;
             added.EndEdit();
             Assert.Equal(new[] { "13|3", "14|3", "30|3" }, Shop.Rows(Items(children), "OrderID", "CustomerID"));
+        }
+
+        [Fact]
+        public void DataViewOfDeletedRowsShowsEachDeletedRowOnce()
+        {
+            var ds = shop.Filled();
+            var orders = ds.TableViews["Orders"];
+            var deleted = new C1DataView { DataSet = ds, TableName = "Orders", RowStateFilter = DataViewRowStateEnum.Deleted };
+            Assert.Equal(0, deleted.Count);
+            orders.Rows[3].Delete();
+            Assert.Equal(1, deleted.Count);
+            orders.Rows[3].Delete();
+            Assert.Equal(2, deleted.Count);
         }
 
         [Fact]

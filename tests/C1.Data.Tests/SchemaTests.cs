@@ -138,6 +138,14 @@ namespace C1.Data.Tests
         }
 
         [Fact]
+        public void LoadSkipsUnknownEmptyElementsAndReadsWhatFollows()
+        {
+            Schema schema = Load("<?xml version=\"1.0\"?><Schema><Extra /><Old><Item /></Old><Tables><dbtable Name=\"T\" DbTableName=\"T\" /></Tables></Schema>");
+
+            Assert.Equal("T", schema.Tables[0].Name);
+        }
+
+        [Fact]
         public void ClipboardAndMergeCopyObjectsThatResolveInTheTargetSchema()
         {
             Schema source = Sales(new TestDb(Script));
@@ -236,6 +244,20 @@ namespace C1.Data.Tests
         }
 
         [Fact]
+        public void InsertedTableViewTakesItsPositionInTheFetchOrder()
+        {
+            var schema = new Schema();
+            var table = new DbTable(schema) { Name = "T", DbTableName = "T" };
+            var main = new DataSetDef(schema) { Name = "Main" };
+            new TableView(main, table) { Name = "A" };
+            new TableView(main, table) { Name = "B" };
+
+            main.TableViews.Insert(1, new TableView { Name = "N" });
+
+            Assert.Equal(new[] { "A=0", "N=1", "B=2" }, main.TableViews.Cast<TableView>().Select(v => v.Name + "=" + v.FetchIndex).ToArray());
+        }
+
+        [Fact]
         public void CustomConnectionRunsCommandsInTransactionsOfTheNamedProvider()
         {
             var db = new TestDb("CREATE TABLE T (Id INTEGER PRIMARY KEY, Name TEXT);");
@@ -286,6 +308,21 @@ namespace C1.Data.Tests
             var missing = (C1CustomConnection)db.Connect(new Schema());
             missing.CustomProviderInfo.AssemblyName = "No.Such.Provider";
             Assert.Contains("No.Such.Provider", Assert.Throws<DbAccessException>(() => missing.Open()).Message);
+        }
+
+        [Fact]
+        public void OpenAfterAFailedOpenOpensTheDatabase()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "c1data-" + Guid.NewGuid().ToString("N"));
+            var connection = new TestDb("CREATE TABLE T (Id INTEGER PRIMARY KEY);").Connect(new Schema());
+            connection.ConnectionString = "Data Source=" + Path.Combine(folder, "t.db");
+            Assert.ThrowsAny<Exception>(() => connection.Open());
+
+            Directory.CreateDirectory(folder);
+            connection.Open();
+            Assert.Equal(ConnectionState.Open, connection.DbConnection.State);
+            connection.Close();
+            Directory.Delete(folder, true);
         }
 
         [Fact]
@@ -523,6 +560,19 @@ namespace C1.Data.Tests
         }
 
         [Fact]
+        public void OptionsXmlReplacesTheVersionInfoTheOptionsHold()
+        {
+            var options = new C1.Data.Design.DataLibraryOptions { IncludeVersion = true };
+            options.VersionInfo["CompanyName"] = "Shop";
+            string xml = options.Xml;
+            options.VersionInfo["CompanyName"] = "Other";
+
+            options.Xml = xml;
+
+            Assert.Equal("Shop", options.VersionInfo["CompanyName"]);
+        }
+
+        [Fact]
         public void TableOfAnUnknownConnectionLoadsWithoutItAndTheCheckerReportsIt()
         {
             // A schema file as the designer writes it, with one table naming a connection that is not there.
@@ -543,6 +593,17 @@ namespace C1.Data.Tests
             Assert.Equal(1, checker.ErrorCount);
             int at = checker.CodeDetails.IndexOf(SchemaCodes.Code102);
             Assert.Same(orders, checker.SourceDetails[at]);
+        }
+
+        [Fact]
+        public void AutoincrementedFileVersionOfTwoPartsGetsABuildAndARevision()
+        {
+            var options = new C1.Data.Design.DataLibraryOptions { IncludeVersion = true, AutoincrementBuild = true };
+            options.VersionInfo["AssemblyFileVersion"] = "2.1";
+
+            options.IncrementFileVersionRevision();
+
+            Assert.Equal("2.1.0.0", options.VersionInfo["AssemblyFileVersion"]);
         }
     }
 }
