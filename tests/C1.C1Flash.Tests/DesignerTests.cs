@@ -42,7 +42,7 @@ namespace C1.C1Flash.Tests
             DesignerVerbCollection verbs = ((C1FlashSlideDesigner)host.GetDesigner(slide)).Verbs;
             int elements = 0;
             Run(() => verbs[0].Invoke(),
-                Step("SlideDesigner", f => { elements = Canvas(f).bda.Count; Click(f, "btnSize"); }),
+                Step("SlideDesigner", f => { elements = Canvas(f).Elements.Count; Click(f, "btnSize"); }),
                 Step("SlideSize", f =>
                 {
                     Find<NumericUpDown>(f, "numWidth").Value = 700;
@@ -63,7 +63,7 @@ namespace C1.C1Flash.Tests
                 }),
                 Step("SlideDesigner", f =>
                 {
-                    Assert.Equal(6, Canvas(f).bda.Count);
+                    Assert.Equal(6, Canvas(f).Elements.Count);
                     Drag(f, Field<UIElement>(f, "nextButton"), -100, -100);
                     Click(f, "btnOk");
                 }));

@@ -37,7 +37,7 @@ namespace C1.C1Flash.SlideDesigner
 		/// <summary>
 		/// The elements on the canvas, drawn in order; the last one is on top.
 		/// </summary>
-		internal readonly ElementCollection bda;
+		internal readonly ElementCollection Elements;
 
 		/// <summary>
 		/// Interval between pages, in seconds.
@@ -57,7 +57,7 @@ namespace C1.C1Flash.SlideDesigner
 		internal ScrollOwner()
 		{
 			SetStyle(ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint | ControlStyles.DoubleBuffer | ControlStyles.ResizeRedraw, true);
-			bda = new ElementCollection(this);
+			Elements = new ElementCollection(this);
 
 			hScroll = new HorizontalScrollBarWrapper(this);
 			vScroll = new VerticalScrollBarHost(this);
@@ -113,7 +113,7 @@ namespace C1.C1Flash.SlideDesigner
 			get
 			{
 				int count = 0;
-				foreach (UIElement ele in bda)
+				foreach (UIElement ele in Elements)
 				{
 					if (ele.anv)
 						count++;
@@ -207,7 +207,7 @@ namespace C1.C1Flash.SlideDesigner
 		internal void EA()
 		{
 			bool changed = false;
-			foreach (UIElement ele in bda)
+			foreach (UIElement ele in Elements)
 			{
 				if (ele.anv)
 				{
@@ -229,8 +229,8 @@ namespace C1.C1Flash.SlideDesigner
 		internal void DH()
 		{
 			EA();
-			while (bda.Count > 0)
-				bda.G6(bda[bda.Count - 1]);
+			while (Elements.Count > 0)
+				Elements.Remove(Elements[Elements.Count - 1]);
 			Invalidate();
 		}
 
@@ -245,10 +245,10 @@ namespace C1.C1Flash.SlideDesigner
 		{
 			Point origin = SlideOrigin;
 			pt.Offset(-origin.X, -origin.Y);
-			for (int i = bda.Count - 1; i >= 0; i--)
+			for (int i = Elements.Count - 1; i >= 0; i--)
 			{
-				if (bda[i].Bounds.Contains(pt))
-					return bda[i];
+				if (Elements[i].Bounds.Contains(pt))
+					return Elements[i];
 			}
 			return null;
 		}
@@ -261,7 +261,7 @@ namespace C1.C1Flash.SlideDesigner
 		private void AlignSelection(AlignTo align)
 		{
 			UIElement reference = null;
-			foreach (UIElement ele in bda)
+			foreach (UIElement ele in Elements)
 			{
 				if (!ele.anv)
 					continue;
@@ -345,7 +345,7 @@ namespace C1.C1Flash.SlideDesigner
 			}
 			else if (!ele.anv)
 			{
-				foreach (UIElement other in bda)
+				foreach (UIElement other in Elements)
 					other.anv = false;
 				ele.anv = true;
 			}
@@ -365,7 +365,7 @@ namespace C1.C1Flash.SlideDesigner
 			int dy = e.Y - dragStart.Y;
 			if (dx == 0 && dy == 0)
 				return;
-			foreach (UIElement ele in bda)
+			foreach (UIElement ele in Elements)
 			{
 				if (ele.anv)
 					ele.Location = new Point(ele.Location.X + dx, ele.Location.Y + dy);
@@ -406,7 +406,7 @@ namespace C1.C1Flash.SlideDesigner
 				}
 			}
 
-			foreach (UIElement ele in bda)
+			foreach (UIElement ele in Elements)
 			{
 				Rectangle rc = ele.Bounds;
 				rc.Offset(origin);
@@ -481,7 +481,7 @@ namespace C1.C1Flash.SlideDesigner
 		/// <summary>
 		/// Whether the element is on the canvas.
 		/// </summary>
-		internal bool GA(UIElement ele)
+		internal bool Contains(UIElement ele)
 		{
 			return InnerList.Contains(ele);
 		}
@@ -489,7 +489,7 @@ namespace C1.C1Flash.SlideDesigner
 		/// <summary>
 		/// Adds the element on top of the others.
 		/// </summary>
-		internal void G5(UIElement ele)
+		internal void Add(UIElement ele)
 		{
 			InnerList.Add(ele);
 			ele.owner = owner;
@@ -498,7 +498,7 @@ namespace C1.C1Flash.SlideDesigner
 		/// <summary>
 		/// Removes the element.
 		/// </summary>
-		internal void G6(UIElement ele)
+		internal void Remove(UIElement ele)
 		{
 			InnerList.Remove(ele);
 			ele.owner = null;

@@ -712,9 +712,9 @@ namespace C1.C1Flash.SlideDesigner
         { // set header/footer/pagenum display
             // Removes the old header, footer and page-number elements before any are added, so the
             // canvas never holds two copies of one text.
-            if (canvas.bda.GA(pageHeaderText)) canvas.bda.G6(pageHeaderText);
-            if (canvas.bda.GA(pageFooterText)) canvas.bda.G6(pageFooterText);
-            if (canvas.bda.GA(pageNumberText)) canvas.bda.G6(pageNumberText);
+            if (canvas.Elements.Contains(pageHeaderText)) canvas.Elements.Remove(pageHeaderText);
+            if (canvas.Elements.Contains(pageFooterText)) canvas.Elements.Remove(pageFooterText);
+            if (canvas.Elements.Contains(pageNumberText)) canvas.Elements.Remove(pageNumberText);
             // true rebuilds the three texts from the slide's stored settings; false adds back the
             // existing elements with their designer edits. false needs a prior true call, or the
             // fields are null.
@@ -729,7 +729,7 @@ namespace C1.C1Flash.SlideDesigner
                 // Hidden texts are still created, so ApplySlideSettings can write them back, but
                 // they are kept off the canvas.
                 if (pageHeaderText.Visible)
-                    canvas.bda.G5(pageHeaderText);
+                    canvas.Elements.Add(pageHeaderText);
 
                 rc = new Rectangle(workingSlide.PageFooter.Location, workingSlide.PageFooter.Size);
                 pageFooterText = new UIText (rc, workingSlide.PageFooter.Text);
@@ -738,7 +738,7 @@ namespace C1.C1Flash.SlideDesigner
                 pageFooterText.Visible = workingSlide.PageFooter.Visible;
                 pageFooterText.ForeColor = workingSlide.PageFooter.ForeColor;
                 if (pageFooterText.Visible)
-                    canvas.bda.G5(pageFooterText);
+                    canvas.Elements.Add(pageFooterText);
 
                 rc = new Rectangle(workingSlide.PageNumber.Location, workingSlide.PageNumber.Size);
                 pageNumberText = new UIText (rc, workingSlide.PageNumber.Text);
@@ -747,16 +747,16 @@ namespace C1.C1Flash.SlideDesigner
                 pageNumberText.Visible = workingSlide.PageNumber.Visible;
                 pageNumberText.ForeColor = workingSlide.PageNumber.ForeColor;
                 if (pageNumberText.Visible)
-                    canvas.bda.G5(pageNumberText);
+                    canvas.Elements.Add(pageNumberText);
              }
              else
              {
                 if (pageHeaderText.Visible)
-                    canvas.bda.G5(pageHeaderText);
+                    canvas.Elements.Add(pageHeaderText);
                 if (pageFooterText.Visible)
-                    canvas.bda.G5(pageFooterText);
+                    canvas.Elements.Add(pageFooterText);
                 if (pageNumberText.Visible)
-                    canvas.bda.G5(pageNumberText);
+                    canvas.Elements.Add(pageNumberText);
              }
             canvas.Refresh();
         }
@@ -767,19 +767,19 @@ namespace C1.C1Flash.SlideDesigner
             // Asks for confirmation only for a user-chosen style (respaceing false) while the
             // canvas already holds elements; on load and on a forced reset to style 0 it replaces
             // the buttons silently. Cancel leaves the current buttons and styleIndex unchanged.
-            if (!respaceing && canvas.bda.Count > 0)
+            if (!respaceing && canvas.Elements.Count > 0)
             {
                 DialogResult dr = MessageBox.Show(C1.Util.Localization.Localizer.GetString("Do you want to replace the current button set?"), "C1Flash", MessageBoxButtons.OKCancel);
                 if (dr == DialogResult.Cancel) return;
             }
 
-            // Runs before the old buttons are removed from canvas.bda, so no removed element
+            // Runs before the old buttons are removed from canvas.Elements, so no removed element
             // remains selected.
             canvas.EA(); // dematch the selection
-            if (firstButton != null) canvas.bda.G6(firstButton);
-            if (prevButton != null) canvas.bda.G6(prevButton);
-            if (nextButton != null) canvas.bda.G6(nextButton);
-            if (lastButton != null) canvas.bda.G6(lastButton);
+            if (firstButton != null) canvas.Elements.Remove(firstButton);
+            if (prevButton != null) canvas.Elements.Remove(prevButton);
+            if (nextButton != null) canvas.Elements.Remove(nextButton);
+            if (lastButton != null) canvas.Elements.Remove(lastButton);
 
             // A null image means this style has no bitmap, so a plain UIButton with a text caption
             // is used instead of a UIImage.
@@ -809,7 +809,7 @@ namespace C1.C1Flash.SlideDesigner
             firstButton.G3(workingSlide.FirstButton);
             if ( firstButton.Text == null )
                 firstButton.Text = "First";
-            canvas.bda.G5(firstButton);
+            canvas.Elements.Add(firstButton);
 
             Image im2 = workingSlide.LoadButtonImage(index, ButtonType.Back, ButtonState.Normal);
             ptLoc = (respaceing && prevButton != null || prevButton == null) ? workingSlide.PrevButton.Location : prevButton.Location;
@@ -826,7 +826,7 @@ namespace C1.C1Flash.SlideDesigner
             prevButton.G3(workingSlide.PrevButton);
             if ( prevButton.Text == null )
                 prevButton.Text = "Back";
-            canvas.bda.G5(prevButton);
+            canvas.Elements.Add(prevButton);
             
             Image im3 = workingSlide.LoadButtonImage(index, ButtonType.Next, ButtonState.Normal);
             ptLoc = (respaceing && nextButton != null || nextButton == null) ? workingSlide.NextButton.Location : nextButton.Location;
@@ -843,7 +843,7 @@ namespace C1.C1Flash.SlideDesigner
             nextButton.G3(workingSlide.NextButton);
             if ( nextButton.Text == null )
                 nextButton.Text = "Next";
-            canvas.bda.G5(nextButton);
+            canvas.Elements.Add(nextButton);
 
             Image im4 = workingSlide.LoadButtonImage(index, ButtonType.Last, ButtonState.Normal);
             ptLoc = (respaceing && lastButton != null || lastButton == null) ? workingSlide.LastButton.Location : lastButton.Location;
@@ -860,7 +860,7 @@ namespace C1.C1Flash.SlideDesigner
             lastButton.G3(workingSlide.LastButton);
             if ( lastButton.Text == null )
                 lastButton.Text = "Last";
-            canvas.bda.G5(lastButton);
+            canvas.Elements.Add(lastButton);
             canvas.Refresh();
 
             UpdateReplaceButton();
@@ -939,7 +939,7 @@ namespace C1.C1Flash.SlideDesigner
             // overflows.
             object[] objs = new object[count];
             int i = 0;
-            foreach (UIElement ele in canvas.bda)
+            foreach (UIElement ele in canvas.Elements)
             {
                 if (ele.anv)
                 {
@@ -954,7 +954,7 @@ namespace C1.C1Flash.SlideDesigner
             bool needDrawing = false;
             // Only elements with anv set are reset; the redraw, button update and grid refresh run
             // only if at least one was.
-            foreach (UIElement ele in canvas.bda)
+            foreach (UIElement ele in canvas.Elements)
             { // apply reset to selected elements
                 if (ele.anv)
                 {
