@@ -90,8 +90,8 @@ namespace C1.C1Flash.Tests
             Run(() => ((C1FlashSlideDesigner)host.GetDesigner(slide)).Verbs[0].Invoke(),
                 Step("SlideDesigner", f =>
                 {
-                    Field<UIElement>(f, "firstButton").anv = true;
-                    Field<UIElement>(f, "nextButton").anv = true;
+                    Field<UIElement>(f, "firstButton").Selected = true;
+                    Field<UIElement>(f, "nextButton").Selected = true;
                     Field<MenuItem>(f, "menuMainAlignTop").PerformClick();
                     Field<MenuItem>(f, "menuMainAlignLeft").PerformClick();
                     Click(f, "btnDefaultSize");

@@ -52,7 +52,7 @@ namespace C1.C1Flash.SlideDesigner
 		/// <summary>
 		/// Raised when the selection changes, and after the selected elements are moved or aligned.
 		/// </summary>
-		internal event EventHandler bde;
+		internal event EventHandler SelectionChanged;
 
 		internal ScrollOwner()
 		{
@@ -108,14 +108,14 @@ namespace C1.C1Flash.SlideDesigner
 		/// <summary>
 		/// The number of selected elements.
 		/// </summary>
-		internal int bdc
+		internal int SelectedCount
 		{
 			get
 			{
 				int count = 0;
 				foreach (UIElement ele in Elements)
 				{
-					if (ele.anv)
+					if (ele.Selected)
 						count++;
 				}
 				return count;
@@ -204,14 +204,14 @@ namespace C1.C1Flash.SlideDesigner
 		/// <summary>
 		/// Clears the selection.
 		/// </summary>
-		internal void EA()
+		internal void ClearSelection()
 		{
 			bool changed = false;
 			foreach (UIElement ele in Elements)
 			{
-				if (ele.anv)
+				if (ele.Selected)
 				{
-					ele.anv = false;
+					ele.Selected = false;
 					changed = true;
 				}
 			}
@@ -226,9 +226,9 @@ namespace C1.C1Flash.SlideDesigner
 		/// Ends the editing once the designer has written the elements back: clears the selection
 		/// and removes every element from the canvas.
 		/// </summary>
-		internal void DH()
+		internal void EndEditing()
 		{
-			EA();
+			ClearSelection();
 			while (Elements.Count > 0)
 				Elements.Remove(Elements[Elements.Count - 1]);
 			Invalidate();
@@ -236,8 +236,8 @@ namespace C1.C1Flash.SlideDesigner
 
 		private void OnSelectionChanged()
 		{
-			if (bde != null)
-				bde(this, EventArgs.Empty);
+			if (SelectionChanged != null)
+				SelectionChanged(this, EventArgs.Empty);
 		}
 
 		// the topmost element under a point of the control, or null
@@ -263,7 +263,7 @@ namespace C1.C1Flash.SlideDesigner
 			UIElement reference = null;
 			foreach (UIElement ele in Elements)
 			{
-				if (!ele.anv)
+				if (!ele.Selected)
 					continue;
 				if (reference == null)
 					reference = ele;
@@ -336,22 +336,22 @@ namespace C1.C1Flash.SlideDesigner
 			UIElement ele = HitTest(new Point(e.X, e.Y));
 			if (ele == null)
 			{
-				EA();
+				ClearSelection();
 				return;
 			}
 			if ((Control.ModifierKeys & Keys.Control) != 0)
 			{
-				ele.anv = !ele.anv;
+				ele.Selected = !ele.Selected;
 			}
-			else if (!ele.anv)
+			else if (!ele.Selected)
 			{
 				foreach (UIElement other in Elements)
-					other.anv = false;
-				ele.anv = true;
+					other.Selected = false;
+				ele.Selected = true;
 			}
 			Invalidate();
 			OnSelectionChanged();
-			dragging = ele.anv;
+			dragging = ele.Selected;
 			moved = false;
 			dragStart = new Point(e.X, e.Y);
 		}
@@ -367,7 +367,7 @@ namespace C1.C1Flash.SlideDesigner
 				return;
 			foreach (UIElement ele in Elements)
 			{
-				if (ele.anv)
+				if (ele.Selected)
 					ele.Location = new Point(ele.Location.X + dx, ele.Location.Y + dy);
 			}
 			dragStart = new Point(e.X, e.Y);
@@ -411,7 +411,7 @@ namespace C1.C1Flash.SlideDesigner
 				Rectangle rc = ele.Bounds;
 				rc.Offset(origin);
 				ele.Draw(g, rc);
-				if (ele.anv)
+				if (ele.Selected)
 				{
 					rc.Inflate(2, 2);
 					using (Pen pen = new Pen(Color.Black))

@@ -410,7 +410,7 @@ namespace C1.C1Flash.SlideDesigner
             this.canvas.Size = new System.Drawing.Size(590, 460);
             this.canvas.TabIndex = 0;
             this.canvas.TabStop = false;
-            this.canvas.bde += new System.EventHandler(this.canvas_SelectionChanged);
+            this.canvas.SelectionChanged += new System.EventHandler(this.canvas_SelectionChanged);
             // 
             // panelSide
             // 
@@ -775,7 +775,7 @@ namespace C1.C1Flash.SlideDesigner
 
             // Runs before the old buttons are removed from canvas.Elements, so no removed element
             // remains selected.
-            canvas.EA(); // dematch the selection
+            canvas.ClearSelection(); // dematch the selection
             if (firstButton != null) canvas.Elements.Remove(firstButton);
             if (prevButton != null) canvas.Elements.Remove(prevButton);
             if (nextButton != null) canvas.Elements.Remove(nextButton);
@@ -924,7 +924,7 @@ namespace C1.C1Flash.SlideDesigner
         { // enable/disable "use default button"
             // "Use Default" is enabled only while at least one element is selected.
             bool b = true;
-            int count = canvas.bdc;
+            int count = canvas.SelectedCount;
             if (count == 0)
                 b = false;
             btnDefaultSize.Enabled = b;
@@ -933,15 +933,15 @@ namespace C1.C1Flash.SlideDesigner
         private void canvas_SelectionChanged(object sender, EventArgs e)
         {
             UpdateDefaultSizeButton();
-            int count = canvas.bdc;
-            // Sized from canvas.bdc, the count of selected elements; the loop fills only elements
-            // whose anv flag is set, so the two counts must agree or the array gets null slots or
+            int count = canvas.SelectedCount;
+            // Sized from canvas.SelectedCount, the count of selected elements; the loop fills only elements
+            // whose Selected flag is set, so the two counts must agree or the array gets null slots or
             // overflows.
             object[] objs = new object[count];
             int i = 0;
             foreach (UIElement ele in canvas.Elements)
             {
-                if (ele.anv)
+                if (ele.Selected)
                 {
                     objs[i] = ele;
                     i++;
@@ -952,11 +952,11 @@ namespace C1.C1Flash.SlideDesigner
         private void btnDefaultSize_Click(object sender, EventArgs e)
         {
             bool needDrawing = false;
-            // Only elements with anv set are reset; the redraw, button update and grid refresh run
+            // Only elements with Selected set are reset; the redraw, button update and grid refresh run
             // only if at least one was.
             foreach (UIElement ele in canvas.Elements)
             { // apply reset to selected elements
-                if (ele.anv)
+                if (ele.Selected)
                 {
                     ele.ResetDefault();
                     needDrawing = true;
@@ -1000,7 +1000,7 @@ namespace C1.C1Flash.SlideDesigner
             pageFooterText.G4(workingSlide.PageFooter);
             pageNumberText.G4(workingSlide.PageNumber);
 
-            canvas.DH();
+            canvas.EndEditing();
         }
 
         private void btnOk_Click(object sender, EventArgs e)

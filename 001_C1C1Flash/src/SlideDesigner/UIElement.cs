@@ -15,7 +15,7 @@ namespace C1.C1Flash.SlideDesigner
 		/// <summary>
 		/// Selected on the canvas. Only ScrollOwner sets it.
 		/// </summary>
-		internal bool anv = false;
+		internal bool Selected = false;
 
 		/// <summary>
 		/// The canvas holding the element, set by its element collection; it is redrawn on every change.
