@@ -42,12 +42,12 @@ namespace C1.C1Flash.SlideDesigner
 		/// <summary>
 		/// Interval between pages, in seconds.
 		/// </summary>
-		internal decimal ajp = 3;
+		internal decimal IntervalSeconds = 3;
 
 		/// <summary>
 		/// The slide mode.
 		/// </summary>
-		internal SlideMode ajq;
+		internal SlideMode SlideMode;
 
 		/// <summary>
 		/// Raised when the selection changes, and after the selected elements are moved or aligned.
@@ -81,16 +81,16 @@ namespace C1.C1Flash.SlideDesigner
 		/// <summary>
 		/// The slide size in pixels.
 		/// </summary>
-		internal Size bcu
+		internal Size SlideSize
 		{
 			get { return slideSize; }
-			set { slideSize = value; DG(); }
+			set { slideSize = value; UpdateScrollBars(); }
 		}
 
 		/// <summary>
 		/// Show the grid on the slide.
 		/// </summary>
-		internal bool bct
+		internal bool ShowGrid
 		{
 			get { return showGrid; }
 			set { showGrid = value; Invalidate(); }
@@ -99,10 +99,10 @@ namespace C1.C1Flash.SlideDesigner
 		/// <summary>
 		/// Show the rulers along the top and left edges.
 		/// </summary>
-		internal bool bcs
+		internal bool ShowRulers
 		{
 			get { return showRulers; }
-			set { showRulers = value; DG(); }
+			set { showRulers = value; UpdateScrollBars(); }
 		}
 
 		/// <summary>
@@ -138,7 +138,7 @@ namespace C1.C1Flash.SlideDesigner
 		/// Lays out the scroll bars for the slide size, the rulers and the control size, keeps the
 		/// scroll position in range, and redraws.
 		/// </summary>
-		internal void DG()
+		internal void UpdateScrollBars()
 		{
 			int ruler = showRulers ? RulerSize : 0;
 			int totalW = slideSize.Width + 2 * SlideMargin;
@@ -196,7 +196,7 @@ namespace C1.C1Flash.SlideDesigner
 		protected override void OnResize(EventArgs e)
 		{
 			base.OnResize(e);
-			DG();
+			UpdateScrollBars();
 		}
 		#endregion
 

@@ -404,9 +404,9 @@ namespace C1.C1Flash.SlideDesigner
             this.canvas.ContextMenu = this.contextMenu;
             this.canvas.Dock = System.Windows.Forms.DockStyle.Fill;
             this.canvas.Name = "panel1";
-            this.canvas.bcu = new System.Drawing.Size(550, 400);
-            this.canvas.bct = false;
-            this.canvas.bcs = true;
+            this.canvas.SlideSize = new System.Drawing.Size(550, 400);
+            this.canvas.ShowGrid = false;
+            this.canvas.ShowRulers = true;
             this.canvas.Size = new System.Drawing.Size(590, 460);
             this.canvas.TabIndex = 0;
             this.canvas.TabStop = false;
@@ -630,14 +630,14 @@ namespace C1.C1Flash.SlideDesigner
 
             // The slide stores Interval in milliseconds and the canvas edits seconds: 2500 ms
             // shows as 2.5. ApplySlideSettings multiplies by 1000 and truncates to int.
-            canvas.bcu = new Size(workingSlide.Width, workingSlide.Height);
+            canvas.SlideSize = new Size(workingSlide.Width, workingSlide.Height);
             Color bgcolor = workingSlide.BackgroundColor;
             if (bgcolor.IsEmpty) bgcolor = Color.White;
             canvas.BackColor = bgcolor;
             decimal sec = workingSlide.Interval;
             sec = sec / 1000;
-            canvas.ajp = sec;
-            canvas.ajq = workingSlide.SlideMode;
+            canvas.IntervalSeconds = sec;
+            canvas.SlideMode = workingSlide.SlideMode;
             styleIndex = workingSlide.ImageIndex;
             listButtons.Items.Clear();
             listButtons.Items.Add("System");
@@ -654,7 +654,7 @@ namespace C1.C1Flash.SlideDesigner
             // load.
             ApplyButtonStyle(styleIndex, true);
             RefreshPageTexts(true);
-            canvas.DG();
+            canvas.UpdateScrollBars();
             
             UpdateDefaultSizeButton();        	
         }
@@ -910,14 +910,14 @@ namespace C1.C1Flash.SlideDesigner
         { // arrange context(pop-up) menu status
             // Index 0 is Rulers and 1 is Show Grid, matching the order added in
             // InitializeComponent; reordering the menu needs these indexes changed.
-            contextMenu.MenuItems[0].Checked = canvas.bcs;
-            contextMenu.MenuItems[1].Checked = canvas.bct;
+            contextMenu.MenuItems[0].Checked = canvas.ShowRulers;
+            contextMenu.MenuItems[1].Checked = canvas.ShowGrid;
         }
 
         private void menuRulers_Click(object sender, EventArgs e)
         {
-            canvas.bcs = !canvas.bcs;
-            contextMenu.MenuItems[0].Checked = canvas.bcs;
+            canvas.ShowRulers = !canvas.ShowRulers;
+            contextMenu.MenuItems[0].Checked = canvas.ShowRulers;
         }
 
         private void UpdateDefaultSizeButton()
@@ -971,8 +971,8 @@ namespace C1.C1Flash.SlideDesigner
         }
         private void menuShowGrid_Click(object sender, EventArgs e)
         {
-            canvas.bct = !canvas.bct;
-            contextMenu.MenuItems[1].Checked = canvas.bct;
+            canvas.ShowGrid = !canvas.ShowGrid;
+            contextMenu.MenuItems[1].Checked = canvas.ShowGrid;
         }
 
         /// <summary>
@@ -981,15 +981,15 @@ namespace C1.C1Flash.SlideDesigner
         /// </summary>
         public void ApplySlideSettings()
         { // update working slide
-            Size sz = canvas.bcu;
+            Size sz = canvas.SlideSize;
             workingSlide.Width = sz.Width;
             workingSlide.Height = sz.Height;
             workingSlide.BackgroundColor = canvas.BackColor;
             // Seconds back to milliseconds: 1.25 gives 1250; fractions below a millisecond are
             // dropped by the cast.
-            workingSlide.Interval = (int)(canvas.ajp * 1000);
+            workingSlide.Interval = (int)(canvas.IntervalSeconds * 1000);
             workingSlide.ImageIndex = styleIndex;
-            workingSlide.SlideMode = canvas.ajq;
+            workingSlide.SlideMode = canvas.SlideMode;
 
             firstButton.G4(workingSlide.FirstButton);
             prevButton.G4(workingSlide.PrevButton);
@@ -1033,20 +1033,20 @@ namespace C1.C1Flash.SlideDesigner
         { // check the status of the view menu
             // Menu 1 is View; its items 0 and 1 are Rulers and Show Grid, in InitializeComponent
             // order.
-            mainMenu.MenuItems[1].MenuItems[0].Checked = canvas.bcs;
-            mainMenu.MenuItems[1].MenuItems[1].Checked = canvas.bct;
+            mainMenu.MenuItems[1].MenuItems[0].Checked = canvas.ShowRulers;
+            mainMenu.MenuItems[1].MenuItems[1].Checked = canvas.ShowGrid;
         }
 
         private void menuViewRulers_Click(object sender, EventArgs e)
         {
-            canvas.bcs = !canvas.bcs;
-            mainMenu.MenuItems[1].MenuItems[0].Checked = canvas.bcs;
+            canvas.ShowRulers = !canvas.ShowRulers;
+            mainMenu.MenuItems[1].MenuItems[0].Checked = canvas.ShowRulers;
         }
 
         private void menuViewShowGrid_Click(object sender, EventArgs e)
         {
-            canvas.bct = !canvas.bct;
-            mainMenu.MenuItems[1].MenuItems[1].Checked = canvas.bct;
+            canvas.ShowGrid = !canvas.ShowGrid;
+            mainMenu.MenuItems[1].MenuItems[1].Checked = canvas.ShowGrid;
         }
 
         private void menuOptionsSize_Click(object sender, EventArgs e)

@@ -232,14 +232,14 @@ namespace C1.C1Flash.SlideDesigner
 		{
 			base.OnLoad (e);
 			// Controls are refilled from the canvas every time the dialog loads.
-			this.numWidth.Value = owner.bcu.Width;
-			this.numHeight.Value = owner.bcu.Height;
+			this.numWidth.Value = owner.SlideSize.Width;
+			this.numHeight.Value = owner.SlideSize.Height;
 			this.btnBackColor.BackColor = owner.BackColor;
-			this.numInterval.Value = owner.ajp;
+			this.numInterval.Value = owner.IntervalSeconds;
 			this.cmbMode.Items.Clear();
 			foreach (SlideMode mode in Enum.GetValues(typeof(SlideMode)))
 				this.cmbMode.Items.Add(mode);
-			this.cmbMode.SelectedItem = owner.ajq;
+			this.cmbMode.SelectedItem = owner.SlideMode;
 		}
 
 		private void btnBackColor_Click(object sender, EventArgs e)
@@ -258,10 +258,10 @@ namespace C1.C1Flash.SlideDesigner
 		private void SetSize_Click(object sender, EventArgs e)
 		{
 			owner.BackColor = btnBackColor.BackColor;
-			owner.ajp = numInterval.Value;
-			owner.ajq = (SlideMode)cmbMode.SelectedItem;
+			owner.IntervalSeconds = numInterval.Value;
+			owner.SlideMode = (SlideMode)cmbMode.SelectedItem;
 			// Set last: the new size lays out and redraws the canvas.
-			owner.bcu = new Size((int)numWidth.Value, (int)numHeight.Value);
+			owner.SlideSize = new Size((int)numWidth.Value, (int)numHeight.Value);
 		}
 		#endregion
 	}
