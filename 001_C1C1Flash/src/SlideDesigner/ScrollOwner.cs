@@ -277,7 +277,7 @@ namespace C1.C1Flash.SlideDesigner
 		/// <summary>
 		/// Aligns the left edges.
 		/// </summary>
-		internal void EI()
+		internal void AlignLeft()
 		{
 			AlignSelection((r, b) => new Point(r.Left, b.Top));
 		}
@@ -285,7 +285,7 @@ namespace C1.C1Flash.SlideDesigner
 		/// <summary>
 		/// Aligns the right edges.
 		/// </summary>
-		internal void EJ()
+		internal void AlignRight()
 		{
 			AlignSelection((r, b) => new Point(r.Right - b.Width, b.Top));
 		}
@@ -293,7 +293,7 @@ namespace C1.C1Flash.SlideDesigner
 		/// <summary>
 		/// Aligns the horizontal centers.
 		/// </summary>
-		internal void EK()
+		internal void AlignCenter()
 		{
 			AlignSelection((r, b) => new Point(r.Left + (r.Width - b.Width) / 2, b.Top));
 		}
@@ -301,7 +301,7 @@ namespace C1.C1Flash.SlideDesigner
 		/// <summary>
 		/// Aligns the top edges.
 		/// </summary>
-		internal void EL()
+		internal void AlignTop()
 		{
 			AlignSelection((r, b) => new Point(b.Left, r.Top));
 		}
@@ -309,7 +309,7 @@ namespace C1.C1Flash.SlideDesigner
 		/// <summary>
 		/// Aligns the bottom edges.
 		/// </summary>
-		internal void EM()
+		internal void AlignBottom()
 		{
 			AlignSelection((r, b) => new Point(b.Left, r.Bottom - b.Height));
 		}
@@ -317,7 +317,7 @@ namespace C1.C1Flash.SlideDesigner
 		/// <summary>
 		/// Aligns the vertical middles.
 		/// </summary>
-		internal void EN()
+		internal void AlignMiddle()
 		{
 			AlignSelection((r, b) => new Point(b.Left, r.Top + (r.Height - b.Height) / 2));
 		}

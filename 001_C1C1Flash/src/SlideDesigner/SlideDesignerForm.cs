@@ -883,22 +883,22 @@ namespace C1.C1Flash.SlideDesigner
 
         private void menuAlignLeft_Click(object sender, EventArgs e)
         {
-            canvas.EI();
+            canvas.AlignLeft();
         }
 
         private void menuAlignRight_Click(object sender, EventArgs e)
         {
-            canvas.EJ();
+            canvas.AlignRight();
         }
         
         private void menuAlignTop_Click(object sender, EventArgs e)
         {
-            canvas.EL();
+            canvas.AlignTop();
         }
 
         private void menuAlignBottom_Click(object sender, EventArgs e)
         {
-            canvas.EM();
+            canvas.AlignBottom();
         }
 
         private void listButtons_DoubleClick(object sender, EventArgs e)
@@ -1021,12 +1021,12 @@ namespace C1.C1Flash.SlideDesigner
 
         private void menuAlignCenter_Click(object sender, EventArgs e)
         {
-            canvas.EK();
+            canvas.AlignCenter();
         }
 
         private void menuAlignMiddle_Click(object sender, EventArgs e)
         {
-            canvas.EN();
+            canvas.AlignMiddle();
         }
 
         private void menuView_Popup(object sender, EventArgs e)
@@ -1063,30 +1063,30 @@ namespace C1.C1Flash.SlideDesigner
 
         private void menuMainAlignTop_Click(object sender, EventArgs e)
         {
-            canvas.EL();
+            canvas.AlignTop();
         }
 
         private void menuMainAlignLeft_Click(object sender, EventArgs e)
         {
-            canvas.EI();
+            canvas.AlignLeft();
         }
         private void menuMainAlignCenter_Click(object sender, EventArgs e)
         {
-            canvas.EK();
+            canvas.AlignCenter();
         }
 
         private void menuMainAlignRight_Click(object sender, EventArgs e)
         {
-            canvas.EJ();
+            canvas.AlignRight();
         }
         private void menuMainAlignMiddle_Click(object sender, EventArgs e)
         {
-            canvas.EN();
+            canvas.AlignMiddle();
         }
 
         private void menuMainAlignBottom_Click(object sender, EventArgs e)
         {
-            canvas.EM();
+            canvas.AlignBottom();
         }
 
         private void btnCustomize_Click(object sender, EventArgs e)
