@@ -804,9 +804,9 @@ namespace C1.C1Flash.SlideDesigner
             {
                 firstButton = new UIImage(rc, im);
             }
-            // G3 copies the slide's stored settings onto the new element; the caption default
+            // ReadFrom copies the slide's stored settings onto the new element; the caption default
             // below applies only when that leaves Text null.
-            firstButton.G3(workingSlide.FirstButton);
+            firstButton.ReadFrom(workingSlide.FirstButton);
             if ( firstButton.Text == null )
                 firstButton.Text = "First";
             canvas.Elements.Add(firstButton);
@@ -823,7 +823,7 @@ namespace C1.C1Flash.SlideDesigner
             {
                 prevButton = new UIImage(rc, im2);
             }
-            prevButton.G3(workingSlide.PrevButton);
+            prevButton.ReadFrom(workingSlide.PrevButton);
             if ( prevButton.Text == null )
                 prevButton.Text = "Back";
             canvas.Elements.Add(prevButton);
@@ -840,7 +840,7 @@ namespace C1.C1Flash.SlideDesigner
             {
                 nextButton = new UIImage(rc, im3);
             }
-            nextButton.G3(workingSlide.NextButton);
+            nextButton.ReadFrom(workingSlide.NextButton);
             if ( nextButton.Text == null )
                 nextButton.Text = "Next";
             canvas.Elements.Add(nextButton);
@@ -857,7 +857,7 @@ namespace C1.C1Flash.SlideDesigner
             {
                 lastButton = new UIImage(rc, im4);
             }
-            lastButton.G3(workingSlide.LastButton);
+            lastButton.ReadFrom(workingSlide.LastButton);
             if ( lastButton.Text == null )
                 lastButton.Text = "Last";
             canvas.Elements.Add(lastButton);
@@ -991,14 +991,14 @@ namespace C1.C1Flash.SlideDesigner
             workingSlide.ImageIndex = styleIndex;
             workingSlide.SlideMode = canvas.SlideMode;
 
-            firstButton.G4(workingSlide.FirstButton);
-            prevButton.G4(workingSlide.PrevButton);
-            nextButton.G4(workingSlide.NextButton);
-            lastButton.G4(workingSlide.LastButton);
+            firstButton.WriteTo(workingSlide.FirstButton);
+            prevButton.WriteTo(workingSlide.PrevButton);
+            nextButton.WriteTo(workingSlide.NextButton);
+            lastButton.WriteTo(workingSlide.LastButton);
 
-            pageHeaderText.G4(workingSlide.PageHeader);
-            pageFooterText.G4(workingSlide.PageFooter);
-            pageNumberText.G4(workingSlide.PageNumber);
+            pageHeaderText.WriteTo(workingSlide.PageHeader);
+            pageFooterText.WriteTo(workingSlide.PageFooter);
+            pageNumberText.WriteTo(workingSlide.PageNumber);
 
             canvas.EndEditing();
         }

@@ -110,7 +110,7 @@ namespace C1.C1Flash.SlideDesigner
 		/// Takes the text settings of a slide entity. Location and size stay as constructed: the
 		/// designer decides them itself.
 		/// </summary>
-		internal void G3(Entity e)
+		internal void ReadFrom(Entity e)
 		{
 			this.text = e.Text;
 			this.visible = e.Visible;
@@ -123,7 +123,7 @@ namespace C1.C1Flash.SlideDesigner
 		/// <summary>
 		/// Writes the element's layout and text settings back to a slide entity.
 		/// </summary>
-		internal void G4(Entity e)
+		internal void WriteTo(Entity e)
 		{
 			e.Location = this.Location;
 			e.Size = this.Size;
