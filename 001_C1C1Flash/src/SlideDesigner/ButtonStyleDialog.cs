@@ -169,9 +169,9 @@ namespace C1.C1Flash.SlideDesigner
 
 		#region methods
 		/// <summary>
-		/// Shows the slide's custom images. The slide is not changed until CX.
+		/// Shows the slide's custom images. The slide is not changed until WriteImages.
 		/// </summary>
-		internal void CW(C1FlashSlide slide)
+		internal void ReadImages(C1FlashSlide slide)
 		{
 			Image[] images = slide.CustomButtonImages;
 			for (int i = 0; i < picImages.Length; i++)
@@ -181,7 +181,7 @@ namespace C1.C1Flash.SlideDesigner
 		/// <summary>
 		/// Gives the slide the images shown, as a new array; empty cells give null slots.
 		/// </summary>
-		internal void CX(C1FlashSlide slide)
+		internal void WriteImages(C1FlashSlide slide)
 		{
 			Image[] images = new Image[picImages.Length];
 			for (int i = 0; i < picImages.Length; i++)

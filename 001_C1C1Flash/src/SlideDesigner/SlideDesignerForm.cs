@@ -1092,11 +1092,11 @@ namespace C1.C1Flash.SlideDesigner
         private void btnCustomize_Click(object sender, EventArgs e)
         { // custom style
             ButtonStyleDialog dlg = new ButtonStyleDialog();
-            dlg.CW(workingSlide);
+            dlg.ReadImages(workingSlide);
             DialogResult result = dlg.ShowDialog();
             if (result == DialogResult.OK)
             {
-                dlg.CX(workingSlide);
+                dlg.WriteImages(workingSlide);
                 UpdateCustomStyleItem();
                 // After customizing, a custom style that is no longer complete falls back to style
                 // 0, with respaceing true so no prompt appears.
