@@ -675,20 +675,20 @@ namespace C1.C1Flash.SlideDesigner
             }
         }
 
-        private void ShowPreview(int a)
+        private void ShowPreview(int style)
         { // set current preview 
             // -1 is the ListBox value for no selection.
-            if (a < 0) return;
+            if (style < 0) return;
             Image bm = null;
             // Style 0 has no bitmap, so its preview is drawn as a 62x23 system button with the
             // caption "Next".
-            if (a == 0)
+            if (style == 0)
             { // default
                 bm = workingSlide.RenderButtonBitmap(new Size(62, 23), "Next", this.Font, SystemColors.ControlText, ContentAlignment.MiddleCenter, System.Windows.Forms.ButtonState.Normal);
             }
             else
             {
-                bm = workingSlide.LoadButtonImage(a, ButtonType.Next, System.Windows.Forms.ButtonState.Normal);
+                bm = workingSlide.LoadButtonImage(style, ButtonType.Next, System.Windows.Forms.ButtonState.Normal);
             }
             picPreview.Image = bm;
         }
