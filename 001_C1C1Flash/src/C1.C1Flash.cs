@@ -264,10 +264,10 @@ namespace C1.C1Flash
         private StaticText   _pageFooter  = null;
         private PageNumber   _pageNumber  = null;
 
-        private FButton      _ndButton1;
-        private FButton      _ndButton2;
-        private FButton      _ndButton3;
-        private FButton      _ndButton4;
+        private FButton      _firstNavButton;
+        private FButton      _prevNavButton;
+        private FButton      _nextNavButton;
+        private FButton      _lastNavButton;
 
         // variables for saving custom button images
         private Image[] _customButtonImages = new Image[3*4];
@@ -1409,28 +1409,28 @@ namespace C1.C1Flash
         private void CreateObjects()
         {
             #region create buttons
-            this._ndButton1 = this.CreateFirstButton();
-            this._ndButton2 = this.CreatePrevButton();
-            this._ndButton3 = this.CreateNextButton();
-            this._ndButton4 = this.CreateLastButton();
+            this._firstNavButton = this.CreateFirstButton();
+            this._prevNavButton = this.CreatePrevButton();
+            this._nextNavButton = this.CreateNextButton();
+            this._lastNavButton = this.CreateLastButton();
 
             // Fixed depths keep the buttons in the order First, Prev, Next, Last, from 0xFF9B to
             // 0xFF9E.
-            if (this._ndButton1 != null)
+            if (this._firstNavButton != null)
             {
-                this._ndButton1.Depth = 0xFF9B;
+                this._firstNavButton.Depth = 0xFF9B;
             }
-            if (this._ndButton2 != null)
+            if (this._prevNavButton != null)
             {
-                this._ndButton2.Depth = 0xFF9C;
+                this._prevNavButton.Depth = 0xFF9C;
             }
-            if (this._ndButton3 != null)
+            if (this._nextNavButton != null)
             {
-                this._ndButton3.Depth = 0xFF9D;
+                this._nextNavButton.Depth = 0xFF9D;
             }
-            if (this._ndButton4 != null)
+            if (this._lastNavButton != null)
             {
-                this._ndButton4.Depth = 0xFF9E;
+                this._lastNavButton.Depth = 0xFF9E;
             }
             #endregion
 
@@ -1445,52 +1445,52 @@ namespace C1.C1Flash
                 if (i == 0)
                 {
                     #region setup first frame
-                    if (this._ndButton1 != null)
+                    if (this._firstNavButton != null)
                     {
-                        page.AddButtonWithStop(this._ndButton1);
+                        page.AddButtonWithStop(this._firstNavButton);
                     }
 
-                    if (this._ndButton2 != null)
+                    if (this._prevNavButton != null)
                     {
-                        page.AddButtonWithStop(this._ndButton2);
+                        page.AddButtonWithStop(this._prevNavButton);
                     }
 
-                    if (this._ndButton3 != null)
+                    if (this._nextNavButton != null)
                     {
-                        page.AddButtonWithStop(this._ndButton3);
+                        page.AddButtonWithStop(this._nextNavButton);
                     }
 
-                    if (this._ndButton4 != null)
+                    if (this._lastNavButton != null)
                     {
-                        page.AddButtonWithStop(this._ndButton4);
+                        page.AddButtonWithStop(this._lastNavButton);
                     }
                     #endregion
                 }
                 else
                 {
                     #region setup the following frames
-                    if (this._ndButton1 != null)
+                    if (this._firstNavButton != null)
                     {
-                        page.RemoveButton(this._ndButton1);
-                        page.AddButtonWithStop(this._ndButton1);
+                        page.RemoveButton(this._firstNavButton);
+                        page.AddButtonWithStop(this._firstNavButton);
                     }
 
-                    if (this._ndButton2 != null)
+                    if (this._prevNavButton != null)
                     {
-                        page.RemoveButton(this._ndButton2);
-                        page.AddButtonWithStop(this._ndButton2);
+                        page.RemoveButton(this._prevNavButton);
+                        page.AddButtonWithStop(this._prevNavButton);
                     }
 
-                    if (this._ndButton3 != null)
+                    if (this._nextNavButton != null)
                     {
-                        page.RemoveButton(this._ndButton3);
-                        page.AddButtonWithStop(this._ndButton3);
+                        page.RemoveButton(this._nextNavButton);
+                        page.AddButtonWithStop(this._nextNavButton);
                     }
 
-                    if (this._ndButton4 != null)
+                    if (this._lastNavButton != null)
                     {
-                        page.RemoveButton(this._ndButton4);
-                        page.AddButtonWithStop(this._ndButton4);
+                        page.RemoveButton(this._lastNavButton);
+                        page.AddButtonWithStop(this._lastNavButton);
                     }
                     #endregion
                 }
