@@ -74,12 +74,12 @@ namespace C1.C1Flash.Util
 		internal const int ScrollCodeStep6 = 6;
 		internal const int ScrollCodeStep7 = 7;
 		internal const int ScrollCodeStep8 = 8;
-		internal const int ScrollFlagAlpha1 = 1;
-		internal const int ScrollFlagAlpha2 = 2;
-		internal const int ScrollFlagAlpha4 = 4;
-		internal const int ScrollFlagAlpha8 = 8;
-		internal const int ScrollFlagAlpha16 = 16;
-		internal const int ScrollFlagAlpha23 = 23;
+		internal const int ScrollInfoRange = 1;
+		internal const int ScrollInfoPage = 2;
+		internal const int ScrollInfoPosition = 4;
+		internal const int ScrollInfoDisableNoScroll = 8;
+		internal const int ScrollInfoTrackPosition = 16;
+		internal const int ScrollInfoAll = 23;
 		internal const int ScrollBarFlagH = 1;
 		internal const int ScrollBarFlagV = 2;
 		internal const int ScrollBarFlagCtl = 4;
@@ -159,7 +159,7 @@ namespace C1.C1Flash.Util
 		{
 			// Each getter builds a fresh ScrollInfo with only the mask bits it needs, so fields
 			// outside the mask stay zero after the call.
-			ScrollInfo scroll = new ScrollInfo(ScrollFlagAlpha4 | ScrollFlagAlpha16);
+			ScrollInfo scroll = new ScrollInfo(ScrollInfoPosition | ScrollInfoTrackPosition);
 			// The return value of GetScrollInfo is ignored; on failure the zeroed struct is
 			// returned, so the caller sees position 0.
 			GetScrollInfo(hwnd, bar, ref scroll);
@@ -167,13 +167,13 @@ namespace C1.C1Flash.Util
 		}
 		internal static int GetScrollPosition(IntPtr hwnd, int bar)
 		{
-			ScrollInfo scroll = new ScrollInfo(ScrollFlagAlpha4 | ScrollFlagAlpha16);
+			ScrollInfo scroll = new ScrollInfo(ScrollInfoPosition | ScrollInfoTrackPosition);
 			GetScrollInfo(hwnd, bar, ref scroll);
 			return scroll.Position;
 		}
 		internal static int GetScrollRange(IntPtr hwnd, int bar)
 		{
-			ScrollInfo scroll = new ScrollInfo(ScrollFlagAlpha1);
+			ScrollInfo scroll = new ScrollInfo(ScrollInfoRange);
 			GetScrollInfo(hwnd, bar, ref scroll);
 			// Reports Max minus Min, not the count of positions; a bar from 0 to 99 gives 99.
 			return scroll.Max - scroll.Min;
@@ -182,7 +182,7 @@ namespace C1.C1Flash.Util
 		{
 			// Only the position bit is set, so range and page are left as they are; the final 1
 			// asks Windows to redraw the bar.
-			ScrollInfo scroll = new ScrollInfo(ScrollFlagAlpha4);
+			ScrollInfo scroll = new ScrollInfo(ScrollInfoPosition);
 			scroll.Position = v;
 			return SetScrollInfo(hwnd, bar, ref scroll, 1);
 		}
@@ -190,7 +190,7 @@ namespace C1.C1Flash.Util
 		{
 			// Min is written as 0 along with Max and Page under this mask, so the range always
 			// starts at zero here.
-			ScrollInfo scroll = new ScrollInfo(ScrollFlagAlpha1 | ScrollFlagAlpha2);
+			ScrollInfo scroll = new ScrollInfo(ScrollInfoRange | ScrollInfoPage);
 			scroll.Max = nmax;
 			// A negative npage wraps to a large unsigned page size in this cast.
 			scroll.Page = (uint)npage;
