@@ -219,10 +219,8 @@ namespace C1.C1Flash.Util
 		/// </summary>
 		internal static void DrawBorder3D(Graphics graphics, Rectangle rectangle, Border3DStyle style)
 		{
-			// This pen uses the plain Control colour despite its name; the swapped names are used
-			// as they stand below.
-			Pen penControlLightLight = SystemPens.Control;
-			Pen penControlLightLight2 = SystemPens.ControlLightLight;
+			Pen penControl = SystemPens.Control;
+			Pen penControlLightLight = SystemPens.ControlLightLight;
 			Pen penControlDark = SystemPens.ControlDark;
 			Pen penControlDarkDark = SystemPens.ControlDarkDark;
 			// Width and height are reduced by one so that Right and Bottom fall on the last pixel
@@ -233,57 +231,57 @@ namespace C1.C1Flash.Util
 			switch (style)
 			{
 				case Border3DStyle.Raised:
-					DrawRaisedInner(graphics, rectangle, penControlLightLight);
+					DrawRaisedInner(graphics, rectangle, penControl);
 					DrawRaisedOuter(graphics, rectangle, penControlDarkDark);
 					// Shrinking by one pixel on every side moves to the inner frame; a rectangle
 					// under 3 pixels wide turns empty or negative here.
 					rectangle.Inflate(-1, -1);
-					DrawRaisedInner(graphics, rectangle, penControlLightLight2);
+					DrawRaisedInner(graphics, rectangle, penControlLightLight);
 					DrawRaisedOuter(graphics, rectangle, penControlDark);
 					break;
 				case Border3DStyle.Sunken:
 					DrawRaisedInner(graphics, rectangle, penControlDark);
-					DrawRaisedOuter(graphics, rectangle, penControlLightLight2);
+					DrawRaisedOuter(graphics, rectangle, penControlLightLight);
 					rectangle.Inflate(-1, -1);
 					DrawRaisedInner(graphics, rectangle, penControlDarkDark);
-					DrawRaisedOuter(graphics, rectangle, penControlLightLight);
+					DrawRaisedOuter(graphics, rectangle, penControl);
 					break;
 				case Border3DStyle.Etched:
 					DrawRaisedInner(graphics, rectangle, penControlDark);
-					DrawRaisedOuter(graphics, rectangle, penControlLightLight2);
+					DrawRaisedOuter(graphics, rectangle, penControlLightLight);
 					rectangle.Inflate(-1, -1);
-					DrawRaisedInner(graphics, rectangle, penControlLightLight2);
+					DrawRaisedInner(graphics, rectangle, penControlLightLight);
 					DrawRaisedOuter(graphics, rectangle, penControlDark);
 					break;
 				case Border3DStyle.RaisedInner:
-					DrawRaisedInner(graphics, rectangle, penControlLightLight2);
+					DrawRaisedInner(graphics, rectangle, penControlLightLight);
 					DrawRaisedOuter(graphics, rectangle, penControlDark);
 					break;
 				case Border3DStyle.RaisedOuter:
-					DrawRaisedInner(graphics, rectangle, penControlLightLight);
+					DrawRaisedInner(graphics, rectangle, penControl);
 					DrawRaisedOuter(graphics, rectangle, penControlDarkDark);
 					break;
 				case Border3DStyle.SunkenInner:
 					DrawRaisedInner(graphics, rectangle, penControlDarkDark);
-					DrawRaisedOuter(graphics, rectangle, penControlLightLight);
+					DrawRaisedOuter(graphics, rectangle, penControl);
 					break;
 				case Border3DStyle.SunkenOuter:
 					DrawRaisedInner(graphics, rectangle, penControlDark);
-					DrawRaisedOuter(graphics, rectangle, penControlLightLight2);
+					DrawRaisedOuter(graphics, rectangle, penControlLightLight);
 					break;
 				case Border3DStyle.Bump:
-					DrawRaisedInner(graphics, rectangle, penControlLightLight);
+					DrawRaisedInner(graphics, rectangle, penControl);
 					DrawRaisedOuter(graphics, rectangle, penControlDarkDark);
 					rectangle.Inflate(-1, -1);
 					DrawRaisedInner(graphics, rectangle, penControlDarkDark);
-					DrawRaisedOuter(graphics, rectangle, penControlLightLight);
+					DrawRaisedOuter(graphics, rectangle, penControl);
 					break;
 				// Flat draws two plain rectangles, the outer dark and the inner in the Control
 				// colour.
 				case Border3DStyle.Flat:
 					graphics.DrawRectangle(penControlDark, rectangle);
 					rectangle.Inflate(-1, -1);
-					graphics.DrawRectangle(penControlLightLight, rectangle);
+					graphics.DrawRectangle(penControl, rectangle);
 					break;
 				default:
 					// Styles other than those listed are rejected rather than drawn.
