@@ -88,34 +88,34 @@ namespace C1.Web.C1Flash
 		/// </summary>
 		public override string ToString()
 		{
-			string halign = "";
+			string salign = "";
 			switch (HorizontalAlign)
 			{
 				case HorizontalAlignment.Center:
-					halign = "";
+					salign = "";
 					break;
 				case HorizontalAlignment.Left:
-					halign = "L";
+					salign = "L";
 					break;
 				case HorizontalAlignment.Right:
-					halign = "R";
+					salign = "R";
 					break;
 			}
 
 			switch (VerticalAlign)
 			{
 				case VerticalAlignment.Center:
-					halign += "";
+					salign += "";
 					break;
 				case VerticalAlignment.Top:
-					halign += "T";
+					salign += "T";
 					break;
 				case VerticalAlignment.Bottom:
-					halign += "B";
+					salign += "B";
 					break;
 			}
 
-			return halign;
+			return salign;
 		}
 
 		#endregion
