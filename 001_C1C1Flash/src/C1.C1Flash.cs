@@ -316,7 +316,7 @@ namespace C1.C1Flash
             this._height = height;
             // The movie is sized in twips, 20 per pixel, so the default 550 x 400 slide becomes
             // 11000 x 8000.
-            this._movie = new C1FlashMovie(width * 20, height * 20, true);
+            this._movie = new C1FlashMovie(width * Constants.TWIPS, height * Constants.TWIPS, true);
 
 
             // Every navigation button starts with the pixel size of the built-in Back image at

@@ -55,7 +55,7 @@ namespace C1.C1Flash
 			this.height = height;
 			// The movie size is kept in twips, 20 per pixel, so the default 550 x 400 canvas gives
 			// an 11000 x 8000 movie and the 2880 pixel limit maps to the movie's 57600 limit.
-			movie = new C1FlashMovie(width * 20, height * 20, true);
+			movie = new C1FlashMovie(width * Constants.TWIPS, height * Constants.TWIPS, true);
 			pageIndex = 0;
 		}
 		
@@ -134,8 +134,8 @@ namespace C1.C1Flash
 		{
 			// The pixel size is pushed to the movie on every render, because Width and Height
 			// setters do not touch the movie.
-			movie.Width = width * 20;
-			movie.Height = height * 20;
+			movie.Width = width * Constants.TWIPS;
+			movie.Height = height * Constants.TWIPS;
 			movie.RenderToFile(fileName);
 		}
 
@@ -145,8 +145,8 @@ namespace C1.C1Flash
 		[LocalizedDescription("Renders the flash content to a memory stream.")]
 		public void RenderToStream(MemoryStream memStream)
 		{
-			movie.Width = width * 20;
-			movie.Height = height * 20;
+			movie.Width = width * Constants.TWIPS;
+			movie.Height = height * Constants.TWIPS;
 			movie.RenderToStream(memStream);
 		}
 	}

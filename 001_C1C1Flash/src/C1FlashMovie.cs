@@ -41,7 +41,7 @@ namespace C1.C1Flash
 		{
 			// This internal constructor skips the license validation that the public constructors
 			// run.
-			if (width <= 0 || width > 2880 * 20 || height <= 0 || height > 2880 * 20)
+			if (width <= 0 || width > 2880 * Constants.TWIPS || height <= 0 || height > 2880 * Constants.TWIPS)
 			{
 				throw new ArgumentOutOfRangeException(Localizer.GetString("Please use value between 1 and 57600 for Width and Height."));
 			}
@@ -68,7 +68,7 @@ namespace C1.C1Flash
 		public C1FlashMovie(int width, int height)
 			: this()
 		{
-			if (width <= 0 || width > 2880 * 20 || height <= 0 || height > 2880 * 20)
+			if (width <= 0 || width > 2880 * Constants.TWIPS || height <= 0 || height > 2880 * Constants.TWIPS)
 			{
 				throw new ArgumentOutOfRangeException(Localizer.GetString("Please use value between 1 and 57600 for Width and Height."));
 			}
@@ -154,7 +154,7 @@ namespace C1.C1Flash
 			}
 			set
 			{
-				if (value <= 0 || value > 2880 * 20)
+				if (value <= 0 || value > 2880 * Constants.TWIPS)
 				{
 					throw new ArgumentOutOfRangeException(Localizer.GetString("Please use value between 1 and 57600 for Width and Height."));
 				}
@@ -176,7 +176,7 @@ namespace C1.C1Flash
 			}
 			set
 			{
-				if (value <= 0 || value > 2880 * 20)
+				if (value <= 0 || value > 2880 * Constants.TWIPS)
 				{
 					throw new ArgumentOutOfRangeException(Localizer.GetString("Please use value between 1 and 57600 for Width and Height."));
 				}
