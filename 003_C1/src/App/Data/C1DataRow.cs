@@ -159,7 +159,7 @@ namespace App.Data
 		[C1.Util.Localization.LocalizedDescription ("C1DataRow.Delete", "Deletes the row.")]
 		public void Delete ()
 		{
-			rowItem.ApplyAcceptEdit ();
+			rowItem.Delete ();
 		}
 
 		/// <summary>

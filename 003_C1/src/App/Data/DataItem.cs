@@ -817,7 +817,7 @@ namespace App.Data
 			}
 			this.rowset.FireChangeNotification(ListChangedType.ItemChanged, this.rowNo, LoadState.Loaded, source, sourceRow, (FieldBase)null, reference);
 		}
-		internal void ApplyAcceptEdit()
+		internal void Delete()
 		{
 			ChangeAction action = new DeleteAction(this, ParameterDirection.AllPhases);
 			action.Execute();

@@ -776,13 +776,13 @@ namespace App.Data {
 				if (_rowset == null) {
 					return;
 				}
-				// Removal goes through the row's accept-edit step. Any error is reported through
+				// Removal goes through the row's delete action. Any error is reported through
 				// the data set, not thrown to the caller.
 				if (!_rowset.AllowDelete || IsReadOnly) {
 					throw new DisabledOperationException(UserTable, OperationEnum.Delete);
 				}
 				DataItem item = (DataItem)this[index];
-				item.ApplyAcceptEdit();
+				item.Delete();
 			} catch (Exception ex) {
 				HandleError(ex);
 			}

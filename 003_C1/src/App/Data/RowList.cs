@@ -170,12 +170,12 @@ namespace App.Data
         {
             try
             {
-                // Removing through the binding interface accepts the row's edit rather than taking
+                // Removing through the binding interface runs the row's delete action rather than taking
                 // it out of items directly. A disabled delete is reported via HandleError.
                 if (!rowset.AllowDelete)
                     throw new DisabledOperationException(rowset.UserRowsetObj, OperationEnum.Delete);
                 DataItem item = (DataItem)this[index];
-                item.ApplyAcceptEdit();
+                item.Delete();
             }
             catch (Exception e)
             {
