@@ -1091,7 +1091,7 @@ namespace App.Data
 		protected internal virtual void RowDeleted(DataItem row)
 		{
 			if (IsVirtualParticipant() && (PrimaryKey != null) && (PrimaryKey.Length > 0))
-				_rowStatesHistory.TrackUpdate(row);
+				_rowStatesHistory.TrackDelete(row);
 		}
 
 		protected internal virtual void RowEdited(DataItem row)
@@ -1103,13 +1103,13 @@ namespace App.Data
 		protected internal virtual void RowAccepted(DataItem row)
 		{
 			if (IsVirtualParticipant() && (PrimaryKey != null) && (PrimaryKey.Length > 0))
-				_rowStatesHistory.TrackDelete(row);
+				_rowStatesHistory.TrackAccept(row);
 		}
 
 		protected internal virtual void RowRejected(DataItem row)
 		{
 			if (IsVirtualParticipant() && (PrimaryKey != null) && (PrimaryKey.Length > 0))
-				_rowStatesHistory.TrackRemove(row);
+				_rowStatesHistory.TrackReject(row);
 		}
 
 		protected internal virtual void RowsetAccepted()

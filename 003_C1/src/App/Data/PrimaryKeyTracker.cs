@@ -57,11 +57,11 @@ namespace App.Data
 			InsertItem(GetRowKey(row), _added);
 		}
 
-		// Mark row to update
-		public void TrackUpdate(DataItem row)
+		// Mark row as deleted
+		public void TrackDelete(DataItem row)
 		{
 			if (!IsEntityKeyDefined || row == null || row.OriginalValues == null) return;
-			// The key is built from the original values, so an update is tracked under the key the
+			// The key is built from the original values, so a delete is tracked under the key the
 			// row had before the edit.
 			KeyValue oldKey = new KeyValue(row.OriginalValues, Rowset); 
 			KeyValue added = FindByKey(oldKey, _added);
@@ -85,8 +85,8 @@ namespace App.Data
 			}
 		}
 
-		// Mark row to delete
-		public void TrackDelete(DataItem row)
+		// Accept the row's changes
+		public void TrackAccept(DataItem row)
 		{
 			if (!IsEntityKeyDefined || row == null) return;
 			KeyValue key = GetRowKey(row);
@@ -94,14 +94,14 @@ namespace App.Data
 			int i = _editList.IndexOfKey(key);
 			if (i >= 0)
 			{
-				// Deleting a row whose key was edited fixes the current key as the accepted key,
-				// so a later remove reverts to it and not to the original key.
+				// Accepting a row whose key was edited fixes the current key as the accepted key,
+				// so a later reject reverts to it and not to the original key.
 				KeyValueAccepted(i);
 			}
 		}
 
-		// Remove row from the buffers
-		public void TrackRemove(DataItem row)
+		// Reject the row's changes: drop its uncommitted entries
+		public void TrackReject(DataItem row)
 		{
 			if (!IsEntityKeyDefined || row == null) return;
 			KeyValue key = GetRowKey(row);
