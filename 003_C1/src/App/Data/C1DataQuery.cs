@@ -65,15 +65,15 @@ namespace App.Data
 		/// handler accepts. When a clash is found, suffixes 1, 2 and so on are appended to the
 		/// cleaned base name. For example, "Order" with "order" already in the list gives "Order1".
 		/// </summary>
-		internal string GenerateUniqueName(string value, bool allowSpaces, ArrayList checkList, object userQuery)
+		internal string GenerateUniqueName(string value, bool replaceInvalidChars, ArrayList checkList, object userQuery)
 		{
 			_userObj = userQuery;
 
 			// replace invalid characters with underscores
 			string result = null;
-			// Characters are only replaced when allowSpaces is true. For example, "my field"
+			// Characters are only replaced when replaceInvalidChars is true. For example, "my field"
 			// becomes "my_field".
-			if(allowSpaces)
+			if(replaceInvalidChars)
 			{
 				for(int i = 0; i < value.Length; i++)
 				{
