@@ -140,7 +140,7 @@ namespace App.Data
 		/// <summary>Ignore signaling ListChangeType.ItemAdded event twice when the 
 		/// row created via AddNew in a master-detail grid.</summary>
 		NotifyAddNewTwice = 0x04,
-		/// <summary>= ListChangedFlags.NotifyEndEdit | ListChangedFlags.NotifyAddNewTwice.</summary>
+		/// <summary>= ListChangedFlags.SuppressInEditMode | ListChangedFlags.NotifyEndEdit | ListChangedFlags.NotifyAddNewTwice.</summary>
 		AdoNet = 0x07
 	}
 	#endregion
