@@ -1002,7 +1002,7 @@ namespace App.Data
 			}
 			// Asks the virtual cache to make the currency position available. A result of -1 means
 			// no repositioning is needed.
-			pendingPosition = vc.GoToRow(((System.Windows.Forms.BindingManagerBase)CurrencyManager).Position);
+			pendingPosition = vc.GoToRow(CurrencyManager.Position);
 			if (pendingPosition == -1)
 			{
 				return true;
@@ -1050,7 +1050,7 @@ namespace App.Data
 			SuspendCount++;
 			try
 			{
-				((System.Windows.Forms.BindingManagerBase)CurrencyManager).Position = pendingPosition;
+				CurrencyManager.Position = pendingPosition;
 			}
 			finally
 			{
@@ -1135,9 +1135,9 @@ namespace App.Data
 			// index.
 			if (moveTo)
 			{
-				if (CurrencyManager != null && ((System.Windows.Forms.BindingManagerBase)CurrencyManager).Position != position)
+				if (CurrencyManager != null && CurrencyManager.Position != position)
 				{
-					((System.Windows.Forms.BindingManagerBase)CurrencyManager).Position = position;
+					CurrencyManager.Position = position;
 				}
 				CurrentRowNo = position;
 			}
@@ -1232,9 +1232,9 @@ namespace App.Data
 			}
 			// The currency manager is assigned only when its position differs, so no redundant
 			// position events are raised.
-			if (CurrencyManager != null && ((System.Windows.Forms.BindingManagerBase)CurrencyManager).Position != num)
+			if (CurrencyManager != null && CurrencyManager.Position != num)
 			{
-				((System.Windows.Forms.BindingManagerBase)CurrencyManager).Position = num;
+				CurrencyManager.Position = num;
 			}
 			CurrentRowNo = num;
 			return true;
@@ -1270,9 +1270,9 @@ namespace App.Data
 				}
 				num = virtualCache.CurrentRow;
 			}
-			if (CurrencyManager != null && ((System.Windows.Forms.BindingManagerBase)CurrencyManager).Position != num)
+			if (CurrencyManager != null && CurrencyManager.Position != num)
 			{
-				((System.Windows.Forms.BindingManagerBase)CurrencyManager).Position = num;
+				CurrencyManager.Position = num;
 			}
 			CurrentRowNo = num;
 			return true;

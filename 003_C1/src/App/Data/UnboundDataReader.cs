@@ -120,13 +120,13 @@ namespace App.Data
 		{
 			// All typed getters convert with the current culture. For example, the text "1,5"
 			// reads as 1.5 under a culture that uses a comma as the decimal separator.
-			return Convert.ToBoolean(((IDataRecord)this)[i], CultureInfo.CurrentCulture);
+			return Convert.ToBoolean(this[i], CultureInfo.CurrentCulture);
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public byte GetByte(int i)
 		{
-			return Convert.ToByte(((IDataRecord)this)[i], CultureInfo.CurrentCulture);
+			return Convert.ToByte(this[i], CultureInfo.CurrentCulture);
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
@@ -138,7 +138,7 @@ namespace App.Data
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public char GetChar(int i)
 		{
-			return Convert.ToChar(((IDataRecord)this)[i], CultureInfo.CurrentCulture);
+			return Convert.ToChar(this[i], CultureInfo.CurrentCulture);
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
@@ -162,19 +162,19 @@ namespace App.Data
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public DateTime GetDateTime(int i)
 		{
-			return Convert.ToDateTime(((IDataRecord)this)[i], CultureInfo.CurrentCulture);
+			return Convert.ToDateTime(this[i], CultureInfo.CurrentCulture);
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public decimal GetDecimal(int i)
 		{
-			return Convert.ToDecimal(((IDataRecord)this)[i], CultureInfo.CurrentCulture);
+			return Convert.ToDecimal(this[i], CultureInfo.CurrentCulture);
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public double GetDouble(int i)
 		{
-			return Convert.ToDouble(((IDataRecord)this)[i], CultureInfo.CurrentCulture);
+			return Convert.ToDouble(this[i], CultureInfo.CurrentCulture);
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
@@ -186,7 +186,7 @@ namespace App.Data
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public float GetFloat(int i)
 		{
-			return Convert.ToSingle(((IDataRecord)this)[i], CultureInfo.CurrentCulture);
+			return Convert.ToSingle(this[i], CultureInfo.CurrentCulture);
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
@@ -194,25 +194,25 @@ namespace App.Data
 		{
 			// The value passes through its string form, so a Guid stored as text is parsed. A null
 			// converts to an empty string, which the Guid constructor rejects.
-			return new Guid(Convert.ToString(((IDataRecord)this)[i], CultureInfo.CurrentCulture));
+			return new Guid(Convert.ToString(this[i], CultureInfo.CurrentCulture));
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public short GetInt16(int i)
 		{
-			return Convert.ToInt16(((IDataRecord)this)[i], CultureInfo.CurrentCulture);
+			return Convert.ToInt16(this[i], CultureInfo.CurrentCulture);
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public int GetInt32(int i)
 		{
-			return Convert.ToInt32(((IDataRecord)this)[i], CultureInfo.CurrentCulture);
+			return Convert.ToInt32(this[i], CultureInfo.CurrentCulture);
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public long GetInt64(int i)
 		{
-			return Convert.ToInt64(((IDataRecord)this)[i], CultureInfo.CurrentCulture);
+			return Convert.ToInt64(this[i], CultureInfo.CurrentCulture);
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
@@ -232,13 +232,13 @@ namespace App.Data
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public string GetString(int i)
 		{
-			return Convert.ToString(((IDataRecord)this)[i], CultureInfo.CurrentCulture);
+			return Convert.ToString(this[i], CultureInfo.CurrentCulture);
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public object GetValue(int i)
 		{
-			return ((IDataRecord)this)[i];
+			return this[i];
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
@@ -248,7 +248,7 @@ namespace App.Data
 			// longer than the row throws.
 			for(int i=0; i<values.Length; i++)
 			{
-				values[i] = ((IDataRecord)this)[i];
+				values[i] = this[i];
 			}
 			return values.Length;
 		}
