@@ -1210,7 +1210,7 @@ namespace App.Data
 		}
 		private bool MoveToEnd(bool first, bool last)
 		{
-			int num = CurrentRowNo;
+			int rowNo = CurrentRowNo;
 			VirtualRowsetCursor virtualCache = RowCache;
 			if (virtualCache == null)
 			{
@@ -1220,7 +1220,7 @@ namespace App.Data
 					return false;
 				}
 				// first picks row 0, otherwise the last row. For example, Count 10 gives 9.
-				num = (first ? 0 : (count - 1));
+				rowNo = (first ? 0 : (count - 1));
 			}
 			else
 			{
@@ -1228,24 +1228,24 @@ namespace App.Data
 				{
 					return false;
 				}
-				num = virtualCache.CurrentRow;
+				rowNo = virtualCache.CurrentRow;
 			}
 			// The currency manager is assigned only when its position differs, so no redundant
 			// position events are raised.
-			if (CurrencyManager != null && CurrencyManager.Position != num)
+			if (CurrencyManager != null && CurrencyManager.Position != rowNo)
 			{
-				CurrencyManager.Position = num;
+				CurrencyManager.Position = rowNo;
 			}
-			CurrentRowNo = num;
+			CurrentRowNo = rowNo;
 			return true;
 		}
 		private bool MoveRelative(int offset)
 		{
-			int num = CurrentRowNo;
+			int rowNo = CurrentRowNo;
 			// Only the sign of the offset is used here, so this path moves one row at a time. For
 			// example, row 4 of 5 with +1 goes to row 5, which is out of range, and the move
 			// fails.
-			int num2 = (offset > 0) ? 1 : -1;
+			int step = (offset > 0) ? 1 : -1;
 			VirtualRowsetCursor virtualCache = RowCache;
 			if (virtualCache == null)
 			{
@@ -1254,8 +1254,8 @@ namespace App.Data
 				{
 					return false;
 				}
-				num += num2;
-				if (num < 0 || num >= count)
+				rowNo += step;
+				if (rowNo < 0 || rowNo >= count)
 				{
 					return false;
 				}
@@ -1264,17 +1264,17 @@ namespace App.Data
 			{
 				// The virtual cache receives the full offset and the current row, and reports
 				// where it landed.
-				if (!virtualCache.Step(offset, num))
+				if (!virtualCache.Step(offset, rowNo))
 				{
 					return false;
 				}
-				num = virtualCache.CurrentRow;
+				rowNo = virtualCache.CurrentRow;
 			}
-			if (CurrencyManager != null && CurrencyManager.Position != num)
+			if (CurrencyManager != null && CurrencyManager.Position != rowNo)
 			{
-				CurrencyManager.Position = num;
+				CurrencyManager.Position = rowNo;
 			}
-			CurrentRowNo = num;
+			CurrentRowNo = rowNo;
 			return true;
 		}
 
