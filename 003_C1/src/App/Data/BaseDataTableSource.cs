@@ -263,7 +263,7 @@ namespace App.Data
 			if (listAccessors != null && listAccessors.Length > 0)
 			{
 				PropertyDescriptor desc = listAccessors[listAccessors.Length - 1];
-				if (((object) desc.GetType()) != ((object) typeof(RelationPropertyDescriptor)) && ((object) desc.GetType()) != ((object) typeof(TableViewDescriptor)))
+				if (desc.GetType() != typeof(RelationPropertyDescriptor) && desc.GetType() != typeof(TableViewDescriptor))
 				{
 					PropertyDescriptor[] x = new PropertyDescriptor[0];
 					PropertyDescriptorCollection result0 = new PropertyDescriptorCollection(x);

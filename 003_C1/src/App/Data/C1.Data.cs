@@ -240,7 +240,7 @@ namespace App.Data
                 {
                     // A change that started in this owner rowset is reported against its own
                     // source row, so no search is needed.
-                    if ((object)ec.sourceRowset == ownerRowset && ec.sourceRow != null)
+                    if (ec.sourceRowset == ownerRowset && ec.sourceRow != null)
                     {
                         return new ChangeNotification(ownerRowset, ec.sourceRow, LoadState.Loaded,
                             ec.changeType, ec.sourceRowset, ec.sourceRow, ec.sourceField, ec.sourceRef);
@@ -602,8 +602,8 @@ namespace App.Data
             ReferencedField dbInfo = info == null ? null : info.LinkedField as ReferencedField;
             // A change that started in the diagram rowset through this reference, or through a
             // field linked to this referenced rowset, is reported against its own source row.
-            if ((object)def == ec.sourceRowset && ec.sourceRow != null)
-                if (ec.sourceRef == this || (dbInfo != null && (object)dbInfo.ReferencedRowset == referencedRowset))
+            if (def == ec.sourceRowset && ec.sourceRow != null)
+                if (ec.sourceRef == this || (dbInfo != null && dbInfo.ReferencedRowset == referencedRowset))
                     return new ChangeNotification(def, ec.sourceRow, LoadState.Loaded,
                         ec.changeType, ec.sourceRowset, ec.sourceRow, ec.sourceField, ec.sourceRef);
 

@@ -152,7 +152,7 @@ namespace App.Data
         {
             // Binary search requires sortKeys to stay in sort order with comparable KeyValue
             // entries. A negative result is the complement of the insertion point.
-            return sortKeys.BinarySearch((object)key);
+            return sortKeys.BinarySearch(key);
         }
 
         internal int FindPosition(KeyValue key, ref bool exactMatch)
