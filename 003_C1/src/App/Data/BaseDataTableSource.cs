@@ -1390,19 +1390,19 @@ namespace App.Data
 				afterBeginEditHandler(row.DataTable, args);
 			}
 		}
-		internal void RaiseBeforeEndEdit(C1DataRow row, bool flag)
+		internal void RaiseBeforeEndEdit(C1DataRow row, bool modified)
 		{
 			if (beforeEndEditHandler != null)
 			{
-				RowChangeEventArgs args = new RowChangeEventArgs(row.DataTable, row, DataRowActionEnum.EndEdit, flag);
+				RowChangeEventArgs args = new RowChangeEventArgs(row.DataTable, row, DataRowActionEnum.EndEdit, modified);
 				beforeEndEditHandler(row.DataTable, args);
 			}
 		}
-		internal void RaiseAfterEndEdit(C1DataRow row, bool flag)
+		internal void RaiseAfterEndEdit(C1DataRow row, bool modified)
 		{
 			if (afterEndEditHandler != null)
 			{
-				RowChangeEventArgs args = new RowChangeEventArgs(row.DataTable, row, DataRowActionEnum.EndEdit, flag);
+				RowChangeEventArgs args = new RowChangeEventArgs(row.DataTable, row, DataRowActionEnum.EndEdit, modified);
 				afterEndEditHandler(row.DataTable, args);
 			}
 		}

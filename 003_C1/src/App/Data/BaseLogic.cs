@@ -302,12 +302,12 @@ namespace App.Data
 		/// <summary>
 		/// For internal use. Fires BeforeEndEdit event.
 		/// </summary>
-		internal void RaiseBeforeEndEdit(C1DataRow row, bool success)
+		internal void RaiseBeforeEndEdit(C1DataRow row, bool modified)
 		{
 			if(BeforeEndEdit != null)
 			{
-				// The success flag tells handlers whether ending the edit is going through.
-				RowChangeEventArgs args = new RowChangeEventArgs(row.DataTable, row, DataRowActionEnum.EndEdit, success);
+				// The modified flag tells handlers whether the edit changed the row.
+				RowChangeEventArgs args = new RowChangeEventArgs(row.DataTable, row, DataRowActionEnum.EndEdit, modified);
 				BeforeEndEdit(row.DataTable, args);
 			}
 		}
@@ -315,11 +315,11 @@ namespace App.Data
 		/// <summary>
 		/// For internal use. Fires AfterEndEdit event.
 		/// </summary>
-		internal void RaiseAfterEndEdit(C1DataRow row, bool success)
+		internal void RaiseAfterEndEdit(C1DataRow row, bool modified)
 		{
 			if(AfterEndEdit != null)
 			{
-				RowChangeEventArgs args = new RowChangeEventArgs(row.DataTable, row, DataRowActionEnum.EndEdit, success);
+				RowChangeEventArgs args = new RowChangeEventArgs(row.DataTable, row, DataRowActionEnum.EndEdit, modified);
 				AfterEndEdit(row.DataTable, args);
 			}
 		}
