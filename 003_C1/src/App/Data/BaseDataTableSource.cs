@@ -1297,13 +1297,13 @@ namespace App.Data
 			if (updateLeavingRow && newPosition >= 0 && position >= 0)
 			{
 				C1DataTable dataTable = DataTable;
-				bool flag = position >= 0 && position < dataTable.Rows.Count;
-				if (flag)
+				bool leavingNewRow = position >= 0 && position < dataTable.Rows.Count;
+				if (leavingNewRow)
 				{
 					DataRowStateEnum rowState = dataTable.Rows[position].RowState;
-					flag = (rowState == DataRowStateEnum.Added || rowState == DataRowStateEnum.Detached);
+					leavingNewRow = (rowState == DataRowStateEnum.Added || rowState == DataRowStateEnum.Detached);
 				}
-				if (!flag)
+				if (!leavingNewRow)
 				{
 					// Runs the update as a staged action bound to the target position.
 					CurrencyPositionAction positionAction = new CurrencyPositionAction(this, true, true, currencyManager, newPosition, ParameterDirection.AllPhases);
