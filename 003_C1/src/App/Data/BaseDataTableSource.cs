@@ -265,9 +265,7 @@ namespace App.Data
 				PropertyDescriptor desc = listAccessors[listAccessors.Length - 1];
 				if (desc.GetType() != typeof(RelationPropertyDescriptor) && desc.GetType() != typeof(TableViewDescriptor))
 				{
-					PropertyDescriptor[] x = new PropertyDescriptor[0];
-					PropertyDescriptorCollection result0 = new PropertyDescriptorCollection(x);
-					return result0;
+					return new PropertyDescriptorCollection(new PropertyDescriptor[0]);
 				}
 			}
 			EnsureBinding(true);
