@@ -308,10 +308,10 @@ namespace App.Data
 
 					// The cached commands are passed by reference so the before-row handler can
 					// swap them. Whatever comes back replaces the cached field, even null.
-					object objSync_OnBeforeUpdateRow_Debug = _dcInsert;
-					object objSync_OnBeforeUpdateRow_Debug2 = _dcDelete;
-					object objSync_OnBeforeUpdateRow_Debug3 = _dcUpdate;
-					object objSync_OnBeforeUpdateRow_Debug4 = reselectCommand;
+					object insertCommand = _dcInsert;
+					object deleteCommand = _dcDelete;
+					object updateCommand = _dcUpdate;
+					object selectCommand = reselectCommand;
 
 					returnCode = writerSession.Session.SchemaDef.OnBeforeUpdateRow(
 						writerSession.Session,
@@ -320,15 +320,15 @@ namespace App.Data
 						returnCode,
 						ref ex,
 						ref result,
-						ref objSync_OnBeforeUpdateRow_Debug,
-						ref objSync_OnBeforeUpdateRow_Debug2,
-						ref objSync_OnBeforeUpdateRow_Debug3,
-						ref objSync_OnBeforeUpdateRow_Debug4);
+						ref insertCommand,
+						ref deleteCommand,
+						ref updateCommand,
+						ref selectCommand);
 
 					switch(row.RowState)
 					{
 						case DataRowState.Added:
-							_dcInsert = objSync_OnBeforeUpdateRow_Debug as IDbCommand;
+							_dcInsert = insertCommand as IDbCommand;
 							// internelCommand is true when the handler supplied a different
 							// command. Such a command is not re-filled from the row, gets no count
 							// check on failure, and causes all cached commands to be disposed
@@ -337,20 +337,20 @@ namespace App.Data
 							command = _dcInsert;
 							break;
 						case DataRowState.Modified:
-							_dcUpdate = objSync_OnBeforeUpdateRow_Debug3 as IDbCommand;
+							_dcUpdate = updateCommand as IDbCommand;
 							internelCommand = (command != _dcUpdate);
 							command = _dcUpdate;
 							break;
 						case DataRowState.Deleted:
-							_dcDelete = objSync_OnBeforeUpdateRow_Debug2 as IDbCommand;
+							_dcDelete = deleteCommand as IDbCommand;
 							internelCommand = (command != _dcDelete);
 							command = _dcDelete;
 							break;
 					}
 
-					reselectChanged = reselectCommand != objSync_OnBeforeUpdateRow_Debug4 as IDbCommand;
+					reselectChanged = reselectCommand != selectCommand as IDbCommand;
 
-					reselectCommand = objSync_OnBeforeUpdateRow_Debug4 as IDbCommand;
+					reselectCommand = selectCommand as IDbCommand;
 
 					if(returnCode == RowEventStatusEnum.Continue)
 					{
