@@ -799,13 +799,13 @@ namespace App.Data
 			InternalRowset childList = m_DiagramSession.GetViewRowset(childTV);
 			if (viewRelation.GetRowsEvent)
 			{
-				OrdinalRelation voo = new
+				OrdinalRelation relation = new
 					OrdinalRelation(
 					parentList, childList, viewRelation.Name,
 					null, -1, -1, false, true, viewRelation.OneWay);
-				parentList.AddRelation(voo);
-				childList.AddRelation(voo);
-				voo.Initialize();
+				parentList.AddRelation(relation);
+				childList.AddRelation(relation);
+				relation.Initialize();
 			}
 			else
 			{
@@ -885,13 +885,13 @@ namespace App.Data
 					else
 						cBaseei = ((SimpleDiagramEntityRowset)(childList)).SimpleEntityRef.RowNoOrdinal;
 				}
-				OrdinalRelation voo = new OrdinalRelation(
+				OrdinalRelation relation = new OrdinalRelation(
 					parentList, childList, viewRelation.Name,
 					baseDataRelation, pBaseei, cBaseei,
 					parentAtTop, false, false);
-				parentList.AddRelation(voo);
-				childList.AddRelation(voo);
-				voo.Initialize();
+				parentList.AddRelation(relation);
+				childList.AddRelation(relation);
+				relation.Initialize();
 
 				// For composite relations, the underlying complex entities are also linked. -1
 				// marks a side that is not complex.
@@ -913,7 +913,7 @@ namespace App.Data
 					if (complexParentEntityRowset != null ||
 						complexChildEntityRowset != null)
 					{
-						OrdinalRelation voo1 = new
+						OrdinalRelation complexRelation = new
 							OrdinalRelation(
 							baseComplexParentEntityRowset,
 							baseComplexChildEntityRowset, cr.Name, baseDataRelation,
@@ -924,9 +924,9 @@ namespace App.Data
 							? cBaseei
 							: -1,
 							parentAtTop, false, false);
-						baseComplexParentEntityRowset.AddRelation(voo1);
-						baseComplexChildEntityRowset.AddRelation(voo1);
-						voo1.Initialize();
+						baseComplexParentEntityRowset.AddRelation(complexRelation);
+						baseComplexChildEntityRowset.AddRelation(complexRelation);
+						complexRelation.Initialize();
 					}
 				}
 			}
