@@ -151,8 +151,7 @@ namespace C1.Data.Express.Designers
 					c1ExpressConnection = c1ExpressTable.ExpressConnection;
 				}
 			}
-			bool flag = this.EditValueCanStart(context, provider);
-			if (!flag)
+			if (!this.EditValueCanStart(context, provider))
 			{
 				return value;
 			}
@@ -252,8 +251,7 @@ namespace C1.Data.Express.Designers
 						return;
 					}
 					object obj = null;
-					object obj2 = new DataLinksClass();
-					IDataSourceLocator dataSourceLocator = obj2 as IDataSourceLocator;
+					IDataSourceLocator dataSourceLocator = new DataLinksClass() as IDataSourceLocator;
 					try
 					{
 						this.isEditing = true;
@@ -333,8 +331,7 @@ namespace C1.Data.Express.Designers
 		/// changed, this should return the same object it was passed.</returns>
 		public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
 		{
-			bool flag = this.EditValueCanStart(context, provider);
-			if (!flag)
+			if (!this.EditValueCanStart(context, provider))
 			{
 				return value;
 			}
@@ -701,8 +698,7 @@ namespace C1.Data.Express.Designers
 		/// changed, this should return the same object it was passed.</returns>
 		public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
 		{
-			bool flag = this.EditValueCanStart(context, provider);
-			if (!flag)
+			if (!this.EditValueCanStart(context, provider))
 			{
 				return value;
 			}
