@@ -409,20 +409,20 @@ namespace C1.Data.Design
 				_businessLogicForm = new BusinessLogicForm();
 
 			C1.Data.SchemaObjects.Schema schArrival = SchemaComponent.Schema;
-			ArrayList a1 = new ArrayList();
-			ArrayList a2 = new ArrayList();
+			ArrayList tableNames = new ArrayList();
+			ArrayList dataSetDefNames = new ArrayList();
 			if(schArrival!=null)
 			{
 				foreach(C1.Data.SchemaObjects.Table item in schArrival.Tables)
 				{
-					a1.Add(item.Name);
+					tableNames.Add(item.Name);
 				}
 				foreach(C1.Data.SchemaObjects.Diagram item in schArrival.DataSetDefs)
 				{
-					a2.Add(item.Name);
+					dataSetDefNames.Add(item.Name);
 				}
 			}
-			_businessLogicForm.ShowLists(this, Component.Site.Name, a1,a2);
+			_businessLogicForm.ShowLists(this, Component.Site.Name, tableNames,dataSetDefNames);
 			_businessLogicForm.Show();
 		}//end_of_ShowBusinessLogicForm
 

@@ -250,13 +250,13 @@ namespace C1.Data.Express.Designers
 						this.uiService.ShowMessage(C1.Data.Design.DesignStrings.DataLinkAlreadyRunningMessage, C1.Data.Design.DesignStrings.ProductName, System.Windows.Forms.MessageBoxButtons.OK);
 						return;
 					}
-					object obj = null;
+					object adoConnection = null;
 					IDataSourceLocator dataSourceLocator = new DataLinksClass() as IDataSourceLocator;
 					try
 					{
 						this.isEditing = true;
-						obj = new ADODB.ConnectionClass();
-						IConnection connection = (IConnection)obj;
+						adoConnection = new ADODB.ConnectionClass();
+						IConnection connection = (IConnection)adoConnection;
 						string text = (string)this.OriginalValue;
 						C1.Data.SchemaObjects.ConnectionTypeEnum connectionType = this.connection.ConnectionType;
 						if (text.Length != 0)
@@ -288,12 +288,12 @@ namespace C1.Data.Express.Designers
 						}
 						try
 						{
-							dataSourceLocator.PromptEdit(ref obj);
+							dataSourceLocator.PromptEdit(ref adoConnection);
 						}
 						catch
 						{
 							connection.ConnectionString = "";
-							dataSourceLocator.PromptEdit(ref obj);
+							dataSourceLocator.PromptEdit(ref adoConnection);
 						}
 						// The filtered result is assigned only when the connection string is not
 						// null. Otherwise the incoming value is kept.
@@ -526,7 +526,7 @@ namespace C1.Data.Express.Designers
 							{
 								if (!C1DataSchemaManager.IsHiddenRelatedField(tableView.Fields[j]))
 								{
-									bool flag = false;
+									bool alreadyMapped = false;
 									// The search compares references, so a view field that is
 									// already mapped never gets a second composite field.
 									for (int k = 0; k < compositeTable.Fields.Count; k++)
@@ -534,11 +534,11 @@ namespace C1.Data.Express.Designers
 										CompositeTableField compositeTableField = compositeTable.Fields[k] as CompositeTableField;
 										if (object.ReferenceEquals(compositeTableField.TableViewField, tableView.Fields[j]))
 										{
-											flag = true;
+											alreadyMapped = true;
 											break;
 										}
 									}
-									if (!flag)
+									if (!alreadyMapped)
 									{
 										CompositeTableField compositeTableField = new CompositeTableField(compositeTable);
 										// The new field gets a name that is unique within the
