@@ -21,22 +21,22 @@ namespace C1.Data.Express.InternalImpl
       // A null or empty table or field name gives null and changes nothing.
       if (tableName == null || tableName.Length == 0 || (fieldName == null || fieldName.Length == 0))
         return (DbTableField) null;
-      DbTable obj1 = schema.Tables[tableName] as DbTable;
-      if (obj1 == null)
+      DbTable table = schema.Tables[tableName] as DbTable;
+      if (table == null)
       {
-        obj1 = new DbTable(schema);
-        ((BaseTable) obj1).Name = tableName;
-        obj1.DbTableName = tableName;
+        table = new DbTable(schema);
+        ((BaseTable) table).Name = tableName;
+        table.DbTableName = tableName;
       }
-      DbTableField obj2 = ((Table) obj1).Fields[fieldName] as DbTableField;
-      if (obj2 == null)
+      DbTableField field = ((Table) table).Fields[fieldName] as DbTableField;
+      if (field == null)
       {
-        obj2 = new DbTableField((Table) obj1);
-        ((Field) obj2).Name = fieldName;
-        obj2.DbFieldName = fieldName;
-        ((Field) obj2).Type = typeof (string);
+        field = new DbTableField((Table) table);
+        ((Field) field).Name = fieldName;
+        field.DbFieldName = fieldName;
+        ((Field) field).Type = typeof (string);
       }
-      return obj2;
+      return field;
     }
 
     [EditorBrowsable(EditorBrowsableState.Advanced)]
@@ -53,10 +53,10 @@ namespace C1.Data.Express.InternalImpl
     public static DbTableField RefreshSimpleTable(Schema schema, SchemaImporter importer, DataColumn col)
     {
       DataTable table = col.Table;
-      DbTable table1 = (object) schema.Tables[table.TableName] as DbTable;
-      DbTableField dbTableField = (object) ((Table) table1).Fields[col.ColumnName] as DbTableField;
+      DbTable dbTable = (object) schema.Tables[table.TableName] as DbTable;
+      DbTableField dbTableField = (object) ((Table) dbTable).Fields[col.ColumnName] as DbTableField;
       if (dbTableField == null)
-        dbTableField = new DbTableField((Table) table1);
+        dbTableField = new DbTableField((Table) dbTable);
       SchemaImporter.AssignFieldProperties(dbTableField, col);
       return dbTableField;
     }
@@ -64,52 +64,52 @@ namespace C1.Data.Express.InternalImpl
     [EditorBrowsableAttribute(EditorBrowsableState.Advanced)]
     public static DbTable RefreshSimpleTable(Schema schema, SchemaImporter importer, string tableName, TableView fields)
     {
-      DataTable dataTable1 = importer.InternalDataSet.Tables[tableName];
-      if (dataTable1 == null)
+      DataTable importedTable = importer.InternalDataSet.Tables[tableName];
+      if (importedTable == null)
       {
         // When the name is not found directly, the imported tables are searched by their
         // "DbTableName" extended property, compared without case and with the invariant culture;
         // the first match wins.
         for (int index = 0; index < importer.Tables.Count; ++index)
         {
-          DataTable dataTable2 = importer.InternalDataSet.Tables[index];
-          if (dataTable2.ExtendedProperties.Contains((object) "DbTableName") && string.Compare((string) dataTable2.ExtendedProperties[(object) "DbTableName"], tableName, true, CultureInfo.InvariantCulture) == 0)
+          DataTable candidate = importer.InternalDataSet.Tables[index];
+          if (candidate.ExtendedProperties.Contains((object) "DbTableName") && string.Compare((string) candidate.ExtendedProperties[(object) "DbTableName"], tableName, true, CultureInfo.InvariantCulture) == 0)
           {
-            dataTable1 = dataTable2;
+            importedTable = candidate;
             break;
           }
         }
       }
-      if (dataTable1 == null)
+      if (importedTable == null)
         return (DbTable) null;
-      DbTable obj1 = (DbTable) schema.Tables[tableName];
-      if (obj1 == null)
+      DbTable table = (DbTable) schema.Tables[tableName];
+      if (table == null)
       {
-        obj1 = new DbTable(schema);
-        ((BaseTable) obj1).Name = tableName;
-        obj1.DbTableName = tableName;
+        table = new DbTable(schema);
+        ((BaseTable) table).Name = tableName;
+        table.DbTableName = tableName;
       }
       // The table always uses the schema's first connection.
-      obj1.Connection = schema.Connections[0];
+      table.Connection = schema.Connections[0];
       // Walks the view's fields rather than the imported columns, so only columns the view already
       // uses are refreshed or added here.
       for (int index1 = 0; index1 < fields.Fields.Count; ++index1)
       {
         // Stays empty when the field is neither a DbTableField nor a CompositeTableField; that
         // name finds no column and the view field is then detached.
-        string str = "";
+        string dbFieldName = "";
         TableField tableField = fields.Fields[index1].TableField;
         if (tableField is DbTableField)
-          str = ((DbTableField) tableField).DbFieldName;
+          dbFieldName = ((DbTableField) tableField).DbFieldName;
         else if (tableField is CompositeTableField)
-          str = (((CompositeTableField) tableField).TableViewField.TableField as DbTableField).DbFieldName;
-        DataColumn column = dataTable1.Columns[str];
+          dbFieldName = (((CompositeTableField) tableField).TableViewField.TableField as DbTableField).DbFieldName;
+        DataColumn column = importedTable.Columns[dbFieldName];
         if (column != null)
         {
-          DbTableField obj2 = (DbTableField) ((Table) obj1).Fields[column.ColumnName];
-          if (obj2 == null)
-            obj2 = new DbTableField((Table) obj1);
-          SchemaImporter.AssignFieldProperties(obj2, column);
+          DbTableField field = (DbTableField) ((Table) table).Fields[column.ColumnName];
+          if (field == null)
+            field = new DbTableField((Table) table);
+          SchemaImporter.AssignFieldProperties(field, column);
         }
         else
           fields.Fields[index1].TableField = (TableField) null;
@@ -117,24 +117,24 @@ namespace C1.Data.Express.InternalImpl
       // Removes schema fields with no matching imported column, compared by exact, case-sensitive
       // name; the index only moves forward when nothing was removed, so no field is skipped.
       int index2 = 0;
-      while (index2 < ((Table) obj1).Fields.Count)
+      while (index2 < ((Table) table).Fields.Count)
       {
-        bool flag = false;
-        string name = ((Field) ((Table) obj1).Fields[index2]).Name;
-        for (int index3 = 0; index3 < dataTable1.Columns.Count; ++index3)
+        bool hasColumn = false;
+        string name = ((Field) ((Table) table).Fields[index2]).Name;
+        for (int index3 = 0; index3 < importedTable.Columns.Count; ++index3)
         {
-          if (dataTable1.Columns[index3].ColumnName == name)
+          if (importedTable.Columns[index3].ColumnName == name)
           {
-            flag = true;
+            hasColumn = true;
             break;
           }
         }
-        if (!flag)
-          ((Table) obj1).Fields.RemoveAt(index2);
+        if (!hasColumn)
+          ((Table) table).Fields.RemoveAt(index2);
         else
           ++index2;
       }
-      return obj1;
+      return table;
     }
 
     [EditorBrowsableAttribute(EditorBrowsableState.Advanced)]
@@ -146,98 +146,98 @@ namespace C1.Data.Express.InternalImpl
     [EditorBrowsableAttribute(EditorBrowsableState.Advanced)]
     public static DbTable RefreshSimpleTable(Schema schema, SchemaImporter importer, string tableName, bool primaryKeyFieldsOnly)
     {
-      DataTable dataTable1 = importer.InternalDataSet.Tables[tableName];
-      if (dataTable1 == null)
+      DataTable importedTable = importer.InternalDataSet.Tables[tableName];
+      if (importedTable == null)
       {
         for (int index = 0; index < importer.Tables.Count; ++index)
         {
-          DataTable dataTable2 = importer.InternalDataSet.Tables[index];
-          if (dataTable2.ExtendedProperties.Contains((object) "DbTableName") && string.Compare((string) dataTable2.ExtendedProperties[(object) "DbTableName"], tableName, true, CultureInfo.InvariantCulture) == 0)
+          DataTable candidate = importer.InternalDataSet.Tables[index];
+          if (candidate.ExtendedProperties.Contains((object) "DbTableName") && string.Compare((string) candidate.ExtendedProperties[(object) "DbTableName"], tableName, true, CultureInfo.InvariantCulture) == 0)
           {
-            dataTable1 = dataTable2;
+            importedTable = candidate;
             break;
           }
         }
       }
-      if (dataTable1 == null)
+      if (importedTable == null)
         return (DbTable) null;
-      DbTable obj1 = (DbTable) schema.Tables[tableName];
-      if (obj1 == null)
+      DbTable table = (DbTable) schema.Tables[tableName];
+      if (table == null)
       {
-        obj1 = new DbTable(schema);
-        ((BaseTable) obj1).Name = tableName;
-        obj1.DbTableName = tableName;
+        table = new DbTable(schema);
+        ((BaseTable) table).Name = tableName;
+        table.DbTableName = tableName;
       }
-      obj1.Connection = schema.Connections[0];
+      table.Connection = schema.Connections[0];
       if (primaryKeyFieldsOnly)
       {
         // Only the primary key columns are refreshed here; the cleanup loop below still drops any
         // existing field without a matching column.
-        for (int index = 0; index < dataTable1.PrimaryKey.Length; ++index)
+        for (int index = 0; index < importedTable.PrimaryKey.Length; ++index)
         {
-          DataColumn column = dataTable1.PrimaryKey[index];
-          DbTableField dbTableField = (object) ((Table) obj1).Fields[column.ColumnName] as DbTableField;
+          DataColumn column = importedTable.PrimaryKey[index];
+          DbTableField dbTableField = (object) ((Table) table).Fields[column.ColumnName] as DbTableField;
           if (dbTableField == null)
-            dbTableField = new DbTableField((Table) obj1);
+            dbTableField = new DbTableField((Table) table);
           SchemaImporter.AssignFieldProperties(dbTableField, column);
         }
       }
       else
       {
-        for (int index = 0; index < dataTable1.Columns.Count; ++index)
+        for (int index = 0; index < importedTable.Columns.Count; ++index)
         {
-          DataColumn column = dataTable1.Columns[index];
-          DbTableField dbTableField = (object) ((Table) obj1).Fields[column.ColumnName] as DbTableField;
+          DataColumn column = importedTable.Columns[index];
+          DbTableField dbTableField = (object) ((Table) table).Fields[column.ColumnName] as DbTableField;
           if (dbTableField == null)
-            dbTableField = new DbTableField((Table) obj1);
-          SchemaImporter.AssignFieldProperties(dbTableField, dataTable1.Columns[index]);
+            dbTableField = new DbTableField((Table) table);
+          SchemaImporter.AssignFieldProperties(dbTableField, importedTable.Columns[index]);
         }
       }
       int index1 = 0;
-      while (index1 < ((Table) obj1).Fields.Count)
+      while (index1 < ((Table) table).Fields.Count)
       {
-        bool flag = false;
-        string name = ((Field) ((Table) obj1).Fields[index1]).Name;
-        for (int index2 = 0; index2 < dataTable1.Columns.Count; ++index2)
+        bool hasColumn = false;
+        string name = ((Field) ((Table) table).Fields[index1]).Name;
+        for (int index2 = 0; index2 < importedTable.Columns.Count; ++index2)
         {
-          if (dataTable1.Columns[index2].ColumnName == name)
+          if (importedTable.Columns[index2].ColumnName == name)
           {
-            flag = true;
+            hasColumn = true;
             break;
           }
         }
-        if (!flag)
-          ((Table) obj1).Fields.RemoveAt(index1);
+        if (!hasColumn)
+          ((Table) table).Fields.RemoveAt(index1);
         else
           ++index1;
       }
-      return obj1;
+      return table;
     }
 
     [EditorBrowsableAttribute(EditorBrowsableState.Advanced)]
     public static DbTable RefreshSqlTable(C1ExpressTable t, string sql, bool retrieveFields)
     {
       TableView tableView = t.TableView;
-      DbTable dbTable1 = (DbTable) null;
+      DbTable dbTable = (DbTable) null;
       if (tableView != null)
-        dbTable1 = tableView.Table as DbTable;
+        dbTable = tableView.Table as DbTable;
       // Builds a new table when there is none or the current one is not in SqlBased mode, so a
       // custom SQL statement is never put on a table that is read directly by name.
-      if (dbTable1 != null && dbTable1.DataMode != DataModeEnum.SqlBased || dbTable1 == null)
+      if (dbTable != null && dbTable.DataMode != DataModeEnum.SqlBased || dbTable == null)
       {
         string baseName = "CustomSQLTable";
-        dbTable1 = new DbTable(t.OwnerSchema);
-        ((BaseTable) dbTable1).Name = Schema.GetUniqueName((CollectionBase) t.OwnerSchema.Tables, baseName + "_", baseName, (object) dbTable1);
-        dbTable1.DataMode = DataModeEnum.SqlBased;
-        dbTable1.Connection = t.OwnerSchema.Connections[0];
+        dbTable = new DbTable(t.OwnerSchema);
+        ((BaseTable) dbTable).Name = Schema.GetUniqueName((CollectionBase) t.OwnerSchema.Tables, baseName + "_", baseName, (object) dbTable);
+        dbTable.DataMode = DataModeEnum.SqlBased;
+        dbTable.Connection = t.OwnerSchema.Connections[0];
       }
       // The express table is pointed at the schema table by name, so whether the table was reused
       // or newly built, the name has to be set before anything reads it.
-      t.SchemaTableName = ((BaseTable) dbTable1).Name;
-      dbTable1.SelectCommandType = t.SelectCommandType;
+      t.SchemaTableName = ((BaseTable) dbTable).Name;
+      dbTable.SelectCommandType = t.SelectCommandType;
       if (retrieveFields)
-        SchemaImporter.RetrieveSqlFields(dbTable1, sql, t.SelectCommandType);
-      return dbTable1;
+        SchemaImporter.RetrieveSqlFields(dbTable, sql, t.SelectCommandType);
+      return dbTable;
     }
 
     [EditorBrowsableAttribute(EditorBrowsableState.Advanced)]
@@ -263,8 +263,8 @@ namespace C1.Data.Express.InternalImpl
       // removed.
       while (index2 < schema.Relations.Count)
       {
-        bool flag = false;
-        Relation relation1 = schema.Relations[index2];
+        bool used = false;
+        Relation schemaRelation = schema.Relations[index2];
         for (int index3 = 0; index3 < schema.Tables.Count; ++index3)
         {
           // Every table that is not a DbTable is treated as a CompositeTable here.
@@ -273,30 +273,30 @@ namespace C1.Data.Express.InternalImpl
             CompositeTable table = (CompositeTable) schema.Tables[index3];
             for (int index4 = 0; index4 < ((Diagram) table.CompositeTableDef).ViewRelations.Count; ++index4)
             {
-              if (((Diagram) table.CompositeTableDef).ViewRelations[index4].Relation == relation1)
+              if (((Diagram) table.CompositeTableDef).ViewRelations[index4].Relation == schemaRelation)
               {
-                flag = true;
+                used = true;
                 break;
               }
             }
-            if (flag)
+            if (used)
               break;
           }
         }
         for (int index3 = 0; index3 < conn.Relations.Count; ++index3)
         {
-          if (conn.Relations[index3].SchemaRelationName == relation1.Name)
+          if (conn.Relations[index3].SchemaRelationName == schemaRelation.Name)
           {
-            flag = true;
+            used = true;
             break;
           }
-          if (conn.Relations[index3].GetSchemaRelation() == relation1)
+          if (conn.Relations[index3].GetSchemaRelation() == schemaRelation)
           {
-            flag = true;
+            used = true;
             break;
           }
         }
-        if (!flag)
+        if (!used)
           schema.Relations.RemoveAt(index2);
         else
           ++index2;
@@ -312,17 +312,17 @@ namespace C1.Data.Express.InternalImpl
         // A composite table stays only while some express table names it as its schema table.
         if (conn.Schema.Tables[index1] is CompositeTable)
         {
-          bool flag = false;
+          bool used = false;
           for (int index2 = 0; index2 < conn.ExpressTables.Count; ++index2)
           {
             C1ExpressTable express = conn.ExpressTables[index2] as C1ExpressTable;
             if (express.SchemaTableName == conn.Schema.Tables[index1].Name)
             {
-              flag = true;
+              used = true;
               break;
             }
           }
-          if (!flag)
+          if (!used)
             conn.Schema.Tables.RemoveAt(index1);
           else
             ++index1;
@@ -330,7 +330,7 @@ namespace C1.Data.Express.InternalImpl
         else
         {
           DbTable dbTable = conn.Schema.Tables[index1] as DbTable;
-          bool flag = false;
+          bool used = false;
           for (int index2 = 0; index2 < conn.ExpressTables.Count; ++index2)
           {
             C1ExpressTable express = conn.ExpressTables[index2] as C1ExpressTable;
@@ -339,14 +339,14 @@ namespace C1.Data.Express.InternalImpl
             // a view over a table with that database name.
             if (!express.IsComposite && express.DbTableName == dbTable.DbTableName)
             {
-              flag = true;
+              used = true;
               break;
             }
             if (express.IsCustomSql)
             {
               if ((object) express.TableView.Table != (object) dbTable)
                 continue;
-              flag = true;
+              used = true;
               break;
             }
             if (express.IsComposite)
@@ -357,15 +357,15 @@ namespace C1.Data.Express.InternalImpl
                 DbTable table = ((Diagram) compositeTable.CompositeTableDef).TableViews[index3].Table as DbTable;
                 if (table != null && table.DbTableName == dbTable.DbTableName)
                 {
-                  flag = true;
+                  used = true;
                   break;
                 }
               }
-              if (flag)
+              if (used)
                 break;
             }
           }
-          if (!flag)
+          if (!used)
             conn.Schema.Tables.RemoveAt(index1);
           else
             ++index1;
@@ -655,10 +655,10 @@ namespace C1.Data.Express.InternalImpl
       // no longer in use.
       if (!(tableField is CompositeTableField))
         return;
-      TableField tableField1 = ((CompositeTableField) tableField).TableViewField.TableField;
-      if (C1DataSchemaManager.IsFieldInUse(tableField1))
+      TableField underlyingField = ((CompositeTableField) tableField).TableViewField.TableField;
+      if (C1DataSchemaManager.IsFieldInUse(underlyingField))
         return;
-      tableField1.Table.Fields.Remove(tableField1);
+      underlyingField.Table.Fields.Remove(underlyingField);
     }
   }
 }
