@@ -400,61 +400,61 @@ namespace C1.Data.Express.InternalImpl
     {
       if (t is CompositeTable)
       {
-        CompositeTable compositeTable1 = (CompositeTable) t;
-        CompositeTable compositeTable2 = new CompositeTable(destSchema);
-        ((BaseTable) compositeTable2).Name = Schema.GetUniqueName((CollectionBase) destSchema.Tables, "CompositeTable_", "CompositeTable");
-        for (int index = 0; index < ((Diagram) compositeTable1.CompositeTableDef).TableViews.Count; ++index)
+        CompositeTable srcComposite = (CompositeTable) t;
+        CompositeTable destComposite = new CompositeTable(destSchema);
+        ((BaseTable) destComposite).Name = Schema.GetUniqueName((CollectionBase) destSchema.Tables, "CompositeTable_", "CompositeTable");
+        for (int index = 0; index < ((Diagram) srcComposite.CompositeTableDef).TableViews.Count; ++index)
         {
-          TableView tableView1 = ((Diagram) compositeTable1.CompositeTableDef).TableViews[index];
-          TableView tableView2 = (TableView) new CompositeDefView((Diagram) compositeTable2.CompositeTableDef, (Table) null);
-          ((BaseTable) tableView2).Name = ((BaseTable) tableView1).Name;
+          TableView srcView = ((Diagram) srcComposite.CompositeTableDef).TableViews[index];
+          TableView destView = (TableView) new CompositeDefView((Diagram) destComposite.CompositeTableDef, (Table) null);
+          ((BaseTable) destView).Name = ((BaseTable) srcView).Name;
           // A referenced table is copied only if the destination schema has no table of that name
           // yet, so an existing table of that name is reused.
-          Table refTable = destSchema.Tables[((BaseTable) tableView1.Table).Name];
+          Table refTable = destSchema.Tables[((BaseTable) srcView.Table).Name];
           if (refTable == null)
-            refTable = C1ExpressServices.CopyTable(tableView1.Table, destSchema);
-          C1ExpressServices.CopyTableView(tableView1, tableView2, refTable);
+            refTable = C1ExpressServices.CopyTable(srcView.Table, destSchema);
+          C1ExpressServices.CopyTableView(srcView, destView, refTable);
         }
-        for (int index = 0; index < ((Diagram) compositeTable1.CompositeTableDef).ViewRelations.Count; ++index)
+        for (int index = 0; index < ((Diagram) srcComposite.CompositeTableDef).ViewRelations.Count; ++index)
         {
-          ViewRelation viewRelation = ((Diagram) compositeTable1.CompositeTableDef).ViewRelations[index];
+          ViewRelation viewRelation = ((Diagram) srcComposite.CompositeTableDef).ViewRelations[index];
           // Views are copied first so the new relation can find its parent and child views by name
           // in the copy.
-          ViewRelation relation = (ViewRelation) new CompositeDefRelation((Diagram) compositeTable2.CompositeTableDef, (Relation) null);
+          ViewRelation relation = (ViewRelation) new CompositeDefRelation((Diagram) destComposite.CompositeTableDef, (Relation) null);
           if (viewRelation.Parent != null)
-            relation.Parent = ((Diagram) compositeTable2.CompositeTableDef).TableViews[((BaseTable) viewRelation.Parent).Name];
+            relation.Parent = ((Diagram) destComposite.CompositeTableDef).TableViews[((BaseTable) viewRelation.Parent).Name];
           if (viewRelation.Child != null)
-            relation.Child = ((Diagram) compositeTable2.CompositeTableDef).TableViews[((BaseTable) viewRelation.Child).Name];
+            relation.Child = ((Diagram) destComposite.CompositeTableDef).TableViews[((BaseTable) viewRelation.Child).Name];
           relation.Relation = C1ExpressServices.CopyRelation(viewRelation.Relation, destSchema);
-          relation.Name = ((Diagram) compositeTable1.CompositeTableDef).ViewRelations[index].Name;
+          relation.Name = ((Diagram) srcComposite.CompositeTableDef).ViewRelations[index].Name;
         }
-        ((Table) compositeTable2).Fields.Clear();
-        for (int index = 0; index < ((Table) compositeTable1).Fields.Count; ++index)
+        ((Table) destComposite).Fields.Clear();
+        for (int index = 0; index < ((Table) srcComposite).Fields.Count; ++index)
         {
-          CompositeTableField compositeTableField = new CompositeTableField(compositeTable2);
-          CompositeTableField field = (CompositeTableField) ((Table) compositeTable1).Fields[index];
+          CompositeTableField compositeTableField = new CompositeTableField(destComposite);
+          CompositeTableField field = (CompositeTableField) ((Table) srcComposite).Fields[index];
           ((Field) compositeTableField).Name = ((Field) field).Name;
-          string name1 = ((BaseTable) field.TableViewField.TableView).Name;
-          string name2 = ((Field) field.TableViewField).Name;
-          compositeTableField.TableViewField = ((Diagram) compositeTable2.CompositeTableDef).TableViews[name1].Fields[name2];
+          string viewName = ((BaseTable) field.TableViewField.TableView).Name;
+          string fieldName = ((Field) field.TableViewField).Name;
+          compositeTableField.TableViewField = ((Diagram) destComposite.CompositeTableDef).TableViews[viewName].Fields[fieldName];
         }
-        return (Table) compositeTable2;
+        return (Table) destComposite;
       }
       if (!(t is DbTable))
         return (Table) null;
-      DbTable dbTable1 = (DbTable) t;
-      DbTable dbTable2 = new DbTable(destSchema);
-      dbTable2.DbTableName = dbTable1.DbTableName;
-      ((BaseTable) dbTable2).Name = Schema.GetUniqueName((CollectionBase) destSchema.Tables, dbTable2.DbTableName + "_", dbTable2.DbTableName);
-      dbTable2.DataMode = dbTable1.DataMode;
-      dbTable2.SelectCommandText = dbTable1.SelectCommandText;
-      dbTable2.SelectCommandType = dbTable1.SelectCommandType;
+      DbTable srcTable = (DbTable) t;
+      DbTable destTable = new DbTable(destSchema);
+      destTable.DbTableName = srcTable.DbTableName;
+      ((BaseTable) destTable).Name = Schema.GetUniqueName((CollectionBase) destSchema.Tables, destTable.DbTableName + "_", destTable.DbTableName);
+      destTable.DataMode = srcTable.DataMode;
+      destTable.SelectCommandText = srcTable.SelectCommandText;
+      destTable.SelectCommandType = srcTable.SelectCommandType;
       // A schema with no connections leaves the copy without a connection.
       if (destSchema.Connections.Count > 0)
-        dbTable2.Connection = destSchema.Connections[0];
-      for (int index = 0; index < ((Table) dbTable1).Fields.Count; ++index)
-        DesignTimeHelper.CopyTableFieldTo(((Table) dbTable1).Fields[index], (Table) dbTable2);
-      return (Table) dbTable2;
+        destTable.Connection = destSchema.Connections[0];
+      for (int index = 0; index < ((Table) srcTable).Fields.Count; ++index)
+        DesignTimeHelper.CopyTableFieldTo(((Table) srcTable).Fields[index], (Table) destTable);
+      return (Table) destTable;
     }
 
     [EditorBrowsableAttribute(EditorBrowsableState.Advanced)]
@@ -464,57 +464,57 @@ namespace C1.Data.Express.InternalImpl
         return (Relation) null;
       if (r is SimpleRelation)
       {
-        SimpleRelation simpleRelation1 = new SimpleRelation(destSchema);
-        SimpleRelation simpleRelation2 = r as SimpleRelation;
+        SimpleRelation destSimple = new SimpleRelation(destSchema);
+        SimpleRelation srcSimple = r as SimpleRelation;
         // Ends are matched by table name in the destination, so the tables should be copied before
         // their relations.
-        if (simpleRelation2.Parent != null)
-          simpleRelation1.Parent = destSchema.Tables[((BaseTable) simpleRelation2.Parent).Name];
-        if (simpleRelation2.Child != null)
-          simpleRelation1.Child = destSchema.Tables[((BaseTable) simpleRelation2.Child).Name];
-        simpleRelation1.Cardinality = simpleRelation2.Cardinality;
-        simpleRelation1.EnforceConstraints = simpleRelation2.EnforceConstraints;
-        simpleRelation1.UpdateCascadeRule = simpleRelation2.UpdateCascadeRule;
-        simpleRelation1.DeleteCascadeRule = simpleRelation2.DeleteCascadeRule;
-        simpleRelation1.UpdateCascadeServer = simpleRelation2.UpdateCascadeServer;
-        simpleRelation1.Overridable = simpleRelation2.Overridable;
-        simpleRelation1.Name = Schema.GetUniqueName((CollectionBase) destSchema.Relations, "Relation_", "Relation");
-        for (int index = 0; index < simpleRelation2.Joins.Count; ++index)
+        if (srcSimple.Parent != null)
+          destSimple.Parent = destSchema.Tables[((BaseTable) srcSimple.Parent).Name];
+        if (srcSimple.Child != null)
+          destSimple.Child = destSchema.Tables[((BaseTable) srcSimple.Child).Name];
+        destSimple.Cardinality = srcSimple.Cardinality;
+        destSimple.EnforceConstraints = srcSimple.EnforceConstraints;
+        destSimple.UpdateCascadeRule = srcSimple.UpdateCascadeRule;
+        destSimple.DeleteCascadeRule = srcSimple.DeleteCascadeRule;
+        destSimple.UpdateCascadeServer = srcSimple.UpdateCascadeServer;
+        destSimple.Overridable = srcSimple.Overridable;
+        destSimple.Name = Schema.GetUniqueName((CollectionBase) destSchema.Relations, "Relation_", "Relation");
+        for (int index = 0; index < srcSimple.Joins.Count; ++index)
         {
           // A join is copied only when both ends and both of its fields exist in the destination;
           // others are skipped without notice.
-          if (simpleRelation1.Parent != null && simpleRelation1.Child != null && (simpleRelation2.Joins[index].ParentField != null && simpleRelation2.Joins[index].ChildField != null))
+          if (destSimple.Parent != null && destSimple.Child != null && (srcSimple.Joins[index].ParentField != null && srcSimple.Joins[index].ChildField != null))
           {
-            TableField field1 = simpleRelation1.Parent.Fields[((Field) simpleRelation2.Joins[index].ParentField).Name];
-            TableField field2 = simpleRelation1.Child.Fields[((Field) simpleRelation2.Joins[index].ChildField).Name];
-            if (field1 != null && field2 != null)
+            TableField parentField = destSimple.Parent.Fields[((Field) srcSimple.Joins[index].ParentField).Name];
+            TableField childField = destSimple.Child.Fields[((Field) srcSimple.Joins[index].ChildField).Name];
+            if (parentField != null && childField != null)
             {
-              JoinCondition joinCondition = new JoinCondition(simpleRelation1.Joins);
-              joinCondition.ParentField = field1;
-              joinCondition.ChildField = field2;
+              JoinCondition joinCondition = new JoinCondition(destSimple.Joins);
+              joinCondition.ParentField = parentField;
+              joinCondition.ChildField = childField;
             }
           }
         }
-        return (Relation) simpleRelation1;
+        return (Relation) destSimple;
       }
       if (!(r is CompositeRelation))
         return (Relation) null;
-      CompositeRelation compositeRelation1 = r as CompositeRelation;
-      CompositeRelation compositeRelation2 = new CompositeRelation(destSchema);
+      CompositeRelation srcComposite = r as CompositeRelation;
+      CompositeRelation destComposite = new CompositeRelation(destSchema);
       // Parent and child table references are kept as they are, not looked up in the destination
       // schema.
-      compositeRelation2.Parent = compositeRelation1.Parent;
-      compositeRelation2.Child = compositeRelation1.Child;
-      if (compositeRelation2.Parent is CompositeTable)
-        compositeRelation2.ParentTableView = compositeRelation1.ParentTableView;
-      if (compositeRelation2.Child is CompositeTable)
-        compositeRelation2.ChildTableView = compositeRelation1.ChildTableView;
-      compositeRelation2.Name = Schema.GetUniqueName((CollectionBase) destSchema.Relations, "Relation_", "Relation");
+      destComposite.Parent = srcComposite.Parent;
+      destComposite.Child = srcComposite.Child;
+      if (destComposite.Parent is CompositeTable)
+        destComposite.ParentTableView = srcComposite.ParentTableView;
+      if (destComposite.Child is CompositeTable)
+        destComposite.ChildTableView = srcComposite.ChildTableView;
+      destComposite.Name = Schema.GetUniqueName((CollectionBase) destSchema.Relations, "Relation_", "Relation");
       // The inner simple relation is deep-copied, so it gets its own unique name in the
       // destination schema.
-      if (compositeRelation1.SimpleRelation != null)
-        compositeRelation2.SimpleRelation = C1ExpressServices.CopyRelation(compositeRelation1.SimpleRelation, destSchema) as SimpleRelation;
-      return (Relation) compositeRelation2;
+      if (srcComposite.SimpleRelation != null)
+        destComposite.SimpleRelation = C1ExpressServices.CopyRelation(srcComposite.SimpleRelation, destSchema) as SimpleRelation;
+      return (Relation) destComposite;
     }
 
     [EditorBrowsableAttribute(EditorBrowsableState.Advanced)]
