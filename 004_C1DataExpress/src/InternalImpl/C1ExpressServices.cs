@@ -20,21 +20,21 @@ namespace C1.Data.Express.InternalImpl
     {
       // A null or empty table or field name gives null and changes nothing.
       if (tableName == null || tableName.Length == 0 || (fieldName == null || fieldName.Length == 0))
-        return (DbTableField) null;
+        return null;
       DbTable table = schema.Tables[tableName] as DbTable;
       if (table == null)
       {
         table = new DbTable(schema);
-        ((BaseTable) table).Name = tableName;
+        table.Name = tableName;
         table.DbTableName = tableName;
       }
-      DbTableField field = ((Table) table).Fields[fieldName] as DbTableField;
+      DbTableField field = table.Fields[fieldName] as DbTableField;
       if (field == null)
       {
-        field = new DbTableField((Table) table);
-        ((Field) field).Name = fieldName;
+        field = new DbTableField(table);
+        field.Name = fieldName;
         field.DbFieldName = fieldName;
-        ((Field) field).Type = typeof (string);
+        field.Type = typeof (string);
       }
       return field;
     }
@@ -53,10 +53,10 @@ namespace C1.Data.Express.InternalImpl
     public static DbTableField RefreshSimpleTable(Schema schema, SchemaImporter importer, DataColumn col)
     {
       DataTable table = col.Table;
-      DbTable dbTable = (object) schema.Tables[table.TableName] as DbTable;
-      DbTableField dbTableField = (object) ((Table) dbTable).Fields[col.ColumnName] as DbTableField;
+      DbTable dbTable = schema.Tables[table.TableName] as DbTable;
+      DbTableField dbTableField = dbTable.Fields[col.ColumnName] as DbTableField;
       if (dbTableField == null)
-        dbTableField = new DbTableField((Table) dbTable);
+        dbTableField = new DbTableField(dbTable);
       SchemaImporter.AssignFieldProperties(dbTableField, col);
       return dbTableField;
     }
@@ -73,7 +73,7 @@ namespace C1.Data.Express.InternalImpl
         for (int index = 0; index < importer.Tables.Count; ++index)
         {
           DataTable candidate = importer.InternalDataSet.Tables[index];
-          if (candidate.ExtendedProperties.Contains((object) "DbTableName") && string.Compare((string) candidate.ExtendedProperties[(object) "DbTableName"], tableName, true, CultureInfo.InvariantCulture) == 0)
+          if (candidate.ExtendedProperties.Contains("DbTableName") && string.Compare((string) candidate.ExtendedProperties["DbTableName"], tableName, true, CultureInfo.InvariantCulture) == 0)
           {
             importedTable = candidate;
             break;
@@ -81,12 +81,12 @@ namespace C1.Data.Express.InternalImpl
         }
       }
       if (importedTable == null)
-        return (DbTable) null;
+        return null;
       DbTable table = (DbTable) schema.Tables[tableName];
       if (table == null)
       {
         table = new DbTable(schema);
-        ((BaseTable) table).Name = tableName;
+        table.Name = tableName;
         table.DbTableName = tableName;
       }
       // The table always uses the schema's first connection.
@@ -106,21 +106,21 @@ namespace C1.Data.Express.InternalImpl
         DataColumn column = importedTable.Columns[dbFieldName];
         if (column != null)
         {
-          DbTableField field = (DbTableField) ((Table) table).Fields[column.ColumnName];
+          DbTableField field = (DbTableField) table.Fields[column.ColumnName];
           if (field == null)
-            field = new DbTableField((Table) table);
+            field = new DbTableField(table);
           SchemaImporter.AssignFieldProperties(field, column);
         }
         else
-          fields.Fields[index1].TableField = (TableField) null;
+          fields.Fields[index1].TableField = null;
       }
       // Removes schema fields with no matching imported column, compared by exact, case-sensitive
       // name; the index only moves forward when nothing was removed, so no field is skipped.
       int index2 = 0;
-      while (index2 < ((Table) table).Fields.Count)
+      while (index2 < table.Fields.Count)
       {
         bool hasColumn = false;
-        string name = ((Field) ((Table) table).Fields[index2]).Name;
+        string name = table.Fields[index2].Name;
         for (int index3 = 0; index3 < importedTable.Columns.Count; ++index3)
         {
           if (importedTable.Columns[index3].ColumnName == name)
@@ -130,7 +130,7 @@ namespace C1.Data.Express.InternalImpl
           }
         }
         if (!hasColumn)
-          ((Table) table).Fields.RemoveAt(index2);
+          table.Fields.RemoveAt(index2);
         else
           ++index2;
       }
@@ -152,7 +152,7 @@ namespace C1.Data.Express.InternalImpl
         for (int index = 0; index < importer.Tables.Count; ++index)
         {
           DataTable candidate = importer.InternalDataSet.Tables[index];
-          if (candidate.ExtendedProperties.Contains((object) "DbTableName") && string.Compare((string) candidate.ExtendedProperties[(object) "DbTableName"], tableName, true, CultureInfo.InvariantCulture) == 0)
+          if (candidate.ExtendedProperties.Contains("DbTableName") && string.Compare((string) candidate.ExtendedProperties["DbTableName"], tableName, true, CultureInfo.InvariantCulture) == 0)
           {
             importedTable = candidate;
             break;
@@ -160,12 +160,12 @@ namespace C1.Data.Express.InternalImpl
         }
       }
       if (importedTable == null)
-        return (DbTable) null;
+        return null;
       DbTable table = (DbTable) schema.Tables[tableName];
       if (table == null)
       {
         table = new DbTable(schema);
-        ((BaseTable) table).Name = tableName;
+        table.Name = tableName;
         table.DbTableName = tableName;
       }
       table.Connection = schema.Connections[0];
@@ -176,9 +176,9 @@ namespace C1.Data.Express.InternalImpl
         for (int index = 0; index < importedTable.PrimaryKey.Length; ++index)
         {
           DataColumn column = importedTable.PrimaryKey[index];
-          DbTableField dbTableField = (object) ((Table) table).Fields[column.ColumnName] as DbTableField;
+          DbTableField dbTableField = table.Fields[column.ColumnName] as DbTableField;
           if (dbTableField == null)
-            dbTableField = new DbTableField((Table) table);
+            dbTableField = new DbTableField(table);
           SchemaImporter.AssignFieldProperties(dbTableField, column);
         }
       }
@@ -187,17 +187,17 @@ namespace C1.Data.Express.InternalImpl
         for (int index = 0; index < importedTable.Columns.Count; ++index)
         {
           DataColumn column = importedTable.Columns[index];
-          DbTableField dbTableField = (object) ((Table) table).Fields[column.ColumnName] as DbTableField;
+          DbTableField dbTableField = table.Fields[column.ColumnName] as DbTableField;
           if (dbTableField == null)
-            dbTableField = new DbTableField((Table) table);
+            dbTableField = new DbTableField(table);
           SchemaImporter.AssignFieldProperties(dbTableField, importedTable.Columns[index]);
         }
       }
       int index1 = 0;
-      while (index1 < ((Table) table).Fields.Count)
+      while (index1 < table.Fields.Count)
       {
         bool hasColumn = false;
-        string name = ((Field) ((Table) table).Fields[index1]).Name;
+        string name = table.Fields[index1].Name;
         for (int index2 = 0; index2 < importedTable.Columns.Count; ++index2)
         {
           if (importedTable.Columns[index2].ColumnName == name)
@@ -207,7 +207,7 @@ namespace C1.Data.Express.InternalImpl
           }
         }
         if (!hasColumn)
-          ((Table) table).Fields.RemoveAt(index1);
+          table.Fields.RemoveAt(index1);
         else
           ++index1;
       }
@@ -218,7 +218,7 @@ namespace C1.Data.Express.InternalImpl
     public static DbTable RefreshSqlTable(C1ExpressTable t, string sql, bool retrieveFields)
     {
       TableView tableView = t.TableView;
-      DbTable dbTable = (DbTable) null;
+      DbTable dbTable = null;
       if (tableView != null)
         dbTable = tableView.Table as DbTable;
       // Builds a new table when there is none or the current one is not in SqlBased mode, so a
@@ -227,13 +227,13 @@ namespace C1.Data.Express.InternalImpl
       {
         string baseName = "CustomSQLTable";
         dbTable = new DbTable(t.OwnerSchema);
-        ((BaseTable) dbTable).Name = Schema.GetUniqueName((CollectionBase) t.OwnerSchema.Tables, baseName + "_", baseName, (object) dbTable);
+        dbTable.Name = Schema.GetUniqueName(t.OwnerSchema.Tables, baseName + "_", baseName, dbTable);
         dbTable.DataMode = DataModeEnum.SqlBased;
         dbTable.Connection = t.OwnerSchema.Connections[0];
       }
       // The express table is pointed at the schema table by name, so whether the table was reused
       // or newly built, the name has to be set before anything reads it.
-      t.SchemaTableName = ((BaseTable) dbTable).Name;
+      t.SchemaTableName = dbTable.Name;
       dbTable.SelectCommandType = t.SelectCommandType;
       if (retrieveFields)
         SchemaImporter.RetrieveSqlFields(dbTable, sql, t.SelectCommandType);
@@ -271,9 +271,9 @@ namespace C1.Data.Express.InternalImpl
           if (!(schema.Tables[index3] is DbTable))
           {
             CompositeTable table = (CompositeTable) schema.Tables[index3];
-            for (int index4 = 0; index4 < ((Diagram) table.CompositeTableDef).ViewRelations.Count; ++index4)
+            for (int index4 = 0; index4 < table.CompositeTableDef.ViewRelations.Count; ++index4)
             {
-              if (((Diagram) table.CompositeTableDef).ViewRelations[index4].Relation == schemaRelation)
+              if (table.CompositeTableDef.ViewRelations[index4].Relation == schemaRelation)
               {
                 used = true;
                 break;
@@ -352,9 +352,9 @@ namespace C1.Data.Express.InternalImpl
             if (express.IsComposite)
             {
               CompositeTable compositeTable = conn.Schema.Tables[express.SchemaTableName] as CompositeTable;
-              for (int index3 = 0; index3 < ((Diagram) compositeTable.CompositeTableDef).TableViews.Count; ++index3)
+              for (int index3 = 0; index3 < compositeTable.CompositeTableDef.TableViews.Count; ++index3)
               {
-                DbTable table = ((Diagram) compositeTable.CompositeTableDef).TableViews[index3].Table as DbTable;
+                DbTable table = compositeTable.CompositeTableDef.TableViews[index3].Table as DbTable;
                 if (table != null && table.DbTableName == dbTable.DbTableName)
                 {
                   used = true;
@@ -379,10 +379,10 @@ namespace C1.Data.Express.InternalImpl
       // removed.
       if (conn.Schema.DataSetDefs.Count > 0)
       {
-        while (index4 < ((Diagram) conn.Schema.DataSetDefs[0]).TableViews.Count)
+        while (index4 < conn.Schema.DataSetDefs[0].TableViews.Count)
         {
-          if (C1ExpressServices.GetExpressTableByTableView(conn, ((Diagram) conn.Schema.DataSetDefs[0]).TableViews[index4]) == null)
-            ((Diagram) conn.Schema.DataSetDefs[0]).TableViews.RemoveAt(index4);
+          if (C1ExpressServices.GetExpressTableByTableView(conn, conn.Schema.DataSetDefs[0].TableViews[index4]) == null)
+            conn.Schema.DataSetDefs[0].TableViews.RemoveAt(index4);
           else
             ++index4;
         }
@@ -402,66 +402,66 @@ namespace C1.Data.Express.InternalImpl
       {
         CompositeTable srcComposite = (CompositeTable) t;
         CompositeTable destComposite = new CompositeTable(destSchema);
-        ((BaseTable) destComposite).Name = Schema.GetUniqueName((CollectionBase) destSchema.Tables, "CompositeTable_", "CompositeTable");
-        for (int index = 0; index < ((Diagram) srcComposite.CompositeTableDef).TableViews.Count; ++index)
+        destComposite.Name = Schema.GetUniqueName(destSchema.Tables, "CompositeTable_", "CompositeTable");
+        for (int index = 0; index < srcComposite.CompositeTableDef.TableViews.Count; ++index)
         {
-          TableView srcView = ((Diagram) srcComposite.CompositeTableDef).TableViews[index];
-          TableView destView = (TableView) new CompositeDefView((Diagram) destComposite.CompositeTableDef, (Table) null);
-          ((BaseTable) destView).Name = ((BaseTable) srcView).Name;
+          TableView srcView = srcComposite.CompositeTableDef.TableViews[index];
+          TableView destView = new CompositeDefView(destComposite.CompositeTableDef, (Table) null);
+          destView.Name = srcView.Name;
           // A referenced table is copied only if the destination schema has no table of that name
           // yet, so an existing table of that name is reused.
-          Table refTable = destSchema.Tables[((BaseTable) srcView.Table).Name];
+          Table refTable = destSchema.Tables[srcView.Table.Name];
           if (refTable == null)
             refTable = C1ExpressServices.CopyTable(srcView.Table, destSchema);
           C1ExpressServices.CopyTableView(srcView, destView, refTable);
         }
-        for (int index = 0; index < ((Diagram) srcComposite.CompositeTableDef).ViewRelations.Count; ++index)
+        for (int index = 0; index < srcComposite.CompositeTableDef.ViewRelations.Count; ++index)
         {
-          ViewRelation viewRelation = ((Diagram) srcComposite.CompositeTableDef).ViewRelations[index];
+          ViewRelation viewRelation = srcComposite.CompositeTableDef.ViewRelations[index];
           // Views are copied first so the new relation can find its parent and child views by name
           // in the copy.
-          ViewRelation relation = (ViewRelation) new CompositeDefRelation((Diagram) destComposite.CompositeTableDef, (Relation) null);
+          ViewRelation relation = new CompositeDefRelation(destComposite.CompositeTableDef, (Relation) null);
           if (viewRelation.Parent != null)
-            relation.Parent = ((Diagram) destComposite.CompositeTableDef).TableViews[((BaseTable) viewRelation.Parent).Name];
+            relation.Parent = destComposite.CompositeTableDef.TableViews[viewRelation.Parent.Name];
           if (viewRelation.Child != null)
-            relation.Child = ((Diagram) destComposite.CompositeTableDef).TableViews[((BaseTable) viewRelation.Child).Name];
+            relation.Child = destComposite.CompositeTableDef.TableViews[viewRelation.Child.Name];
           relation.Relation = C1ExpressServices.CopyRelation(viewRelation.Relation, destSchema);
-          relation.Name = ((Diagram) srcComposite.CompositeTableDef).ViewRelations[index].Name;
+          relation.Name = srcComposite.CompositeTableDef.ViewRelations[index].Name;
         }
-        ((Table) destComposite).Fields.Clear();
-        for (int index = 0; index < ((Table) srcComposite).Fields.Count; ++index)
+        destComposite.Fields.Clear();
+        for (int index = 0; index < srcComposite.Fields.Count; ++index)
         {
           CompositeTableField compositeTableField = new CompositeTableField(destComposite);
-          CompositeTableField field = (CompositeTableField) ((Table) srcComposite).Fields[index];
-          ((Field) compositeTableField).Name = ((Field) field).Name;
-          string viewName = ((BaseTable) field.TableViewField.TableView).Name;
-          string fieldName = ((Field) field.TableViewField).Name;
-          compositeTableField.TableViewField = ((Diagram) destComposite.CompositeTableDef).TableViews[viewName].Fields[fieldName];
+          CompositeTableField field = (CompositeTableField) srcComposite.Fields[index];
+          compositeTableField.Name = field.Name;
+          string viewName = field.TableViewField.TableView.Name;
+          string fieldName = field.TableViewField.Name;
+          compositeTableField.TableViewField = destComposite.CompositeTableDef.TableViews[viewName].Fields[fieldName];
         }
-        return (Table) destComposite;
+        return destComposite;
       }
       if (!(t is DbTable))
-        return (Table) null;
+        return null;
       DbTable srcTable = (DbTable) t;
       DbTable destTable = new DbTable(destSchema);
       destTable.DbTableName = srcTable.DbTableName;
-      ((BaseTable) destTable).Name = Schema.GetUniqueName((CollectionBase) destSchema.Tables, destTable.DbTableName + "_", destTable.DbTableName);
+      destTable.Name = Schema.GetUniqueName(destSchema.Tables, destTable.DbTableName + "_", destTable.DbTableName);
       destTable.DataMode = srcTable.DataMode;
       destTable.SelectCommandText = srcTable.SelectCommandText;
       destTable.SelectCommandType = srcTable.SelectCommandType;
       // A schema with no connections leaves the copy without a connection.
       if (destSchema.Connections.Count > 0)
         destTable.Connection = destSchema.Connections[0];
-      for (int index = 0; index < ((Table) srcTable).Fields.Count; ++index)
-        DesignTimeHelper.CopyTableFieldTo(((Table) srcTable).Fields[index], (Table) destTable);
-      return (Table) destTable;
+      for (int index = 0; index < srcTable.Fields.Count; ++index)
+        DesignTimeHelper.CopyTableFieldTo(srcTable.Fields[index], destTable);
+      return destTable;
     }
 
     [EditorBrowsableAttribute(EditorBrowsableState.Advanced)]
     public static Relation CopyRelation(Relation r, Schema destSchema)
     {
       if (r == null)
-        return (Relation) null;
+        return null;
       if (r is SimpleRelation)
       {
         SimpleRelation destSimple = new SimpleRelation(destSchema);
@@ -469,24 +469,24 @@ namespace C1.Data.Express.InternalImpl
         // Ends are matched by table name in the destination, so the tables should be copied before
         // their relations.
         if (srcSimple.Parent != null)
-          destSimple.Parent = destSchema.Tables[((BaseTable) srcSimple.Parent).Name];
+          destSimple.Parent = destSchema.Tables[srcSimple.Parent.Name];
         if (srcSimple.Child != null)
-          destSimple.Child = destSchema.Tables[((BaseTable) srcSimple.Child).Name];
+          destSimple.Child = destSchema.Tables[srcSimple.Child.Name];
         destSimple.Cardinality = srcSimple.Cardinality;
         destSimple.EnforceConstraints = srcSimple.EnforceConstraints;
         destSimple.UpdateCascadeRule = srcSimple.UpdateCascadeRule;
         destSimple.DeleteCascadeRule = srcSimple.DeleteCascadeRule;
         destSimple.UpdateCascadeServer = srcSimple.UpdateCascadeServer;
         destSimple.Overridable = srcSimple.Overridable;
-        destSimple.Name = Schema.GetUniqueName((CollectionBase) destSchema.Relations, "Relation_", "Relation");
+        destSimple.Name = Schema.GetUniqueName(destSchema.Relations, "Relation_", "Relation");
         for (int index = 0; index < srcSimple.Joins.Count; ++index)
         {
           // A join is copied only when both ends and both of its fields exist in the destination;
           // others are skipped without notice.
           if (destSimple.Parent != null && destSimple.Child != null && (srcSimple.Joins[index].ParentField != null && srcSimple.Joins[index].ChildField != null))
           {
-            TableField parentField = destSimple.Parent.Fields[((Field) srcSimple.Joins[index].ParentField).Name];
-            TableField childField = destSimple.Child.Fields[((Field) srcSimple.Joins[index].ChildField).Name];
+            TableField parentField = destSimple.Parent.Fields[srcSimple.Joins[index].ParentField.Name];
+            TableField childField = destSimple.Child.Fields[srcSimple.Joins[index].ChildField.Name];
             if (parentField != null && childField != null)
             {
               JoinCondition joinCondition = new JoinCondition(destSimple.Joins);
@@ -495,10 +495,10 @@ namespace C1.Data.Express.InternalImpl
             }
           }
         }
-        return (Relation) destSimple;
+        return destSimple;
       }
       if (!(r is CompositeRelation))
-        return (Relation) null;
+        return null;
       CompositeRelation srcComposite = r as CompositeRelation;
       CompositeRelation destComposite = new CompositeRelation(destSchema);
       // Parent and child table references are kept as they are, not looked up in the destination
@@ -509,19 +509,19 @@ namespace C1.Data.Express.InternalImpl
         destComposite.ParentTableView = srcComposite.ParentTableView;
       if (destComposite.Child is CompositeTable)
         destComposite.ChildTableView = srcComposite.ChildTableView;
-      destComposite.Name = Schema.GetUniqueName((CollectionBase) destSchema.Relations, "Relation_", "Relation");
+      destComposite.Name = Schema.GetUniqueName(destSchema.Relations, "Relation_", "Relation");
       // The inner simple relation is deep-copied, so it gets its own unique name in the
       // destination schema.
       if (srcComposite.SimpleRelation != null)
         destComposite.SimpleRelation = C1ExpressServices.CopyRelation(srcComposite.SimpleRelation, destSchema) as SimpleRelation;
-      return (Relation) destComposite;
+      return destComposite;
     }
 
     [EditorBrowsableAttribute(EditorBrowsableState.Advanced)]
     public static void CopyTableView(TableView tvSrc, TableView tvDest, Table refTable)
     {
       tvDest.Table = refTable;
-      ((BaseTable) tvDest).ReadOnly = ((BaseTable) tvSrc).ReadOnly;
+      tvDest.ReadOnly = tvSrc.ReadOnly;
       tvDest.Fields.Clear();
       for (int index = 0; index < tvSrc.Fields.Count; ++index)
         C1ExpressServices.CopyTableViewField(tvSrc.Fields[index], tvDest, refTable);
@@ -539,19 +539,19 @@ namespace C1.Data.Express.InternalImpl
       // Clones the field by writing it to XML and reading it back into the same runtime type, then
       // gives it its new view and table field.
       MemoryStream memoryStream = new MemoryStream();
-      XmlTextWriter textWriter = (XmlTextWriter) null;
+      XmlTextWriter textWriter = null;
       Serializer serializer = new Serializer();
-      serializer.Serialize((Stream) memoryStream, (object) src, (XmlSerializerNamespaces) null, out textWriter);
+      serializer.Serialize(memoryStream, src, (XmlSerializerNamespaces) null, out textWriter);
       Type type = src.GetType();
       memoryStream.Position = 0L;
-      object obj = serializer.Deserialize((Stream) memoryStream, type);
+      object obj = serializer.Deserialize(memoryStream, type);
       textWriter.Close();
       TableViewField tableViewField = obj as TableViewField;
       DesignTimeHelper.SetTableView(tableViewField, newParent);
       // The table field is found by name in refTable; if there is no such name the copy has no
       // table field.
       if (src.TableField != null)
-        tableViewField.TableField = refTable.Fields[((Field) src.TableField).Name];
+        tableViewField.TableField = refTable.Fields[src.TableField.Name];
       return tableViewField;
     }
 
@@ -564,7 +564,7 @@ namespace C1.Data.Express.InternalImpl
         if (c1ExpressTable != null && c1ExpressTable.TableView == tv)
           return c1ExpressTable;
       }
-      return (C1ExpressTable) null;
+      return null;
     }
 
     [EditorBrowsableAttribute(EditorBrowsableState.Advanced)]
@@ -593,7 +593,7 @@ namespace C1.Data.Express.InternalImpl
     public static void RemoveRelation(Relation r)
     {
       int index = -1;
-      Relation relation = (Relation) null;
+      Relation relation = null;
       // The inner simple relation is read before removal so it can be removed as well.
       if (r is CompositeRelation)
         relation = ((CompositeRelation) r).SimpleRelation;
@@ -621,8 +621,8 @@ namespace C1.Data.Express.InternalImpl
       {
         // A new view goes into the first data set definition and gets a unique name based on
         // TableViewName.
-        tableView = new TableView((Diagram) t.OwnerSchema.DataSetDefs[0], (Table) null);
-        ((BaseTable) tableView).Name = Schema.GetUniqueName((CollectionBase) ((Diagram) t.OwnerSchema.DataSetDefs[0]).TableViews, t.TableViewName + "_", t.TableViewName);
+        tableView = new TableView(t.OwnerSchema.DataSetDefs[0], (Table) null);
+        tableView.Name = Schema.GetUniqueName(t.OwnerSchema.DataSetDefs[0].TableViews, t.TableViewName + "_", t.TableViewName);
       }
       // With no table the view is only created, not attached.
       if (table == null)
