@@ -30,10 +30,10 @@ namespace C1.Util.Localization
 			{
 				if(key != null)
 				{
-					String localizedValue = Localizer.fe(key);
+					String localizedValue = Localizer.GetDescription(key);
 					if(localizedValue != null)
 						base.DescriptionValue = localizedValue;
-					// The key is cleared after the first lookup, so Localizer.fe runs at most
+					// The key is cleared after the first lookup, so Localizer.GetDescription runs at most
 					// once; a null result keeps the text set in the constructor.
 					key = null;
 				}
@@ -56,9 +56,9 @@ namespace C1.Util.Localization
 			{
 				return localizedName;
 			}
-			// The result is cached in localizedName. A null from Localizer.ff falls back to the
+			// The result is cached in localizedName. A null from Localizer.GetCategory falls back to the
 			// unlocalized name.
-			localizedName = Localizer.ff(value);
+			localizedName = Localizer.GetCategory(value);
 			if (localizedName == null)
 			{
 				localizedName = value;

@@ -76,7 +76,7 @@ namespace C1.Util.Localization
 		/// Returns the translated description stored under key ("TypeName.MemberName"), or null
 		/// when there is none; LocalizedDescriptionAttribute then keeps its English text.
 		/// </summary>
-		internal static string fe(string key)
+		internal static string GetDescription(string key)
 		{
 			return GetTables().Descriptions[key] as string;
 		}
@@ -85,7 +85,7 @@ namespace C1.Util.Localization
 		/// Returns the translated name of a property category, or null when there is none;
 		/// LocalizedCategoryAttribute then keeps the English name.
 		/// </summary>
-		internal static string ff(string name)
+		internal static string GetCategory(string name)
 		{
 			return GetTables().Categories[name] as string;
 		}
