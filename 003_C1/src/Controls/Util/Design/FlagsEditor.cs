@@ -39,16 +39,16 @@ namespace Controls.Util.Design
 		/// <summary>
 		/// Treats null and DBNull as no flags set, so an unset parent reads as zero.
 		/// </summary>
-		private long ToInt64(object c)
+		private long ToInt64(object value)
 		{
-			if (((c == null) || (c is DBNull)))
+			if (((value == null) || (value is DBNull)))
 			{
 				return 0;
 			}
-			return Convert.ToInt64(c, CultureInfo.InvariantCulture);
+			return Convert.ToInt64(value, CultureInfo.InvariantCulture);
 		}
 
-		internal EnumFlagDescriptor(object host, PropertyDescriptor pd, string name, object value, object defaultValue, Attribute[] attributes, EnumPropertyGroup fepc)
+		internal EnumFlagDescriptor(object host, PropertyDescriptor pd, string name, object value, object defaultValue, Attribute[] attributes, EnumPropertyGroup group)
 			: base(name, attributes)
 		{
 			owner = host;
@@ -56,7 +56,7 @@ namespace Controls.Util.Design
 			ValueName = name;
 			Value = value;
 			flagValue = Convert.ToInt64(((IConvertible)value), CultureInfo.InvariantCulture);
-			group = fepc;
+			this.group = group;
 			if ((defaultValue != null))
 			{
 				defaultFlags = Convert.ToInt64(((IConvertible)defaultValue), CultureInfo.InvariantCulture);
@@ -112,13 +112,13 @@ namespace Controls.Util.Design
 		{
 			get
 			{
-				TypeConverter eh = TypeDescriptor.GetConverter(owner.GetType());
-				if ((eh != null) && (eh.GetPropertiesSupported(null) == true))
+				TypeConverter converter = TypeDescriptor.GetConverter(owner.GetType());
+				if ((converter != null) && (converter.GetPropertiesSupported(null) == true))
 				{
-					PropertyDescriptorCollection ef = eh.GetProperties(null, ((object)owner), new Attribute[] { BrowsableAttribute.Yes });
-					PropertyDescriptor eg = ef.Find(parentProperty.Name, false);
-					if( eg != null )
-						return eg.IsReadOnly;
+					PropertyDescriptorCollection properties = converter.GetProperties(null, ((object)owner), new Attribute[] { BrowsableAttribute.Yes });
+					PropertyDescriptor property = properties.Find(parentProperty.Name, false);
+					if( property != null )
+						return property.IsReadOnly;
 
 				}
 				return parentProperty.IsReadOnly;
@@ -140,52 +140,52 @@ namespace Controls.Util.Design
 		/// </summary>
 		private bool DiffersFromDefault()
 		{
-			long c = ToInt64(parentProperty.GetValue(owner));
+			long flags = ToInt64(parentProperty.GetValue(owner));
 			if ((flagValue == 0))
 			{
-				return (((c != 0) && (defaultFlags == 0))
-							|| ((c == 0) && (defaultFlags != 0)));
+				return (((flags != 0) && (defaultFlags == 0))
+							|| ((flags == 0) && (defaultFlags != 0)));
 			}
 			// A multi-bit member counts as set only when all its bits are set; partial overlap
 			// matches neither branch and reports no difference.
-			return (((((c & flagValue) == 0) && ((defaultFlags & flagValue) == flagValue))
-						|| (((c & flagValue) == flagValue) && ((defaultFlags & flagValue) == 0))));
+			return (((((flags & flagValue) == 0) && ((defaultFlags & flagValue) == flagValue))
+						|| (((flags & flagValue) == flagValue) && ((defaultFlags & flagValue) == 0))));
 		}
 
 		public override bool CanResetValue(object component)
 		{
-			bool ea = parentProperty.CanResetValue(owner);
-			if ((ea && hasDefault))
+			bool canReset = parentProperty.CanResetValue(owner);
+			if ((canReset && hasDefault))
 			{
 				return DiffersFromDefault();
 			}
-			return ea;
+			return canReset;
 		}
 
 		public override object GetValue(object component)
 		{
-			long ea = ToInt64(parentProperty.GetValue(owner));
+			long flags = ToInt64(parentProperty.GetValue(owner));
 			if ((flagValue != 0))
 			{
 				// All bits must be present, so a combined member such as 3 reads false when only
 				// bit 1 is set.
-				return Convert.ToBoolean(((ea & flagValue) == flagValue));
+				return Convert.ToBoolean(((flags & flagValue) == flagValue));
 			}
 			// The zero member reads true only when no flag at all is set.
-			return Convert.ToBoolean((ea == 0));
+			return Convert.ToBoolean((flags == 0));
 		}
 
 		/// <summary>
 		/// IsUpdating is cleared around the write and set afterwards, with PreviousValue holding
 		/// the old value, so the group's comparer can skip the change this write echoes back.
 		/// </summary>
-		private void ApplyValue(long c, object d)
+		private void ApplyValue(long flags, object previousValue)
 		{
 			group.IsUpdating = false;
 			// The long is parsed back through its invariant string form because the parent setter
 			// needs the real enum type.
-			parentProperty.SetValue(owner, Enum.Parse(parentProperty.PropertyType, c.ToString(CultureInfo.InvariantCulture)));
-			group.PreviousValue = d;
+			parentProperty.SetValue(owner, Enum.Parse(parentProperty.PropertyType, flags.ToString(CultureInfo.InvariantCulture)));
+			group.PreviousValue = previousValue;
 			group.IsUpdating = true;
 		}
 
@@ -198,23 +198,23 @@ namespace Controls.Util.Design
 		{
 			if (hasDefault)
 			{
-				object d = parentProperty.GetValue(owner);
+				object previousValue = parentProperty.GetValue(owner);
 				if ((flagValue == 0))
 				{
 					// Resetting the zero member restores the whole default value.
-					ApplyValue(defaultFlags, d);
+					ApplyValue(defaultFlags, previousValue);
 					return;
 				}
-				long c = ToInt64(d);
-				if (((c & flagValue) == 0))
+				long flags = ToInt64(previousValue);
+				if (((flags & flagValue) == 0))
 				{
-					c = (c | flagValue);
+					flags = (flags | flagValue);
 				}
 				else
 				{
-					c = (c & ~flagValue);
+					flags = (flags & ~flagValue);
 				}
-				ApplyValue(c, d);
+				ApplyValue(flags, previousValue);
 
 				return;
 			}
@@ -228,43 +228,43 @@ namespace Controls.Util.Design
 			if( !( value is bool || value is Nullable< bool > ) )
 				value = Convert.ToBoolean( value );
 
-			object d = parentProperty.GetValue(owner);
-			long c = ToInt64(d);
-			long e = c;
+			object previousValue = parentProperty.GetValue(owner);
+			long previousFlags = ToInt64(previousValue);
+			long flags = previousFlags;
 			if ((flagValue != 0))
 			{
 				if ((bool)value)
 				{
-					e = (e | flagValue);
+					flags = (flags | flagValue);
 				}
 				else
 				{
-					e = (e & ~flagValue);
+					flags = (flags & ~flagValue);
 				}
 			}
 			else if ((bool)value)
 			{
-				e = 0;
+				flags = 0;
 			}
 			else if ((FallbackValue != null))
 			{
-				e = ToInt64(FallbackValue);
+				flags = ToInt64(FallbackValue);
 			}
 			// Skips the write when nothing changes, so no needless change notification is raised.
-			if ((e != c))
+			if ((flags != previousFlags))
 			{
-				ApplyValue(e, d);
+				ApplyValue(flags, previousValue);
 			}
 		}
 
 		public override bool ShouldSerializeValue(object component)
 		{
-			bool c = parentProperty.ShouldSerializeValue(owner);
-			if ((c && hasDefault))
+			bool shouldSerialize = parentProperty.ShouldSerializeValue(owner);
+			if ((shouldSerialize && hasDefault))
 			{
 				return DiffersFromDefault();
 			}
-			return c;
+			return shouldSerialize;
 		}
 	}
 
@@ -446,27 +446,27 @@ namespace Controls.Util.Design
 		/// </summary>
 		bool IValueComparer.Compare(object newVal, object oldVal)
 		{
-			bool cir = true;
+			bool changed = true;
 			if ((((oldVal == newVal)
 						|| (IsUpdating
 						&& oldVal.Equals(PreviousValue)))))
 			{
-				cir = false;
+				changed = false;
 			}
 			IsUpdating = false;
 
-			return cir;
+			return changed;
 		}
 
-		private DesignAlignEnum GetTreatment(int c)
+		private DesignAlignEnum GetTreatment(int row)
 		{
 			// A fifth column is optional; a missing or null cell means Default.
 			if ((4 >= ValueTable.GetLength(1))
-						|| ValueTable[c, 4] == null)
+						|| ValueTable[row, 4] == null)
 			{
 				return DesignAlignEnum.Default;
 			}
-			return (DesignAlignEnum)ValueTable[c, 4];
+			return (DesignAlignEnum)ValueTable[row, 4];
 		}
 	}
 }
