@@ -451,7 +451,7 @@ namespace C1.Data.Design
             if(SettingsGrid.SelectedObject != null)
                 thisConnStr = BdpServices.GetConnStrProperty(SettingsGrid.SelectedObject, "ConnectionString");
             // A change to the Name property is mirrored in the node text.
-            if(SettingsGrid.SelectedObject != null && ((System.ComponentModel.PropertyDescriptor)e.ChangedItem.PropertyDescriptor).Name == "Name")
+            if(SettingsGrid.SelectedObject != null && e.ChangedItem.PropertyDescriptor.Name == "Name")
                 treeConnections.SelectedNode.Text = BdpServices.GetConnStrProperty(SettingsGrid.SelectedObject, "Name");
         }
 

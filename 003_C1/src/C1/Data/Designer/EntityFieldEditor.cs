@@ -90,7 +90,7 @@ namespace C1.Data.Designer
 						else if( _editObject is TableViewField )
 						{
 							TableViewField fld = (TableViewField)_editObject;
-							_editObject = ((TableViewField)fld).TableView;
+							_editObject = fld.TableView;
 						}
 						
 						

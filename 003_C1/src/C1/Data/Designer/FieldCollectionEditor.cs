@@ -66,7 +66,7 @@ namespace C1.Data.Designer
 			TableField tf = null;
 			if (tfc.Table is DbTable)
 			{
-				tf = new DbTableField((Table)null);
+				tf = new DbTableField(null);
 				tf.Type = typeof(string);
 				tf.Name = Schema.GetUniqueName(tfc, Consts.TableFieldTypeName + "_", 
 					Consts.TableFieldTypeName);
@@ -74,7 +74,7 @@ namespace C1.Data.Designer
 			}			
 			if (tfc.Table is CompositeTable)
 			{
-				tf = new CompositeTableField((CompositeTable)null);
+				tf = new CompositeTableField(null);
 				tf.Type = typeof(string);
 				tf.Name = Schema.GetUniqueName(tfc, Consts.CompositeTableFieldTypeName + "_", 
 					Consts.CompositeTableFieldTypeName);

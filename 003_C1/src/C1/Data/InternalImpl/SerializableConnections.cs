@@ -45,7 +45,7 @@ namespace C1.Data.InternalImpl
 
 			MemoryStream stream = new MemoryStream();
 			Serializer serializer = new Serializer();
-			serializer.Serialize(stream, this, (XmlSerializerNamespaces)null);
+			serializer.Serialize(stream, this, null);
 			// GetBuffer returns the whole internal buffer, which can be longer than the written
 			// XML. The unused tail is zero bytes, so the trailing '\0' characters are trimmed
 			// below.

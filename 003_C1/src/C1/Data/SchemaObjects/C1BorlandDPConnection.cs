@@ -165,7 +165,7 @@ namespace C1.Data.SchemaObjects
 			object dt = null;
 			// Same fallback as the Oracle connection. An undefined native value uses the DbType of
 			// the standard type, and DbType.Object leaves the parameter untouched.
-			if (Enum.IsDefined(BdpServices.BdpTypeType, (int)nativeDBType))
+			if (Enum.IsDefined(BdpServices.BdpTypeType, nativeDBType))
 				dt = Enum.ToObject(BdpServices.BdpTypeType, nativeDBType);
 			if (dt == null)
 			{

@@ -144,7 +144,7 @@ namespace C1.Data.SchemaObjects {
 			}
 			catch
 			{
-				return (int)-1;
+				return -1;
 			}
 		}
 

@@ -240,7 +240,7 @@ namespace C1.Data.SchemaObjects
 		/// <param name="index">The index in array at which copying begins.</param>
 		public void CopyTo(Connection[] array, int index) 
 		{
-			((ICollection)this.List).CopyTo(array, index);
+			this.List.CopyTo(array, index);
 		}
 		#endregion
 

@@ -457,7 +457,7 @@ namespace C1.Data.SchemaObjects
 								bool found = false;
 								for (int i = 0; !found && i < sr.Joins.Count; i++)
 								{
-									JoinCondition jc = sr.Joins[i] as JoinCondition;
+									JoinCondition jc = sr.Joins[i];
 									TableField joinField = isParentTable ? jc.ParentField : jc.ChildField;
 									if (joinField != null && tf.Name == joinField.Name)
 									{

@@ -156,7 +156,7 @@ namespace C1.Data.SchemaObjects
 		/// <param name="index">The specified index.</param>
 		public void CopyTo(DataSetDef[] array, int index)
 		{
-			((ICollection)List).CopyTo(array, index);
+			List.CopyTo(array, index);
 		}
 
 		/// <summary>
@@ -353,7 +353,7 @@ namespace C1.Data.SchemaObjects
 		/// <param name="index">The specified index.</param>
 		public void CopyTo(Table[] array, int index)
 		{
-			((ICollection)List).CopyTo(array, index);
+			List.CopyTo(array, index);
 		}
 
 		/// <summary>
@@ -554,7 +554,7 @@ namespace C1.Data.SchemaObjects
 		/// <param name="index">The specified index.</param>
 		public void CopyTo(Relation[] array, int index)
 		{
-			((ICollection)List).CopyTo(array, index);
+			List.CopyTo(array, index);
 		}
 
 		/// <summary>

@@ -122,7 +122,7 @@ namespace C1.Data.SchemaObjects
 		/// </summary>
 		public void CopyTo(TableField[] array, int index)
 		{
-			((ICollection)List).CopyTo(array, index);
+			List.CopyTo(array, index);
 		}
 
 		/// <summary>

@@ -130,7 +130,7 @@ namespace C1.Data.SchemaObjects
 		/// <param name="index">Index in array.</param>
 		public void CopyTo( TableView[] array, int index )
 		{
-			((System.Collections.ICollection)List).CopyTo( array, index );
+			List.CopyTo( array, index );
 		}
 
 		/// <summary>

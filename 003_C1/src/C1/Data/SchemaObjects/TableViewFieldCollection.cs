@@ -96,7 +96,7 @@ namespace C1.Data.SchemaObjects
 		/// </summary>
 		public void CopyTo(TableViewField[] array, int index)
 		{
-			((ICollection)List).CopyTo(array, index);
+			List.CopyTo(array, index);
 		}
 
 		/// <summary>

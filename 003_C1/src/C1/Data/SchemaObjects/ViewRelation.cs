@@ -84,7 +84,7 @@ namespace C1.Data.SchemaObjects
 			// Relations that are not SimpleRelation have no field joins here, so an empty
 			// collection with no owner relation is returned.
 			if (simpleRelation == null)
-				return new JoinConditionCollection((Relation)null);
+				return new JoinConditionCollection(null);
 			if (_parent.Table == simpleRelation.Parent)
 				return simpleRelation.Joins;
 			// inverted

@@ -114,7 +114,7 @@ namespace C1.Data.SchemaObjects
 		/// <param name="index">Index in array.</param>
 		public void CopyTo( ViewRelation[] array, int index )
 		{
-			((System.Collections.ICollection)List).CopyTo( array, index );
+			List.CopyTo( array, index );
 		}
 
 		/// <summary>

@@ -115,7 +115,7 @@ namespace Controls.Util.Design
 				TypeConverter converter = TypeDescriptor.GetConverter(owner.GetType());
 				if ((converter != null) && (converter.GetPropertiesSupported(null) == true))
 				{
-					PropertyDescriptorCollection properties = converter.GetProperties(null, ((object)owner), new Attribute[] { BrowsableAttribute.Yes });
+					PropertyDescriptorCollection properties = converter.GetProperties(null, owner, new Attribute[] { BrowsableAttribute.Yes });
 					PropertyDescriptor property = properties.Find(parentProperty.Name, false);
 					if( property != null )
 						return property.IsReadOnly;
@@ -402,7 +402,7 @@ namespace Controls.Util.Design
 			string[] names = new string[((uint)(sortArraySize))];
 			for (int i = 0; (i < sortArraySize); i++)
 			{
-				names[i] = ((PropertyDescriptor)sortArray[i]).Name;
+				names[i] = sortArray[i].Name;
 			}
 			// Diminishing-interval swap pass: bracketed entries first, then by table order;
 			// Sort(names) then applies that name order.

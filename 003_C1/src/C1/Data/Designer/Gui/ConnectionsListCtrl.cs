@@ -389,7 +389,7 @@ namespace C1.Data.Designer.Gui
                 // Names are compared case-insensitively with the invariant culture, so "Conn" and
                 // "CONN" count as duplicates; the node's own connection is skipped so confirming
                 // an unchanged name is not rejected.
-                if(string.Compare(e.Label, MainForm.ActiveSchema.Connections[i].Name, true, CultureInfo.InvariantCulture) == 0 && (object)MainForm.ActiveSchema.Connections[i] != e.Node.Tag)
+                if(string.Compare(e.Label, MainForm.ActiveSchema.Connections[i].Name, true, CultureInfo.InvariantCulture) == 0 && MainForm.ActiveSchema.Connections[i] != e.Node.Tag)
                 {
                     MessageBox.Show(
                         string.Format(CultureInfo.CurrentUICulture, Consts.RenameFailedMessage, Consts.GetObjectTypeName(e.Node.Tag), e.Node.Tag),

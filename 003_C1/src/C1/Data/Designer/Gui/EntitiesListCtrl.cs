@@ -319,7 +319,7 @@ namespace C1.Data.Designer.Gui
 				MainForm.ActiveSchema.Tables.SwapItems(pos1, pos2);
 				MainForm.SchemaController.RefreshAllTables();
 
-				TreeNode	treeNode	= ComCtrlServices.FindTreeNodeByTag(treeEntities, (object)table1);
+				TreeNode	treeNode	= ComCtrlServices.FindTreeNodeByTag(treeEntities, table1);
 				if(treeNode != null)
 					treeEntities.SelectedNode = treeNode;
 			}
@@ -343,7 +343,7 @@ namespace C1.Data.Designer.Gui
 				MainForm.ActiveSchema.Tables.SwapItems(pos1, pos2);
 				MainForm.SchemaController.RefreshAllTables();
 
-				TreeNode	treeNode	= ComCtrlServices.FindTreeNodeByTag(treeEntities, (object)table1);
+				TreeNode	treeNode	= ComCtrlServices.FindTreeNodeByTag(treeEntities, table1);
 				if(treeNode != null)
 					treeEntities.SelectedNode = treeNode;
 			}

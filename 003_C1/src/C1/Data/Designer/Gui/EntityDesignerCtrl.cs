@@ -232,7 +232,7 @@ namespace C1.Data.Designer.Gui
 			{
 				// Setting the object again makes the description panel show the new description,
 				// but only when it is showing this table.
-				if(MainForm.Current.ObjectDescriptionPanel.InspectedObject == (object)table)
+				if(MainForm.Current.ObjectDescriptionPanel.InspectedObject == table)
 				{
 					MainForm.Current.ObjectDescriptionPanel.InspectedObject = table;
 				}

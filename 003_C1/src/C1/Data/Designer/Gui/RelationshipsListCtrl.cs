@@ -250,7 +250,7 @@ namespace C1.Data.Designer.Gui
 
 			if (node!=null)
 			{
-				obj = (object)node.Tag;
+				obj = node.Tag;
 			}
 
 			// With no selection the description panel is given null and clears.
