@@ -75,8 +75,7 @@ namespace C1.Data.Designer
 						clbEntityName.ItemType			  = Consts.ErrorCode32;
 						clbEntityName.SelectedObject	  = value;
 						_service.DropDownControl( clbEntityName );
-						object obj = clbEntityName.SelectedObject;
-						return obj;
+						return clbEntityName.SelectedObject;
 					}
 
 					return value;

@@ -50,8 +50,7 @@ namespace Controls.Util.Design
 		internal static IValueComparer NewUpdateValidator( IComparerProvider instance,
 			string propertyName )
 		{
-			IComparerProvider ic = instance;
-			PropertyDescriptorCollection pdc = TypeDescriptor.GetProperties( ic,
+			PropertyDescriptorCollection pdc = TypeDescriptor.GetProperties( instance,
 				new Attribute[] { new FlagsAttribute() }, false );
 
 			PropertyDescriptor pd = pdc.Find( propertyName, false );

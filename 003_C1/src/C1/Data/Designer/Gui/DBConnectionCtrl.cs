@@ -489,8 +489,7 @@ namespace C1.Data.Designer.Gui
 				{
 					// This covers the OleDb name and any unmatched text, including an empty
 					// selection.
-					ConnectionTypeEnum conn = ConnectionTypeEnum.OleDb;
-					return conn;										
+					return ConnectionTypeEnum.OleDb;										
 				}
 			}
 		}

@@ -658,8 +658,7 @@ namespace C1.Data.Designer.Gui
 			DiagramEntityCtrl box = FindBox(entity);
 			if (box != null)
 			{
-				Rectangle bounds = GetBoxBounds(entity);
-				box.Location = bounds.Location;
+				box.Location = GetBoxBounds(entity).Location;
 			}
 			if (oldRegion != null)
 				diagramPanel.Invalidate(oldRegion);

@@ -206,10 +206,7 @@ namespace C1.Util.Xml.Serialization
 			{
 				// With a member, the element is named after the runtime type, and the member's own
 				// attributes decide visibility, default-value skipping and type naming.
-				Type type = o.GetType();
-				object[] ca = mi.GetCustomAttributes(true);
-				
-				Serialize(writer, o, type.Name, ca, null, namespaces);
+				Serialize(writer, o, o.GetType().Name, mi.GetCustomAttributes(true), null, namespaces);
 				return; 
 			}
 			else
