@@ -719,7 +719,7 @@ namespace C1.Util.Xml.Serialization
 
 								// The "type" attribute may name a subclass of the declared field
 								// type; it is accepted only when assignable.
-								Type _type = T_DeserializeType(reader, fi.FieldType, mte);
+								Type _type = DeserializeType(reader, fi.FieldType, mte);
 								// return type may be different from field type!
 
 								Type _eType = null;
@@ -749,7 +749,7 @@ namespace C1.Util.Xml.Serialization
 									== TypeSerialization.Custom)
 									mte = o as IMemberTypeEncoder;
 
-							Type _type = T_DeserializeType(reader, pi.PropertyType, mte);
+							Type _type = DeserializeType(reader, pi.PropertyType, mte);
 							// return type may be different from field type!
 
 							Type _eType = null;
@@ -886,7 +886,7 @@ namespace C1.Util.Xml.Serialization
 		/// <summary>
 		/// Returns elementType if type contains it, else returns type, and moves to elementType
 		/// </summary>
-		private Type T_DeserializeType(XmlTextReader r,
+		private Type DeserializeType(XmlTextReader r,
 			Type elementType, IMemberTypeEncoder mte)
 		{
 			Type type = null;
@@ -946,7 +946,7 @@ namespace C1.Util.Xml.Serialization
 					case XmlNodeType.Element:
 						// Each child element is one item, and its type is resolved per item, so
 						// lists may mix subclasses.
-						Type type = T_DeserializeType(r, elementType, mte);
+						Type type = DeserializeType(r, elementType, mte);
 
 						c.Add(Deserialize(r, null, type, null));
 						break;
