@@ -100,7 +100,7 @@ namespace C1.Data.Designer.Gui
 			this._menuItemEdit.DefaultItem = true;
 			this._menuItemEdit.Index = 0;
 			this._menuItemEdit.Text = "Edit";
-			this._menuItemEdit.Click += new System.EventHandler(this.menuItemEdit_Click2);
+			this._menuItemEdit.Click += new System.EventHandler(this.menuItemEdit_Click);
 			// 
 			// _menuItemSep3
 			// 
@@ -119,21 +119,21 @@ namespace C1.Data.Designer.Gui
 			this._menuItemCopy2.Index = 3;
 			this._menuItemCopy2.Shortcut = System.Windows.Forms.Shortcut.CtrlC;
 			this._menuItemCopy2.Text = "Cop&y";
-			this._menuItemCopy2.Click += new System.EventHandler(this.menuItemCopy_Click2);
+			this._menuItemCopy2.Click += new System.EventHandler(this.menuItemCopy2_Click);
 			// 
 			// _menuItemPaste2
 			// 
 			this._menuItemPaste2.Index = 4;
 			this._menuItemPaste2.Shortcut = System.Windows.Forms.Shortcut.CtrlV;
 			this._menuItemPaste2.Text = "&Paste";
-			this._menuItemPaste2.Click += new System.EventHandler(this.menuItemPaste_Click2);
+			this._menuItemPaste2.Click += new System.EventHandler(this.menuItemPaste2_Click);
 			// 
 			// _menuItemDelete2
 			// 
 			this._menuItemDelete2.Index = 5;
 			this._menuItemDelete2.Shortcut = System.Windows.Forms.Shortcut.Del;
 			this._menuItemDelete2.Text = "&Delete";
-			this._menuItemDelete2.Click += new System.EventHandler(this.menuItemDelete_Click1);
+			this._menuItemDelete2.Click += new System.EventHandler(this.menuItemDelete2_Click);
 			// 
 			// _menuItemPaste1
 			// 
@@ -206,7 +206,7 @@ namespace C1.Data.Designer.Gui
 			this.TitleLabel.MouseUp += new System.Windows.Forms.MouseEventHandler(this.labelTitle_MouseUp);
 			this.TitleLabel.DoubleClick += new System.EventHandler(this.DiagramEntityCtrl_DoubleClick);
 			this.TitleLabel.MouseMove += new System.Windows.Forms.MouseEventHandler(this.labelTitle_MouseMove);
-			this.TitleLabel.MouseDown += new System.Windows.Forms.MouseEventHandler(this.DiagramEntityCtrl_Down);
+			this.TitleLabel.MouseDown += new System.Windows.Forms.MouseEventHandler(this.labelTitle_MouseDown);
 			// 
 			// panel1
 			// 
@@ -396,7 +396,7 @@ namespace C1.Data.Designer.Gui
 			}
 		}
 
-		private void DiagramEntityCtrl_Down(object sender, System.Windows.Forms.MouseEventArgs e)
+		private void labelTitle_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
 			// While a relationship is being drawn, a press on the title marks this entity as the
 			// start and does not begin a move.
@@ -510,7 +510,7 @@ namespace C1.Data.Designer.Gui
 			this._resizing = false;
 		}
 
-		private void menuItemDelete_Click1(object sender, System.EventArgs e)
+		private void menuItemDelete2_Click(object sender, System.EventArgs e)
 		{
 			this._diagramDesignerCtrl.Delete();
 		}
@@ -1084,7 +1084,7 @@ namespace C1.Data.Designer.Gui
 			this._diagramDesignerCtrl.Copy();
 		}
 
-		private void menuItemCopy_Click2(object sender, System.EventArgs e)
+		private void menuItemCopy2_Click(object sender, System.EventArgs e)
 		{
 			this._diagramDesignerCtrl.Copy();
 		}
@@ -1094,7 +1094,7 @@ namespace C1.Data.Designer.Gui
 			this._diagramDesignerCtrl.Paste();
 		}
 
-		private void menuItemPaste_Click2(object sender, System.EventArgs e)
+		private void menuItemPaste2_Click(object sender, System.EventArgs e)
 		{
 			this._diagramDesignerCtrl.Paste();
 		}
@@ -1109,7 +1109,7 @@ namespace C1.Data.Designer.Gui
 			this._diagramDesignerCtrl.Delete();
 		}
 
-		private void menuItemEdit_Click2(object sender, System.EventArgs e)
+		private void menuItemEdit_Click(object sender, System.EventArgs e)
 		{
 			MainForm.SchemaController.OpenDesigner(this._entity);
 		}
