@@ -826,7 +826,7 @@ namespace C1.Win.C1Spell
 		}
 
 		// Dispose
-		public void Close2()
+		public void Close()
 		{
 			CloseStreamWriter();
 			CloseBinaryWriter();

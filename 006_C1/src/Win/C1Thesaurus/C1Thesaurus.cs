@@ -23,12 +23,12 @@ namespace C1.Win.C1Thesaurus
 		/// Holds the component so that the About verb can pass it to the about box.
 		/// </summary>
 		private System.Reflection.Assembly m_assem;
-		private System.ComponentModel.Component m_c;
+		private System.ComponentModel.Component m_component;
 		
 		//Verb to show version info
 		private void OnEditVersion(object sender, EventArgs e) 
 		{
-			ProviderInfo.ShowAboutBox(m_c);
+			ProviderInfo.ShowAboutBox(m_component);
 		}
 
 		
@@ -39,7 +39,7 @@ namespace C1.Win.C1Thesaurus
 		public override void Initialize(IComponent component) 
 		{
 			base.Initialize (component);				
-			m_c = this.Component as System.ComponentModel.Component;	
+			m_component = this.Component as System.ComponentModel.Component;	
 			m_assem = System.Reflection.Assembly.GetAssembly(component.GetType());							
 			// Adds an About entry to the component's design-time verb menu.
 			Verbs.Add(new DesignerVerb(Localizer.GetString("About VelteNor C1Thesaurus..."), new EventHandler(OnEditVersion)));
@@ -802,7 +802,7 @@ namespace C1.Win.C1Thesaurus
 				{
 					// The open thesaurus file is closed only on explicit disposal, not when
 					// finalizing.
-					m_Thes.Close2();
+					m_Thes.Close();
 					m_Thes = null;
 				}
 			}

@@ -75,7 +75,7 @@ namespace C1.Win.C1Thesaurus
 		/// </summary>
 		public FileStatus Open()
 		{
-			Close2();
+			Close();
 			entries = null;
 
 			FileStatus status = OpenForReading(true);
@@ -93,7 +93,7 @@ namespace C1.Win.C1Thesaurus
 			ErrorTypeEnum error = ReadIndex();
 			if(error != ErrorTypeEnum.NoErrors)
 			{
-				Close2();
+				Close();
 				entries = null;
 				RaiseThesError(error, "Not a thesaurus file: " + FilePath);
 				return FileStatus.CannotOpenFile;
