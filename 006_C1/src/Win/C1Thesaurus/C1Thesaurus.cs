@@ -197,10 +197,9 @@ namespace C1.Win.C1Thesaurus
 			}
 			set 
 			{
-				string v = value;
 				// A null value throws NullReferenceException here, unlike OptionBtnCaption, which
 				// accepts null.
-				m_MainThesFile = v.Trim();	
+				m_MainThesFile = value.Trim();	
 			}
 		}
 
