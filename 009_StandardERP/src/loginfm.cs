@@ -114,7 +114,6 @@ namespace StandardERP
                 catch (Exception ex)
                 {
                     ProjectData.SetProjectError(ex);
-                    var ex2 = ex;
                     if (System.IO.File.Exists(Application.StartupPath + @"\ZABEEL.txt"))
                         datapathCOMPANY = "packet size=4096;user id=sys;password=DB_PASSWORD_PLACEHOLDER;data source=" + serverName + ";persist security info=False;initial catalog= STANDARDERPCM;Connect Timeout=100";
                     else
@@ -143,7 +142,6 @@ namespace StandardERP
                     catch (Exception ex)
                     {
                         ProjectData.SetProjectError(ex);
-                        var ex3 = ex;
                         XXVAL = "100000";
                         ProjectData.ClearProjectError();
                     }
@@ -191,8 +189,7 @@ namespace StandardERP
                 catch (Exception ex)
                 {
                     ProjectData.SetProjectError(ex);
-                    var ex1 = ex;
-                    MessageBox.Show(ex1.ToString());
+                    MessageBox.Show(ex.ToString());
                     ProjectData.ClearProjectError();
                 }
                 SqlDataAdapter da = new SqlDataAdapter(selqry, conn);
@@ -202,8 +199,7 @@ namespace StandardERP
             catch (Exception ex)
             {
                 ProjectData.SetProjectError(ex);
-                var ex2 = ex;
-                MessageBox.Show(ex2.ToString(),mainform.STANDARDERPMessage, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show(ex.ToString(),mainform.STANDARDERPMessage, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 DS = new DataSet();
                 DS.Tables.Add("REPSET");
                 ProjectData.ClearProjectError();
