@@ -1255,9 +1255,9 @@ namespace C1.C1Flash
                 return null;
             }
 
-            // The field is passed, not ImageIndex, so the getter's fallback to 0 is not applied
-            // here.
-            return this.GenerateButtonFrame(this._imageIndex, ButtonType.First,
+            // ImageIndex is passed, so an index at the custom set falls back to 0 while the
+            // custom images are incomplete.
+            return this.GenerateButtonFrame(this.ImageIndex, ButtonType.First,
                                      new Rectangle(this.FirstButton.Location, this.FirstButton.Size));
         }
 
@@ -1274,7 +1274,7 @@ namespace C1.C1Flash
                 return null;
             }
 
-            return this.GenerateButtonFrame(this._imageIndex, ButtonType.Back,
+            return this.GenerateButtonFrame(this.ImageIndex, ButtonType.Back,
                                      new Rectangle(this.PrevButton.Location, this.PrevButton.Size));
         }
 
@@ -1291,7 +1291,7 @@ namespace C1.C1Flash
                 return null;
             }
 
-            return this.GenerateButtonFrame(this._imageIndex, ButtonType.Next,
+            return this.GenerateButtonFrame(this.ImageIndex, ButtonType.Next,
                                      new Rectangle(this.NextButton.Location, this.NextButton.Size));
         }
 
@@ -1308,7 +1308,7 @@ namespace C1.C1Flash
                 return null;
             }
 
-            return this.GenerateButtonFrame(this._imageIndex, ButtonType.Last,
+            return this.GenerateButtonFrame(this.ImageIndex, ButtonType.Last,
                                      new Rectangle(this.LastButton.Location, this.LastButton.Size));
         }
 

@@ -113,5 +113,15 @@ namespace C1.C1Flash.Tests
                 return BitConverter.ToString(pixels, 1, 3).Replace("-", "");
             }));
         }
+
+        // The custom style with a custom image missing draws the buttons, as style 0 does.
+        [Fact]
+        public void CustomStyleWithoutAllItsImagesDrawsTheButtons()
+        {
+            C1FlashSlide slide = ThreePages();
+            slide.CustomButtonImages[0] = new Bitmap(30, 20);
+            slide.ImageIndex = 4;
+            Assert.Equal(Swf.Render(ThreePages().RenderToStream).Codes(), Swf.Render(slide.RenderToStream).Codes());
+        }
     }
 }
