@@ -32,9 +32,8 @@ namespace C1.C1Flash
 
 		internal C1FlashMovie(bool internalUse)
 		{
-			// Every constructor resets the shared character id counter, so ids restart from zero
-			// for each new movie and any movie still being built shares that counter.
-			MovieWriter.nextCharacterId = 0;
+			// The character id counter is shared and not reset here, so a movie still being built
+			// keeps ids that no later movie hands out again.
 		}
 
 		internal C1FlashMovie(int width, int height, bool internalUse)
@@ -47,8 +46,6 @@ namespace C1.C1Flash
 			}
 			this.width = width;
 			this.height = height;
-
-			MovieWriter.nextCharacterId = 0;
 		}
 
 		/// <summary>
@@ -58,7 +55,6 @@ namespace C1.C1Flash
 		public C1FlashMovie()
 		{
 			C1.Win.ProviderInfo.Validate(typeof(C1FlashMovie), this);
-			MovieWriter.nextCharacterId = 0;
 		}
 
 		/// <summary>

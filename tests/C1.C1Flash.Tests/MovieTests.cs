@@ -359,6 +359,19 @@ namespace C1.C1Flash.Tests
             Assert.Equal(1, new Place(swf.Tags[1]).Depth);
         }
 
+        // A movie made while another is still being built leaves that movie's ids distinct.
+        [Fact]
+        public void ANewMovieLeavesTheIdsOfAMovieBeingBuiltDistinct()
+        {
+            var movie = new C1FlashMovie();
+            movie[0].AddObject(new FRectangle(new Rectangle(0, 0, 100, 100)));
+            new C1FlashMovie();
+            movie[0].AddObject(new FOval(new Rectangle(0, 0, 100, 100)));
+
+            Swf swf = Render(movie);
+            Assert.Equal(2, swf.All(32).Select(t => t.Id).Distinct().Count());
+        }
+
         // Each mouse event has its own condition bit; the last condition has size 0. Actions from
         // 0x80 up carry the length of their data.
         [Fact]
