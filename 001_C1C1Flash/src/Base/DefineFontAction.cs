@@ -798,10 +798,10 @@ namespace C1.C1Flash.Base
 		{
 			ushort wide = 0;
 			FSWFStream buffer = new FSWFStream();
-			// Any code above 0xfffa makes every code two bytes. Otherwise each code is written as
+			// Any code above 0xff makes every code two bytes. Otherwise each code is written as
 			// one byte.
 			foreach(ushort code in m_Codes)
-				if (code > 0xfffa) wide = 1;
+				if (code > 0xff) wide = 1;
 
 			// write FontID, name length, name and font flags
 			buffer.WriteWord(m_FontID);
