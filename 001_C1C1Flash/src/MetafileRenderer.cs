@@ -890,8 +890,8 @@ namespace C1.C1Flash
 					// The current text state is pushed into the device context before saving, so
 					// the native DC stack holds it and RestoreDC can bring it back.
 					SetTextAlign(ptr, currentAlignment);
-					// txtBrush and bkgndBrush must already be set by color records; this reads
-					// their colors without a null check.
+					// txtBrush and bkgndBrush start as black on white when playback begins, and the
+					// color records change them.
 					SetTextColor(ptr, ColorTranslator.ToWin32(txtBrush.Color));
 					SetBkColor(ptr, ColorTranslator.ToWin32(bkgndBrush.Color));
 					SaveDC(ptr); 
