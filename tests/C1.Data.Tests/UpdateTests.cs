@@ -350,6 +350,24 @@ namespace C1.Data.Tests
         }
 
         [Fact]
+        public void RefillOfAVirtualViewBringsBackARowDeletedBeforeIt()
+        {
+            var db = new TestDb("CREATE TABLE Customers (Id INTEGER PRIMARY KEY AUTOINCREMENT, Name TEXT NOT NULL UNIQUE, City TEXT);"
+                + "WITH RECURSIVE n(i) AS (SELECT 1 UNION ALL SELECT i + 1 FROM n WHERE i < 100) INSERT INTO Customers (Name) SELECT printf('Cust%03d', i) FROM n;");
+            var ds = UpdateTests.Filled(UpdateTests.CustomerSchema(db, DataAccessModeEnum.Virtual));
+            var t = ds.TableViews["Customers"];
+            t.Rows[4].Delete();
+
+            ds.Fill(new[] { "Customers" });
+            var source = new C1DataTableSource { DataSet = ds, TableView = "Customers" };
+            Assert.True(source.MoveLast());
+            Assert.True(source.MoveFirst());
+
+            Assert.Equal(10, t.Rows.Count);
+            Assert.Equal("Cust005", t.Rows[4]["Name"]);
+        }
+
+        [Fact]
         public void SecondFillOfACachedDefinitionIsServedFromTheCache()
         {
             var db = new TestDb("CREATE TABLE Customers (Id INTEGER PRIMARY KEY AUTOINCREMENT, Name TEXT NOT NULL UNIQUE, City TEXT);"

@@ -320,7 +320,7 @@ namespace C1.Data.InternalImpl
 									if ( nonCascadedReferences.IndexOf( rowsetReference.ReferencedRowset ) == -1 )
 									{
 										rowsetReference.ReferencedRowset.Clear();
-										internalRowset.RowStatesHistory.ClearTracking();
+										rowsetReference.ReferencedRowset.RowStatesHistory.ClearTracking();
 									}
 								}
 							}
@@ -371,8 +371,8 @@ namespace C1.Data.InternalImpl
 							!inMemResidentIndirParents.Contains( internalRowset2 ) && 
 							!inMemResidentIndirParents.Contains( internalRowset2.StorageRowset ) )
 						{
-							internalRowset2.RowStatesHistory.ClearTracking();
 							internalRowset2.Clear();
+							internalRowset2.RowStatesHistory.ClearTracking();
 						}
 					}
 				}
