@@ -146,8 +146,9 @@ namespace App.Data
             if (referencedFieldNo != -1 || fieldNo == -1) //do the modification unless it is delete
                 item.CreateChild(_simpleEntity.ReferencedRowset, referencedRow, referencedFieldNo, ParameterDirection.AfterChange, true, false);
 
-            // Ordering matters: delete child actions go before insert ones, and this view comes
-            // before the shared table in each step.
+            // Ordering matters: BeforeChange runs on this view, then on the shared table; only this
+            // view runs Change, its referenced fields writing through to the shared table; and
+            // AfterChange runs on the shared table, then on this view.
             item.CreateChild(this, row, fieldNo, ParameterDirection.AfterChange, true, false);
         }
 
