@@ -146,6 +146,14 @@ namespace C1.Data.Tests
         }
 
         [Fact]
+        public void ItemOfASchemaListIsReadAsTheTypeItsTagNamesNotAsATypeTheDocumentNames()
+        {
+            Schema schema = Load("<?xml version=\"1.0\"?><Schema><Tables><dbtable type=\"System.Text.StringBuilder\" Name=\"T\" DbTableName=\"T\" /></Tables></Schema>");
+
+            Assert.Equal("T", Assert.IsType<DbTable>(schema.Tables[0]).Name);
+        }
+
+        [Fact]
         public void ClipboardAndMergeCopyObjectsThatResolveInTheTargetSchema()
         {
             Schema source = Sales(new TestDb(Script));

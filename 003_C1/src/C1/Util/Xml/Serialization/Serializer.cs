@@ -647,8 +647,8 @@ namespace C1.Util.Xml.Serialization
 
 				if(elementType == null)
 				{
-					// For non-generic lists Current is typed object, so items without a "type"
-					// attribute or encoder name are read as object.
+					// For non-generic lists Current is typed object, so items without an encoder
+					// name are read as object.
 					IEnumerator en = ((IEnumerable)o).GetEnumerator();
 					PropertyInfo currentPi = en.GetType().GetProperty("Current", flags);
 
@@ -902,9 +902,12 @@ namespace C1.Util.Xml.Serialization
 						type = mte.StringToType(r.Value);
 					if(type == null)
 					{
+						// A named type is taken only when the declared type is narrower than
+						// object and admits it; under object the document could name any type.
 						Type namedType = Type.GetType(r.Value);
 						if(namedType != null
-							&& (elementType == null || elementType.IsAssignableFrom(namedType)))
+							&& elementType != null && elementType != typeof(object)
+							&& elementType.IsAssignableFrom(namedType))
 							type = namedType;
 					}
 				}
