@@ -213,6 +213,17 @@ namespace C1.Data.Design.Tests
             }
         }
 
+        // Tables selected together give the editor the selection, which holds no express table of its own.
+        [Fact]
+        public void TableNamePickerOfTablesSelectedTogetherKeepsTheName()
+        {
+            var tables = new object[] { Table(Connection(), "orders", "Orders"), Table(Connection("connection2"), "customers", "Orders") };
+            var grid = new PropertyEdit(host, tables, "Length");
+
+            Assert.Equal("Orders", new C1ExpressTableTableNameEditor().EditValue(grid, grid, "Orders"));
+            Assert.Null(grid.Shown);
+        }
+
         [Fact]
         public void FieldsEditorRemovesAddsAndMovesFieldsAndKeepsTheOnlyKey()
         {

@@ -42,14 +42,19 @@ namespace C1.Data.Express.Designers
 			else
 			{
 				// try an object exposing InternalExpressTable
+				_expressTable = null;
 				PropertyInfo pi = context.Instance.GetType().GetProperty("InternalExpressTable");
 				if (pi != null)
 				{
 					// The "as" cast leaves _expressTable null when the property holds something
-					// else, and OnSelectItem then ignores every selection.
+					// else.
 					_expressTable = pi.GetValue(context.Instance) as C1ExpressTable;
 				}
 			}
+
+			// Without an express table there is nothing to list, and the value stays as it is.
+			if (_expressTable == null)
+				return value;
 
 			FillListControl();
 			return UpdateValue(value);
