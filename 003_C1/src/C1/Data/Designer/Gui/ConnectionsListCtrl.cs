@@ -36,14 +36,13 @@ namespace C1.Data.Designer.Gui
 
             // turn the control over
             this.ItemsControl = listConnections;
-            // The controller is given this tree only when a main form exists, but the next
-            // statement reads MainForm.Current without that check.
+            // The controller is given this tree, and the tree the images, only when a main form
+            // exists.
             if (MainForm.Current != null)
             {
                 MainForm.SchemaController.ConnectionsTree = this.listConnections;
+                listConnections.ImageList = MainForm.Current.MainImages;
             }
-
-            listConnections.ImageList = MainForm.Current.MainImages;
 
             base.Text = Consts.ConnectionsCaption;
 

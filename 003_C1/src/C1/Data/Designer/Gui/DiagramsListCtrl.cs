@@ -41,7 +41,8 @@ namespace C1.Data.Designer.Gui
 				this.listDiagrams.ImageList = MainForm.Current.MainImages;
 
 			//регистрируем контрол, чтобы синхронизировать выделение
-			MainForm.SchemaController.DataSetDefsTree = listDiagrams;
+			if (MainForm.Current != null)
+				MainForm.SchemaController.DataSetDefsTree = listDiagrams;
 
 			this.Text = Consts.DataSetsCaption;
 

@@ -147,9 +147,10 @@ namespace C1.Data.Designer.Gui
 
 			this.ItemsControl = treeEntities;
 
-			// The schema controller is given this tree so it can rebuild the nodes when it
-			// refreshes data.
-			MainForm.SchemaController.TablesTree = treeEntities;
+			// The schema controller, made with the main form, is given this tree so it can
+			// rebuild the nodes when it refreshes data.
+			if (MainForm.Current != null)
+				MainForm.SchemaController.TablesTree = treeEntities;
 
 			// This can run before a main form exists, for example when the control is created in
 			// the forms designer; the tree then has no images.

@@ -37,8 +37,8 @@ namespace C1.Data.Designer.Gui
 			if(MainForm.Current!=null)
 			{
 				listRelationships.ImageList = MainForm.Current.MainImages;
+				MainForm.SchemaController.RelationsTree = listRelationships;
 			}
-			MainForm.SchemaController.RelationsTree = listRelationships;
 			this.Text = Consts.RelationsCaption;
 			// Cut is not offered for relations; only copy and paste are.
 			menuCut.Visible = false;
