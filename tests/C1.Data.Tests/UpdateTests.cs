@@ -283,6 +283,22 @@ namespace C1.Data.Tests
         }
 
         [Fact]
+        public void RowSkippedByTheDataSetLogicStaysSkippedThroughATableLogicWithoutThatHandler()
+        {
+            var db = new TestDb(Customers);
+            var schemaDef = CustomerSchema(db);
+            var dataSetLogic = new C1DataSetLogic { DataSetDef = "DS", SchemaComponent = schemaDef };
+            dataSetLogic.BeforeUpdateRow += (s, e) => e.Status = RowEventStatusEnum.SkipCurrentRow;
+            new C1TableLogic { Table = "Customers", SchemaComponent = schemaDef };
+            var ds = Filled(schemaDef);
+            Set(ds.TableViews["Customers"].Rows[0], "City", "Bergen");
+
+            ds.Update();
+
+            Assert.Equal(new[] { "Oslo" }, db.Query("SELECT City FROM Customers WHERE Id = 1"));
+        }
+
+        [Fact]
         public void UpdateInsertsARowWhoseFieldIsWrittenOnlyIfChanged()
         {
             var db = new TestDb(Customers);

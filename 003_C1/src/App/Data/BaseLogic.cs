@@ -485,9 +485,9 @@ namespace App.Data
 				return args.Status;
 			}
 
-			// With no handler the result is always Continue, whatever status was passed in. This
-			// differs from RaiseAfterUpdateRow, which returns the incoming status unchanged.
-			return RowEventStatusEnum.Continue;
+			// With no handler, the incoming status passes through unchanged, as in
+			// RaiseAfterUpdateRow.
+			return status;
 		}
 
 		/// <summary>
