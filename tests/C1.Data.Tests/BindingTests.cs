@@ -55,6 +55,23 @@ namespace C1.Data.Tests
             }
         }
 
+        [Fact]
+        public void DeferredRefreshOfABoundListOutsideAnyChangeResetsItAtOnce()
+        {
+            var ds = new Shop().Filled();
+            using (var form = new Form())
+            {
+                ds.BindingContextCtrl = form;
+                var orders = (App.Data.InternalView)((CurrencyManager)form.BindingContext[ds, "_Customers.CustOrders"]).List;
+                var changes = new List<ListChangedType>();
+                orders.ListChanged += (s, e) => changes.Add(e.ListChangedType);
+
+                orders.Refresh(true);
+
+                Assert.Equal(ListChangedType.Reset, Assert.Single(changes));
+            }
+        }
+
         static string Cells(DataGridView grid, string column)
         {
             return string.Join(" ", grid.Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow).Select(r => r.Cells[column].Value));

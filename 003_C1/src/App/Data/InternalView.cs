@@ -433,8 +433,8 @@ namespace App.Data {
 		}
 
 		/// <summary>
-		/// While a change context is open, the refresh is queued on it and nothing fires now. If no
-		/// context is open and defer is true, nothing happens at all.
+		/// With defer, while a change context is open, the refresh is queued on it and nothing fires
+		/// now. Otherwise the list is cleared and a Reset fires at once.
 		/// </summary>
 		public void Refresh(bool defer) {
 			if (defer) {
@@ -443,10 +443,9 @@ namespace App.Data {
 					context.CurrentLevel.AddRefresher(this);
 					return;
 				}
-			} else {
-				ClearPendingAddNew();
-				FireChangeNotification(ListChangedType.Reset, -1);
 			}
+			ClearPendingAddNew();
+			FireChangeNotification(ListChangedType.Reset, -1);
 		}
 
 		public IC1DataSource GetDataSource() {
