@@ -175,6 +175,22 @@ namespace C1.Data.Tests
         }
 
         [Fact]
+        public void FillBetweenBeginInitAndEndInitIsRefusedAndFillsAfterEndInit()
+        {
+            TrialStart.Wait();
+            var ds = new C1DataSet();
+            ds.BeginInit();
+            ds.SchemaDef = shop.SchemaDef();
+            ds.DataSetDef = "Main";
+            Assert.Throws<DisabledOperationException>(() => ds.Fill());
+
+            ds.EndInit();
+            ds.Fill();
+
+            Assert.Equal(3, ds.TableViews["Customers"].Rows.Count);
+        }
+
+        [Fact]
         public void EditsRaiseFieldEventsAndKeepCalculatedFieldsAndConstraints()
         {
             var schemaDef = shop.SchemaDef();

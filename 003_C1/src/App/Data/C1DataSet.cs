@@ -1882,6 +1882,7 @@ namespace App.Data
 		public void BeginInit()
 		{
 			isloading = true;
+			_oninitialize = true;
 		}
 
 		/// <summary>
