@@ -1,9 +1,8 @@
 // Stand-in for C1.C1Zip.C1ZStreamWriter, the zlib stream writer of the C1Zip library, which is not available.
 // C1.C1Flash (001_C1C1Flash, DefineBitsLosslessTag) writes the colour table and the pixels of a lossless bitmap
-// through a BinaryWriter over it, calls Flush and takes the bytes from the underlying stream, never closing
-// the writer. So Flush completes the zlib stream (RFC 1950): the two header bytes, the deflate data (made by
-// System.IO.Compression.DeflateStream) and the Adler-32 of the uncompressed bytes. Nothing more is written
-// after that.
+// through a BinaryWriter over it, closes the writer and takes the bytes from the underlying stream. Close
+// completes the zlib stream (RFC 1950): the two header bytes, the deflate data (made by
+// System.IO.Compression.DeflateStream) and the Adler-32 of the uncompressed bytes. The base stream is left open.
 
 using System;
 using System.IO;
@@ -76,23 +75,33 @@ namespace C1.C1Zip
 		}
 
 		/// <summary>
-		/// Ends the zlib stream: the last deflate block, then the Adler-32, most significant byte first. A
-		/// second Flush does nothing.
+		/// Flushes the deflate data written so far; the zlib stream stays open.
 		/// </summary>
 		public override void Flush()
 		{
-			if (finished)
+			if (!finished)
 			{
-				return;
+				deflater.Flush();
 			}
-			finished = true;
-			deflater.Close();
-			uint adler = (adlerB << 16) | adlerA;
-			baseStream.WriteByte((byte)(adler >> 24));
-			baseStream.WriteByte((byte)(adler >> 16));
-			baseStream.WriteByte((byte)(adler >> 8));
-			baseStream.WriteByte((byte)adler);
-			baseStream.Flush();
+		}
+
+		/// <summary>
+		/// Ends the zlib stream: the last deflate block, then the Adler-32, most significant byte first.
+		/// </summary>
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing && !finished)
+			{
+				finished = true;
+				deflater.Close();
+				uint adler = (adlerB << 16) | adlerA;
+				baseStream.WriteByte((byte)(adler >> 24));
+				baseStream.WriteByte((byte)(adler >> 16));
+				baseStream.WriteByte((byte)(adler >> 8));
+				baseStream.WriteByte((byte)adler);
+				baseStream.Flush();
+			}
+			base.Dispose(disposing);
 		}
 
 		public override int Read(byte[] buffer, int offset, int count)

@@ -336,7 +336,7 @@ namespace C1.C1Flash.Tests
             return c;
         }
 
-        // The rest of the body, inflated from zlib.
+        // The rest of the body, inflated from zlib; the stream must end with the Adler-32 of the data.
         public byte[] Inflate()
         {
             byte[] z = Take(data.Length - Pos);
@@ -345,6 +345,9 @@ namespace C1.C1Flash.Tests
             using (var o = new MemoryStream())
             {
                 d.CopyTo(o);
+                uint a = 1, b = 0;
+                foreach (byte x in o.ToArray()) { a = (a + x) % 65521; b = (b + a) % 65521; }
+                Assert.Equal((b << 16) | a, (uint)(z[z.Length - 4] << 24 | z[z.Length - 3] << 16 | z[z.Length - 2] << 8 | z[z.Length - 1]));
                 return o.ToArray();
             }
         }

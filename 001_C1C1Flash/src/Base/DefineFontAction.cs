@@ -262,9 +262,9 @@ namespace C1.C1Flash.Base
 
 			bwNew.Write(imageData);
 
-			// The compressed bytes are read straight from the memory stream, so everything written
-			// must be flushed through the writers first.
-			bwNew.Flush();
+			// The compressed bytes are read straight from the memory stream, so the writers are
+			// closed first: that ends the zlib stream.
+			bwNew.Close();
 
 			m_CompressedData = memData.ToArray();
 		}
