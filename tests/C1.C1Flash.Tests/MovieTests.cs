@@ -268,6 +268,7 @@ namespace C1.C1Flash.Tests
             button.AddAction(FButtonEvent.RELEASE, new FActionGotoFrame(3));
             button.AddAction(FButtonEvent.RELEASE, new FActionPlay());
             button.AddAction(FButtonEvent.PRESS, new FActionGetURL("http://a.b/", "_blank"));
+            button.AddAction(FButtonEvent.PRESS, new FActionGotoLabel("Kör"));
             movie[0].AddObject(button);
 
             Swf swf = Render(movie);
@@ -277,7 +278,7 @@ namespace C1.C1Flash.Tests
             Assert.Equal(new[] { 1, 2, 4, 8 }, b.States.Select(s => s[0]));
             Assert.Equal(swf.All(32).Select(t => t.Id), b.States.Select(s => s[1]));
             Assert.Equal(new[] { "81:03-00", "06" }, b.Conditions[0x08]);
-            Assert.Equal(new[] { "83:68-74-74-70-3A-2F-2F-61-2E-62-2F-00-5F-62-6C-61-6E-6B-00" }, b.Conditions[0x04]);
+            Assert.Equal(new[] { "83:68-74-74-70-3A-2F-2F-61-2E-62-2F-00-5F-62-6C-61-6E-6B-00", "8C:4B-C3-B6-72-00" }, b.Conditions[0x04]);
         }
 
         [Fact]

@@ -1296,11 +1296,11 @@ namespace C1.C1Flash.Base
 		}
 
 		/// <summary>
-		/// Gets the length of the text.
+		/// Gets the length of the text in bytes, as written in UTF-8.
 		/// </summary>
 		public int Length
 		{
-			get { return text.Length; }
+			get { return new UTF8Encoding().GetByteCount(text); }
 		}
 
 		#endregion
@@ -1354,10 +1354,10 @@ namespace C1.C1Flash.Base
 			else
 			{
 				char[] chars = text.ToCharArray();
-				foreach (char ch in chars)
+				foreach (byte b in new UTF8Encoding().GetBytes(chars))
 				{
-					// One WriteByte call per character, with no encoding step.
-					stream.WriteByte(ch);
+					// UTF-8 as in the branch above: SWF 6 and later read every string so.
+					stream.WriteByte(b);
 				}
 			}
 			if (nullTerminated)
