@@ -462,6 +462,7 @@ namespace C1.Data.Tests
             var schemaDef = new C1SchemaDef { Schema = Sales(db) };
             C1DataSet ds = DataSet(schemaDef);
             ds.DynamicConnections.Add(other.Connect(null));
+            ds.ExtendedProperties["Sender"] = "office";
 
             TrialStart.Wait();
             ds.Fill();
@@ -483,6 +484,11 @@ namespace C1.Data.Tests
             Assert.Equal(new[] { "Anna", "Other Bob" }, Column(copy.TableViews["Customers"], "Name"));
             Assert.Equal(new[] { "Anna", "Other Bob" }, other.Query("SELECT Name FROM Customers ORDER BY CustomerID"));
             Assert.Equal(new[] { "Ann", "Bob" }, db.Query("SELECT Name FROM Customers ORDER BY CustomerID"));
+
+            // Its own output read back into the data set replaces the rows and keeps its properties.
+            ds.ReadXml(new MemoryStream(stream.ToArray()));
+            Assert.Equal(new[] { "Other Ann", "Other Bob" }, Column(ds.TableViews["Customers"], "Name"));
+            Assert.Equal("office", ds.ExtendedProperties["Sender"]);
         }
 
         sealed class Context : ITypeDescriptorContext

@@ -1101,7 +1101,7 @@ namespace App.Data
 				reader.Read();
 
 				foreach (DictionaryEntry dx in tds.ExtendedProperties)
-					_dprops.Add(dx.Key, dx.Value);
+					_dprops[dx.Key] = dx.Value;
 
 				// Read in the same order WriteXml wrote them: exposed data set first, then
 				// internal.
